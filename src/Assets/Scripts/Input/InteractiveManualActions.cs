@@ -1,0 +1,55 @@
+using InControl;
+
+namespace Assets.Scripts.Input
+{
+    /// <summary>
+    /// Action set for the interactive manual; bindings are added by the caller.
+    /// </summary>
+    public class InteractiveManualActions : PlayerActionSet
+    {
+        public PlayerAction ChangeSelectionLeft;
+        public PlayerAction ChangeSelectionRight;
+        public PlayerAction ChangeSelectionUp;
+        public PlayerAction ChangeSelectionDown;
+        public PlayerTwoAxisAction ChangeSelection;
+        public PlayerAction PreviousPage;
+        public PlayerAction NextPage;
+        public PlayerAction Select;
+        public PlayerAction Deselect;
+        public PlayerAction ZoomIn;
+        public PlayerAction ZoomOut;
+        public PlayerAction PanLeft;
+        public PlayerAction PanRight;
+        public PlayerAction PanUp;
+        public PlayerAction PanDown;
+        public PlayerTwoAxisAction Pan;
+        public PlayerAction ToggleSideBySideView;
+        public PlayerAction ToggleHelp;
+
+        public InteractiveManualActions()
+        {
+            ChangeSelectionLeft = CreatePlayerAction("Change Selection Left");
+            ChangeSelectionRight = CreatePlayerAction("Change Selection Right");
+            ChangeSelectionUp = CreatePlayerAction("Change Selection Up");
+            ChangeSelectionDown = CreatePlayerAction("Change Selection Down");
+            // Axis order is negative then positive, so Left and Down give the negative X and Y.
+            ChangeSelection = CreateTwoAxisPlayerAction(ChangeSelectionLeft, ChangeSelectionRight,
+                ChangeSelectionDown, ChangeSelectionUp);
+            PreviousPage = CreatePlayerAction("Previous Page");
+            NextPage = CreatePlayerAction("Next Page");
+            Select = CreatePlayerAction("Select");
+            Deselect = CreatePlayerAction("Deselect");
+            ZoomIn = CreatePlayerAction("Zoom In");
+            ZoomOut = CreatePlayerAction("Zoom Out");
+            PanLeft = CreatePlayerAction("Pan Left");
+            PanRight = CreatePlayerAction("Pan Right");
+            PanUp = CreatePlayerAction("Pan Up");
+            PanDown = CreatePlayerAction("Pan Down");
+            // Pan is built from its four directions the same way as ChangeSelection.
+            Pan = CreateTwoAxisPlayerAction(PanLeft, PanRight,
+                PanDown, PanUp);
+            ToggleSideBySideView = CreatePlayerAction("Toggle SideBySide View");
+            ToggleHelp = CreatePlayerAction("Toggle Help");
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using Assets.Scripts.Platform.Common.IO;
+
+using log4net;
+
+namespace Assets.Scripts.Platform.Linux.IO
+{
+    /// <summary>
+    /// Forwards every call to FileUtilityHelper's callback overloads; Initialize has nothing to set
+    /// up.
+    /// </summary>
+    public class LinuxFileUtility : AbstractFileUtility
+    {
+        protected static readonly ILog logger = LogManager.GetLogger(typeof(LinuxFileUtility));
+
+        public LinuxFileUtility()
+        { }
+
+        public override void Initialize()
+        { }
+
+        public override void LoadFile<T>(string path, bool usePersistentDataPath = true, LoadComplete<T> onComplete = null)
+        {
+            FileUtilityHelper.LoadFile<T>(path, usePersistentDataPath, onComplete);
+        }
+
+
+        public override void Save<T>(string path, T obj, bool usePersistentDataPath = true, SaveComplete onComplete = null)
+        {
+            FileUtilityHelper.Save(path, obj, usePersistentDataPath, onComplete);
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using Assets.Scripts.Logging;
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Editor tool that renders the controls poster once for each ControlsMockEnum value and saves it
+/// in every language.
+/// </summary>
+public class ControlsPosterScreenshotCapture : MonoBehaviour
+{
+	public GameObject Preview;
+
+    private static log4net.ILog logger = log4net.LogManager.GetLogger(typeof(ControlsPosterScreenshotCapture));
+
+    [ContextMenu("Capture BombManualDotCom Images")]
+	private void CaptureBombManualDotComImagesInAllLanguages()
+	{
+		// Logging and the capture helper are set up here because this runs from the context menu,
+		// outside normal game startup.
+		LogMan.SetupInitialLogging();
+		DefuseBotScreenshotCapture defuseBotScreenshotCapture = new DefuseBotScreenshotCapture();
+		defuseBotScreenshotCapture.Initialize();
+		Camera component = base.GetComponent<Camera>();
+		ControlsPosterMockup controlsPosterMockup = UnityEngine.Object.FindObjectOfType<ControlsPosterMockup>();
+		ControlsMockEnum[] array = (ControlsMockEnum[])Enum.GetValues(typeof(ControlsMockEnum));
+		for (int i = 0; i < array.Length; i++)
+		{
+			ControlsMockEnum controlsMockEnum = array[i];
+			// The mockup is switched before the camera is resized so the render shows the matching
+			// controls.
+			controlsPosterMockup.ChangeControlsMockType(controlsMockEnum);
+			switch (controlsMockEnum)
+			{
+			case ControlsMockEnum.PS4Gamepad:
+				this.SetPS4();
+				break;
+			case ControlsMockEnum.XboxOneGamepad:
+				this.SetTall();
+				break;
+			default:
+				this.SetNormal();
+				break;
+			}
+			// The full-frame rect means no cropping; the output size comes from the camera's
+			// target texture set by the Set* call above.
+			Rect cropRect = new Rect(0f, 0f, 1f, 1f);
+			// LANG is left in the path, and the enum name gives, for example,
+			// "Controls-PS4Gamepad.png".
+			string arg = string.Format("Screenshots/bombmanualdotcom/img/lang/LANG/Controls-{0}.png", controlsMockEnum);
+			defuseBotScreenshotCapture.TakeCroppedScreenshotAllLanguages(cropRect, arg, false, component.targetTexture.width, component.targetTexture.height);
+		}
+	}
+
+    private void SetSize(int width, int height)
+	{
+		Camera component = base.GetComponent<Camera>();
+		// Each call makes a new RenderTexture and replaces the old target without releasing it.
+		component.targetTexture = new RenderTexture(width, height, 0);
+		// The preview quad is scaled at 300 pixels per unit, so 500x500 gives a 1.67 by 1.67 quad.
+		this.Preview.transform.localScale = new Vector3((float)width / 300f, (float)height / 300f);
+		this.Preview.name = string.Format("Preview-{0}x{1}", width, height);
+		this.Preview.GetComponent<MeshRenderer>().sharedMaterial.mainTexture = component.targetTexture;
+	}
+
+    [ContextMenu("Preview Normal")]
+	private void SetNormal()
+	{
+		Camera component = base.GetComponent<Camera>();
+		component.transform.position = new Vector3(component.transform.position.x, 0.096f, component.transform.position.z);
+		component.orthographicSize = 0.33f;
+		this.SetSize(500, 500);
+	}
+
+    [ContextMenu("Preview Tall")]
+	private void SetTall()
+	{
+		Camera component = base.GetComponent<Camera>();
+		component.transform.position = new Vector3(component.transform.position.x, 0.096f, component.transform.position.z);
+		component.orthographicSize = 0.33f;
+		this.SetSize(550, 700);
+	}
+
+    [ContextMenu("Preview PS4")]
+	private void SetPS4()
+	{
+		Camera component = base.GetComponent<Camera>();
+		component.orthographicSize = 0.48f;
+		this.SetSize(480, 700);
+		component.transform.position = new Vector3(component.transform.position.x, -0.022f, component.transform.position.z);
+	}
+}

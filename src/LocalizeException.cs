@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks error messages as localized.
+/// </summary>
+public class LocalizeException : MonoBehaviour
+{
+}

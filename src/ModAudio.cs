@@ -1,0 +1,68 @@
+using UnityEngine;
+
+/// <summary>
+/// Plays add-on sounds through Master Audio; add-on sounds are named with the mod name as a prefix.
+/// </summary>
+public class ModAudio : MonoBehaviour
+{
+	private void Awake()
+	{
+		base.GetComponent<KMAudio>().HandlePlaySoundAtTransform = new KMAudio.PlaySoundAtTransformHandler(this.PlaySoundAtTransform);
+		base.GetComponent<KMAudio>().HandlePlayGameSoundAtTransform = new KMAudio.PlayGameSoundAtTransformHandler(this.PlayGameSoundAtTransform);
+		base.GetComponent<KMAudio>().HandlePlaySoundAtTransformWithRef = new KMAudio.PlaySoundAtTransformWithRefHandler(this.PlaySoundAtTransformWithRef);
+		base.GetComponent<KMAudio>().HandlePlayGameSoundAtTransformWithRef = new KMAudio.PlayGameSoundAtTransformWithRefHandler(this.PlayGameSoundAtTransformWithRef);
+	}
+
+	private KMAudio.KMAudioRef PlayGameSoundAtTransformWithRef(KMSoundOverride.SoundEffect sound, Transform transform)
+	{
+		string empty = string.Empty;
+		// A game sound with no mapping plays nothing; a reference is still returned, but stopping
+		// it does nothing.
+		bool flag = ModSoundMap.GroupNameMap.TryGetValue(sound, out empty);
+		KMAudio.KMAudioRef kmaudioRef = new KMAudio.KMAudioRef();
+		if (flag)
+		{
+			DarkTonic.MasterAudio.PlaySoundResult result = DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(empty, transform, 1f, null, 0f, null, false, false);
+			kmaudioRef.StopSound += delegate()
+			{
+				result.ActingVariation.Stop(false, false);
+			};
+		}
+		return kmaudioRef;
+	}
+
+	private KMAudio.KMAudioRef PlaySoundAtTransformWithRef(string name, Transform transform, bool loop)
+	{
+		KMAudio.KMAudioRef kmaudioRef = new KMAudio.KMAudioRef();
+		// A prefix such as "MyMod_" keeps same-named sounds from different mods in separate
+		// groups.
+		name = this.ModName + "_" + name;
+		DarkTonic.MasterAudio.PlaySoundResult result = DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(name, transform, 1f, null, 0f, null, false, false);
+		// Assumes playback started; the loop flag is set on the variation that was actually
+		// chosen.
+		result.ActingVariation.VarAudio.loop = loop;
+		kmaudioRef.StopSound += delegate()
+		{
+			result.ActingVariation.Stop(false, false);
+		};
+		return kmaudioRef;
+	}
+
+	protected void PlaySoundAtTransform(string name, Transform transform)
+	{
+		name = this.ModName + "_" + name;
+		DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransformAndForget(name, transform, 1f, null, 0f, null);
+	}
+
+	protected void PlayGameSoundAtTransform(KMSoundOverride.SoundEffect sound, Transform transform)
+	{
+		string empty = string.Empty;
+		bool flag = ModSoundMap.GroupNameMap.TryGetValue(sound, out empty);
+		if (flag)
+		{
+			DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransformAndForget(empty, transform, 1f, null, 0f, null);
+		}
+	}
+
+	public string ModName;
+}

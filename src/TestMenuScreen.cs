@@ -1,0 +1,21 @@
+using Assets.Scripts.Pacing;
+using Assets.Scripts.State;
+using Assets.Scripts.State.Progress;
+using Assets.Scripts.State.Tests;
+using UnityEngine;
+
+/// <summary>
+/// Hides every active MenuScreen on start so the test scene shows without menus.
+/// </summary>
+public class TestMenuScreen : MonoBehaviour
+{
+    // Use this for initialization
+    private void Start()
+    {
+        var menuscreens = FindObjectsOfType<MenuScreen>();
+        foreach (var screen in menuscreens)
+        {
+            screen.gameObject.SetActive(false);
+        }
+    }
+}
