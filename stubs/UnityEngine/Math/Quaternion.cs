@@ -370,7 +370,7 @@ namespace UnityEngine
             {
                 angle -= 360f;
             }
-            return angle;
+            return angle + 0f;
         }
     }
 }

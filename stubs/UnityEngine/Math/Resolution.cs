@@ -1,0 +1,20 @@
+// Stand-in for UnityEngine.Resolution (a screen mode: width, height, refresh rate).
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Resolution
+    {
+        public int width { get; set; }
+
+        public int height { get; set; }
+
+        public int refreshRate { get; set; }
+
+        public override string ToString()
+        {
+            return string.Format("{0} x {1} @ {2}Hz", width, height, refreshRate);
+        }
+    }
+}
