@@ -5,14 +5,12 @@ using Assets.Scripts.Stats;
 using Assets.Scripts.Settings;
 using Assets.Scripts.Services;
 using Assets.Scripts.Input;
-using Assets.Scripts.State;
 using Assets.Scripts.Platform;
 using InControl;
 using Assets.Scripts.Logging;
 using log4net;
 using BombGame;
-using ScreenFaderUtil;
-using Circuits.Architecture;
+using static ScreenFaderUtil;
 using Assets.Scripts.VR;
 using Assets.Scripts;
 using Assets.Scripts.Tournaments;
@@ -207,7 +205,7 @@ public class BrisanixTestLoadingManager : MonoBehaviour
 	{
 
 		AbstractPlatformUtil.Instance.SetHardwareLevelsLoading();
-		SceneManager.LoadScene(SceneName);
+		UnityEngine.SceneManagement.SceneManager.LoadScene(SceneName);
 	}
 
 	#endregion

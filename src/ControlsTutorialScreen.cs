@@ -46,6 +46,7 @@ public class ControlsTutorialScreen : MenuScreen {
     Rotate,
     Inspect,
     DeselectAndFinish,
+    Disabled,
   }
 
 //==============================================================================================================

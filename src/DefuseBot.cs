@@ -930,7 +930,7 @@ public class DefuseBot : MonoBehaviour
     public IEnumerator WaitForScreen<T>() where T : class
     {
         logger.DebugFormat("Waiting for {0}", typeof(T));
-        using (var t = new TimeoutCoroutine(this.DefaultTimeout, shouldEnd: false))
+        using (var t = new TimeoutCoroutine(this.DefaultTimeout, useRealTime: false))
         {
             Selectable currentSelectable = KTInputManager.Instance.SelectableManager.GetCurrentSelectable();
             MenuScreen currentScreen = MenuManager.Instance.CurrentScreen;

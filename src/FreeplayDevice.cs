@@ -6,12 +6,10 @@ using Assets.Scripts.Missions;
 using UnityEngine;
 using System.Runtime;
 using Assets.Scripts.Settings;
-using Assets.Scripts.Score;
 using Assets.Scripts.Progression;
 using DarkTonic.MasterAudio;
 using Assets.Scripts.Props;
 using Assets.Scripts.Services;
-using Assets.Scripts.Services.Leaderboard;
 using log4net;
 using TMPro;
 

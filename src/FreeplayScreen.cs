@@ -1,5 +1,4 @@
 using Assets.Scripts.Missions;
-using Assets.Scripts.Score;
 using Assets.Scripts.Settings;
 using UnityEngine;
 using TMPro;

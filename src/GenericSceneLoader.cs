@@ -18,7 +18,7 @@ public class GenericSceneLoader : AbstractSceneLoader
     {
         IsLoading = true;
         sceneToLoad = sceneName;
-        loadAsyncOperation = SceneManager.LoadSceneAsync(sceneToLoad);
+        loadAsyncOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(sceneToLoad);
         loadAsyncOperation.completed += OnComplete;
         loadAsyncOperation.allowSceneActivation = false;
     }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Scripts.Utils;
 
 public class ManualHoldable : MonoBehaviour {
 

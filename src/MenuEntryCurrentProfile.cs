@@ -1,6 +1,5 @@
 using Assets.Scripts.UserManagement;
 
-using KMFramework.UI;
 
 using System.Collections.Generic;
 

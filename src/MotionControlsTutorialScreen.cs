@@ -1,9 +1,7 @@
 using AssetBundles;
-using Assets.Scripts.Feedback_Targets;
 using Assets.Scripts.Platform;
 using Assets.Scripts.Props;
 using Assets.Scripts.Utility;
-using Assets.Scripts.Worldspace;
 using DarkTonic.MasterAudio;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using BombGame;
-using BombGame.Prefabs;
 using UnityEngine;
 
 public class MusicComponent : BombComponent, IButtonParent

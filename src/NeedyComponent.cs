@@ -1,6 +1,5 @@
 using Assets.Scripts.Services;
 using BombGame;
-using BombGame.Prefabs;
 using DarkTonic.MasterAudio;
 using System.Collections;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using BombGame;
-using BombGame.Prefabs;
 using UnityEngine;
 
 using DarkTonic.MasterAudio;

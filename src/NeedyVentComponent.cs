@@ -1,5 +1,4 @@
 using BombGame;
-using BombGame.Prefabs;
 using System.Collections;
 using TMPro;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using BombGame;
-using BombGame.Prefabs;
 using Assets.Scripts.Rules;
 using System;
 using System.Collections.Generic;

@@ -66,7 +66,7 @@ public class PlayerController : MonoBehaviour {
 		CameraRig.Reset();
 	}
 
-	public void SetPosition(Vector3 position, bool isMenu)
+	public void SetPosition(Vector3 position, bool isMenu = false)
 	{
 		CameraRig.PositionUpdated(isMenu);
 		// startPosition must be stored before ResetView, which moves the player there.

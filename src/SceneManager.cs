@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Assets.Scripts;
-using Assets.Scripts.DataModels;
 using Events;
 using Assets.Scripts.Leaderboards;
 using Assets.Scripts.Missions;
@@ -11,13 +10,11 @@ using Assets.Scripts.Records;
 using Assets.Scripts.Services;
 using Assets.Scripts.Settings;
 using Assets.Scripts.Stats;
-using Assets.Scripts.Stats.DataLogging;
 using Assets.Scripts.Tournaments;
 using Assets.Scripts.UserManagement;
 using Assets.Scripts.Utility;
 using BombGame;
 using DarkTonic.MasterAudio;
-using KMFramework;
 using log4net;
 using UnityEngine;
 
@@ -590,11 +587,11 @@ public class SceneManager : MonoBehaviour
         /// Stored volumes are on a 0 to 100 scale. For example, 75 becomes 0.75. The SFX setting
         /// drives the Master Audio master volume.
         /// </summary>
-        public void UpdateSoundSettings(bool updateVolume)
+        public void UpdateSoundSettings(bool menuMusicOnly)
         {
             float newVol = (float)PlayerSettingsManager.Instance.PlayerSettings.MusicVolume / 100f;
             float masterVolumeLevel = (float)PlayerSettingsManager.Instance.PlayerSettings.SFXVolume / 100f;
-            MusicManager.Instance.SetVolume(newVol, updateVolume);
+            MusicManager.Instance.SetVolume(newVol, menuMusicOnly);
             MasterAudio.MasterVolumeLevel = masterVolumeLevel;
         }
 

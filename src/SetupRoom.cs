@@ -122,7 +122,7 @@ public class SetupRoom : Room
 		MainMenu.transform.localScale = Vector3.one;
 		MainMenu.FloatingHoldable.Initialize();
 		MainMenu.FloatingHoldable.HoldableTarget = currentSetupSpawnPoints.Menu.HoldableTarget;
-		MainMenu.PageToShowOnPickup = MenuPageEnum.SetupMenu;
+		MainMenu.PageToShowOnPickup = Assets.Scripts.DossierMenu.MenuPageEnum.SetupMenu;
 		if (TournamentWhiteboardPrefab != null)
 		{
 			TournamentWhiteboard = (UnityEngine.Object.Instantiate(TournamentWhiteboardPrefab, TournamentWhiteboardSpawn.transform.position, TournamentWhiteboardSpawn.transform.rotation) as TournamentWhiteboard);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ControlUtil;
 using Assets.Scripts.Platform;
 
 public class SizedAndAnchoredHUDObject : MonoBehaviour

@@ -510,7 +510,7 @@ public class SteamWorkshopRequestManager : MonoBehaviour
         {
             if( modInfo.SteamInfo != null )
             {
-                modInfo.SteamInfo.VoteStatus = votedUp ? SteamWorkshopInfo.VoteStatusEnum.Up : SteamWorkshopInfo.VoteStatusEnum.Down;
+                modInfo.SteamInfo.VoteStatus = votedUp ? SteamWorkshopInfo.VoteStatusEnum.VotedUp : SteamWorkshopInfo.VoteStatusEnum.VotedDown;
             }
         }
     }

@@ -1,7 +1,4 @@
 using Assets.Scripts.Pacing;
-using Assets.Scripts.State;
-using Assets.Scripts.State.Progress;
-using Assets.Scripts.State.Tests;
 using UnityEngine;
 
 /// <summary>

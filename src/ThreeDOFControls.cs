@@ -56,7 +56,7 @@ public class ThreeDOFControls : GazeControls {
     }
     else {
       // updateController is false, so switching the type does not also reconfigure the controller.
-      KTInputManager.Instance.SetControlType(ControlType.ThreeDOF, updateController:false);
+      KTInputManager.Instance.SetControlType(ControlType.ThreeDOF, firstSet:false);
       KTInputManager.Instance.SetCurrentDevice(InControl.InputManager.ActiveDevice);
     }
   }

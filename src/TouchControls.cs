@@ -1,6 +1,5 @@
 using Assets.Scripts.Platform;
 using Assets.Scripts.Input;
-using KMFramework;
 using log4net;
 using UnityEngine;
 using System.Linq;
@@ -418,7 +417,7 @@ public class TouchControls : AbstractControls
 		// stays unbounded.
 		if (isButtonHeld)
 		{
-			if (selectableManager.GetActiveFace() == SelectableManager.FaceSelected.Front)
+			if (selectableManager.GetActiveFace() == FaceEnum.Front)
 			{
 				// Above 270 the range runs past 360 (290 to 430), so clamping does not jump across
 				// the wrap.

@@ -1,5 +1,4 @@
 using Assets.Scripts.Props;
-using Assets.Scripts.Worldspace;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,3 @@
-using KMFramework;
-using KMFramework.Localization;
 using TMPro;
 using UnityEngine;
 using System.Collections;

@@ -1,4 +1,3 @@
-using Assets.Scripts.Depricated.HeadsButtonsTails;
 
 using UnityEngine;
 

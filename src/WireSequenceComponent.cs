@@ -374,7 +374,7 @@ public class WireSequenceComponent : BombComponent
 		{
 			if (page.Wires[i] != null)
 			{
-				page.Wires[i].GetComponent<Selectable>().SetHighlight(highlighted: false);
+				page.Wires[i].GetComponent<Selectable>().SetHighlight(on: false);
 				if (page.Wires[i].GetComponentInChildren<SelectableArea>() != null)
 				{
 					page.Wires[i].GetComponentInChildren<SelectableArea>().DeactivateSelectableArea();

@@ -12,7 +12,7 @@ namespace Assets.Scripts.AutomatedTesting
         /// Logs an error unless the current record's result matches one of the expected results. It
         /// does not throw, so failure appears only in the log.
         /// </summary>
-        public static void RoundResult(GameResultEnum[] expectedResults)
+        public static void RoundResult(params GameResultEnum[] expectedResults)
         {
             var record = RecordManager.Instance.GetCurrentRecord();
             bool resultFound = false;

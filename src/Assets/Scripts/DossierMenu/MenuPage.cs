@@ -219,7 +219,7 @@ namespace Assets.Scripts.DossierMenu
 			}
 		}
 
-		public virtual void Show(float titleTypeDelay, bool playSound = true)
+		public virtual void Show(float titleTypeDelay = 0f, bool playSound = true)
 		{
 			if (playSound)
 			{

@@ -78,7 +78,7 @@ namespace Assets.Scripts.Input
 
             // Rumble only for gamepads; switching to any other control type stops vibration on the
             // next frame.
-            if (Assets.Scripts.Input.KTInputManager.Instance.CurrentControlType == ControlType.Gamepad && vibrateDuration > 0)
+            if (KTInputManager.Instance.CurrentControlType == ControlType.Gamepad && vibrateDuration > 0)
             {
                 // With rumble disabled in settings nothing is sent, but the duration still runs
                 // down.

@@ -1,14 +1,13 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Events;
+using Assets.Scripts.Input;
 using Assets.Scripts.Platform;
 using InControl;
 using log4net;
 using UnityEngine;
+using Events;
 
-namespace Assets.Scripts.Input
-{
     /// <summary>
     /// Singleton input hub that survives scene loads. It owns one controls object per supported
     /// scheme and routes selection, rotation and vibration calls to whichever scheme is current.
@@ -52,7 +51,7 @@ namespace Assets.Scripts.Input
         protected AbstractHapticUtil hapticUtil;
         protected bool isExclusivelyManualMode;
 
-        public static Assets.Scripts.Input.KTInputManager Instance { get; protected set; }
+        public static KTInputManager Instance { get; protected set; }
 
         public Selectable RootSelectable {
             get {
@@ -600,4 +599,3 @@ namespace Assets.Scripts.Input
             isExclusivelyManualMode = on;
         }
     }
-}

@@ -68,7 +68,7 @@ namespace Assets.Scripts.Input
         {
             vibrateDuration -= Time.deltaTime;
 
-            if (Assets.Scripts.Input.KTInputManager.Instance.CurrentControlType == ControlType.Gamepad && vibrateDuration > 0)
+            if (KTInputManager.Instance.CurrentControlType == ControlType.Gamepad && vibrateDuration > 0)
             {
                 if (PlayerSettingsManager.Instance.PlayerSettings.RumbleEnabled && lastSentVibrateIntensity != vibrateIntensity)
                 {

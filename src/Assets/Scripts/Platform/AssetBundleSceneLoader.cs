@@ -38,7 +38,7 @@ namespace Assets.Scripts.Platform
         {
             if (sceneToLoad != null)
             {
-                loadAsyncOperation = SceneManager.LoadSceneAsync(sceneToLoad);
+                loadAsyncOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(sceneToLoad);
                 loadAsyncOperation.completed += OnComplete;
                 // Holding activation keeps progress stopping at 0.9, which is what IsLoadComplete
                 // waits for.

@@ -4,6 +4,8 @@ using UnityEngine;
 
 namespace Assets.Scripts.Test
 {
+    using Input = UnityEngine.Input;
+
     public class TouchpadTester : MonoBehaviour
     {
         /// <summary>

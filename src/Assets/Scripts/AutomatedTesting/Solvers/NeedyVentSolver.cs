@@ -27,9 +27,9 @@ namespace Assets.Scripts.AutomatedTesting.Solvers
             var ventComponent = (NeedyVentComponent)component;
             switch (ventComponent.Question)
             {
-                // The NO question is answered with Yes, and the DETONATE question is answered with
+                // The VENT question is answered with Yes, and the DETONATE question is answered with
                 // No.
-                case NeedyVentComponent.QuestionEnum.NO:
+                case NeedyVentComponent.QuestionEnum.VENT:
                     yield return defuseBot.ChangeToAndSelect(ventComponent.YesButton.GetComponent<Selectable>());
                     break;
                 case NeedyVentComponent.QuestionEnum.DETONATE:

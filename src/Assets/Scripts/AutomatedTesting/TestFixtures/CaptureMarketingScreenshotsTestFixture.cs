@@ -3,7 +3,7 @@ using Assets.Scripts.Missions;
 using Assets.Scripts.Settings;
 using Assets.Scripts.Props;
 using I2.Loc;
-using ScreenFaderUtil;
+using static ScreenFaderUtil;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Screen = UnityEngine.Screen;

@@ -29,7 +29,7 @@ namespace Assets.Scripts.AutomatedTesting.TestFixtures
             // is not lost.
             yield return new WaitUntil(() => Object.FindObjectOfType<LoadingManager>().IsListeningForContinue);
             yield return defuseBot.ProgressPastTitleScreen();
-            yield return defuseBot.HandleModWarningScreen();
+            yield return defuseBot.HandleModWarningScreen(true);
             yield return defuseBot.WaitForState(SceneManager.State.Unlock);
             yield return defuseBot.HandleGameOverview();
             yield return defuseBot.WaitForScreen<VerificationScreen>();

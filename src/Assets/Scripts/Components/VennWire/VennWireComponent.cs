@@ -2,8 +2,6 @@
 
 using System.Collections.Generic;
 using System.Linq;
-using KMFramework;
-using KMFramework.Tables;
 using Newtonsoft.Json;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using KMFramework;
 using Newtonsoft.Json;
 
 namespace Assets.Scripts.Components.VennWire

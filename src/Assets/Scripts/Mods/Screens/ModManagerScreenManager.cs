@@ -139,7 +139,7 @@ namespace Assets.Scripts.Mods.Screens
             MenuManager.Instance.TransitionToScreen(MenuManager.ScreenType.SteamWorkshopCategorySelect, MenuManager.TransitionType.PushAndReplace);
         }
 
-        public void OpenSteamWorkshopBrowserScreen(bool showCollections)
+        public void OpenSteamWorkshopBrowserScreen(bool showCollections = false)
         {
             // Configure must run before the transition so the screen's first query uses the item
             // type it sets.

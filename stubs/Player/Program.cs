@@ -1,0 +1,31 @@
+// The player: a console program standing in for the engine's player. It builds the first scene and runs frames until the game quits.
+using System;
+using System.IO;
+using EngineStandIn;
+
+namespace Player
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            Engine.PersistentDataPath = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH")
+                ?? Path.Combine(Environment.CurrentDirectory, "PersistentData");
+            int maxFrames = int.MaxValue;
+            int i = Array.IndexOf(args, "--frames");
+            if (i >= 0 && i + 1 < args.Length)
+            {
+                maxFrames = int.Parse(args[i + 1]);
+            }
+            if (!Scenes.Register())
+            {
+                Console.WriteLine("Player: no first scene is registered yet; nothing to run.");
+                return 0;
+            }
+            Engine.Boot(Scenes.FirstScene, Scenes.GameAssembly, typeof(Engine).Assembly);
+            bool quit = Engine.Run(maxFrames);
+            Console.WriteLine(quit ? "Player: the game quit." : "Player: stopped after " + maxFrames + " frames.");
+            return 0;
+        }
+    }
+}

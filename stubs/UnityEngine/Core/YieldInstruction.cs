@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.YieldInstruction (engine core).
+namespace UnityEngine
+{
+    public class YieldInstruction
+    {
+    }
+}
