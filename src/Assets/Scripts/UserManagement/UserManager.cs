@@ -33,10 +33,20 @@ namespace Assets.Scripts.UserManagement
 		{
 		}
 
+		/// <summary>The singleton instance.</summary>
+		protected static UserManager instance;
+
 		/// <summary>
-		/// Gets the instance; null until Initialize.
+		/// Gets the instance, created with the local user on first use.
 		/// </summary>
-		public static UserManager Instance { get; protected set; }
+		public static UserManager Instance
+		{
+			get
+			{
+				Initialize();
+				return instance;
+			}
+		}
 
 		/// <summary>
 		/// Gets the signed-in user.
@@ -54,10 +64,10 @@ namespace Assets.Scripts.UserManagement
 		/// </summary>
 		public static void Initialize()
 		{
-			if (Instance == null)
+			if (instance == null)
 			{
-				Instance = new UserManager();
-				Instance.SetCurrentUser(new User(Environment.UserName));
+				instance = new UserManager();
+				instance.SetCurrentUser(new User(Environment.UserName));
 			}
 		}
 
