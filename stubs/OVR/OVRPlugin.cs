@@ -1,0 +1,5 @@
+// Stand-in for OVRPlugin (Oculus integration): the runtime's settings.
+public static class OVRPlugin
+{
+    public static bool occlusionMesh { get; set; }
+}
