@@ -1,0 +1,21 @@
+// Stand-in for UnityEngine.Serialization.FormerlySerializedAsAttribute (engine serialization): a field's old saved name.
+using System;
+
+namespace UnityEngine.Serialization
+{
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true, Inherited = false)]
+    public class FormerlySerializedAsAttribute : Attribute
+    {
+        private string m_oldName;
+
+        public FormerlySerializedAsAttribute(string oldName)
+        {
+            m_oldName = oldName;
+        }
+
+        public string oldName
+        {
+            get { return m_oldName; }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine.Rendering.AmbientMode (engine rendering).
+namespace UnityEngine.Rendering
+{
+    public enum AmbientMode
+    {
+        Skybox = 0,
+        Trilight = 1,
+        Flat = 3,
+        Custom = 4
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.XR.XRDevice (engine VR): no headset is present.
+namespace UnityEngine.XR
+{
+    public static class XRDevice
+    {
+        public static bool isPresent
+        {
+            get { return false; }
+        }
+
+        public static string model
+        {
+            get { return string.Empty; }
+        }
+    }
+}
