@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Material (engine rendering): a shader plus colours, floats and textures kept by property name.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -154,6 +155,14 @@ namespace UnityEngine
         public bool SetPass(int pass)
         {
             return true;
+        }
+
+        // A copy made by Instantiate belongs to no renderer.
+        internal override Object CloneObject(Dictionary<Object, Object> map)
+        {
+            Material copy = (Material)base.CloneObject(map);
+            copy.instanceOwner = null;
+            return copy;
         }
 
         private void SetTextureProperty(Property p)

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Mesh (engine rendering): geometry arrays, empty unless code sets them.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -128,6 +129,14 @@ namespace UnityEngine
                 sums[i] = sums[i].normalized;
             }
             m_Normals = sums;
+        }
+
+        // A copy made by Instantiate belongs to no mesh filter.
+        internal override Object CloneObject(Dictionary<Object, Object> map)
+        {
+            Mesh copy = (Mesh)base.CloneObject(map);
+            copy.instanceOwner = null;
+            return copy;
         }
 
         private static T[] Copy<T>(T[] source)

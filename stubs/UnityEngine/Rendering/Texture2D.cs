@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Texture2D (engine rendering): a texture with its size and, once written, its pixels.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 
@@ -125,6 +126,13 @@ namespace UnityEngine
             WriteChunk(png, "IDAT", raw.ToArray());
             WriteChunk(png, "IEND", new byte[0]);
             return png.ToArray();
+        }
+
+        internal override Object CloneObject(Dictionary<Object, Object> map)
+        {
+            Texture2D copy = (Texture2D)base.CloneObject(map);
+            copy.pixels = pixels != null ? (byte[])pixels.Clone() : null;
+            return copy;
         }
 
         internal static bool ReadImageSize(byte[] data, out int w, out int h)
