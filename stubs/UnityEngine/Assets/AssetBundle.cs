@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.AssetBundle (engine asset packages): the engine's bundle format cannot be read here,
-// so a bundle that exists loads empty.
+// Stand-in for UnityEngine.AssetBundle (engine asset packages): the bundle format is unreadable here, so a bundle loads empty.
 using System.IO;
 
 namespace UnityEngine
