@@ -1,0 +1,47 @@
+// Stand-in for InControl.InputControlType (names of a device's sticks, buttons and axes).
+namespace InControl
+{
+    public enum InputControlType
+    {
+        None,
+        LeftStickUp,
+        LeftStickDown,
+        LeftStickLeft,
+        LeftStickRight,
+        LeftStickButton,
+        RightStickUp,
+        RightStickDown,
+        RightStickLeft,
+        RightStickRight,
+        RightStickButton,
+        DPadUp,
+        DPadDown,
+        DPadLeft,
+        DPadRight,
+        LeftTrigger,
+        RightTrigger,
+        LeftBumper,
+        RightBumper,
+        Action1,
+        Action2,
+        Action3,
+        Action4,
+        Back,
+        Start,
+        Select,
+        Options,
+        Share,
+        View,
+        Menu,
+        Plus,
+        Minus,
+        Command,
+        TouchPadButton,
+        TouchPadXAxis,
+        TouchPadYAxis,
+        LeftStickX,
+        LeftStickY,
+        RightStickX,
+        RightStickY
+    }
+}
