@@ -26,6 +26,9 @@ public class LTDescr
     internal Color toColor;
     internal Action onComplete;
 
+    // Slack for the sum of frame times, so a tween ends on the frame its time is reached.
+    private const float Epsilon = 0.0001f;
+
     private readonly float time;
     private float delay;
     private float elapsed;
@@ -118,7 +121,7 @@ public class LTDescr
             return false;
         }
         elapsed += dt;
-        if (elapsed < delay)
+        if (elapsed + Epsilon < delay)
         {
             return false;
         }
@@ -127,7 +130,7 @@ public class LTDescr
             started = true;
             Begin();
         }
-        float ratio = time > 0f ? Mathf.Clamp01((elapsed - delay) / time) : 1f;
+        float ratio = elapsed - delay + Epsilon >= time ? 1f : Mathf.Clamp01((elapsed - delay) / time);
         Apply(LTEasing.Evaluate(easeType, ratio));
         return ratio >= 1f;
     }

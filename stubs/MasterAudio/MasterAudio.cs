@@ -13,8 +13,6 @@ namespace DarkTonic.MasterAudio
 
         public List<Playlist> musicPlaylists = new List<Playlist>();
 
-        private Dictionary<string, MasterAudioGroup> groups;
-
         public static MasterAudio Instance
         {
             get
@@ -39,7 +37,6 @@ namespace DarkTonic.MasterAudio
             {
                 instance = this;
             }
-            FindGroups();
         }
 
         private void OnDestroy()
@@ -88,7 +85,7 @@ namespace DarkTonic.MasterAudio
             {
                 return;
             }
-            foreach (MasterAudioGroup group in ma.Groups.Values)
+            foreach (MasterAudioGroup group in ma.GetComponentsInChildren<MasterAudioGroup>(true))
             {
                 foreach (SoundGroupVariation variation in group.groupVariations)
                 {
@@ -117,7 +114,7 @@ namespace DarkTonic.MasterAudio
                 return null;
             }
             string groupName = aGroup.name;
-            if (ma.Groups.ContainsKey(groupName))
+            if (FindGroup(groupName) != null)
             {
                 if (errorOnExisting)
                 {
@@ -146,19 +143,18 @@ namespace DarkTonic.MasterAudio
                     variationObject.AddComponent<SoundGroupVariation>();
                 }
             }
-            ma.Groups[groupName] = group;
             return groupObject.transform;
         }
 
+        // The group leaves the hub at once, so a group of the same name can be created in the same frame.
         public static void DeleteSoundGroup(string sType)
         {
-            MasterAudio ma = Instance;
-            MasterAudioGroup group;
-            if (ma == null || !ma.Groups.TryGetValue(sType, out group))
+            MasterAudioGroup group = FindGroup(sType);
+            if (group == null)
             {
                 return;
             }
-            ma.Groups.Remove(sType);
+            group.transform.parent = null;
             Destroy(group.gameObject);
         }
 
@@ -183,36 +179,22 @@ namespace DarkTonic.MasterAudio
             return ma == null ? null : ma.musicPlaylists.Find(p => p.playlistName == playlistName);
         }
 
-        private Dictionary<string, MasterAudioGroup> Groups
-        {
-            get
-            {
-                if (groups == null)
-                {
-                    FindGroups();
-                }
-                return groups;
-            }
-        }
-
-        private void FindGroups()
-        {
-            groups = new Dictionary<string, MasterAudioGroup>();
-            foreach (MasterAudioGroup group in GetComponentsInChildren<MasterAudioGroup>(true))
-            {
-                groups[group.name] = group;
-            }
-        }
-
+        // The hub's groups are the MasterAudioGroup components under it, known by their GameObject's name.
         private static MasterAudioGroup FindGroup(string sType)
         {
             MasterAudio ma = Instance;
-            MasterAudioGroup group;
-            if (ma == null || sType == null || !ma.Groups.TryGetValue(sType, out group))
+            if (ma == null)
             {
                 return null;
             }
-            return group;
+            foreach (MasterAudioGroup group in ma.GetComponentsInChildren<MasterAudioGroup>(true))
+            {
+                if (group.name == sType)
+                {
+                    return group;
+                }
+            }
+            return null;
         }
 
         // The plug-in's answer to a play request: the variation that took it, or null (with a warning) when
