@@ -80,7 +80,7 @@ namespace EngineStandIn
             {
                 if (!(c is Transform) && !c.destroyed)
                 {
-                    map[c] = clone.AddComponentInternal(c.GetType(), false);
+                    map[c] = clone.AddComponentInternal(c.GetType(), false, false);
                 }
             }
             foreach (Transform child in source.transform.children)

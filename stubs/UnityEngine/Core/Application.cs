@@ -57,6 +57,8 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; }
 
+        public static ThreadPriority backgroundLoadingPriority { get; set; }
+
         public static void Quit()
         {
             Engine.QuitRequested = true;

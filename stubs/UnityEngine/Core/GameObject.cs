@@ -111,8 +111,15 @@ namespace UnityEngine
             sceneRef = target;
         }
 
-        internal Component AddComponentInternal(Type type, bool lifecycle)
+        internal Component AddComponentInternal(Type type, bool lifecycle, bool requirements = true)
         {
+            foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                if (requirements && required.m_Type0 != null && GetComponent(required.m_Type0) == null)
+                {
+                    AddComponentInternal(required.m_Type0, lifecycle);
+                }
+            }
             Component c = (Component)Activator.CreateInstance(type, true);
             c.gameObjectRef = this;
             components.Add(c);
