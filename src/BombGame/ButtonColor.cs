@@ -1,0 +1,10 @@
+namespace BombGame
+{
+	public enum ButtonColor
+	{
+		red,
+		blue,
+		yellow,
+		white
+	}
+}
