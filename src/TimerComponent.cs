@@ -108,7 +108,7 @@ public class TimerComponent : BombComponent
 			int hundredths = (int)(time * 100f);
 			return string.Format("{0:00}.{1:00}", hundredths / 100, hundredths % 100);
 		}
-		int seconds = Mathf.CeilToInt(time);
+		int seconds = Mathf.FloorToInt(time);
 		return string.Format("{0:00}:{1:00}", seconds / 60, seconds % 60);
 	}
 
