@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using I2.Loc;
 using log4net;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -28,7 +29,7 @@ public class DefuseBotScreenshotCapture
     /// </summary>
     public void Initialize()
     {
-        languageCodes = Localization.GetAllLanguageCodes();
+        languageCodes = LocalizationManager.GetAllLanguagesCode(true, true);
         if (languageCodes == null)
         {
             languageCodes = new List<string>();
@@ -62,7 +63,7 @@ public class DefuseBotScreenshotCapture
             {
                 continue;
             }
-            Localization.ChangeLanguageByLanguageCode(languageCode);
+            SetLanguage(languageCode);
             Save(RenderCropped(viewRect, null, renderWidth, renderHeight), path);
         }
         RestoreLanguage(originalLanguageCode);
@@ -77,7 +78,7 @@ public class DefuseBotScreenshotCapture
         string originalLanguageCode = GetCurrentLanguageCode();
         foreach (string languageCode in GetLanguageCodes())
         {
-            Localization.ChangeLanguageByLanguageCode(languageCode);
+            SetLanguage(languageCode);
             // One frame for the text to be localized again, and its end for it to be drawn.
             yield return null;
             yield return new WaitForEndOfFrame();
@@ -103,15 +104,23 @@ public class DefuseBotScreenshotCapture
 
     protected string GetCurrentLanguageCode()
     {
-        string code = Localization.GetCurrentLanguageCode();
+        string code = LocalizationManager.CurrentLanguageCode;
         return string.IsNullOrEmpty(code) ? "en" : code;
+    }
+
+    /// <summary>
+    /// Switches the shown language for a capture only: the player's saved choice is not touched.
+    /// </summary>
+    protected void SetLanguage(string languageCode)
+    {
+        LocalizationManager.SetLanguageAndCode(LocalizationManager.GetLanguageFromCode(languageCode, true), languageCode, false, false);
     }
 
     protected void RestoreLanguage(string languageCode)
     {
         if (GetCurrentLanguageCode() != languageCode)
         {
-            Localization.ChangeLanguageByLanguageCode(languageCode);
+            SetLanguage(languageCode);
         }
     }
 
