@@ -4,13 +4,13 @@ using log4net;
 using log4net.Appender;
 using log4net.Core;
 using log4net.Repository.Hierarchy;
-using UnityEngine;
 
 namespace Assets.Scripts.AutomatedTesting
 {
     /// <summary>
-    /// Collects every message logged while it lives, both through the engine's log and through
-    /// log4net, so a test's report can carry its log. Dispose stops collecting.
+    /// Collects every message logged through log4net while it lives, so a test's report can carry
+    /// its log. The engine's own log reaches log4net too (LogMan hands it to UnityLogHandler).
+    /// Dispose stops collecting.
     /// </summary>
     public class LogChecker : IDisposable
     {
@@ -25,7 +25,6 @@ namespace Assets.Scripts.AutomatedTesting
         public LogChecker()
         {
             Messages = new List<string>();
-            Application.logMessageReceived += HandleUnityLog;
 
             Hierarchy hierarchy = LogManager.GetRepository() as Hierarchy;
             if (hierarchy != null)
@@ -33,11 +32,6 @@ namespace Assets.Scripts.AutomatedTesting
                 appender = new CollectingAppender(this);
                 hierarchy.Root.AddAppender(appender);
             }
-        }
-
-        protected void HandleUnityLog(string condition, string stackTrace, LogType type)
-        {
-            Add(string.Format("[{0}] {1}", type, condition));
         }
 
         protected void Add(string message)
@@ -58,7 +52,6 @@ namespace Assets.Scripts.AutomatedTesting
                 return;
             }
             disposed = true;
-            Application.logMessageReceived -= HandleUnityLog;
             if (appender != null)
             {
                 Hierarchy hierarchy = LogManager.GetRepository() as Hierarchy;
