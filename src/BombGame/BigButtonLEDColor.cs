@@ -1,9 +1,13 @@
 namespace BombGame
 {
 	/// <summary>
-	/// Colour of the strip beside the big button. Nothing sets one yet, so it has no named colour.
+	/// Colour of the strip beside the big button, lit while the button is held.
 	/// </summary>
 	public enum BigButtonLEDColor
 	{
+		Red,
+		Blue,
+		Yellow,
+		White
 	}
 }

@@ -40,6 +40,9 @@ namespace Assets.Scripts.Rules
 
         public int Seed { get; protected set; }
 
+        public ButtonRuleSet ButtonRuleSet { get; protected set; }
+        public KeypadRuleSet KeypadRuleSet { get; protected set; }
+        public MazeRuleSet MazeRuleSet { get; protected set; }
         public MemoryRuleSet MemoryRuleSet { get; protected set; }
         public MorseCodeRuleSet MorseCodeRuleSet { get; protected set; }
         public NeedyKnobRuleSet NeedyKnobRuleSet { get; protected set; }
@@ -57,6 +60,9 @@ namespace Assets.Scripts.Rules
         public void Initialize(int seed = DEFAULT_SEED)
         {
             Seed = seed;
+            ButtonRuleSet = (ButtonRuleSet)new ButtonRuleSetGenerator().GenerateRuleSet(seed);
+            KeypadRuleSet = (KeypadRuleSet)new KeypadRuleSetGenerator().GenerateRuleSet(seed);
+            MazeRuleSet = (MazeRuleSet)new MazeRuleSetGenerator().GenerateRuleSet(seed);
             MemoryRuleSet = (MemoryRuleSet)new MemoryRuleSetGenerator().GenerateRuleSet(seed);
             MorseCodeRuleSet = (MorseCodeRuleSet)new MorseCodeRuleSetGenerator().GenerateRuleSet(seed);
             NeedyKnobRuleSet = (NeedyKnobRuleSet)new NeedyKnobRuleSetGenerator().GenerateRuleSet(seed);
