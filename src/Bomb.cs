@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Assets.Scripts.Missions;
 using Assets.Scripts.Records;
 using log4net;
 using UnityEngine;
@@ -80,6 +81,11 @@ public class Bomb : MonoBehaviour
 		}
 		foreach (BombComponent component in BombComponents)
 		{
+			// Every module has set its own type by now, so one still Empty fills an empty slot.
+			if (component.ComponentType == ComponentTypeEnum.Empty)
+			{
+				component.IsSolvable = false;
+			}
 			component.Bomb = this;
 			component.OnPass = OnPass;
 			component.OnStrike = OnStrike;

@@ -17,7 +17,10 @@ public class ButtonComponent : BombComponent, PressableButton.IParent
 
 	public GameObject LED_Off;
 
-	public Renderer LED_On;
+	/// <summary>
+	/// One strip light for each BigButtonLEDColor, in the enum's order.
+	/// </summary>
+	public GameObject[] StripLights;
 
 	/// <summary>
 	/// A press longer than this is a hold.
@@ -158,28 +161,18 @@ public class ButtonComponent : BombComponent, PressableButton.IParent
 	protected void SetIndicatorOn()
 	{
 		LED_Off.SetActive(false);
-		LED_On.enabled = true;
-		LED_On.material.color = GetStripColor(IndicatorColor);
+		for (int i = 0; i < StripLights.Length; i++)
+		{
+			StripLights[i].SetActive(i == (int)IndicatorColor);
+		}
 	}
 
 	protected void SetIndicatorOff()
 	{
 		LED_Off.SetActive(true);
-		LED_On.enabled = false;
-	}
-
-	protected static Color GetStripColor(BigButtonLEDColor strip)
-	{
-		switch (strip)
+		foreach (GameObject stripLight in StripLights)
 		{
-		case BigButtonLEDColor.Red:
-			return Color.red;
-		case BigButtonLEDColor.Blue:
-			return Color.blue;
-		case BigButtonLEDColor.Yellow:
-			return Color.yellow;
-		default:
-			return Color.white;
+			stripLight.SetActive(false);
 		}
 	}
 }

@@ -43,7 +43,7 @@ public class WireSequenceWire : InteractiveObject
 	}
 
 	/// <summary>
-	/// Tints the wire's renderers in the colour.
+	/// Tints the wire's renderers (those with a material) in the colour.
 	/// </summary>
 	public void SetColor(BombGame.WireColor newColor)
 	{
@@ -51,7 +51,10 @@ public class WireSequenceWire : InteractiveObject
 		UnityEngine.Color tint = GetTint(newColor);
 		foreach (Renderer wireRenderer in GetComponentsInChildren<Renderer>(true))
 		{
-			wireRenderer.material.color = tint;
+			if (wireRenderer.sharedMaterial != null)
+			{
+				wireRenderer.material.color = tint;
+			}
 		}
 		RefreshModel();
 	}
