@@ -112,7 +112,7 @@ public class ScreenFaderUtil : MonoBehaviour
 		}
 	}
 
-	public void FadeToBlack(float fadeDuration, bool hold, BombGame.VoidDelegate onComplete)
+	public void FadeToBlack(float fadeDuration, bool hold, BombGame.VoidDelegate onComplete = null)
 	{
 		this.Fade(this.CurrentColor, Color.black, fadeDuration, hold, onComplete);
 		if (this.OnStartFadeToBlack != null)

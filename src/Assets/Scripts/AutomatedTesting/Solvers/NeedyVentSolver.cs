@@ -47,7 +47,7 @@ namespace Assets.Scripts.AutomatedTesting.Solvers
             // The strike step gives the opposite answer to the solve step for each question.
             switch (ventComponent.Question)
             {
-                case NeedyVentComponent.QuestionEnum.NO:
+                case NeedyVentComponent.QuestionEnum.VENT:
                     yield return defuseBot.ChangeToAndSelect(ventComponent.NoButton.GetComponent<Selectable>());
                     break;
                 case NeedyVentComponent.QuestionEnum.DETONATE:

@@ -103,6 +103,7 @@ public class VennWireComponent : BombComponent, IWireParent
 				if ( !allPossibleColors.Contains(combo) ) allPossibleColors.Add(combo);
 			}
 		}
+		allPossibleColors.Remove(VennWireColor.None);
 
 		for ( var i = 0; i < ActiveWires.Length; i++ )
 		{
