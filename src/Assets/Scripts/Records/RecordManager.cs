@@ -102,7 +102,7 @@ namespace Assets.Scripts.Records
 		/// </summary>
 		public void StartNewRound(Mission mission, Bomb bomb, FreeplaySettings freeplaySettings)
 		{
-			int numStrikes = Mathf.Max(0, mission.GeneratorSetting.NumStrikes);
+			int numStrikes = Mathf.Max(0, (bomb != null) ? bomb.NumStrikesToLose : mission.GeneratorSetting.NumStrikes);
 			currentRecord = new GameRecord
 			{
 				MissionID = mission.ID,
