@@ -1,0 +1,111 @@
+using System.Collections;
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// Types the text of the TextMeshPro on this object one character at a time. The text to type is
+/// whatever the text holds when TypeText is called (for example after Localization.SetTerm), or
+/// FullText when that was set.
+/// </summary>
+[RequireComponent(typeof(TMP_Text))]
+public class TypewrittenText : MonoBehaviour
+{
+	/// <summary>
+	/// Seconds between two typed characters.
+	/// </summary>
+	public float CharacterInterval = 0.03f;
+
+	protected string fullText;
+	protected Coroutine typeRoutine;
+
+	protected TMP_Text TextComponent
+	{
+		get { return GetComponent<TMP_Text>(); }
+	}
+
+	/// <summary>
+	/// The complete text; setting it shows it at once.
+	/// </summary>
+	public string FullText
+	{
+		get
+		{
+			return typeRoutine != null ? fullText : TextComponent.text;
+		}
+		set
+		{
+			Cancel();
+			fullText = value;
+			TextComponent.text = value;
+		}
+	}
+
+	public bool IsTyping
+	{
+		get { return typeRoutine != null; }
+	}
+
+	/// <summary>
+	/// Clears the text, then types it after delay seconds. Returns the seconds until the whole text
+	/// shows.
+	/// </summary>
+	public float TypeText(float delay = 0f)
+	{
+		Cancel();
+		fullText = TextComponent.text ?? string.Empty;
+		float duration = delay + fullText.Length * CharacterInterval;
+
+		if (!gameObject.activeInHierarchy)
+		{
+			return duration;
+		}
+
+		TextComponent.text = string.Empty;
+		typeRoutine = StartCoroutine(TypeRoutine(delay));
+		return duration;
+	}
+
+	/// <summary>
+	/// Stops typing and shows the whole text.
+	/// </summary>
+	public void ImmediatelyShowText()
+	{
+		Cancel();
+	}
+
+	/// <summary>
+	/// Stops typing; the whole text is put back so that a later TypeText types all of it.
+	/// </summary>
+	public void Cancel()
+	{
+		if (typeRoutine != null)
+		{
+			StopCoroutine(typeRoutine);
+			typeRoutine = null;
+			TextComponent.text = fullText;
+		}
+	}
+
+	protected void OnDisable()
+	{
+		Cancel();
+	}
+
+	protected IEnumerator TypeRoutine(float delay)
+	{
+		float elapsed = -delay;
+		int shown = 0;
+		while (shown < fullText.Length)
+		{
+			yield return null;
+			elapsed += Time.deltaTime;
+			int count = CharacterInterval > 0f ? Mathf.Min(fullText.Length, Mathf.FloorToInt(elapsed / CharacterInterval)) : fullText.Length;
+			if (count > shown)
+			{
+				shown = count;
+				TextComponent.text = fullText.Substring(0, shown);
+			}
+		}
+		typeRoutine = null;
+	}
+}
