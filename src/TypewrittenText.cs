@@ -7,7 +7,6 @@ using UnityEngine;
 /// whatever the text holds when TypeText is called (for example after Localization.SetTerm), or
 /// FullText when that was set.
 /// </summary>
-[RequireComponent(typeof(TMP_Text))]
 public class TypewrittenText : MonoBehaviour
 {
 	/// <summary>
