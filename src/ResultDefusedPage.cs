@@ -1,0 +1,57 @@
+using System;
+using System.Collections;
+using Assets.Scripts.Input;
+using Assets.Scripts.Records;
+using Assets.Scripts.Utility;
+using DarkTonic.MasterAudio;
+using UnityEngine;
+
+/// <summary>
+/// Result page for a defused mission: after the stamp it types the time that was left on the bomb.
+/// </summary>
+public class ResultDefusedPage : ResultMissionPage, IAdditionalPageSelectable
+{
+	public TypewrittenText RemainingTimeTitle;
+	public float AfterRemainingTimeTitlePause;
+
+	public TypewrittenText RemainingTime;
+
+	protected override IEnumerator DisplayCoroutine()
+	{
+		GameRecord record = RecordManager.Instance.GetCurrentRecord();
+		this.RemainingTime.FullText = Util.GetResultsFormattedTimeRemaining(TimeSpan.FromSeconds(record.TimeRemaining));
+
+		yield return new WaitForSeconds(this.InitialDelay);
+		this.Stamp.SetActive(true);
+		MasterAudio.PlaySound3DAtTransformAndForget("Stamp", this.Stamp.transform);
+		KTInputManager.Instance.AddInteractionPunch(this.Stamp.transform.position, AbstractHapticUtil.HapticType.Stamp, 1f, 0.75f, 0.3f);
+
+		yield return new WaitForSeconds(this.AfterStampPause);
+
+		float delay = this.RemainingTimeTitle.TypeText();
+		yield return new WaitForSeconds(delay + this.AfterRemainingTimeTitlePause);
+
+		delay = this.RemainingTime.TypeText();
+		yield return new WaitForSeconds(delay);
+
+		this.displayRoutine = null;
+		this.OnDisplayRoutineComplete();
+	}
+
+	protected override void ImmediatelyShow()
+	{
+		this.Stamp.SetActive(true);
+		this.RemainingTimeTitle.ImmediatelyShowText();
+		this.RemainingTime.ImmediatelyShowText();
+	}
+
+	public Selectable ParentSelectable()
+	{
+		return this.selectable;
+	}
+
+	public Selectable.OnCancelHandler OnCancel()
+	{
+		return null;
+	}
+}
