@@ -26,7 +26,7 @@ public abstract class ResultPage : MonoBehaviour
 	public float AfterStampPause = 0.5f;
 
 	/// <summary>
-	/// Continue sits at the left of the button row, Retry to its right.
+	/// The page's buttons form one column, Continue above Retry; Continue is the default.
 	/// </summary>
 	public Selectable ContinueButton;
 	public Selectable RetryButton;
@@ -63,7 +63,7 @@ public abstract class ResultPage : MonoBehaviour
 		}
 
 		selectable.Children = new Selectable[] { ContinueButton, RetryButton };
-		selectable.ChildRowLength = 2;
+		selectable.ChildRowLength = 1;
 		selectable.DefaultSelectableIndex = 0;
 		ContinueButton.Parent = selectable;
 		if (RetryButton != null)
