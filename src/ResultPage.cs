@@ -117,7 +117,12 @@ public abstract class ResultPage : MonoBehaviour
 		interactionAllowed = true;
 		if (BombBinder != null && BombBinder.Selectable != null)
 		{
+			// The binder's first child points at the page on show, as for the contents pages.
 			selectable.Parent = BombBinder.Selectable;
+			if (BombBinder.Selectable.Children != null && BombBinder.Selectable.Children.Length > 0)
+			{
+				BombBinder.Selectable.Children[0] = selectable;
+			}
 		}
 		selectable.Init();
 		KTInputManager.Instance.Select(selectable.GetDefaultChild());
