@@ -15,6 +15,7 @@ public class TypewrittenText : MonoBehaviour
 	public float CharacterInterval = 0.03f;
 
 	protected string fullText;
+	protected string lastTypedText;
 	protected Coroutine typeRoutine;
 
 	protected TMP_Text TextComponent
@@ -59,7 +60,8 @@ public class TypewrittenText : MonoBehaviour
 			return duration;
 		}
 
-		TextComponent.text = string.Empty;
+		lastTypedText = string.Empty;
+		TextComponent.text = lastTypedText;
 		typeRoutine = StartCoroutine(TypeRoutine(delay));
 		return duration;
 	}
@@ -73,7 +75,8 @@ public class TypewrittenText : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Stops typing; the whole text is put back so that a later TypeText types all of it.
+	/// Stops typing; the whole text is put back so that a later TypeText types all of it. A text
+	/// set meanwhile by someone else (a new term) is kept.
 	/// </summary>
 	public void Cancel()
 	{
@@ -81,7 +84,10 @@ public class TypewrittenText : MonoBehaviour
 		{
 			StopCoroutine(typeRoutine);
 			typeRoutine = null;
-			TextComponent.text = fullText;
+			if (TextComponent.text == lastTypedText)
+			{
+				TextComponent.text = fullText;
+			}
 		}
 	}
 
@@ -102,7 +108,8 @@ public class TypewrittenText : MonoBehaviour
 			if (count > shown)
 			{
 				shown = count;
-				TextComponent.text = fullText.Substring(0, shown);
+				lastTypedText = fullText.Substring(0, shown);
+				TextComponent.text = lastTypedText;
 			}
 		}
 		typeRoutine = null;

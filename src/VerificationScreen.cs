@@ -124,16 +124,20 @@ public class VerificationScreen : MenuScreen {
 	public override void Pause() {
 		base.Pause();
 
-		foreach(VerificationDigitBacking backing in DigitBackings) {
-			backing.Pause();
+		if(DigitBackings != null) {
+			foreach(VerificationDigitBacking backing in DigitBackings) {
+				backing.Pause();
+			}
 		}
 	}
 
 	public override void Resume() {
 		base.Resume();
 
-		foreach(VerificationDigitBacking backing in DigitBackings) {
-			backing.Resume();
+		if(DigitBackings != null) {
+			foreach(VerificationDigitBacking backing in DigitBackings) {
+				backing.Resume();
+			}
 		}
 	}
 
