@@ -29,7 +29,7 @@ public class DefuseBotScreenshotCapture
     /// </summary>
     public void Initialize()
     {
-        languageCodes = LocalizationManager.GetAllLanguagesCode(true, true);
+        languageCodes = I2.Loc.LocalizationManager.GetAllLanguagesCode(true, true);
         if (languageCodes == null)
         {
             languageCodes = new List<string>();
@@ -104,7 +104,7 @@ public class DefuseBotScreenshotCapture
 
     protected string GetCurrentLanguageCode()
     {
-        string code = LocalizationManager.CurrentLanguageCode;
+        string code = I2.Loc.LocalizationManager.CurrentLanguageCode;
         return string.IsNullOrEmpty(code) ? "en" : code;
     }
 
@@ -113,7 +113,7 @@ public class DefuseBotScreenshotCapture
     /// </summary>
     protected void SetLanguage(string languageCode)
     {
-        LocalizationManager.SetLanguageAndCode(LocalizationManager.GetLanguageFromCode(languageCode, true), languageCode, false, false);
+        I2.Loc.LocalizationManager.SetLanguageAndCode(I2.Loc.LocalizationManager.GetLanguageFromCode(languageCode, true), languageCode, false, false);
     }
 
     protected void RestoreLanguage(string languageCode)

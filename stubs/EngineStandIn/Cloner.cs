@@ -90,6 +90,39 @@ namespace EngineStandIn
             return clone;
         }
 
+        /// <summary>Fills null serialized fields (arrays, lists, strings, serializable classes) with empty values, as the engine's serializer leaves them.</summary>
+        internal static void InitializeSerializedFields(object target, int depth)
+        {
+            foreach (FieldInfo f in SerializedFields(target.GetType()))
+            {
+                if (f.GetValue(target) != null)
+                {
+                    continue;
+                }
+                Type t = f.FieldType;
+                if (t == typeof(string))
+                {
+                    f.SetValue(target, string.Empty);
+                }
+                else if (t.IsArray && t.GetArrayRank() == 1)
+                {
+                    f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                }
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    f.SetValue(target, Activator.CreateInstance(t));
+                }
+                else if (depth < MaxDepth && t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t)
+                    && t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System"))
+                    && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                {
+                    object value = Activator.CreateInstance(t, true);
+                    InitializeSerializedFields(value, depth + 1);
+                    f.SetValue(target, value);
+                }
+            }
+        }
+
         private static List<FieldInfo> SerializedFields(Type type)
         {
             List<FieldInfo> fields;

@@ -121,6 +121,7 @@ namespace UnityEngine
                 }
             }
             Component c = (Component)Activator.CreateInstance(type, true);
+            Cloner.InitializeSerializedFields(c, 0);
             c.gameObjectRef = this;
             components.Add(c);
             Engine.RegisterComponent(c);

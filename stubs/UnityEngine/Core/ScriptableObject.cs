@@ -9,6 +9,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Cloner.InitializeSerializedFields(so, 0);
             Engine.CallMessage(so, "Awake", null);
             Engine.CallMessage(so, "OnEnable", null);
             return so;
