@@ -1,26 +1,25 @@
 /// <summary>
-/// The engine layers the game's code names. Selectable areas sit on the crosshair layer, which the
-/// gaze, touch and mouse rays and the motion-control hands query.
+/// The engine layers the code sets and tests by name.
 /// </summary>
 public static class Layers
 {
-    /// <summary>
-    /// Layers that colliders are put on for physics queries.
-    /// </summary>
-    public enum ColliderLayers
-    {
-        FloatingHoldable = 11
-    }
+	/// <summary>
+	/// Layers queried for colliders. Selectable areas, holdables among them, are on 11.
+	/// </summary>
+	public enum ColliderLayers
+	{
+		FloatingHoldable = 11
+	}
 
-    /// <summary>
-    /// Layers of the player's rig.
-    /// </summary>
-    public static class Rig
-    {
-        public enum Layer
-        {
-            Crosshair = 11,
-            HeldBomb = 12
-        }
-    }
+	public static class Rig
+	{
+		/// <summary>
+		/// Crosshair is the layer the selection ray casts against (mask 1 &lt;&lt; 11).
+		/// </summary>
+		public enum Layer
+		{
+			Crosshair = 11,
+			HeldBomb = 12
+		}
+	}
 }
