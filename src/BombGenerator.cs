@@ -182,7 +182,7 @@ public class BombGenerator : MonoBehaviour
             {
                 candidates.Add(prefab);
             }
-            else
+            else if (pool.SpecialComponentType == SpecialComponentTypeEnum.None)
             {
                 logger.WarnFormat("No prefab for module type {0}.", name);
             }
