@@ -73,8 +73,8 @@ namespace Assets.Scripts.Pacing
             lastIdleEventTime = lastActivityTime;
             nextIdleCheckTime = lastActivityTime + IdleCheckInterval;
 
-            Events.BombComponentEvents.OnComponentPass += OnComponentPass;
-            Events.BombComponentEvents.OnComponentStrike += OnComponentStrike;
+            global::Events.BombComponentEvents.OnComponentPass += OnComponentPass;
+            global::Events.BombComponentEvents.OnComponentStrike += OnComponentStrike;
             isRunning = true;
             logger.InfoFormat("Pacing started with {0} actions.", actions.Count);
         }
@@ -83,8 +83,8 @@ namespace Assets.Scripts.Pacing
         {
             if (isRunning)
             {
-                Events.BombComponentEvents.OnComponentPass -= OnComponentPass;
-                Events.BombComponentEvents.OnComponentStrike -= OnComponentStrike;
+                global::Events.BombComponentEvents.OnComponentPass -= OnComponentPass;
+                global::Events.BombComponentEvents.OnComponentStrike -= OnComponentStrike;
                 isRunning = false;
             }
         }
