@@ -337,13 +337,23 @@ public class BombGenerator : MonoBehaviour
         {
             for (int i = modules.Count; i < freePoints.Count; i++)
             {
-                PlaceComponent(EmptyComponentPrefab, bomb, freePoints[i].Key, freePoints[i].Value);
+                PlaceEmptyComponent(bomb, freePoints[i].Key, freePoints[i].Value);
             }
             foreach (KeyValuePair<BombFace, BombFace.ComponentSpawnPoint> point in otherPoints)
             {
-                PlaceComponent(EmptyComponentPrefab, bomb, point.Key, point.Value);
+                PlaceEmptyComponent(bomb, point.Key, point.Value);
             }
         }
+    }
+
+    /// <summary>
+    /// An empty slot is never solvable, so it does not hold up the defusal.
+    /// </summary>
+    protected void PlaceEmptyComponent(Bomb bomb, BombFace face, BombFace.ComponentSpawnPoint point)
+    {
+        BombComponent component = PlaceComponent(EmptyComponentPrefab, bomb, face, point);
+        component.ComponentType = ComponentTypeEnum.Empty;
+        component.IsSolvable = false;
     }
 
     /// <summary>
