@@ -32,12 +32,6 @@ public class ModBombComponent : BombComponent
 			HandleStrike(InteractionTypeEnum.Other);
 			return true;
 		};
-
-		// Every ModSelectable of the module exists by now, so the layout can be copied.
-		foreach (ModSelectable modSelectable in GetComponentsInChildren<ModSelectable>(true))
-		{
-			modSelectable.CopySettingsFromProxy();
-		}
 	}
 
 	public override void Activate()

@@ -45,11 +45,6 @@ public class ModNeedyComponent : NeedyComponent
 		{
 			timer.TimeRemaining = time;
 		};
-
-		foreach (ModSelectable modSelectable in GetComponentsInChildren<ModSelectable>(true))
-		{
-			modSelectable.CopySettingsFromProxy();
-		}
 	}
 
 	public override void Activate()

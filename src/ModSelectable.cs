@@ -12,18 +12,27 @@ public class ModSelectable : Selectable
 	/// </summary>
 	private bool isForwarding;
 
+	/// <summary>
+	/// Every copy of a mod object takes its proxy's layout as it wakes; the copy's other
+	/// ModSelectables already exist then.
+	/// </summary>
 	protected void Awake()
 	{
-		ForwardEventsToProxy();
+		CopySettingsFromProxy();
 	}
 
 	/// <summary>
-	/// Copies the proxy's parent, children, highlight and options. The children's own ModSelectables
-	/// must exist by then; they are all added when the mod's bundle loads.
+	/// Copies the proxy's parent, children, highlight and options, and hooks the proxy's handlers
+	/// once. The children's own ModSelectables must exist by then; they are all added when the mod's
+	/// bundle loads.
 	/// </summary>
 	public void CopySettingsFromProxy()
 	{
 		KMSelectable proxy = GetComponent<KMSelectable>();
+		if (proxy == null)
+		{
+			return;
+		}
 
 		// A proxy without a parent leaves the parent that the game has given, e.g. the bomb face.
 		if (proxy.Parent != null)
