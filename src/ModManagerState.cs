@@ -44,11 +44,17 @@ public class ModManagerState : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Once the scene has faded in: the warning first, unless mods are already on.
+	/// Once the scene has faded in: the warning first, unless mods are already on (this session, or
+	/// always by the player's setting, which then enables them as the warning's Enable would).
 	/// </summary>
 	public void EnterTransitionComplete()
 	{
-		ModManagerScreenManager.Instance.OpenInitialScreen(ModManager.Instance.AreModsEnabled());
+		bool modsEnabled = ModManager.Instance.AreModsEnabled();
+		if (modsEnabled)
+		{
+			ModManager.Instance.EnableMods();
+		}
+		ModManagerScreenManager.Instance.OpenInitialScreen(modsEnabled);
 	}
 
 	/// <summary>
