@@ -21,5 +21,10 @@ namespace Steamworks
         {
             SteamAPI.TestIfAvailableClient();
         }
+
+        public static void ActivateGameOverlayToUser(string pchDialog, CSteamID steamID)
+        {
+            SteamAPI.TestIfAvailableClient();
+        }
     }
 }

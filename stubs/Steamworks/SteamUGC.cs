@@ -204,6 +204,17 @@ namespace Steamworks
             return (uint)state;
         }
 
+        /// <summary>An installed item's content folder, its size and its last update.</summary>
+        public static bool GetItemInstallInfo(PublishedFileId_t nPublishedFileID, out ulong punSizeOnDisk, out string pchFolder, uint cchFolderSize, out uint punTimeStamp)
+        {
+            bool installed = (GetItemState(nPublishedFileID) & (uint)EItemState.k_EItemStateInstalled) != 0;
+            WorkshopStore.Item item = installed ? WorkshopStore.Find(nPublishedFileID.m_PublishedFileId) : null;
+            punSizeOnDisk = item == null ? 0 : (ulong)WorkshopStore.ContentSize(item);
+            pchFolder = item == null ? string.Empty : item.ContentFolder;
+            punTimeStamp = item == null ? 0 : item.TimeUpdated;
+            return item != null;
+        }
+
         /// <summary>For an installed item both counts are its content size; otherwise there is no download.</summary>
         public static bool GetItemDownloadInfo(PublishedFileId_t nPublishedFileID, out ulong punBytesDownloaded, out ulong punBytesTotal)
         {

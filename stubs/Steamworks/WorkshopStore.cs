@@ -49,7 +49,7 @@ namespace Steamworks
             [JsonProperty("votes")] public Dictionary<ulong, bool> Votes = new Dictionary<ulong, bool>();
         }
 
-        private static string Root
+        internal static string Root
         {
             get
             {
