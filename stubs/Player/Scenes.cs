@@ -1,5 +1,7 @@
 // The player's scenes and prefabs: plain GameObject trees holding the game's own components, registered by name and path.
 using System.Reflection;
+using EngineStandIn;
+using UnityEngine;
 
 namespace Player
 {
@@ -10,13 +12,78 @@ namespace Player
         /// <summary>The game's own assembly (Assembly-CSharp).</summary>
         public static Assembly GameAssembly
         {
-            get { return Assembly.Load("Assembly-CSharp"); }
+            get { return typeof(Preloader).Assembly; }
         }
 
         /// <summary>Registers every scene and prefab; false while the first scene cannot be built yet.</summary>
         public static bool Register()
         {
-            return false;
+            Engine.RegisterScene(FirstScene, BuildPreloaderScene);
+            Engine.RegisterPrefab("All/Prefabs/KTInputManager", BuildInputManager);
+            Engine.RegisterPrefab("All/Prefabs/KTPlayerController", BuildPlayerController);
+            Engine.RegisterPrefab("All/Prefabs/FixedCameraRig", BuildFixedCameraRig);
+            return true;
         }
+
+        #region Helpers
+
+        /// <summary>A new GameObject holding T, under the parent when one is given.</summary>
+        public static T Make<T>(string name, GameObject parent = null) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            if (parent != null)
+            {
+                go.transform.SetParent(parent.transform, false);
+            }
+            return go.AddComponent<T>();
+        }
+
+        public static GameObject Child(string name, GameObject parent)
+        {
+            return Make<Transform>(name, parent).gameObject;
+        }
+
+        #endregion
+
+        #region Start
+
+        private static void BuildPreloaderScene()
+        {
+            Preloader preloader = Make<Preloader>("Preloader");
+            preloader.TitleLogo = Child("TitleLogo", preloader.gameObject);
+            preloader.ArtOffsetOverride = Make<VRTransformOverride>("ArtOffset", preloader.gameObject);
+        }
+
+        private static GameObject BuildInputManager()
+        {
+            KTInputManager input = Make<KTInputManager>("KTInputManager");
+            input.SelectableManagerPrefab = Make<SelectableManager>("SelectableManager").gameObject;
+            input.InGameManualControlsPrefab = Make<InteractiveManualControls>("InGameManualControls").gameObject;
+            input.GamepadControlsPrefab = Make<GamepadControls>("GamepadControls").gameObject;
+            input.MouseControlsPrefab = Make<MouseControls>("MouseControls").gameObject;
+            return input.gameObject;
+        }
+
+        private static GameObject BuildPlayerController()
+        {
+            PlayerController player = Make<PlayerController>("KTPlayerController");
+            player.FloatingHoldableTargetTransform = Make<HoldableTarget>("FloatingHoldableTarget", player.gameObject);
+            return player.gameObject;
+        }
+
+        private static GameObject BuildFixedCameraRig()
+        {
+            FixedCameraRig rig = Make<FixedCameraRig>("FixedCameraRig");
+            rig.YawControl = Child("Yaw", rig.gameObject).transform;
+            rig.PitchControl = Child("Pitch", rig.YawControl.gameObject).transform;
+            rig.AnimationRotationControl = Child("AnimationRotation", rig.PitchControl.gameObject).transform;
+            rig.CenterCamera = Make<Camera>("CenterCamera", rig.AnimationRotationControl.gameObject);
+            rig.CenterCamera.tag = "MainCamera";
+            rig.NonVROrthoCameraPrefab = Make<Camera>("NonVROrthoCamera");
+            rig.NonVROrthoCameraPrefab.orthographic = true;
+            return rig.gameObject;
+        }
+
+        #endregion
     }
 }

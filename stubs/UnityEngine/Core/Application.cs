@@ -15,7 +15,11 @@ namespace UnityEngine
 
         public static string persistentDataPath
         {
-            get { return Engine.PersistentDataPath; }
+            get
+            {
+                Directory.CreateDirectory(Engine.PersistentDataPath);
+                return Engine.PersistentDataPath;
+            }
         }
 
         public static string dataPath
@@ -75,9 +79,12 @@ namespace UnityEngine
         internal static void Write(LogType type, object message)
         {
             string text = message == null ? "Null" : message.ToString();
-            string prefix = type == LogType.Log ? string.Empty : type + ": ";
-            Console.Out.WriteLine(prefix + text);
-            if (logMessageReceived != null && !inLogCallback)
+            if (logMessageReceived == null || inLogCallback)
+            {
+                // Without a listener (the game forwards the log to log4net), the log goes to standard output.
+                Console.Out.WriteLine((type == LogType.Log ? string.Empty : type + ": ") + text);
+            }
+            else
             {
                 inLogCallback = true;
                 try

@@ -1,0 +1,56 @@
+// Test helper: starts the game from the player's first scene in a fresh persistent data folder, as the player does.
+using System;
+using System.IO;
+using System.Reflection;
+using EngineStandIn;
+using Player;
+
+namespace Tests
+{
+    public static class GameHarness
+    {
+        /// <summary>A fresh process as far as the game can tell: no objects, no singletons, a new data folder.</summary>
+        public static string NewWorld()
+        {
+            Engine.Reset();
+            ResetGameStatics();
+            string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Engine.PersistentDataPath = dir;
+            Scenes.Register();
+            return dir;
+        }
+
+        /// <summary>Starts the player's first scene in the current world and runs frames until the start is done.</summary>
+        public static void Boot()
+        {
+            Engine.Boot(Scenes.FirstScene, Scenes.GameAssembly, typeof(Engine).Assembly);
+            Engine.RunUntil(() => KTInputManager.Instance != null, 600);
+        }
+
+        /// <summary>Forgets the game's singletons, static events and once-per-process flags.</summary>
+        private static void ResetGameStatics()
+        {
+            foreach (Type type in Scenes.GameAssembly.GetTypes())
+            {
+                if (type.ContainsGenericParameters)
+                {
+                    continue;
+                }
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsLiteral || f.IsInitOnly)
+                    {
+                        continue;
+                    }
+                    bool singleton = f.FieldType.IsAssignableFrom(type) && !f.FieldType.IsValueType && f.FieldType != typeof(object);
+                    if (singleton || typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    {
+                        f.SetValue(null, null);
+                    }
+                }
+            }
+            typeof(Preloader).GetField("hasDoneFirstLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        }
+    }
+}

@@ -1,0 +1,53 @@
+// The start (M1) and the platform layer it sets up (A-B1 to A-B4).
+using System.IO;
+using Assets.Scripts.Platform;
+using Assets.Scripts.VR;
+using Assets.Scripts.VR.Null;
+using EngineStandIn;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void BootSetsUpThePlatformInputAndSettings()
+        {
+            string dir = GameHarness.NewWorld();
+            GameHarness.Boot();
+
+            Assert.NotNull(KTInputManager.Instance);
+            Assert.Null(KTInputManager.Instance.RootSelectable);
+            Assert.IsType<FixedCameraRig>(AbstractPlatformUtil.Instance.PlayerController.CameraRig);
+            Assert.False(AbstractPlatformUtil.Instance.IsVRMode());
+            Assert.IsType<NullVRDevice>(AbstractVRDevice.Instance);
+            Assert.True(File.Exists(Path.Combine(dir, "playerSettings.xml")));
+        }
+
+        [Fact]
+        public void ANarrowScreenFallsBackToTheStandaloneResolution()
+        {
+            GameHarness.NewWorld();
+            Screen.SetResolution(1080, 1920, false);
+            GameHarness.Boot();
+
+            Assert.Equal(1024, Screen.width);
+            Assert.Equal(768, Screen.height);
+            Screen.SetResolution(1920, 1080, true);
+        }
+
+        [Fact]
+        public void TheSceneLoaderLoadsARegisteredScene()
+        {
+            GameHarness.NewWorld();
+            GameHarness.Boot();
+            Engine.RegisterScene("loaderTestScene", () => new GameObject("LoadedByTheLoader"));
+            AbstractPlatformUtil.Instance.LateInitialize();
+
+            AbstractPlatformUtil.Instance.GetSceneLoader().LoadScene("loaderTestScene");
+
+            Assert.True(Engine.RunUntil(() => GameObject.Find("LoadedByTheLoader") != null, 300));
+        }
+    }
+}
