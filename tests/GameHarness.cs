@@ -10,11 +10,11 @@ namespace Tests
     public static class GameHarness
     {
         /// <summary>A fresh process as far as the game can tell: no objects, no singletons, a new data folder.</summary>
-        public static string NewWorld()
+        public static string NewWorld(string dir = null)
         {
             Engine.Reset();
             ResetGameStatics();
-            string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            dir = dir ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             Engine.PersistentDataPath = dir;
             Scenes.Register();

@@ -1,0 +1,129 @@
+// Save data kept in the persistent data folder and read back on the next start (L2, A-B5, A-C1 to A-C5, records).
+using System.IO;
+using Assets.Scripts;
+using Assets.Scripts.Missions;
+using Assets.Scripts.Progression;
+using Assets.Scripts.Records;
+using Assets.Scripts.Settings;
+using Assets.Scripts.Stats;
+using EngineStandIn;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class SaveDataTests
+    {
+        [Fact]
+        public void PlayerSettingsAreReadBackOnTheNextStart()
+        {
+            string dir = GameHarness.NewWorld();
+            GameHarness.Boot();
+            PlayerSettingsManager.Instance.PlayerSettings.MusicVolume = 33;
+            PlayerSettingsManager.Instance.SavePlayerSettings();
+
+            GameHarness.NewWorld(dir);
+            GameHarness.Boot();
+
+            Assert.Equal(33, PlayerSettingsManager.Instance.PlayerSettings.MusicVolume);
+        }
+
+        [Fact]
+        public void AnUnreadableSettingsFileIsReplacedByDefaults()
+        {
+            string dir = GameHarness.NewWorld();
+            File.WriteAllText(Path.Combine(dir, "playerSettings.xml"), "<not settings");
+            GameHarness.Boot();
+
+            Assert.Equal(100, PlayerSettingsManager.Instance.PlayerSettings.MusicVolume);
+            Assert.Contains("<PlayerSettings", File.ReadAllText(Path.Combine(dir, "playerSettings.xml")));
+        }
+
+        [Fact]
+        public void ProgressionIsReadBackOnTheNextStart()
+        {
+            string dir = GameHarness.NewWorld();
+            GameHarness.Boot();
+            ProgressionManager.Instance.RecordBeatMission("firsttime");
+            ProgressionManager.Instance.WriteProgressionSaveData();
+
+            GameHarness.NewWorld(dir);
+            GameHarness.Boot();
+
+            Assert.True(ProgressionManager.Instance.HasBeatenMission("firsttime"));
+            Assert.True(ProgressionManager.Instance.CanPlayFreeplay());
+        }
+
+        [Fact]
+        public void ModAndDemoSettingsAreWrittenWithDefaultsAndReadBack()
+        {
+            string dir = GameHarness.NewWorld();
+            GameHarness.Boot();
+            ModSettingsManager.Instance.Initialize();
+            DemoManager.Instance.Initialize();
+            Engine.RunUntil(() => ModSettingsManager.Instance.Initialized && DemoManager.Instance.Initialized, 60);
+            ModSettingsManager.Instance.ModSettings.DisabledModPaths = new[] { "mods/off" };
+            ModSettingsManager.Instance.SaveModSettings();
+            Assert.True(File.Exists(Path.Combine(dir, "demoSettings.xml")));
+
+            GameHarness.NewWorld(dir);
+            GameHarness.Boot();
+            ModSettingsManager.Instance.Initialize();
+            Engine.RunUntil(() => ModSettingsManager.Instance.Initialized, 60);
+
+            Assert.Equal(new[] { "mods/off" }, ModSettingsManager.Instance.ModSettings.DisabledModPaths);
+        }
+
+        [Fact]
+        public void StatsAreClampedAndReadBack()
+        {
+            string dir = GameHarness.NewWorld();
+            GameHarness.Boot();
+            StatsIDs.Initialize();
+            StatsManager.Instance.Initialize();
+            Engine.RunUntil(() => StatsManager.Instance.Initialized, 60);
+            StatsManager.Instance.RecordStatChange(StatsIDs.STAT_STRIKES, 2);
+            StatsManager.Instance.RecordStatChange(StatsIDs.STAT_THE_BASICS, -5);
+            StatsManager.Instance.WriteStatsSaveData();
+
+            GameHarness.NewWorld(dir);
+            GameHarness.Boot();
+            StatsIDs.Initialize();
+            StatsManager.Instance.Initialize();
+            Engine.RunUntil(() => StatsManager.Instance.Initialized, 60);
+
+            Assert.Equal(2, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_STRIKES));
+            Assert.Equal(0, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_THE_BASICS));
+        }
+
+        [Fact]
+        public void TheBestDefusedRoundIsKeptPerMission()
+        {
+            string dir = GameHarness.NewWorld();
+            GameHarness.Boot();
+            RecordManager.Instance.Initialize();
+            Engine.RunUntil(() => RecordManager.Instance.Initialized, 60);
+            Mission mission = ScriptableObject.CreateInstance<Mission>();
+            mission.name = "testmission";
+            mission.GeneratorSetting = new GeneratorSetting { TimeLimit = 300f, NumStrikes = 3 };
+            PlayRound(mission, GameResultEnum.Defused, 100f);
+            PlayRound(mission, GameResultEnum.Defused, 200f);
+            PlayRound(mission, GameResultEnum.ExplodedDueToStrikes, 10f);
+            RecordManager.Instance.WriteRecordsSaveData();
+
+            GameHarness.NewWorld(dir);
+            GameHarness.Boot();
+            RecordManager.Instance.Initialize();
+            Engine.RunUntil(() => RecordManager.Instance.Initialized, 60);
+
+            Assert.Equal(200f, RecordManager.Instance.GetBestRecordForMission("testmission").TimeRemaining);
+        }
+
+        private static void PlayRound(Mission mission, GameResultEnum result, float elapsed)
+        {
+            RecordManager.Instance.StartNewRound(mission, null, null);
+            RecordManager.Instance.SetResult(result, elapsed, elapsed);
+            RecordManager.Instance.FinalizeRound();
+        }
+    }
+}
