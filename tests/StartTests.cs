@@ -1,10 +1,14 @@
 // The start (M1) and the platform layer it sets up (A-B1 to A-B4).
 using System.IO;
+using System.Linq;
 using Assets.Scripts.Platform;
 using Assets.Scripts.VR;
 using Assets.Scripts.VR.Null;
 using EngineStandIn;
 using UnityEngine;
+using log4net;
+using log4net.Appender;
+using log4net.Repository.Hierarchy;
 using Xunit;
 
 namespace Tests
@@ -48,6 +52,22 @@ namespace Tests
             AbstractPlatformUtil.Instance.GetSceneLoader().LoadScene("loaderTestScene");
 
             Assert.True(Engine.RunUntil(() => GameObject.Find("LoadedByTheLoader") != null, 300));
+        }
+
+        [Fact]
+        public void TheEnginesLogReachesLog4netThroughTheEmbeddedConfig()
+        {
+            GameHarness.NewWorld();
+            GameHarness.Boot();
+            Hierarchy repository = (Hierarchy)LogManager.GetRepository(typeof(Preloader).Assembly);
+            MemoryAppender memory = new MemoryAppender();
+            repository.Root.AddAppender(memory);
+
+            Debug.LogWarning("a warning from the engine");
+            repository.Root.RemoveAppender(memory);
+
+            Assert.True(repository.Configured);
+            Assert.Contains(memory.GetEvents(), e => e.LoggerName == "Unity" && e.Level == log4net.Core.Level.Warn && e.RenderedMessage == "a warning from the engine");
         }
     }
 }
