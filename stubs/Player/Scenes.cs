@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Player
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public const string FirstScene = "preloaderScene";
 
@@ -22,6 +22,9 @@ namespace Player
             Engine.RegisterPrefab("All/Prefabs/KTInputManager", BuildInputManager);
             Engine.RegisterPrefab("All/Prefabs/KTPlayerController", BuildPlayerController);
             Engine.RegisterPrefab("All/Prefabs/FixedCameraRig", BuildFixedCameraRig);
+            RegisterTitle();
+            RegisterMain();
+            RegisterGameplay();
             return true;
         }
 
