@@ -7,7 +7,7 @@ using Player;
 
 namespace Tests
 {
-    public static class GameHarness
+    public static partial class GameHarness
     {
         /// <summary>A fresh process as far as the game can tell: no objects, no singletons, a new data folder.</summary>
         public static string NewWorld(string dir = null)
