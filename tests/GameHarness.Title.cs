@@ -1,0 +1,111 @@
+// Test helpers for the title scene: reaching the "press to continue" prompt, the virtual gamepad's press, the log's errors.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using EngineStandIn;
+using log4net;
+using log4net.Appender;
+using log4net.Core;
+using log4net.Repository.Hierarchy;
+using UnityEngine;
+
+namespace Tests
+{
+    public static partial class GameHarness
+    {
+        /// <summary>The title scene's loading manager, or null when no title scene is loaded.</summary>
+        public static LoadingManager Title
+        {
+            get { return UnityEngine.Object.FindObjectOfType<LoadingManager>(); }
+        }
+
+        /// <summary>
+        /// NewWorld, and the title's once-per-process flag forgotten too (LoadingManager.hasDoneFirstLoad: the
+        /// one-time objects are made again in a new world).
+        /// </summary>
+        public static string NewTitleWorld(string dir = null)
+        {
+            ForgetHeldSceneLoads();
+            dir = NewWorld(dir);
+            typeof(LoadingManager).GetField("hasDoneFirstLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            return dir;
+        }
+
+        /// <summary>
+        /// Engine.Reset forgets the queued scene loads but not their operations; a load still held back (the
+        /// title's background load of the next scene) would hold back every scene load of the next world.
+        /// </summary>
+        public static void ForgetHeldSceneLoads()
+        {
+            ((System.Collections.IList)typeof(Engine).GetField("pendingOps", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+        }
+
+        /// <summary>Boots and runs frames until the title listens for "press to continue".</summary>
+        public static bool BootToTitle()
+        {
+            Boot();
+            return Engine.RunUntil(() => Title != null && Title.IsListeningForContinue, 900);
+        }
+
+        /// <summary>Stands in for the next scenes: each name loads a scene holding one object of that name.</summary>
+        public static void MarkScenes(params string[] names)
+        {
+            foreach (string name in names)
+            {
+                string sceneName = name;
+                Engine.RegisterScene(sceneName, () => new GameObject(sceneName));
+            }
+        }
+
+        public static bool SceneLoaded(string markedName)
+        {
+            return GameObject.Find(markedName) != null;
+        }
+
+        /// <summary>Presses select on the virtual gamepad as the automated player does on the title screen.</summary>
+        public static DefuseBot PressSelectOnTitle()
+        {
+            DefuseBot bot = new GameObject("DefuseBot").AddComponent<DefuseBot>();
+            bot.StartCoroutine(bot.ProgressPastTitleScreen());
+            return bot;
+        }
+
+        /// <summary>Collects the log's errors (log4net, which the engine's log also reaches) until disposed.</summary>
+        public sealed class ErrorLog : IDisposable
+        {
+            private readonly Hierarchy repository;
+            private readonly MemoryAppender memory = new MemoryAppender();
+
+            public ErrorLog()
+            {
+                repository = (Hierarchy)LogManager.GetRepository(typeof(Preloader).Assembly);
+                memory.Threshold = Level.Error;
+                repository.ConfigurationChanged += Attach;
+                Attach(null, null);
+            }
+
+            public List<string> Errors
+            {
+                get { return memory.GetEvents().Select(e => e.LoggerName + ": " + e.RenderedMessage).ToList(); }
+            }
+
+            private void Attach(object sender, EventArgs e)
+            {
+                if (!repository.Root.Appenders.Contains(memory))
+                {
+                    repository.Root.AddAppender(memory);
+                }
+            }
+
+            public void Dispose()
+            {
+                repository.ConfigurationChanged -= Attach;
+                if (repository.Root.Appenders.Contains(memory))
+                {
+                    repository.Root.RemoveAppender(memory);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,126 @@
+// The title scene (L1 title screen, L4 background scene loading, L5 loading overlay, M62 title music, M64 fades).
+using System.IO;
+using System.Linq;
+using Assets.Scripts.Settings;
+using Assets.Scripts.UserManagement;
+using DarkTonic.MasterAudio;
+using EngineStandIn;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class TitleTests : System.IDisposable
+    {
+        public void Dispose()
+        {
+            GameHarness.ForgetHeldSceneLoads();
+        }
+
+        [Fact]
+        public void TheTitleWaitsForContinueWithoutErrors()
+        {
+            GameHarness.NewTitleWorld();
+            GameHarness.MarkScenes("mainScene");
+            using (GameHarness.ErrorLog log = new GameHarness.ErrorLog())
+            {
+                Assert.True(GameHarness.BootToTitle());
+                Engine.Run(1500);
+
+                LoadingManager title = GameHarness.Title;
+                Assert.True(title.IsListeningForContinue);
+                Assert.True(LoadingManager.IsAwaitingUserAtEngagementScreen);
+                Assert.True(title.ContinueText.gameObject.activeSelf);
+                Assert.True(title.SkySphere.activeSelf);
+                Assert.Equal(2, title.ControlsIcons.transform.childCount);
+                Assert.False(LoadingOverlay.Instance.IsVisible);
+                Assert.False(GameHarness.SceneLoaded("mainScene"));
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void ASelectPressOnTheVirtualGamepadLoadsTheMainScene()
+        {
+            GameHarness.NewTitleWorld();
+            GameHarness.MarkScenes("mainScene");
+            Assert.True(GameHarness.BootToTitle());
+
+            GameHarness.PressSelectOnTitle();
+            Assert.True(Engine.RunUntil(() => !LoadingManager.IsAwaitingUserAtEngagementScreen, 60));
+            Assert.True(LoadingOverlay.Instance.IsVisible);
+            Assert.False(GameHarness.SceneLoaded("mainScene"));
+
+            Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("mainScene"), 120));
+            Assert.Null(GameHarness.Title);
+            Assert.Equal(Color.black, ScreenFaderUtil.StateChangeFader.CurrentColor);
+            Assert.NotNull(MusicManager.Instance);
+            Assert.NotNull(MasterAudio.Instance);
+        }
+
+        [Fact]
+        public void TheTitleMusicFadesInToTheSettingsVolume()
+        {
+            GameHarness.NewTitleWorld();
+            GameHarness.Boot();
+            PlayerSettingsManager.Instance.PlayerSettings.MusicVolume = 40;
+            Assert.True(Engine.RunUntil(() => GameHarness.Title != null && GameHarness.Title.IsListeningForContinue, 900));
+            Engine.Run(90);
+
+            DarkTonic.MasterAudio.PlaylistController playlist = MusicManager.Instance.MusicController.GetComponent<DarkTonic.MasterAudio.PlaylistController>();
+            Assert.Equal("Title", playlist.CurrentPlaylist.playlistName);
+            Assert.Equal(0.25f * 0.4f, playlist.PlaylistVolume, 4);
+        }
+
+        [Fact]
+        public void SkipTitleScreenInTheSettingsGoesOnWithoutAPress()
+        {
+            GameHarness.NewTitleWorld();
+            GameHarness.Boot();
+            PlayerSettingsManager.Instance.PlayerSettings.SkipTitleScreen = true;
+            GameHarness.MarkScenes("mainScene");
+
+            Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("mainScene"), 900));
+        }
+
+        [Fact]
+        public void WithModsInstalledTheModManagerSceneIsLoadedInstead()
+        {
+            string dir = GameHarness.NewTitleWorld();
+            string modPath = ModManager.MOD_PATH;
+            ModManager.MOD_PATH = Path.Combine(dir, "mods");
+            Directory.CreateDirectory(Path.Combine(ModManager.MOD_PATH, "AMod"));
+            try
+            {
+                GameHarness.MarkScenes("mainScene", "modManagerScene");
+                Assert.True(GameHarness.BootToTitle());
+                GameHarness.PressSelectOnTitle();
+
+                Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("modManagerScene"), 300));
+                Assert.False(GameHarness.SceneLoaded("mainScene"));
+            }
+            finally
+            {
+                ModManager.MOD_PATH = modPath;
+            }
+        }
+
+        [Fact]
+        public void ReturningToTheEngagementScreenShowsTheTitleAgainWithoutNewOneTimeObjects()
+        {
+            GameHarness.NewTitleWorld();
+            GameHarness.MarkScenes("mainScene");
+            Assert.True(GameHarness.BootToTitle());
+            GameHarness.PressSelectOnTitle();
+            Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("mainScene"), 300));
+
+            UserManager.Instance.RequestReturnToEngagementScreen();
+
+            Assert.True(Engine.RunUntil(() => GameHarness.Title != null && GameHarness.Title.IsListeningForContinue, 900));
+            Assert.Single(Object.FindObjectsOfType<MusicManager>());
+            Assert.Single(Object.FindObjectsOfType<LoadingOverlay>());
+            Assert.Single(Object.FindObjectsOfType<MasterAudio>());
+            Assert.True(LoadingManager.IsAwaitingUserAtEngagementScreen);
+        }
+    }
+}
