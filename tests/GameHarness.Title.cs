@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using EngineStandIn;
 using log4net;
+using Player;
 using log4net.Appender;
 using log4net.Core;
 using log4net.Repository.Hierarchy;
@@ -61,6 +62,48 @@ namespace Tests
         public static bool SceneLoaded(string markedName)
         {
             return GameObject.Find(markedName) != null;
+        }
+
+        /// <summary>
+        /// Stands in for the main scene as far as the language screens go: a menu manager holding the player's
+        /// language screen prefabs.
+        /// </summary>
+        public static void MarkMainSceneWithLanguageScreens()
+        {
+            Engine.RegisterScene("mainScene", () =>
+            {
+                MenuManager menu = Scenes.Make<MenuManager>("mainScene");
+                menu.LanguageScreenPrefab = Scenes.LanguageScreenAsset();
+                menu.LanguageConfirmScreenPrefab = Scenes.LanguageConfirmScreenAsset();
+            });
+        }
+
+        /// <summary>Runs frames until the menu manager's top screen is a T that takes input.</summary>
+        public static T WaitForScreen<T>(int maxFrames = 300) where T : MenuScreen
+        {
+            Engine.RunUntil(() => MenuManager.Instance != null && MenuManager.Instance.CurrentScreen is T
+                && KTInputManager.Instance.GetCurrentSelectable() != null, maxFrames);
+            return MenuManager.Instance == null ? null : MenuManager.Instance.CurrentScreen as T;
+        }
+
+        /// <summary>Runs one of the automated player's steps to its end.</summary>
+        public static bool Do(DefuseBot bot, System.Collections.IEnumerator step, int maxFrames = 120)
+        {
+            Coroutine running = bot.StartCoroutine(step);
+            bool done = false;
+            bot.StartCoroutine(After(running, () => done = true));
+            return Engine.RunUntil(() => done, maxFrames);
+        }
+
+        private static System.Collections.IEnumerator After(Coroutine running, Action then)
+        {
+            yield return running;
+            then();
+        }
+
+        public static DefuseBot NewBot()
+        {
+            return new GameObject("DefuseBot").AddComponent<DefuseBot>();
         }
 
         /// <summary>Presses select on the virtual gamepad as the automated player does on the title screen.</summary>
