@@ -118,26 +118,39 @@ namespace Tests
         public sealed class ErrorLog : IDisposable
         {
             private readonly Hierarchy repository;
-            private readonly MemoryAppender memory = new MemoryAppender();
+            private readonly List<string> errors = new List<string>();
+            private MemoryAppender memory;
 
             public ErrorLog()
             {
                 repository = (Hierarchy)LogManager.GetRepository(typeof(Preloader).Assembly);
-                memory.Threshold = Level.Error;
                 repository.ConfigurationChanged += Attach;
                 Attach(null, null);
             }
 
             public List<string> Errors
             {
-                get { return memory.GetEvents().Select(e => e.LoggerName + ": " + e.RenderedMessage).ToList(); }
+                get
+                {
+                    Collect();
+                    return errors;
+                }
             }
 
+            // A new configuration closes the old appenders, so each configuration gets a new one.
             private void Attach(object sender, EventArgs e)
             {
-                if (!repository.Root.Appenders.Contains(memory))
+                Collect();
+                memory = new MemoryAppender();
+                memory.Threshold = Level.Error;
+                repository.Root.AddAppender(memory);
+            }
+
+            private void Collect()
+            {
+                if (memory != null)
                 {
-                    repository.Root.AddAppender(memory);
+                    errors.AddRange(memory.PopAllEvents().Select(e => e.LoggerName + ": " + e.RenderedMessage));
                 }
             }
 

@@ -122,5 +122,67 @@ namespace Tests
             Assert.Single(Object.FindObjectsOfType<MasterAudio>());
             Assert.True(LoadingManager.IsAwaitingUserAtEngagementScreen);
         }
+
+        [Fact]
+        public void ABackPressOnTheTitleDoesNotContinue()
+        {
+            GameHarness.NewTitleWorld();
+            GameHarness.MarkScenes("mainScene");
+            Assert.True(GameHarness.BootToTitle());
+            BackPressingBot bot = new GameObject("DefuseBot").AddComponent<BackPressingBot>();
+
+            Assert.True(GameHarness.Do(bot, bot.Back()));
+            Engine.Run(120);
+
+            Assert.True(GameHarness.Title.IsListeningForContinue);
+            Assert.True(LoadingManager.IsAwaitingUserAtEngagementScreen);
+        }
+
+        [Fact]
+        public void AnOldSaveWithoutALanguageIsTakenAsEnglish()
+        {
+            string dir = GameHarness.NewTitleWorld();
+            GameHarness.Boot();
+            Assets.Scripts.Progression.ProgressionManager.Instance.RecordUnlockedBombClass("1");
+            Assets.Scripts.Progression.ProgressionManager.Instance.WriteProgressionSaveData();
+            Assert.True(string.IsNullOrEmpty(PlayerSettingsManager.Instance.PlayerSettings.LanguageCode));
+
+            GameHarness.NewTitleWorld(dir);
+            GameHarness.Boot();
+
+            Assert.Equal("en", PlayerSettingsManager.Instance.PlayerSettings.LanguageCode);
+            Assert.Contains("<LanguageCode>en</LanguageCode>", File.ReadAllText(Path.Combine(dir, "playerSettings.xml")));
+        }
+
+        [Fact]
+        public void ANewFadePreemptsTheOldOneWhoseCallbackNeverRuns()
+        {
+            GameHarness.NewTitleWorld();
+            GameHarness.Boot();
+            bool firstDone = false;
+            bool secondDone = false;
+            using (GameHarness.ErrorLog log = new GameHarness.ErrorLog())
+            {
+                ScreenFaderUtil.StateChangeFader.FadeToBlack(1f, true, () => firstDone = true);
+                Engine.Run(10);
+                ScreenFaderUtil.StateChangeFader.FadeIn(Color.black, 0f, false, () => secondDone = true);
+
+                Assert.Equal(new Color(0f, 0f, 0f, 0f), ScreenFaderUtil.StateChangeFader.CurrentColor);
+                Assert.True(Engine.RunUntil(() => secondDone, 10));
+                Engine.Run(90);
+                Assert.False(firstDone);
+                Assert.False(ScreenFaderUtil.StateChangeFader.IsFading);
+                Assert.Contains(log.Errors, e => e.Contains("Starting a fade but lastOnComplete is not null"));
+            }
+        }
+
+        /// <summary>The automated player with its back press (Deselect) open to the test.</summary>
+        public class BackPressingBot : DefuseBot
+        {
+            public System.Collections.IEnumerator Back()
+            {
+                return LetGo();
+            }
+        }
     }
 }
