@@ -258,7 +258,7 @@ public class ModManager : MonoBehaviour
             logger.WarnFormat("Failed to read modInfo.json from path \"{0}\": {1}", path, e.Message);
             // A mod whose modInfo.json is broken is still listed, with its path as the title, so
             // it stays visible and can still be disabled.
-            modInfo = new ModInfo { Title = path, Author = "Error parsing modInfo.json" };
+            modInfo = new ModInfo { ID = new DirectoryInfo(path).Name, Title = path, Author = "Error parsing modInfo.json" };
         }
 
         modInfo.FilePath = path;
