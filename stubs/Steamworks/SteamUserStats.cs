@@ -15,6 +15,7 @@ namespace Steamworks
         }
 
         private static List<Board> boards;
+        private static string boardsPath;
         private static readonly Dictionary<ulong, List<LeaderboardEntry_t>> downloads = new Dictionary<ulong, List<LeaderboardEntry_t>>();
         private static ulong nextDownload = 1;
 
@@ -27,9 +28,10 @@ namespace Steamworks
         {
             get
             {
-                if (boards == null)
+                if (boards == null || boardsPath != FilePath)
                 {
                     string path = FilePath;
+                    boardsPath = path;
                     boards = path != null && File.Exists(path)
                         ? JsonConvert.DeserializeObject<List<Board>>(File.ReadAllText(path))
                         : new List<Board>();
