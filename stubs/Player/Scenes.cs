@@ -46,6 +46,12 @@ namespace Player
             return Make<Transform>(name, parent).gameObject;
         }
 
+        /// <summary>A plain material: missing art is blank.</summary>
+        public static Material Blank()
+        {
+            return new Material(Shader.Find("Standard"));
+        }
+
         #endregion
 
         #region Start
@@ -63,7 +69,10 @@ namespace Player
             input.SelectableManagerPrefab = Make<SelectableManager>("SelectableManager").gameObject;
             input.InGameManualControlsPrefab = Make<InteractiveManualControls>("InGameManualControls").gameObject;
             input.GamepadControlsPrefab = Make<GamepadControls>("GamepadControls").gameObject;
-            input.MouseControlsPrefab = Make<MouseControls>("MouseControls").gameObject;
+            MouseControls mouse = Make<MouseControls>("MouseControls");
+            mouse.Cursor = Make<KTMouseCursor>("Cursor", mouse.gameObject);
+            mouse.Cursor.gameObject.AddComponent<MeshRenderer>().sharedMaterial = Blank();
+            input.MouseControlsPrefab = mouse.gameObject;
             return input.gameObject;
         }
 
