@@ -19,23 +19,6 @@ namespace Player
             Engine.RegisterPrefab("All/Prefabs/MusicManager", BuildMusicManager);
             Engine.RegisterPrefab("PC/Prefabs/ControlsIcons/Mouse", () => Child("MouseIcon", null));
             Engine.RegisterPrefab("PC/Prefabs/ControlsIcons/Gamepad", () => Child("GamepadIcon", null));
-            Engine.RegisterPrefab("All/Prefabs/KTInputManager", BuildInputManagerWithCursor);
-        }
-
-        /// <summary>
-        /// The title shows the mouse cursor (MouseControls.Cursor.EnableCursor). Until BuildInputManager in
-        /// Scenes.cs gives MouseControls its cursor, the title adds it here.
-        /// </summary>
-        private static GameObject BuildInputManagerWithCursor()
-        {
-            GameObject input = BuildInputManager();
-            MouseControls mouse = input.GetComponent<KTInputManager>().MouseControlsPrefab.GetComponent<MouseControls>();
-            if (mouse.Cursor == null)
-            {
-                mouse.Cursor = Make<KTMouseCursor>("Cursor", mouse.gameObject);
-                mouse.Cursor.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
-            }
-            return input;
         }
 
         private static void BuildTitleScene()
@@ -65,7 +48,7 @@ namespace Player
             Text("VRCalloutText", loading.VRCalloutOjbects.gameObject);
 
             loading.SkySphere = Make<MeshRenderer>("SkySphere", title).gameObject;
-            loading.SkySphere.GetComponent<Renderer>().sharedMaterial = new Material(Shader.Find("Skybox/Blend"));
+            loading.SkySphere.GetComponent<Renderer>().sharedMaterial = Blank();
 
             loading.TitleFollowCamera = Make<FollowCamera>("TitleFollowCamera", title);
             loading.TitleFollowCamera.FollowDistance = 1f;
@@ -89,7 +72,7 @@ namespace Player
         {
             GlobalPrefabs prefabs = Make<GlobalPrefabs>("GlobalPrefabs");
             MeshRenderer highlight = Make<MeshRenderer>("Highlight", prefabs.gameObject);
-            highlight.sharedMaterial = new Material(Shader.Find("Outlined/Highlight"));
+            highlight.sharedMaterial = Blank();
             highlight.gameObject.AddComponent<Animator>();
             prefabs.Highlight = highlight.gameObject;
             return prefabs.gameObject;
