@@ -1,4 +1,4 @@
-// The title scene (L1 title screen, L4 background scene loading, L5 loading overlay, M62 title music, M64 fades).
+// The title scene (L1 title screen, L2 the language of an old save, L4 background scene loading, L5 loading overlay, M62 title music, M64 fades).
 using System.IO;
 using System.Linq;
 using Assets.Scripts.Settings;
@@ -56,6 +56,29 @@ namespace Tests
             Assert.Equal(Color.black, ScreenFaderUtil.StateChangeFader.CurrentColor);
             Assert.NotNull(MusicManager.Instance);
             Assert.NotNull(MasterAudio.Instance);
+        }
+
+        [Fact]
+        public void TheLoadingLabelShowsWhileLoadingAndFadesAwayAtThePrompt()
+        {
+            GameHarness.NewTitleWorld();
+            GameHarness.MarkScenes("mainScene");
+            GameHarness.Boot();
+            Assert.True(Engine.RunUntil(() => LoadingOverlay.Instance != null, 120));
+            Engine.Run(60);
+            PulseChildOpacity label = LoadingOverlay.Instance.NonVRSmallLoadingLabel.ChildOpacity;
+            Assert.True(LoadingOverlay.Instance.IsVisible);
+            Assert.True(label.Opacity > 0.7f);
+
+            Assert.True(Engine.RunUntil(() => GameHarness.Title.IsListeningForContinue, 600));
+            Engine.Run(120);
+            Assert.False(LoadingOverlay.Instance.IsVisible);
+            Assert.Equal(0f, label.Opacity);
+
+            GameHarness.PressSelectOnTitle();
+            Assert.True(Engine.RunUntil(() => LoadingOverlay.Instance.IsVisible, 60));
+            Engine.Run(20);
+            Assert.True(label.Opacity > 0f);
         }
 
         [Fact]
