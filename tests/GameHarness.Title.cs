@@ -21,27 +21,6 @@ namespace Tests
             get { return UnityEngine.Object.FindObjectOfType<LoadingManager>(); }
         }
 
-        /// <summary>
-        /// NewWorld, and the title's once-per-process flag forgotten too (LoadingManager.hasDoneFirstLoad: the
-        /// one-time objects are made again in a new world).
-        /// </summary>
-        public static string NewTitleWorld(string dir = null)
-        {
-            ForgetHeldSceneLoads();
-            dir = NewWorld(dir);
-            typeof(LoadingManager).GetField("hasDoneFirstLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-            return dir;
-        }
-
-        /// <summary>
-        /// Engine.Reset forgets the queued scene loads but not their operations; a load still held back (the
-        /// title's background load of the next scene) would hold back every scene load of the next world.
-        /// </summary>
-        public static void ForgetHeldSceneLoads()
-        {
-            ((System.Collections.IList)typeof(Engine).GetField("pendingOps", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-        }
-
         /// <summary>Boots and runs frames until the title listens for "press to continue".</summary>
         public static bool BootToTitle()
         {

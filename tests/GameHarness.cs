@@ -51,6 +51,7 @@ namespace Tests
                 }
             }
             typeof(Preloader).GetField("hasDoneFirstLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            typeof(LoadingManager).GetField("hasDoneFirstLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         }
     }
 }

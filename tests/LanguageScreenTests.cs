@@ -9,12 +9,11 @@ namespace Tests
     {
         public void Dispose()
         {
-            GameHarness.ForgetHeldSceneLoads();
         }
 
         private static DefuseBot ReachTheLanguageScreen()
         {
-            GameHarness.NewTitleWorld();
+            GameHarness.NewWorld();
             GameHarness.MarkMainSceneWithLanguageScreens();
             Assert.True(GameHarness.BootToTitle());
             GameHarness.PressSelectOnTitle();

@@ -14,13 +14,12 @@ namespace Tests
     {
         public void Dispose()
         {
-            GameHarness.ForgetHeldSceneLoads();
         }
 
         [Fact]
         public void TheTitleWaitsForContinueWithoutErrors()
         {
-            GameHarness.NewTitleWorld();
+            GameHarness.NewWorld();
             GameHarness.MarkScenes("mainScene");
             using (GameHarness.ErrorLog log = new GameHarness.ErrorLog())
             {
@@ -42,7 +41,7 @@ namespace Tests
         [Fact]
         public void ASelectPressOnTheVirtualGamepadLoadsTheMainScene()
         {
-            GameHarness.NewTitleWorld();
+            GameHarness.NewWorld();
             GameHarness.MarkScenes("mainScene");
             Assert.True(GameHarness.BootToTitle());
 
@@ -61,7 +60,7 @@ namespace Tests
         [Fact]
         public void TheLoadingLabelShowsWhileLoadingAndFadesAwayAtThePrompt()
         {
-            GameHarness.NewTitleWorld();
+            GameHarness.NewWorld();
             GameHarness.MarkScenes("mainScene");
             GameHarness.Boot();
             Assert.True(Engine.RunUntil(() => LoadingOverlay.Instance != null, 120));
@@ -84,7 +83,7 @@ namespace Tests
         [Fact]
         public void TheTitleMusicFadesInToTheSettingsVolume()
         {
-            GameHarness.NewTitleWorld();
+            GameHarness.NewWorld();
             GameHarness.Boot();
             PlayerSettingsManager.Instance.PlayerSettings.MusicVolume = 40;
             Assert.True(Engine.RunUntil(() => GameHarness.Title != null && GameHarness.Title.IsListeningForContinue, 900));
@@ -98,7 +97,7 @@ namespace Tests
         [Fact]
         public void SkipTitleScreenInTheSettingsGoesOnWithoutAPress()
         {
-            GameHarness.NewTitleWorld();
+            GameHarness.NewWorld();
             GameHarness.Boot();
             PlayerSettingsManager.Instance.PlayerSettings.SkipTitleScreen = true;
             GameHarness.MarkScenes("mainScene");
@@ -109,7 +108,7 @@ namespace Tests
         [Fact]
         public void WithModsInstalledTheModManagerSceneIsLoadedInstead()
         {
-            string dir = GameHarness.NewTitleWorld();
+            string dir = GameHarness.NewWorld();
             string modPath = ModManager.MOD_PATH;
             ModManager.MOD_PATH = Path.Combine(dir, "mods");
             Directory.CreateDirectory(Path.Combine(ModManager.MOD_PATH, "AMod"));
@@ -131,7 +130,7 @@ namespace Tests
         [Fact]
         public void ReturningToTheEngagementScreenShowsTheTitleAgainWithoutNewOneTimeObjects()
         {
-            GameHarness.NewTitleWorld();
+            GameHarness.NewWorld();
             GameHarness.MarkScenes("mainScene");
             Assert.True(GameHarness.BootToTitle());
             GameHarness.PressSelectOnTitle();
@@ -149,7 +148,7 @@ namespace Tests
         [Fact]
         public void ABackPressOnTheTitleDoesNotContinue()
         {
-            GameHarness.NewTitleWorld();
+            GameHarness.NewWorld();
             GameHarness.MarkScenes("mainScene");
             Assert.True(GameHarness.BootToTitle());
             BackPressingBot bot = new GameObject("DefuseBot").AddComponent<BackPressingBot>();
@@ -164,13 +163,13 @@ namespace Tests
         [Fact]
         public void AnOldSaveWithoutALanguageIsTakenAsEnglish()
         {
-            string dir = GameHarness.NewTitleWorld();
+            string dir = GameHarness.NewWorld();
             GameHarness.Boot();
             Assets.Scripts.Progression.ProgressionManager.Instance.RecordUnlockedBombClass("1");
             Assets.Scripts.Progression.ProgressionManager.Instance.WriteProgressionSaveData();
             Assert.True(string.IsNullOrEmpty(PlayerSettingsManager.Instance.PlayerSettings.LanguageCode));
 
-            GameHarness.NewTitleWorld(dir);
+            GameHarness.NewWorld(dir);
             GameHarness.Boot();
 
             Assert.Equal("en", PlayerSettingsManager.Instance.PlayerSettings.LanguageCode);
@@ -180,7 +179,7 @@ namespace Tests
         [Fact]
         public void ANewFadePreemptsTheOldOneWhoseCallbackNeverRuns()
         {
-            GameHarness.NewTitleWorld();
+            GameHarness.NewWorld();
             GameHarness.Boot();
             bool firstDone = false;
             bool secondDone = false;

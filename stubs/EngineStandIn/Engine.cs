@@ -191,6 +191,7 @@ namespace EngineStandIn
             pendingStart.Clear();
             destroyQueue.Clear();
             pendingLoads.Clear();
+            pendingOps.Clear();
             prefabs.Clear();
             assets.Clear();
             Coroutines.Clear();
