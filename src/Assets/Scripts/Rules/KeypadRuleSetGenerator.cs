@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Assets.Scripts.Rules
 {
@@ -16,14 +17,20 @@ namespace Assets.Scripts.Rules
             KeypadRuleSet rules = new KeypadRuleSet();
             for (int i = 0; i < NUM_COLUMNS; i++)
             {
-                List<string> pool = new List<string>(SymbolPool.Symbols);
-                List<string> column = new List<string>();
-                for (int j = 0; j < SYMBOLS_PER_COLUMN; j++)
+                List<string> column;
+                // A keypad shows four symbols of one column, so no other column may hold four of them.
+                do
                 {
-                    int index = rand.Next(0, pool.Count);
-                    column.Add(pool[index]);
-                    pool.RemoveAt(index);
+                    List<string> pool = new List<string>(SymbolPool.Symbols);
+                    column = new List<string>();
+                    for (int j = 0; j < SYMBOLS_PER_COLUMN; j++)
+                    {
+                        int index = rand.Next(0, pool.Count);
+                        column.Add(pool[index]);
+                        pool.RemoveAt(index);
+                    }
                 }
+                while (rules.Columns.Exists(c => c.Intersect(column).Count() >= 4));
                 rules.Columns.Add(column);
             }
             return rules;
