@@ -43,7 +43,8 @@ namespace Tests
                     {
                         continue;
                     }
-                    bool singleton = f.FieldType.IsAssignableFrom(type) && !f.FieldType.IsValueType && f.FieldType != typeof(object);
+                    string name = f.Name.Replace("<", string.Empty).Replace(">k__BackingField", string.Empty).TrimStart('_').ToLowerInvariant();
+                    bool singleton = (name == "instance" || name == "s_instance") && !f.FieldType.IsValueType;
                     if (singleton || typeof(Delegate).IsAssignableFrom(f.FieldType))
                     {
                         f.SetValue(null, null);
