@@ -1,0 +1,129 @@
+// Test helpers for the main scene: past the title into the main scene, the unlock steps done first, the bot's moves.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using log4net;
+using log4net.Appender;
+using log4net.Core;
+using log4net.Repository.Hierarchy;
+using Assets.Scripts.Missions;
+using Assets.Scripts.Progression;
+using Assets.Scripts.Rules;
+using EngineStandIn;
+using UnityEngine;
+
+namespace Tests
+{
+    public static partial class GameHarness
+    {
+        /// <summary>The unlock steps a returning player has done: overview watched, bomb class unlocked, controls tutorial done.</summary>
+        public static void RecordUnlockStepsDone(bool firstMissionBeaten)
+        {
+            ProgressionManager.Instance.RecordHasWatchedGameOverview();
+            ProgressionManager.Instance.RecordUnlockedBombClass(RuleManager.Instance.GetManualVersion());
+            ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
+            if (firstMissionBeaten)
+            {
+                ProgressionManager.Instance.RecordBeatMission("firsttime");
+            }
+        }
+
+        /// <summary>
+        /// A new world, past the title into the main scene until its first stage is entered. The progression
+        /// step runs once the title has loaded the save (before the main scene picks its first stage).
+        /// </summary>
+        public static bool BootToMainScene(System.Action progression = null)
+        {
+            NewTitleWorld();
+            RenewMissionManager();
+            if (!BootToTitle())
+            {
+                return false;
+            }
+            PressSelectOnTitle();
+            if (!Engine.RunUntil(() => ProgressionManager.Instance.Initialized, 600))
+            {
+                return false;
+            }
+            if (progression != null)
+            {
+                progression();
+            }
+            return Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.CurrentState != SceneManager.State.Transitioning, 900);
+        }
+
+        /// <summary>
+        /// NewWorld forgets every singleton field, also the mission manager's, which its field initializer made
+        /// once per process: a new one, as a new process has.
+        /// </summary>
+        public static void RenewMissionManager()
+        {
+            FieldInfo field = typeof(MissionManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic);
+            field.SetValue(null, Activator.CreateInstance(typeof(MissionManager), true));
+        }
+
+        /// <summary>
+        /// The log's errors until disposed, kept across the game's reconfigurations of log4net (each one closes the
+        /// appenders it drops, so a new one is added after it).
+        /// </summary>
+        public sealed class MainErrorLog : IDisposable
+        {
+            private readonly Hierarchy repository;
+            private readonly List<MemoryAppender> memories = new List<MemoryAppender>();
+
+            public MainErrorLog()
+            {
+                repository = (Hierarchy)LogManager.GetRepository(typeof(Preloader).Assembly);
+                repository.ConfigurationChanged += Attach;
+                Attach(null, null);
+            }
+
+            public List<string> Errors
+            {
+                get { return memories.SelectMany(m => m.GetEvents()).Select(e => e.LoggerName + ": " + e.RenderedMessage).ToList(); }
+            }
+
+            private void Attach(object sender, EventArgs e)
+            {
+                MemoryAppender memory = new MemoryAppender();
+                memory.Threshold = Level.Error;
+                memories.Add(memory);
+                repository.Root.AddAppender(memory);
+            }
+
+            public void Dispose()
+            {
+                repository.ConfigurationChanged -= Attach;
+                foreach (MemoryAppender memory in memories)
+                {
+                    if (repository.Root.Appenders.Contains(memory))
+                    {
+                        repository.Root.RemoveAppender(memory);
+                    }
+                }
+            }
+        }
+
+        /// <summary>A bot of the game's own (the automated player), for its moves through the rooms.</summary>
+        public static DefuseBot NewBot()
+        {
+            return new GameObject("DefuseBot").AddComponent<DefuseBot>();
+        }
+
+        /// <summary>Runs one of the bot's routines to its end.</summary>
+        public static bool RunBot(DefuseBot bot, IEnumerator routine, int maxFrames = 3000)
+        {
+            bool done = false;
+            bot.StartCoroutine(Wrap(routine, () => done = true));
+            return Engine.RunUntil(() => done, maxFrames);
+        }
+
+        private static IEnumerator Wrap(IEnumerator routine, System.Action onDone)
+        {
+            yield return routine;
+            onDone();
+        }
+    }
+}

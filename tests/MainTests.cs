@@ -1,0 +1,39 @@
+// The main scene (M2 stage changes, M5 setup room, L10/M11 binder, L12 freeplay briefcase, M10/G dossier, M8 result pages).
+using EngineStandIn;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class MainTests : System.IDisposable
+    {
+        public void Dispose()
+        {
+            GameHarness.ForgetHeldSceneLoads();
+        }
+
+        [Fact]
+        public void AFreshSaveEntersTheUnlockStage()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene());
+                Engine.Run(300);
+                Assert.Equal(SceneManager.State.Unlock, SceneManager.Instance.CurrentState);
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void AReturningPlayerEntersTheSetupRoom()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                Engine.Run(300);
+                Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+                Assert.Empty(log.Errors);
+            }
+        }
+    }
+}
