@@ -1,4 +1,5 @@
 // The main scene (M2 stage changes, M5 setup room, L10/M11 binder, L12 freeplay briefcase, M10/G dossier, M8 result pages).
+using Assets.Scripts.AutomatedTesting;
 using EngineStandIn;
 using UnityEngine;
 using Xunit;
@@ -32,6 +33,25 @@ namespace Tests
                 Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
                 Engine.Run(300);
                 Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void AMissionChosenInTheBinderStartsTheRound()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(false)));
+                GameHarness.MarkScenes("gameplayLoadingScene", "gameplayScene");
+                DefuseBot bot = GameHarness.NewBot();
+
+                Assert.True(GameHarness.RunBot(bot, bot.StartMission(new TestMissionData { MissionID = "firsttime", OverrideBombSeed = true, RequestedBombSeed = 7 })));
+                Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("gameplayLoadingScene"), 600));
+
+                Assert.Equal("firsttime", GameplayState.MissionToLoad);
+                Assert.Equal(7, GameplayState.BombSeedToUse);
+                Assert.Null(GameplayState.FreeplaySettings);
                 Assert.Empty(log.Errors);
             }
         }
