@@ -8,6 +8,7 @@ using log4net;
 using log4net.Appender;
 using log4net.Core;
 using log4net.Repository.Hierarchy;
+using Assets.Scripts.AutomatedTesting;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Progression;
 using Assets.Scripts.Rules;
@@ -109,6 +110,11 @@ namespace Tests
         /// <summary>A bot of the game's own (the automated player), for its moves through the rooms.</summary>
         public static DefuseBot NewBot()
         {
+            if (TestManager.Instance == null)
+            {
+                // The bot's waits time out through the test manager's coroutines; disabled, it runs no test list.
+                new GameObject("TestManager").AddComponent<TestManager>().enabled = false;
+            }
             return new GameObject("DefuseBot").AddComponent<DefuseBot>();
         }
 

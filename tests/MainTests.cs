@@ -1,5 +1,6 @@
 // The main scene (M2 stage changes, M5 setup room, L10/M11 binder, L12 freeplay briefcase, M10/G dossier, M8 result pages).
 using Assets.Scripts.AutomatedTesting;
+using Assets.Scripts.Progression;
 using EngineStandIn;
 using UnityEngine;
 using Xunit;
@@ -14,12 +15,22 @@ namespace Tests
         }
 
         [Fact]
-        public void AFreshSaveEntersTheUnlockStage()
+        public void AFreshSaveShowsTheOverviewThenTheVerificationCode()
         {
             using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
             {
                 Assert.True(GameHarness.BootToMainScene());
-                Engine.Run(300);
+                Assert.Equal(SceneManager.State.Unlock, SceneManager.Instance.CurrentState);
+                DefuseBot bot = GameHarness.NewBot();
+
+                Assert.True(GameHarness.RunBot(bot, bot.HandleGameOverview()));
+                Assert.True(ProgressionManager.Instance.HasWatchedGameOverview());
+                Assert.True(ProgressionManager.Instance.HasBeatenMission("gameoverviewtutorial"));
+                Assert.False(ProgressionManager.Instance.HasUnlockedCurrentBombClass());
+
+                Assert.True(GameHarness.RunBot(bot, bot.HandleVerificationScreen()));
+                Assert.True(ProgressionManager.Instance.HasUnlockedCurrentBombClass());
+                Assert.True(Engine.RunUntil(() => MenuManager.Instance.CurrentScreen is ControlsTutorialIntro, 300));
                 Assert.Equal(SceneManager.State.Unlock, SceneManager.Instance.CurrentState);
                 Assert.Empty(log.Errors);
             }

@@ -28,6 +28,7 @@ namespace Player
             menus.StackRenderQueueOffsets = new int[] { 0, -10, -20 };
             menus.LearnMoreScreenNonVRPrefab = BuildMainLearnMoreScreen();
             menus.VerificationScreenPrefab = BuildMainVerificationScreen();
+            menus.ControlsTutorialIntroPrefab = BuildMainControlsTutorialIntro();
             return room.gameObject;
         }
 
@@ -71,7 +72,20 @@ namespace Player
             {
                 screen.DigitTexts[i] = Make<TextMeshPro>("DigitText" + i, screen.gameObject);
                 screen.DigitBackings[i] = Make<VerificationDigitBacking>("DigitBacking" + i, screen.DigitTexts[i].gameObject);
+                screen.DigitBackings[i].gameObject.AddComponent<MeshFilter>();
+                screen.DigitBackings[i].gameObject.AddComponent<VertexColor>();
             }
+            return screen;
+        }
+
+        /// <summary>The controls tutorial's opening screen: one button that goes on to the practice.</summary>
+        private static ControlsTutorialIntro BuildMainControlsTutorialIntro()
+        {
+            ControlsTutorialIntro screen = Make<ControlsTutorialIntro>("ControlsTutorialIntro");
+            Selectable selectable = screen.gameObject.AddComponent<Selectable>();
+            Selectable begin = MainSelectable(Child("Begin", screen.gameObject));
+            Make<TextMeshPro>("Text", begin.gameObject);
+            MainGrid(selectable, 1, begin);
             return screen;
         }
 

@@ -18,7 +18,7 @@ namespace Assets.Scripts.Rules
         /// <summary>
         /// Shown as {[MANUAL_VERSION]}; rules from another seed add it after a dash.
         /// </summary>
-        public const string MANUAL_VERSION = "1";
+        public const string MANUAL_VERSION = "241";
 
         private static RuleManager instance;
 
