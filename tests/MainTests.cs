@@ -1,6 +1,8 @@
 // The main scene (M2 stage changes, M5 setup room, L10/M11 binder, L12 freeplay briefcase, M10/G dossier, M8 result pages).
 using Assets.Scripts.AutomatedTesting;
+using Assets.Scripts.Missions;
 using Assets.Scripts.Progression;
+using Assets.Scripts.Settings;
 using EngineStandIn;
 using UnityEngine;
 using Xunit;
@@ -65,6 +67,83 @@ namespace Tests
                 Assert.Null(GameplayState.FreeplaySettings);
                 Assert.Empty(log.Errors);
             }
+        }
+    
+        [Fact]
+        public void TheFreeplayBriefcaseStartsARoundWithItsSettings()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                GameHarness.MarkScenes("gameplayLoadingScene", "gameplayScene");
+                DefuseBot bot = GameHarness.NewBot();
+                FreeplaySettings wanted = new FreeplaySettings { Time = 420f, ModuleCount = 5, HasNeedy = true, IsHardCore = true };
+
+                Assert.True(GameHarness.RunBot(bot, bot.StartMission(new TestMissionData { MissionID = FreeplayMissionGenerator.FREEPLAY_MISSION_ID, FreeplaySettings = wanted })));
+                Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("gameplayLoadingScene"), 600));
+
+                Assert.Equal(FreeplayMissionGenerator.FREEPLAY_MISSION_ID, GameplayState.MissionToLoad);
+                Assert.Equal(420f, GameplayState.FreeplaySettings.Time);
+                Assert.Equal(5, GameplayState.FreeplaySettings.ModuleCount);
+                Assert.True(GameplayState.FreeplaySettings.HasNeedy);
+                Assert.True(GameplayState.FreeplaySettings.IsHardCore);
+                Assert.True(ProgressionManager.Instance.HasStartedAGame());
+                Assert.Equal(5, ProgressionManager.Instance.GetLastFreeplaySettings().ModuleCount);
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void WithoutTheFirstMissionBeatenTheFreeplayBriefcaseIsPutAway()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(false)));
+
+            SetupRoom room = SceneManager.Instance.SetupState.Room.GetComponent<SetupRoom>();
+            Assert.False(room.FreeplayDevice.gameObject.activeSelf);
+            Assert.False(room.ModManagerHoldable.gameObject.activeSelf);
+            Assert.True(room.BombBinder.gameObject.activeInHierarchy);
+            Selectable[] grid = room.GetComponent<Selectable>().Children;
+            Assert.Equal(20, grid.Length);
+            Assert.Same(room.BombBinder.Selectable, grid[room.GetComponent<Selectable>().DefaultSelectableIndex]);
+            Assert.DoesNotContain(room.FreeplayDevice.GetComponent<Selectable>(), grid);
+        }
+
+        [Fact]
+        public void TheBinderListsTheSectionsWithTheLaterOnesLocked()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(false)));
+            MissionTableOfContentsPageManager contents = Object.FindObjectOfType<BombBinder>().MissionTableOfContentsPageManager;
+
+            int tocIndex;
+            int pageIndex;
+            MissionTableOfContentsMissionEntry first;
+            MissionTableOfContentsMissionEntry later;
+            Assert.True(contents.FindMissionInBinder("firsttime", out tocIndex, out pageIndex, out first));
+            Assert.True(contents.FindMissionInBinder("onestepup", out tocIndex, out pageIndex, out later));
+            Assert.True(contents.GetMissionEntry("firsttime").IsUnlocked);
+            Assert.False(contents.GetMissionEntry("firsttime").LockedIcon.activeSelf);
+            Assert.False(later.IsUnlocked);
+            Assert.True(later.LockedIcon.activeSelf);
+            Assert.True(pageIndex > 0);
+            Assert.False(contents.FindMissionInBinder("nosuchmission", out tocIndex, out pageIndex, out first));
+            Assert.Equal(0, contents.GetCurrentPage());
+            Assert.True(contents.CurrentToCPage.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ALockedMissionCannotBeOpenedFromTheBinder()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(false)));
+            BombBinder binder = Object.FindObjectOfType<BombBinder>();
+            DefuseBot bot = GameHarness.NewBot();
+
+            Assert.True(GameHarness.RunBot(bot, bot.GoToMissionDetailPage(new TestMissionData { MissionID = "onestepup" }, true)));
+            Assert.True(binder.MissionTableOfContentsPageManager.GetCurrentPage() > 0);
+            Selectable entry = binder.MissionTableOfContentsPageManager.GetMissionEntry("onestepup").Selectable;
+            Assert.True(GameHarness.RunBot(bot, bot.ChangeToAndSelect(entry)));
+
+            Assert.False(binder.MissionDetailPage.gameObject.activeSelf);
+            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
         }
     }
 }

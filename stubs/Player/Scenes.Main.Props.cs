@@ -11,7 +11,7 @@ namespace Player
         #region Freeplay device
 
         /// <summary>
-        /// The freeplay briefcase: its grid of controls (time - +, modules - +, needy and hardcore switches, start
+        /// The freeplay briefcase: its grid of controls (time - +, modules - +, the needy and hardcore switches, start
         /// and mods-only), the texts, the difficulty needle and the screen.
         /// </summary>
         private static FreeplayDevice BuildMainFreeplayDevice()
@@ -47,10 +47,12 @@ namespace Player
             device.Screen.NeedyLED = MainLED("NeedyLED", device.Screen.gameObject);
             device.Screen.HardcoreLED = MainLED("HardcoreLED", device.Screen.gameObject);
 
+            // The switches and Start swallow left and right, so they stand in one column; mods-only is right of Start.
             MainGrid(device.GetComponent<Selectable>(), 2,
                 device.TimeDecrement.GetComponent<Selectable>(), device.TimeIncrement.GetComponent<Selectable>(),
                 device.ModuleCountDecrement.GetComponent<Selectable>(), device.ModuleCountIncrement.GetComponent<Selectable>(),
-                device.NeedyToggle.GetComponent<Selectable>(), device.HardcoreToggle.GetComponent<Selectable>(),
+                device.NeedyToggle.GetComponent<Selectable>(), null,
+                device.HardcoreToggle.GetComponent<Selectable>(), null,
                 device.StartButton.GetComponent<Selectable>(), device.ModsOnly.GetComponent<Selectable>());
             device.ObjectsToDisableOnLidClose.Add(device.Screen.gameObject);
             return device;
