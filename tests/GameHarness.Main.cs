@@ -118,6 +118,19 @@ namespace Tests
             return new GameObject("DefuseBot").AddComponent<DefuseBot>();
         }
 
+        /// <summary>A dossier page's entry by its name.</summary>
+        public static Selectable Entry(Component page, string name)
+        {
+            foreach (Selectable entry in page.GetComponentsInChildren<Selectable>(true))
+            {
+                if (entry.name == name)
+                {
+                    return entry;
+                }
+            }
+            return null;
+        }
+
         /// <summary>Runs one of the bot's routines to its end.</summary>
         public static bool RunBot(DefuseBot bot, IEnumerator routine, int maxFrames = 3000)
         {

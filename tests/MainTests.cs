@@ -1,4 +1,5 @@
 // The main scene (M2 stage changes, M5 setup room, L10/M11 binder, L12 freeplay briefcase, M10/G dossier, M8 result pages).
+using System.IO;
 using Assets.Scripts.AutomatedTesting;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Progression;
@@ -144,6 +145,33 @@ namespace Tests
 
             Assert.False(binder.MissionDetailPage.gameObject.activeSelf);
             Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+        }
+    
+        [Fact]
+        public void TheDossiersSoundPageSavesTheMusicVolumeOnLeaving()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                MainMenu dossier = SceneManager.Instance.SetupState.Room.GetComponent<SetupRoom>().MainMenu;
+                int volume = PlayerSettingsManager.Instance.PlayerSettings.MusicVolume;
+                DefuseBot bot = GameHarness.NewBot();
+
+                Assert.True(GameHarness.RunBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
+                Assert.True(dossier.SetupMenuPage.gameObject.activeSelf);
+                Assert.True(GameHarness.RunBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "Options"))));
+                Assert.True(dossier.OptionsMenuPage.gameObject.activeSelf);
+                Assert.True(GameHarness.RunBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "Sound"))));
+                Assert.True(dossier.SoundMenuPage.gameObject.activeSelf);
+                Assert.True(GameHarness.RunBot(bot, bot.ChangeToAndSelect(dossier.SoundMenuPage.MusicEntryLeft)));
+                Assert.Equal(volume - 10, PlayerSettingsManager.Instance.PlayerSettings.MusicVolume);
+                Assert.True(GameHarness.RunBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SoundMenuPage, "Back"))));
+
+                Assert.True(dossier.OptionsMenuPage.gameObject.activeSelf);
+                string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "playerSettings.xml"));
+                Assert.Contains("<MusicVolume>" + (volume - 10) + "</MusicVolume>", saved);
+                Assert.Empty(log.Errors);
+            }
         }
     }
 }
