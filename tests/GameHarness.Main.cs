@@ -11,7 +11,10 @@ using log4net.Repository.Hierarchy;
 using Assets.Scripts.AutomatedTesting;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Progression;
+using Assets.Scripts.Records;
 using Assets.Scripts.Rules;
+using Assets.Scripts.Settings;
+using Player;
 using EngineStandIn;
 using UnityEngine;
 
@@ -115,7 +118,36 @@ namespace Tests
                 // The bot's waits time out through the test manager's coroutines; disabled, it runs no test list.
                 new GameObject("TestManager").AddComponent<TestManager>().enabled = false;
             }
-            return new GameObject("DefuseBot").AddComponent<DefuseBot>();
+            // Kept through scene loads, as the test fixtures that hold it are.
+            GameObject bot = new GameObject("DefuseBot");
+            UnityEngine.Object.DontDestroyOnLoad(bot);
+            return bot.AddComponent<DefuseBot>();
+        }
+
+        /// <summary>
+        /// A round's result shown as the gameplay scene shows it: from the setup room, the post-game stage of the
+        /// player's prefab under the SceneManager, a round recorded with the result, then the stage entered.
+        /// </summary>
+        public static PostGameState ShowResultAfterRound(string missionID, FreeplaySettings freeplay, GameResultEnum result)
+        {
+            if (!BootToMainScene(() => RecordUnlockStepsDone(true)))
+            {
+                return null;
+            }
+            PostGameState postGame = UnityEngine.Object.Instantiate(Engine.BuildAsset(Scenes.BuildMainPostGameState)).GetComponent<PostGameState>();
+            postGame.transform.parent = SceneManager.Instance.transform;
+            SceneManager.Instance.SetupState.ExitState();
+            Mission mission = freeplay != null ? FreeplayMissionGenerator.Generate(freeplay) : MissionManager.Instance.GetMission(missionID);
+            RecordManager.Instance.StartNewRound(mission, null, freeplay);
+            RecordManager.Instance.SetResult(result, 30f, 30f);
+            if (result == GameResultEnum.Defused && freeplay == null)
+            {
+                ProgressionManager.Instance.RecordBeatMission(missionID);
+            }
+            // What SceneManager.EnterPostGameState does once the round's stage is gone.
+            typeof(SceneManager).GetProperty("CurrentState").SetValue(SceneManager.Instance, SceneManager.State.PostGame);
+            postGame.EnterState(result == GameResultEnum.Defused);
+            return postGame;
         }
 
         /// <summary>A dossier page's entry by its name.</summary>

@@ -3,6 +3,7 @@ using System.IO;
 using Assets.Scripts.AutomatedTesting;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Progression;
+using Assets.Scripts.Records;
 using Assets.Scripts.Settings;
 using EngineStandIn;
 using UnityEngine;
@@ -172,6 +173,48 @@ namespace Tests
                 Assert.Contains("<MusicVolume>" + (volume - 10) + "</MusicVolume>", saved);
                 Assert.Empty(log.Errors);
             }
+        }
+    
+        [Fact]
+        public void TheDefusedResultPageContinuesBackToTheSetupRoom()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                PostGameState postGame = GameHarness.ShowResultAfterRound("firsttime", null, GameResultEnum.Defused);
+                BombBinder binder = postGame.Room.BombBinder;
+
+                Assert.True(binder.ResultDefusedPage.gameObject.activeSelf);
+                Assert.Same(binder.gameObject, KTInputManager.Instance.SelectableManager.GetCurrentFloatingHoldable().gameObject);
+                Assert.True(Engine.RunUntil(() => binder.ResultDefusedPage.IsInteractionAllowed && binder.ResultDefusedPage.Stamp.activeSelf, 600));
+                float limit = MissionManager.Instance.GetMission("firsttime").GeneratorSetting.TimeLimit;
+                Assert.Equal((int)limit / 60 + ":" + ((int)limit % 60).ToString("00"), binder.ResultDefusedPage.InitialTime.text);
+                Assert.Same(binder.ResultDefusedPage.ContinueButton, KTInputManager.Instance.SelectableManager.GetCurrentSelectable());
+
+                DefuseBot bot = GameHarness.NewBot();
+                Assert.True(GameHarness.RunBot(bot, bot.GoToSetupRoom(), 1200));
+                Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+                Assert.True(ProgressionManager.Instance.HasBeatenMission("firsttime"));
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheFreeplayExplodedResultPageRetriesTheSameRound()
+        {
+            FreeplaySettings settings = new FreeplaySettings { Time = 125f, ModuleCount = 4, HasNeedy = false, IsHardCore = false };
+            PostGameState postGame = GameHarness.ShowResultAfterRound(FreeplayMissionGenerator.FREEPLAY_MISSION_ID, settings, GameResultEnum.ExplodedDueToTime);
+            ResultFreeplayExplodedPage page = postGame.Room.BombBinder.ResultFreeplayExplodedPage;
+            GameHarness.MarkScenes("gameplayScene");
+
+            Assert.True(page.gameObject.activeSelf);
+            Assert.Equal("2:05", page.FreeplayTime.text);
+            Assert.True(Engine.RunUntil(() => page.IsInteractionAllowed, 600));
+            DefuseBot bot = GameHarness.NewBot();
+            Assert.True(GameHarness.RunBot(bot, bot.ChangeToAndSelect(page.RetryButton)));
+            Assert.True(GameHarness.RunBot(bot, bot.ChangeToAndSelect(page.ContinueButton)));
+
+            Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("gameplayScene"), 600));
+            Assert.Null(GameObject.Find("SetupRoom(Clone)"));
         }
     }
 }
