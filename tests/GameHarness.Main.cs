@@ -111,7 +111,7 @@ namespace Tests
         }
 
         /// <summary>A bot of the game's own (the automated player), for its moves through the rooms.</summary>
-        public static DefuseBot NewBot()
+        public static DefuseBot MainBot()
         {
             if (TestManager.Instance == null)
             {
@@ -164,14 +164,14 @@ namespace Tests
         }
 
         /// <summary>Runs one of the bot's routines to its end.</summary>
-        public static bool RunBot(DefuseBot bot, IEnumerator routine, int maxFrames = 3000)
+        public static bool RunMainBot(DefuseBot bot, IEnumerator routine, int maxFrames = 3000)
         {
             bool done = false;
-            bot.StartCoroutine(Wrap(routine, () => done = true));
+            bot.StartCoroutine(MainWrap(routine, () => done = true));
             return Engine.RunUntil(() => done, maxFrames);
         }
 
-        private static IEnumerator Wrap(IEnumerator routine, System.Action onDone)
+        private static IEnumerator MainWrap(IEnumerator routine, System.Action onDone)
         {
             yield return routine;
             onDone();

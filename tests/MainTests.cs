@@ -25,14 +25,14 @@ namespace Tests
             {
                 Assert.True(GameHarness.BootToMainScene());
                 Assert.Equal(SceneManager.State.Unlock, SceneManager.Instance.CurrentState);
-                DefuseBot bot = GameHarness.NewBot();
+                DefuseBot bot = GameHarness.MainBot();
 
-                Assert.True(GameHarness.RunBot(bot, bot.HandleGameOverview()));
+                Assert.True(GameHarness.RunMainBot(bot, bot.HandleGameOverview()));
                 Assert.True(ProgressionManager.Instance.HasWatchedGameOverview());
                 Assert.True(ProgressionManager.Instance.HasBeatenMission("gameoverviewtutorial"));
                 Assert.False(ProgressionManager.Instance.HasUnlockedCurrentBombClass());
 
-                Assert.True(GameHarness.RunBot(bot, bot.HandleVerificationScreen()));
+                Assert.True(GameHarness.RunMainBot(bot, bot.HandleVerificationScreen()));
                 Assert.True(ProgressionManager.Instance.HasUnlockedCurrentBombClass());
                 Assert.True(Engine.RunUntil(() => MenuManager.Instance.CurrentScreen is ControlsTutorialIntro, 300));
                 Assert.Equal(SceneManager.State.Unlock, SceneManager.Instance.CurrentState);
@@ -59,9 +59,9 @@ namespace Tests
             {
                 Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(false)));
                 GameHarness.MarkScenes("gameplayLoadingScene", "gameplayScene");
-                DefuseBot bot = GameHarness.NewBot();
+                DefuseBot bot = GameHarness.MainBot();
 
-                Assert.True(GameHarness.RunBot(bot, bot.StartMission(new TestMissionData { MissionID = "firsttime", OverrideBombSeed = true, RequestedBombSeed = 7 })));
+                Assert.True(GameHarness.RunMainBot(bot, bot.StartMission(new TestMissionData { MissionID = "firsttime", OverrideBombSeed = true, RequestedBombSeed = 7 })));
                 Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("gameplayLoadingScene"), 600));
 
                 Assert.Equal("firsttime", GameplayState.MissionToLoad);
@@ -78,10 +78,10 @@ namespace Tests
             {
                 Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
                 GameHarness.MarkScenes("gameplayLoadingScene", "gameplayScene");
-                DefuseBot bot = GameHarness.NewBot();
+                DefuseBot bot = GameHarness.MainBot();
                 FreeplaySettings wanted = new FreeplaySettings { Time = 420f, ModuleCount = 5, HasNeedy = true, IsHardCore = true };
 
-                Assert.True(GameHarness.RunBot(bot, bot.StartMission(new TestMissionData { MissionID = FreeplayMissionGenerator.FREEPLAY_MISSION_ID, FreeplaySettings = wanted })));
+                Assert.True(GameHarness.RunMainBot(bot, bot.StartMission(new TestMissionData { MissionID = FreeplayMissionGenerator.FREEPLAY_MISSION_ID, FreeplaySettings = wanted })));
                 Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("gameplayLoadingScene"), 600));
 
                 Assert.Equal(FreeplayMissionGenerator.FREEPLAY_MISSION_ID, GameplayState.MissionToLoad);
@@ -137,12 +137,12 @@ namespace Tests
         {
             Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(false)));
             BombBinder binder = Object.FindObjectOfType<BombBinder>();
-            DefuseBot bot = GameHarness.NewBot();
+            DefuseBot bot = GameHarness.MainBot();
 
-            Assert.True(GameHarness.RunBot(bot, bot.GoToMissionDetailPage(new TestMissionData { MissionID = "onestepup" }, true)));
+            Assert.True(GameHarness.RunMainBot(bot, bot.GoToMissionDetailPage(new TestMissionData { MissionID = "onestepup" }, true)));
             Assert.True(binder.MissionTableOfContentsPageManager.GetCurrentPage() > 0);
             Selectable entry = binder.MissionTableOfContentsPageManager.GetMissionEntry("onestepup").Selectable;
-            Assert.True(GameHarness.RunBot(bot, bot.ChangeToAndSelect(entry)));
+            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(entry)));
 
             Assert.False(binder.MissionDetailPage.gameObject.activeSelf);
             Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
@@ -156,17 +156,17 @@ namespace Tests
                 Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
                 MainMenu dossier = SceneManager.Instance.SetupState.Room.GetComponent<SetupRoom>().MainMenu;
                 int volume = PlayerSettingsManager.Instance.PlayerSettings.MusicVolume;
-                DefuseBot bot = GameHarness.NewBot();
+                DefuseBot bot = GameHarness.MainBot();
 
-                Assert.True(GameHarness.RunBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
                 Assert.True(dossier.SetupMenuPage.gameObject.activeSelf);
-                Assert.True(GameHarness.RunBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "Options"))));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "Options"))));
                 Assert.True(dossier.OptionsMenuPage.gameObject.activeSelf);
-                Assert.True(GameHarness.RunBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "Sound"))));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "Sound"))));
                 Assert.True(dossier.SoundMenuPage.gameObject.activeSelf);
-                Assert.True(GameHarness.RunBot(bot, bot.ChangeToAndSelect(dossier.SoundMenuPage.MusicEntryLeft)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(dossier.SoundMenuPage.MusicEntryLeft)));
                 Assert.Equal(volume - 10, PlayerSettingsManager.Instance.PlayerSettings.MusicVolume);
-                Assert.True(GameHarness.RunBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SoundMenuPage, "Back"))));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SoundMenuPage, "Back"))));
 
                 Assert.True(dossier.OptionsMenuPage.gameObject.activeSelf);
                 string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "playerSettings.xml"));
@@ -190,8 +190,8 @@ namespace Tests
                 Assert.Equal((int)limit / 60 + ":" + ((int)limit % 60).ToString("00"), binder.ResultDefusedPage.InitialTime.text);
                 Assert.Same(binder.ResultDefusedPage.ContinueButton, KTInputManager.Instance.SelectableManager.GetCurrentSelectable());
 
-                DefuseBot bot = GameHarness.NewBot();
-                Assert.True(GameHarness.RunBot(bot, bot.GoToSetupRoom(), 1200));
+                DefuseBot bot = GameHarness.MainBot();
+                Assert.True(GameHarness.RunMainBot(bot, bot.GoToSetupRoom(), 1200));
                 Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
                 Assert.True(ProgressionManager.Instance.HasBeatenMission("firsttime"));
                 Assert.Empty(log.Errors);
@@ -209,9 +209,9 @@ namespace Tests
             Assert.True(page.gameObject.activeSelf);
             Assert.Equal("2:05", page.FreeplayTime.text);
             Assert.True(Engine.RunUntil(() => page.IsInteractionAllowed, 600));
-            DefuseBot bot = GameHarness.NewBot();
-            Assert.True(GameHarness.RunBot(bot, bot.ChangeToAndSelect(page.RetryButton)));
-            Assert.True(GameHarness.RunBot(bot, bot.ChangeToAndSelect(page.ContinueButton)));
+            DefuseBot bot = GameHarness.MainBot();
+            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(page.RetryButton)));
+            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(page.ContinueButton)));
 
             Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("gameplayScene"), 600));
             Assert.Null(GameObject.Find("SetupRoom(Clone)"));
