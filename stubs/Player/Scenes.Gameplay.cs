@@ -1,5 +1,8 @@
 // The player's the gameplay scenes and the bomb generator with its module prefabs.
+using System.Collections.Generic;
+using Assets.Scripts.DossierMenu;
 using EngineStandIn;
+using TMPro;
 using UnityEngine;
 
 namespace Player
@@ -10,6 +13,252 @@ namespace Player
 
         private static void RegisterGameplay()
         {
+            Engine.RegisterScene("gameplayScene", BuildGameplayScene);
+            Engine.RegisterScene("gameplayLoadingScene", BuildGameplayLoadingScene);
+        }
+
+        /// <summary>
+        /// Builds the post-game stage prefab for the gameplay scene's SceneManager; set where the
+        /// main scene's stages are built. Left unset, a round ends at its result with no post-game.
+        /// </summary>
+        public static System.Func<GameObject> PostGameStateBuilder;
+
+        /// <summary>The gameplay scene: a SceneManager whose only stage is the gameplay round, and the prefabs.</summary>
+        private static void BuildGameplayScene()
+        {
+            BuildPrefabs();
+            SceneManager sceneManager = Make<SceneManager>("SceneManager");
+            sceneManager.GameplayStatePrefab = Engine.BuildAsset(BuildGameplayState);
+            if (PostGameStateBuilder != null)
+            {
+                sceneManager.PostGameStatePrefab = Engine.BuildAsset(PostGameStateBuilder);
+            }
+        }
+
+        private static void BuildGameplayLoadingScene()
+        {
+            Make<GameplayLoadingManager>("GameplayLoadingManager");
+            Make<Camera>("Camera").tag = "MainCamera";
+        }
+
+        /// <summary>The gameplay stage: the round and the pool of rooms it picks from.</summary>
+        public static GameObject BuildGameplayState()
+        {
+            GameplayState state = Make<GameplayState>("GameplayState");
+            state.GameplayRoomPool = new ObjectPool();
+            state.GameplayRoomPool.Objects.Add(BuildGameplayRoom());
+            return state.gameObject;
+        }
+
+        /// <summary>A room: a 3-wide selectable grid with the bomb in the middle and the dossier on the left.</summary>
+        private static GameObject BuildGameplayRoom()
+        {
+            GameplayRoom room = Make<GameplayRoom>("GameplayRoom");
+            Selectable selectable = room.gameObject.AddComponent<Selectable>();
+            selectable.ChildRowLength = 3;
+            selectable.Children = new Selectable[3];
+            room.BombSpawnPosition = MakeSpawnPoint("BombSpawn", room.gameObject, 1, 0);
+            room.DossierSpawn = MakeSpawnPoint("DossierSpawn", room.gameObject, 0, 0);
+            room.PlayerSpawnPosition = Child("PlayerSpawn", room.gameObject).transform;
+            room.DossierMenuPrefab = BuildDossier();
+            return room.gameObject;
+        }
+
+        private static HoldableSpawnPoint MakeSpawnPoint(string name, GameObject parent, int x, int y)
+        {
+            HoldableSpawnPoint point = Make<HoldableSpawnPoint>(name, parent);
+            point.HoldableTarget = Make<HoldableTarget>(name + "Target", parent);
+            point.SelectableIndexX = x;
+            point.SelectableIndexY = y;
+            return point;
+        }
+
+        /// <summary>The gameplay dossier: a holdable folder with the gameplay menu page.</summary>
+        private static MainMenu BuildDossier()
+        {
+            MainMenu menu = Make<MainMenu>("Dossier");
+            menu.gameObject.AddComponent<Selectable>();
+            menu.gameObject.AddComponent<FloatingHoldable>();
+            menu.Cover = Child("Cover", menu.gameObject);
+            menu.SetupMenuPagePrefab = Make<SetupMenuPage>("SetupMenuPage");
+            menu.GameplayMenuPagePrefab = Make<GameplayMenuPage>("GameplayMenuPage");
+            menu.OptionsMenuPagePrefab = Make<OptionsMenuPage>("OptionsMenuPage");
+            menu.DemoMenuPagePrefab = Make<DemoMenuPage>("DemoMenuPage");
+            menu.CreditsMenuPagePrefab = Make<CreditsMenuPage>("CreditsMenuPage");
+            menu.SoundMenuPagePrefab = Make<SoundMenuPage>("SoundMenuPage");
+            menu.GraphicsMenuPagePrefab = Make<GraphicsMenuPage>("GraphicsMenuPage");
+            menu.AccessibilityMenuPagePrefab = Make<AccessibilityMenuPage>("AccessibilityMenuPage");
+            return menu;
+        }
+
+        #endregion
+
+        #region Prefabs
+
+        /// <summary>
+        /// The scene object holding the game's shared prefabs (Prefabs.Instance): status light,
+        /// stage LEDs, fail bar, needy timer and the bomb generator.
+        /// </summary>
+        public static GameObject BuildPrefabs()
+        {
+            Prefabs prefabs = Make<Prefabs>("Prefabs");
+            prefabs.StatusLightPrefab = (StatusLight)Engine.BuildAsset(BuildStatusLight).GetComponent<StatusLight>();
+            prefabs.StageIndicatorLED_On = Engine.BuildAsset(() => new GameObject("StageLED_On"));
+            prefabs.StageIndicatorLED_Off = Engine.BuildAsset(() => new GameObject("StageLED_Off"));
+            prefabs.DeathBarPrefab = Engine.BuildAsset(BuildDeathBar).GetComponent<DeathBar>();
+            prefabs.NeedyTimerPrefab = Engine.BuildAsset(BuildNeedyTimer).GetComponent<NeedyTimer>();
+            prefabs.BombGenerator = Engine.BuildAsset(BuildBombGenerator).GetComponent<BombGenerator>();
+            return prefabs.gameObject;
+        }
+
+        private static GameObject BuildStatusLight()
+        {
+            StatusLight light = Make<StatusLight>("StatusLight");
+            light.InactiveLight = Child("Inactive", light.gameObject);
+            light.PassLight = Child("Pass", light.gameObject);
+            light.StrikeLight = Child("Strike", light.gameObject);
+            return light.gameObject;
+        }
+
+        private static GameObject BuildDeathBar()
+        {
+            DeathBar bar = Make<DeathBar>("DeathBar");
+            bar.Fill = Make<MeshRenderer>("Fill", bar.gameObject).transform;
+            return bar.gameObject;
+        }
+
+        private static GameObject BuildNeedyTimer()
+        {
+            NeedyTimer timer = Make<NeedyTimer>("NeedyTimer");
+            timer.Display = Make<SevenSegDisplay>("Display", timer.gameObject);
+            timer.Display.Text = Make<TextMeshPro>("Text", timer.Display.gameObject);
+            return timer.gameObject;
+        }
+
+        #endregion
+
+        #region Bomb
+
+        /// <summary>The bomb generator with the casing, timer, empty slot, modules and widgets.</summary>
+        private static GameObject BuildBombGenerator()
+        {
+            BombGenerator generator = Make<BombGenerator>("BombGenerator");
+            generator.BombPrefab = BuildBomb();
+            generator.TimerPrefab = BuildTimer();
+            generator.EmptyComponentPrefab = Make<BombComponent>("Empty");
+            AddSelectable(generator.EmptyComponentPrefab.gameObject);
+            generator.ComponentPrefabs = BuildModules();
+            generator.WidgetGenerator = BuildWidgetGenerator(generator.gameObject);
+            return generator.gameObject;
+        }
+
+        /// <summary>
+        /// The casing: two faces of six slots (3 by 2), each with a backing; widget areas on the
+        /// four sides.
+        /// </summary>
+        private static GameObject BuildBomb()
+        {
+            Bomb bomb = Make<Bomb>("Bomb");
+            Selectable bombSelectable = AddSelectable(bomb.gameObject);
+            bombSelectable.ChildRowLength = 2;
+            bombSelectable.Children = new Selectable[2];
+            bomb.gameObject.AddComponent<FloatingHoldable>();
+            bomb.visualTransform = Child("Visual", bomb.gameObject).transform;
+            bomb.Faces = new List<BombFace>();
+            for (int f = 0; f < 2; f++)
+            {
+                BombFace face = Make<BombFace>(f == 0 ? "FrontFace" : "RearFace", bomb.visualTransform.gameObject);
+                Selectable faceSelectable = AddSelectable(face.gameObject);
+                faceSelectable.Parent = bombSelectable;
+                faceSelectable.ChildRowLength = 3;
+                faceSelectable.Children = new Selectable[6];
+                bombSelectable.Children[f] = faceSelectable;
+                face.Anchors = new List<Transform>();
+                face.TimerAnchors = new List<Transform>();
+                face.Backings = new List<BombComponentBacking>();
+                for (int i = 0; i < 6; i++)
+                {
+                    Transform anchor = Child("Anchor" + i, face.gameObject).transform;
+                    anchor.localPosition = new Vector3(0.2f * (i % 3 - 1), 0f, 0.2f * (i / 3));
+                    face.Anchors.Add(anchor);
+                    BombComponentBacking backing = Make<BombComponentBacking>("Backing" + i, face.gameObject);
+                    backing.BackingNormal = Child("Normal", backing.gameObject);
+                    backing.BackingDeep = Child("Deep", backing.gameObject);
+                    face.Backings.Add(backing);
+                }
+                bomb.Faces.Add(face);
+            }
+            bombSelectable.Init();
+            bomb.WidgetAreas = new List<GameObject>();
+            for (int i = 0; i < 4; i++)
+            {
+                GameObject area = Child("WidgetArea" + i, bomb.visualTransform.gameObject);
+                area.transform.localScale = new Vector3(0.24f, 1f, 0.12f);
+                bomb.WidgetAreas.Add(area);
+            }
+            return bomb.gameObject;
+        }
+
+        private static TimerComponent BuildTimer()
+        {
+            TimerComponent timer = Make<TimerComponent>("TimerComponent");
+            AddSelectable(timer.gameObject);
+            timer.text = Make<TextMeshPro>("TimerText", timer.gameObject);
+            timer.LightGlow = Make<MeshRenderer>("LightGlow", timer.gameObject);
+            timer.StrikeIndicator = Make<StrikeIndicator>("StrikeIndicator", timer.gameObject);
+            return timer;
+        }
+
+        #endregion
+
+        #region Parts
+
+        private static Selectable AddSelectable(GameObject go)
+        {
+            return go.AddComponent<Selectable>();
+        }
+
+        /// <summary>
+        /// Makes the module's selectable the parent of the given parts, laid out in a grid of the
+        /// row length, and adds the status light.
+        /// </summary>
+        private static Selectable SetSelectableGrid(BombComponent module, int rowLength, params Component[] parts)
+        {
+            Selectable selectable = module.GetComponent<Selectable>() ?? AddSelectable(module.gameObject);
+            selectable.ChildRowLength = rowLength;
+            selectable.Children = new Selectable[parts.Length];
+            for (int i = 0; i < parts.Length; i++)
+            {
+                if (parts[i] == null)
+                {
+                    continue;
+                }
+                Selectable child = parts[i].GetComponent<Selectable>() ?? AddSelectable(parts[i].gameObject);
+                child.Parent = selectable;
+                selectable.Children[i] = child;
+            }
+            selectable.Init();
+            return selectable;
+        }
+
+        private static void AddStatusLight(BombComponent module)
+        {
+            Make<StatusLightParent>("StatusLight", module.gameObject);
+        }
+
+        private static TextMeshPro MakeText(string name, GameObject parent)
+        {
+            return Make<TextMeshPro>(name, parent);
+        }
+
+        private static KeypadButton MakeKeypadButton(string name, GameObject parent, int index)
+        {
+            KeypadButton button = Make<KeypadButton>(name, parent);
+            button.ButtonIndex = index;
+            button.Text = MakeText("Text", button.gameObject);
+            button.LEDCorrect = Child("LEDCorrect", button.gameObject);
+            button.LEDWrong = Child("LEDWrong", button.gameObject);
+            return button;
         }
 
         #endregion

@@ -1,0 +1,332 @@
+// The player's module prefabs for the bomb generator: each module with the parts its component and its solver read.
+using System.Collections.Generic;
+using Assets.Scripts.Components.VennWire;
+using EngineStandIn;
+using UnityEngine;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        #region Modules
+
+        private static List<BombComponent> BuildModules()
+        {
+            return new List<BombComponent>
+            {
+                BuildWires(),
+                BuildPassword(),
+                BuildSimon(),
+                BuildWhosOnFirst(),
+                BuildMemory(),
+                BuildMorse(),
+                BuildKeypad(),
+                BuildMaze(),
+                BuildBigButton(),
+                BuildVenn(),
+                BuildWireSequence(),
+                BuildNeedyVent(),
+                BuildNeedyDischarge(),
+                BuildNeedyKnob(),
+            };
+        }
+
+        /// <summary>A solvable module of type T with its status light.</summary>
+        private static T MakeModule<T>(string name) where T : BombComponent
+        {
+            T module = Make<T>(name);
+            AddSelectable(module.gameObject);
+            AddStatusLight(module);
+            return module;
+        }
+
+        /// <summary>A wire model that the selectable highlights.</summary>
+        private static GameObject WireModel(string name, GameObject parent)
+        {
+            return Make<Highlightable>(name, parent).gameObject;
+        }
+
+        private static BombComponent BuildWires()
+        {
+            WireSetComponent module = MakeModule<WireSetComponent>("WireSetComponent");
+            module.wires = new List<SnippableWire>();
+            for (int i = 0; i < 6; i++)
+            {
+                SnippableWire wire = Make<SnippableWire>("Wire" + i, module.gameObject);
+                wire.WireBlack = WireModel("Black", wire.gameObject);
+                wire.WireBlue = WireModel("Blue", wire.gameObject);
+                wire.WireRed = WireModel("Red", wire.gameObject);
+                wire.WireWhite = WireModel("White", wire.gameObject);
+                wire.WireYellow = WireModel("Yellow", wire.gameObject);
+                wire.WireSnippedBlack = WireModel("BlackSnipped", wire.gameObject);
+                wire.WireSnippedBlue = WireModel("BlueSnipped", wire.gameObject);
+                wire.WireSnippedRed = WireModel("RedSnipped", wire.gameObject);
+                wire.WireSnippedWhite = WireModel("WhiteSnipped", wire.gameObject);
+                wire.WireSnippedYellow = WireModel("YellowSnipped", wire.gameObject);
+                module.wires.Add(wire);
+            }
+            SetSelectableGrid(module, 1, module.wires.ToArray());
+            return module;
+        }
+
+        private static BombComponent BuildPassword()
+        {
+            PasswordComponent module = MakeModule<PasswordComponent>("PasswordComponent");
+            module.Spinners = new List<CharSpinner>();
+            Component[] parts = new Component[15];
+            for (int i = 0; i < 5; i++)
+            {
+                CharSpinner spinner = Make<CharSpinner>("Spinner" + i, module.gameObject);
+                spinner.Display = MakeText("Display", spinner.gameObject);
+                spinner.Display.gameObject.AddComponent<MeshRenderer>();
+                spinner.UpButton = MakeKeypadButton("Up", spinner.gameObject, 0);
+                spinner.DownButton = MakeKeypadButton("Down", spinner.gameObject, 1);
+                module.Spinners.Add(spinner);
+                parts[i] = spinner.UpButton;
+                parts[5 + i] = spinner.DownButton;
+            }
+            module.SubmitButton = MakeKeypadButton("Submit", module.gameObject, 0);
+            parts[12] = module.SubmitButton;
+            module.DisplayOn = Child("DisplayOn", module.gameObject);
+            module.DisplayOff = Child("DisplayOff", module.gameObject);
+            module.DisplayGlow = Child("DisplayGlow", module.gameObject);
+            SetSelectableGrid(module, 5, parts);
+            return module;
+        }
+
+        private static BombComponent BuildSimon()
+        {
+            SimonComponent module = MakeModule<SimonComponent>("SimonComponent");
+            module.toneGenerator = Make<ToneGenerator>("ToneGenerator", module.gameObject);
+            module.buttons = new SimonButton[4];
+            for (int i = 0; i < 4; i++)
+            {
+                SimonButton button = Make<SimonButton>("Button" + i, module.gameObject);
+                button.gameObject.AddComponent<Animator>();
+                button.ButtonGO = Child("Pad", button.gameObject);
+                module.buttons[i] = button;
+            }
+            SetSelectableGrid(module, 2, module.buttons);
+            return module;
+        }
+
+        private static BombComponent BuildWhosOnFirst()
+        {
+            WhosOnFirstComponent module = MakeModule<WhosOnFirstComponent>("WhosOnFirstComponent");
+            module.ButtonParent = Child("Buttons", module.gameObject).transform;
+            module.Buttons = new KeypadButton[6];
+            for (int i = 0; i < 6; i++)
+            {
+                module.Buttons[i] = MakeKeypadButton("Button" + i, module.ButtonParent.gameObject, i);
+            }
+            module.DisplayText = MakeText("Display", module.gameObject);
+            module.StageIndicator = Make<StageIndicatorBar>("StageIndicator", module.gameObject);
+            module.StageIndicator.NumStages = 3;
+            SetSelectableGrid(module, 2, module.Buttons);
+            return module;
+        }
+
+        private static BombComponent BuildMemory()
+        {
+            MemoryComponent module = MakeModule<MemoryComponent>("MemoryComponent");
+            module.Buttons = new KeypadButton[4];
+            for (int i = 0; i < 4; i++)
+            {
+                module.Buttons[i] = MakeKeypadButton("Button" + i, module.gameObject, i);
+            }
+            module.DisplayText = MakeText("Display", module.gameObject);
+            SetSelectableGrid(module, 4, module.Buttons);
+            return module;
+        }
+
+        private static BombComponent BuildMorse()
+        {
+            MorseCodeComponent module = MakeModule<MorseCodeComponent>("MorseCodeComponent");
+            module.DownButton = MakeKeypadButton("Down", module.gameObject, 0);
+            module.UpButton = MakeKeypadButton("Up", module.gameObject, 0);
+            module.TransmitButton = MakeKeypadButton("Transmit", module.gameObject, 0);
+            module.LampOn = Child("LampOn", module.gameObject);
+            module.LampOff = Child("LampOff", module.gameObject);
+            module.FrequencyText = MakeText("Frequency", module.gameObject);
+            SetSelectableGrid(module, 2, module.DownButton, module.UpButton, module.TransmitButton);
+            return module;
+        }
+
+        private static BombComponent BuildKeypad()
+        {
+            KeypadComponent module = MakeModule<KeypadComponent>("KeypadComponent");
+            module.buttons = new KeypadButton[4];
+            for (int i = 0; i < 4; i++)
+            {
+                module.buttons[i] = MakeKeypadButton("Button" + i, module.gameObject, i);
+            }
+            SetSelectableGrid(module, 2, module.buttons);
+            return module;
+        }
+
+        private static BombComponent BuildMaze()
+        {
+            MazeComponent module = MakeModule<MazeComponent>("MazeComponent");
+            module.ButtonUp = MakeKeypadButton("Up", module.gameObject, 0);
+            module.ButtonLeft = MakeKeypadButton("Left", module.gameObject, 0);
+            module.ButtonRight = MakeKeypadButton("Right", module.gameObject, 0);
+            module.ButtonDown = MakeKeypadButton("Down", module.gameObject, 0);
+            module.CurrentMarker = Child("Current", module.gameObject).transform;
+            module.GoalMarker = Child("Goal", module.gameObject).transform;
+            module.IdentifierMarkers = new[] { Child("Identifier0", module.gameObject).transform, Child("Identifier1", module.gameObject).transform };
+            SetSelectableGrid(module, 3, null, module.ButtonUp, null, module.ButtonLeft, null, module.ButtonRight, null, module.ButtonDown, null);
+            return module;
+        }
+
+        private static BombComponent BuildBigButton()
+        {
+            ButtonComponent module = MakeModule<ButtonComponent>("ButtonComponent");
+            PressableButton button = Make<PressableButton>("Button", module.gameObject);
+            button.text = MakeText("Label", button.gameObject);
+            button.text.gameObject.AddComponent<HideOnLightsChange>();
+            button.Button_Top_Red = Child("TopRed", button.gameObject);
+            button.Button_Top_Green = Child("TopGreen", button.gameObject);
+            button.Button_Top_White = Child("TopWhite", button.gameObject);
+            button.Button_Top_Blue = Child("TopBlue", button.gameObject);
+            button.Button_Top_Yellow = Child("TopYellow", button.gameObject);
+            module.Button = button;
+            module.LED_Off = Child("LEDOff", module.gameObject);
+            module.StripLights = new GameObject[4];
+            for (int i = 0; i < module.StripLights.Length; i++)
+            {
+                module.StripLights[i] = Child("Strip" + i, module.gameObject);
+            }
+            SetSelectableGrid(module, 1, button);
+            return module;
+        }
+
+        private static BombComponent BuildVenn()
+        {
+            VennWireComponent module = MakeModule<VennWireComponent>("VennWireComponent");
+            module.Wires = new VennSnippableWire[6];
+            for (int i = 0; i < 6; i++)
+            {
+                VennSnippableWire wire = Make<VennSnippableWire>("Wire" + i, module.gameObject);
+                wire.WireRed = WireModel("Red", wire.gameObject);
+                wire.WireBlue = WireModel("Blue", wire.gameObject);
+                wire.WireWhite = WireModel("White", wire.gameObject);
+                wire.WireRedBlue = WireModel("RedBlue", wire.gameObject);
+                wire.WireRedWhite = WireModel("RedWhite", wire.gameObject);
+                wire.WireBlueWhite = WireModel("BlueWhite", wire.gameObject);
+                wire.WireSnippedRed = WireModel("RedSnipped", wire.gameObject);
+                wire.WireSnippedBlue = WireModel("BlueSnipped", wire.gameObject);
+                wire.WireSnippedWhite = WireModel("WhiteSnipped", wire.gameObject);
+                wire.WireSnippedRedBlue = WireModel("RedBlueSnipped", wire.gameObject);
+                wire.WireSnippedRedWhite = WireModel("RedWhiteSnipped", wire.gameObject);
+                wire.WireSnippedBlueWhite = WireModel("BlueWhiteSnipped", wire.gameObject);
+                wire.LEDOn = Child("LEDOn", wire.gameObject);
+                wire.LEDOff = Child("LEDOff", wire.gameObject);
+                wire.LEDGlow = Child("LEDGlow", wire.gameObject);
+                wire.SymbolText = Child("Symbol", wire.gameObject);
+                module.Wires[i] = wire;
+            }
+            SetSelectableGrid(module, 6, module.Wires);
+            return module;
+        }
+
+        private static BombComponent BuildWireSequence()
+        {
+            WireSequenceComponent module = MakeModule<WireSequenceComponent>("WireSequenceComponent");
+            module.TimeToSolve = 0f;
+            module.DeathBarParent = Make<DeathBarParent>("DeathBar", module.gameObject);
+            module.StageIndicator = Make<StageIndicatorBar>("StageIndicator", module.gameObject);
+            module.UpButton = Make<InteractiveObject>("Up", module.gameObject).gameObject.AddComponent<Selectable>();
+            module.DownButton = Make<InteractiveObject>("Down", module.gameObject).gameObject.AddComponent<Selectable>();
+            module.PagePrefab = BuildWireSequencePage();
+            module.PageAnchor = Child("PageAnchor", module.gameObject);
+            SetSelectableGrid(module, 1, module.UpButton, module.DownButton);
+            return module;
+        }
+
+        /// <summary>A page: three numbered rows, each with a wire to each of three targets (all hidden until used).</summary>
+        private static WireSequencePage BuildWireSequencePage()
+        {
+            WireSequencePage page = Make<WireSequencePage>("WireSequencePage");
+            page.OneText = MakeText("One", page.gameObject);
+            page.TwoText = MakeText("Two", page.gameObject);
+            page.ThreeText = MakeText("Three", page.gameObject);
+            page.Wires = new List<WireSequenceWire>();
+            for (int i = 0; i < 9; i++)
+            {
+                WireSequenceWire wire = Make<WireSequenceWire>("Wire" + i, page.gameObject);
+                wire.gameObject.AddComponent<Selectable>();
+                wire.WireWhole = WireModel("Whole", wire.gameObject);
+                wire.WireSnipped = WireModel("Snipped", wire.gameObject);
+                wire.gameObject.SetActive(false);
+                page.Wires.Add(wire);
+            }
+            return page;
+        }
+
+        #endregion
+
+        #region Needy modules
+
+        private static T MakeNeedy<T>(string name) where T : NeedyComponent
+        {
+            T module = Make<T>(name);
+            AddSelectable(module.gameObject);
+            return module;
+        }
+
+        private static BombComponent BuildNeedyVent()
+        {
+            NeedyVentComponent module = MakeNeedy<NeedyVentComponent>("NeedyVentComponent");
+            module.VentText = Child("VentText", module.gameObject);
+            module.DetonateText = Child("DetonateText", module.gameObject);
+            module.VentingCompleteText = Child("VentingCompleteText", module.gameObject);
+            module.PreventsText = Child("PreventsText", module.gameObject);
+            module.InputText = MakeText("Input", module.gameObject);
+            module.YesButton = MakeKeypadButton("Yes", module.gameObject, 0);
+            module.NoButton = MakeKeypadButton("No", module.gameObject, 1);
+            SetSelectableGrid(module, 2, module.YesButton, module.NoButton);
+            return module;
+        }
+
+        private static BombComponent BuildNeedyDischarge()
+        {
+            NeedyDischargeComponent module = MakeNeedy<NeedyDischargeComponent>("NeedyDischargeComponent");
+            module.DeathBarParent = Make<DeathBarParent>("DeathBar", module.gameObject);
+            module.DischargeButton = Make<SpringedSwitch>("Lever", module.gameObject);
+            module.DischargeLight = Make<LightBulb>("Light", module.gameObject);
+            module.DischargeLight.gameObject.AddComponent<MeshRenderer>();
+            module.DischargeLight.Glow = Make<VertexColor>("Glow", module.DischargeLight.gameObject);
+            module.DischargeLight.Glow.gameObject.AddComponent<MeshRenderer>();
+            module.Capacitor = Make<Capacitor>("Capacitor", module.gameObject);
+            module.Capacitor.IntactCapacitor = Child("Intact", module.Capacitor.gameObject);
+            module.Capacitor.ExplodedCapacitor = Child("Exploded", module.Capacitor.gameObject);
+            module.ToneGenerator = Make<ToneGenerator>("ToneGenerator", module.gameObject);
+            SetSelectableGrid(module, 1, module.DischargeButton);
+            return module;
+        }
+
+        private static BombComponent BuildNeedyKnob()
+        {
+            NeedyKnobComponent module = MakeNeedy<NeedyKnobComponent>("NeedyKnobComponent");
+            module.RotationBacking = Make<Rotater>("Backing", module.gameObject);
+            PointingKnob knob = Make<PointingKnob>("Knob", module.gameObject);
+            knob.InteractionCenterPoint = Child("Center", knob.gameObject).transform;
+            knob.Interaction0AnglePoint = Child("Angle0", knob.gameObject).transform;
+            knob.InteractionOrthogonalPlanePoint = Child("Plane", knob.gameObject).transform;
+            knob.HUD = Make<FourWayDirectionHUD>("HUD", knob.gameObject);
+            module.PointingKnob = knob;
+            module.LEDs = new NeedyKnobLED[12];
+            for (int i = 0; i < module.LEDs.Length; i++)
+            {
+                NeedyKnobLED led = Make<NeedyKnobLED>("LED" + i, module.gameObject);
+                led.InactiveLED = led.gameObject.AddComponent<MeshRenderer>();
+                led.PassLED = Child("Pass", led.gameObject);
+                module.LEDs[i] = led;
+            }
+            SetSelectableGrid(module, 1, knob);
+            return module;
+        }
+
+        #endregion
+    }
+}
