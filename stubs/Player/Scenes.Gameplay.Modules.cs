@@ -296,6 +296,7 @@ namespace Player
             module.DischargeLight = Make<LightBulb>("Light", module.gameObject);
             module.DischargeLight.gameObject.AddComponent<MeshRenderer>();
             module.DischargeLight.Glow = Make<VertexColor>("Glow", module.DischargeLight.gameObject);
+            module.DischargeLight.Glow.gameObject.AddComponent<MeshFilter>();
             module.DischargeLight.Glow.gameObject.AddComponent<MeshRenderer>();
             module.Capacitor = Make<Capacitor>("Capacitor", module.gameObject);
             module.Capacitor.IntactCapacitor = Child("Intact", module.Capacitor.gameObject);

@@ -78,17 +78,70 @@ namespace Player
         {
             MainMenu menu = Make<MainMenu>("Dossier");
             menu.gameObject.AddComponent<Selectable>();
+            menu.gameObject.AddComponent<Rigidbody>();
             menu.gameObject.AddComponent<FloatingHoldable>();
             menu.Cover = Child("Cover", menu.gameObject);
+            menu.TitleText = Make<TypewrittenText>("Title", menu.gameObject);
+            menu.FrontPageOccluder = Make<CrosshairOccluder>("FrontPageOccluder", menu.gameObject);
+            menu.EntryAnchor = Child("EntryAnchor", menu.gameObject).transform;
+            menu.MenuEntryPrefab = BuildMenuEntry("MenuEntry").gameObject;
+            menu.MenuEntryPlusMinusPrefab = BuildPlusMinusEntry("MenuEntryPlusMinus").gameObject;
+            MenuEntryCurrentProfile profile = Make<MenuEntryCurrentProfile>("MenuEntryCurrentProfile");
+            profile.EntryText = MakeText("Text", profile.gameObject);
+            profile.ChangeProfileEntry = BuildMenuEntry("ChangeProfile", profile.gameObject);
+            profile.ProfileName = MakeText("ProfileName", profile.gameObject);
+            profile.ProfilePic = Make<MeshRenderer>("ProfilePic", profile.gameObject);
+            menu.MenuEntryCurrentProfilePrefab = profile.gameObject;
             menu.SetupMenuPagePrefab = Make<SetupMenuPage>("SetupMenuPage");
             menu.GameplayMenuPagePrefab = Make<GameplayMenuPage>("GameplayMenuPage");
             menu.OptionsMenuPagePrefab = Make<OptionsMenuPage>("OptionsMenuPage");
             menu.DemoMenuPagePrefab = Make<DemoMenuPage>("DemoMenuPage");
-            menu.CreditsMenuPagePrefab = Make<CreditsMenuPage>("CreditsMenuPage");
-            menu.SoundMenuPagePrefab = Make<SoundMenuPage>("SoundMenuPage");
+            CreditsMenuPage credits = Make<CreditsMenuPage>("CreditsMenuPage");
+            credits.BackEntry = BuildMenuEntry("Back", credits.gameObject);
+            credits.ToggleEntry = BuildMenuEntry("Toggle", credits.gameObject);
+            credits.TextScroller = Make<TextScroller>("TextScroller", credits.gameObject);
+            credits.CreditsText = MakeText("Credits", credits.TextScroller.gameObject);
+            credits.TextScroller.Text = credits.CreditsText;
+            credits.LicenseText = MakeText("License", credits.TextScroller.gameObject);
+            menu.CreditsMenuPagePrefab = credits;
+            SoundMenuPage sound = Make<SoundMenuPage>("SoundMenuPage");
+            sound.MusicEntryLeft = BuildMenuEntry("MusicLeft", sound.gameObject);
+            sound.MusicValue = MakeText("MusicValue", sound.gameObject);
+            sound.MusicEntryRight = BuildMenuEntry("MusicRight", sound.gameObject);
+            sound.SfxEntryLeft = BuildMenuEntry("SfxLeft", sound.gameObject);
+            sound.SfxValue = MakeText("SfxValue", sound.gameObject);
+            sound.SfxEntryRight = BuildMenuEntry("SfxRight", sound.gameObject);
+            sound.BackEntryTransform = Child("Back", sound.gameObject).transform;
+            menu.SoundMenuPagePrefab = sound;
             menu.GraphicsMenuPagePrefab = Make<GraphicsMenuPage>("GraphicsMenuPage");
-            menu.AccessibilityMenuPagePrefab = Make<AccessibilityMenuPage>("AccessibilityMenuPage");
+            AccessibilityMenuPage accessibility = Make<AccessibilityMenuPage>("AccessibilityMenuPage");
+            accessibility.BackEntryTransform = Child("Back", accessibility.gameObject).transform;
+            for (int i = 0; i < accessibility.Vetos.Length; i++)
+            {
+                accessibility.Vetos[i] = BuildPlusMinusEntry("Veto" + i, accessibility.gameObject);
+            }
+            menu.AccessibilityMenuPagePrefab = accessibility;
             return menu;
+        }
+
+        private static MenuEntry BuildMenuEntry(string name, GameObject parent = null)
+        {
+            MenuEntry entry = Make<MenuEntry>(name, parent);
+            entry.gameObject.AddComponent<AudioSource>();
+            entry.EntryText = MakeText("Text", entry.gameObject);
+            return entry;
+        }
+
+        private static MenuEntryPlusMinus BuildPlusMinusEntry(string name, GameObject parent = null)
+        {
+            MenuEntryPlusMinus entry = Make<MenuEntryPlusMinus>(name, parent);
+            entry.gameObject.AddComponent<AudioSource>();
+            entry.EntryText = MakeText("Text", entry.gameObject);
+            entry.Label = MakeText("Label", entry.gameObject);
+            entry.Value = MakeText("Value", entry.gameObject);
+            entry.MinusEntry = BuildMenuEntry("Minus", entry.gameObject);
+            entry.PlusEntry = BuildMenuEntry("Plus", entry.gameObject);
+            return entry;
         }
 
         #endregion
@@ -162,6 +215,7 @@ namespace Player
             Selectable bombSelectable = AddSelectable(bomb.gameObject);
             bombSelectable.ChildRowLength = 2;
             bombSelectable.Children = new Selectable[2];
+            bomb.gameObject.AddComponent<Rigidbody>();
             bomb.gameObject.AddComponent<FloatingHoldable>();
             bomb.visualTransform = Child("Visual", bomb.gameObject).transform;
             bomb.Faces = new List<BombFace>();
@@ -205,7 +259,19 @@ namespace Player
             AddSelectable(timer.gameObject);
             timer.text = Make<TextMeshPro>("TimerText", timer.gameObject);
             timer.LightGlow = Make<MeshRenderer>("LightGlow", timer.gameObject);
-            timer.StrikeIndicator = Make<StrikeIndicator>("StrikeIndicator", timer.gameObject);
+            StrikeIndicator strikes = Make<StrikeIndicator>("StrikeIndicator", timer.gameObject);
+            strikes.WithStrikesMesh = Child("WithStrikes", strikes.gameObject);
+            strikes.WithoutStrikesMesh = Child("WithoutStrikes", strikes.gameObject);
+            strikes.InactiveStrikeIndicators = new GameObject[2];
+            strikes.ActiveStrikeIndicators = new VertexColor[2];
+            for (int i = 0; i < 2; i++)
+            {
+                strikes.InactiveStrikeIndicators[i] = Make<MeshRenderer>("Inactive" + i, strikes.gameObject).gameObject;
+                strikes.ActiveStrikeIndicators[i] = Make<VertexColor>("Active" + i, strikes.gameObject);
+                strikes.ActiveStrikeIndicators[i].gameObject.AddComponent<MeshFilter>();
+                strikes.ActiveStrikeIndicators[i].gameObject.AddComponent<MeshRenderer>();
+            }
+            timer.StrikeIndicator = strikes;
             return timer;
         }
 

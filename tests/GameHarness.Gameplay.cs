@@ -1,0 +1,116 @@
+// Test helper: starts a gameplay round from the player's gameplay scene, as a retry or the loading scene does.
+using System.Collections;
+using EngineStandIn;
+using UnityEngine;
+
+namespace Tests
+{
+    public static partial class GameHarness
+    {
+        /// <summary>
+        /// Boots the game, makes the services the title scene leaves behind when it has not run,
+        /// and loads the gameplay scene for the mission and seed; runs until the round has started.
+        /// </summary>
+        public static GameplayState StartRound(string missionId, int seed)
+        {
+            NewWorld();
+            RestoreEagerSingletons();
+            Boot();
+            EnsureRoundServices();
+            GameplayState.MissionToLoad = missionId;
+            GameplayState.FreeplaySettings = null;
+            GameplayState.BombSeedToUse = seed;
+            UnityEngine.SceneManagement.SceneManager.LoadScene("gameplayScene");
+            Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 2000);
+            return SceneManager.Instance.GameplayState;
+        }
+
+        /// <summary>
+        /// NewWorld clears every singleton field, also those the game fills once when the class
+        /// loads (MissionManager's); this gives them a new instance, as a fresh process would.
+        /// </summary>
+        public static void RestoreEagerSingletons()
+        {
+            System.Reflection.FieldInfo field = typeof(Assets.Scripts.Missions.MissionManager).GetField("instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            field.SetValue(null, System.Activator.CreateInstance(typeof(Assets.Scripts.Missions.MissionManager), true));
+        }
+
+        /// <summary>The long-lived objects that the title scene makes once, where it has not made them.</summary>
+        public static void EnsureRoundServices()
+        {
+            if (MusicManager.Instance == null)
+            {
+                GameObject music = Resources.Load<GameObject>("All/Prefabs/MusicManager");
+                if (music != null)
+                {
+                    Object.Instantiate(music);
+                }
+                else
+                {
+                    GameObject go = new GameObject("MusicManager");
+                    go.SetActive(false);
+                    MusicManager manager = go.AddComponent<MusicManager>();
+                    go.AddComponent<DarkTonic.MasterAudio.PlaylistController>();
+                    manager.GameplayMusicController = go.AddComponent<GameplayMusicController>();
+                    go.SetActive(true);
+                }
+            }
+            if (DarkTonic.MasterAudio.MasterAudio.Instance == null)
+            {
+                GameObject mixer = Resources.Load<GameObject>("All/Prefabs/MasterAudioKtane");
+                if (mixer != null)
+                {
+                    Object.Instantiate(mixer);
+                }
+                else
+                {
+                    DarkTonic.MasterAudio.MasterAudio audio = new GameObject("MasterAudio").AddComponent<DarkTonic.MasterAudio.MasterAudio>();
+                    Object.DontDestroyOnLoad(audio.gameObject);
+                    foreach (GameplayMusicController.GameplayPlaylistSettings settings in MusicManager.Instance.GameplaySettingsList)
+                    {
+                        DarkTonic.MasterAudio.MasterAudio.Playlist playlist = new DarkTonic.MasterAudio.MasterAudio.Playlist { playlistName = settings.PlaylistName };
+                        for (int i = 0; i < 4; i++)
+                        {
+                            playlist.MusicSettings.Add(new DarkTonic.MasterAudio.MusicSetting { songName = settings.PlaylistName + i });
+                        }
+                        audio.musicPlaylists.Add(playlist);
+                    }
+                }
+            }
+            if (LoadingOverlay.Instance == null)
+            {
+                new GameObject("LoadingOverlay").AddComponent<LoadingOverlay>();
+            }
+            if (!Assets.Scripts.DemoManager.Instance.Initialized)
+            {
+                Assets.Scripts.DemoManager.Instance.Initialize();
+            }
+            KTInputManager.Instance.SetControlType(Assets.Scripts.Input.ControlType.Gamepad, false);
+            if (ModManager.Instance == null)
+            {
+                new GameObject("ModManager").AddComponent<ModManager>();
+            }
+        }
+
+        /// <summary>Runs a coroutine (a solver step) on a helper object until it ends or the frames run out.</summary>
+        public static bool RunCoroutine(IEnumerator routine, int maxFrames = 3000)
+        {
+            bool done = false;
+            Runner runner = new GameObject("CoroutineRunner").AddComponent<Runner>();
+            runner.StartCoroutine(Wrap(routine, () => done = true));
+            Engine.RunUntil(() => done, maxFrames);
+            Object.Destroy(runner.gameObject);
+            return done;
+        }
+
+        private static IEnumerator Wrap(IEnumerator routine, System.Action onDone)
+        {
+            yield return routine;
+            onDone();
+        }
+
+        private class Runner : MonoBehaviour
+        {
+        }
+    }
+}
