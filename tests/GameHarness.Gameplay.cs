@@ -13,12 +13,36 @@ namespace Tests
         /// </summary>
         public static GameplayState StartRound(string missionId, int seed)
         {
+            return StartRound(missionId, null, seed);
+        }
+
+        /// <summary>
+        /// A round of a custom mission (as a mod mission runs) of the given module types, one
+        /// each, with the time limit and strikes given.
+        /// </summary>
+        public static GameplayState StartRound(int seed, float timeLimit, int numStrikes, params Assets.Scripts.Missions.ComponentTypeEnum[] types)
+        {
+            Assets.Scripts.Missions.Mission mission = ScriptableObject.CreateInstance<Assets.Scripts.Missions.Mission>();
+            mission.name = "testmission";
+            mission.GeneratorSetting = new Assets.Scripts.Missions.GeneratorSetting { TimeLimit = timeLimit, NumStrikes = numStrikes, OptionalWidgetCount = 5 };
+            foreach (Assets.Scripts.Missions.ComponentTypeEnum type in types)
+            {
+                Assets.Scripts.Missions.ComponentPool pool = new Assets.Scripts.Missions.ComponentPool();
+                pool.ComponentTypes.Add(type);
+                mission.GeneratorSetting.ComponentPools.Add(pool);
+            }
+            return StartRound(ModMission.CUSTOM_MISSION_ID, mission, seed);
+        }
+
+        private static GameplayState StartRound(string missionId, Assets.Scripts.Missions.Mission customMission, int seed)
+        {
             NewWorld();
             RestoreEagerSingletons();
             Boot();
             EnsureRoundServices();
             GameplayState.MissionToLoad = missionId;
             GameplayState.FreeplaySettings = null;
+            GameplayState.CustomMission = customMission;
             GameplayState.BombSeedToUse = seed;
             UnityEngine.SceneManagement.SceneManager.LoadScene("gameplayScene");
             Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 2000);
@@ -90,6 +114,12 @@ namespace Tests
             {
                 new GameObject("ModManager").AddComponent<ModManager>();
             }
+        }
+
+        /// <summary>The game's test bot, on its own object in the round.</summary>
+        public static DefuseBot AddBot()
+        {
+            return new GameObject("DefuseBot").AddComponent<DefuseBot>();
         }
 
         /// <summary>Runs a coroutine (a solver step) on a helper object until it ends or the frames run out.</summary>

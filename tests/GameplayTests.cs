@@ -1,5 +1,6 @@
 // The gameplay round (L18, M3), the bomb generator (L22, M49/M50) and the modules with their solvers (M36-M45, A11).
 using System.Linq;
+using Assets.Scripts.Missions;
 using EngineStandIn;
 using Xunit;
 
@@ -16,7 +17,21 @@ namespace Tests
             Bomb bomb = state.Bomb;
             Assert.Equal(1234, bomb.Seed);
             Assert.True(bomb.GetTimer().IsUpdating);
+            Assert.Equal(3, bomb.GetSolvableComponentCount());
             Assert.True(bomb.BombComponents.Where(c => c.IsSolvable).All(c => c.IsActive));
+        }
+    
+        [Theory]
+        [InlineData(ComponentTypeEnum.Wires)]
+        public void TheBotSolvesAModuleAndTheBombIsDefused(ComponentTypeEnum type)
+        {
+            GameplayState state = GameHarness.StartRound(77, 300f, 3, type);
+            DefuseBot bot = GameHarness.AddBot();
+
+            Assert.True(GameHarness.RunCoroutine(bot.SolveBomb(), 6000));
+
+            Assert.True(state.Bomb.IsSolved());
+            Assert.Equal(0, state.Bomb.NumStrikes);
         }
     }
 }

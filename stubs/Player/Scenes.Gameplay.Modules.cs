@@ -1,6 +1,7 @@
 // The player's module prefabs for the bomb generator: each module with the parts its component and its solver read.
 using System.Collections.Generic;
 using Assets.Scripts.Components.VennWire;
+using Assets.Scripts.Missions;
 using EngineStandIn;
 using UnityEngine;
 
@@ -32,9 +33,10 @@ namespace Player
         }
 
         /// <summary>A solvable module of type T with its status light.</summary>
-        private static T MakeModule<T>(string name) where T : BombComponent
+        private static T MakeModule<T>(string name, ComponentTypeEnum type) where T : BombComponent
         {
             T module = Make<T>(name);
+            module.ComponentType = type;
             AddSelectable(module.gameObject);
             AddStatusLight(module);
             return module;
@@ -48,21 +50,27 @@ namespace Player
 
         private static BombComponent BuildWires()
         {
-            WireSetComponent module = MakeModule<WireSetComponent>("WireSetComponent");
+            WireSetComponent module = MakeModule<WireSetComponent>("WireSetComponent", ComponentTypeEnum.Wires);
+            // Each colour is a group holding the whole and the snipped model; setting the colour destroys the other groups.
             module.wires = new List<SnippableWire>();
             for (int i = 0; i < 6; i++)
             {
                 SnippableWire wire = Make<SnippableWire>("Wire" + i, module.gameObject);
-                wire.WireBlack = WireModel("Black", wire.gameObject);
-                wire.WireBlue = WireModel("Blue", wire.gameObject);
-                wire.WireRed = WireModel("Red", wire.gameObject);
-                wire.WireWhite = WireModel("White", wire.gameObject);
-                wire.WireYellow = WireModel("Yellow", wire.gameObject);
-                wire.WireSnippedBlack = WireModel("BlackSnipped", wire.gameObject);
-                wire.WireSnippedBlue = WireModel("BlueSnipped", wire.gameObject);
-                wire.WireSnippedRed = WireModel("RedSnipped", wire.gameObject);
-                wire.WireSnippedWhite = WireModel("WhiteSnipped", wire.gameObject);
-                wire.WireSnippedYellow = WireModel("YellowSnipped", wire.gameObject);
+                GameObject black = Child("Black", wire.gameObject);
+                GameObject blue = Child("Blue", wire.gameObject);
+                GameObject red = Child("Red", wire.gameObject);
+                GameObject white = Child("White", wire.gameObject);
+                GameObject yellow = Child("Yellow", wire.gameObject);
+                wire.WireBlack = WireModel("Whole", black);
+                wire.WireBlue = WireModel("Whole", blue);
+                wire.WireRed = WireModel("Whole", red);
+                wire.WireWhite = WireModel("Whole", white);
+                wire.WireYellow = WireModel("Whole", yellow);
+                wire.WireSnippedBlack = WireModel("Snipped", black);
+                wire.WireSnippedBlue = WireModel("Snipped", blue);
+                wire.WireSnippedRed = WireModel("Snipped", red);
+                wire.WireSnippedWhite = WireModel("Snipped", white);
+                wire.WireSnippedYellow = WireModel("Snipped", yellow);
                 module.wires.Add(wire);
             }
             SetSelectableGrid(module, 1, module.wires.ToArray());
@@ -71,7 +79,7 @@ namespace Player
 
         private static BombComponent BuildPassword()
         {
-            PasswordComponent module = MakeModule<PasswordComponent>("PasswordComponent");
+            PasswordComponent module = MakeModule<PasswordComponent>("PasswordComponent", ComponentTypeEnum.Password);
             module.Spinners = new List<CharSpinner>();
             Component[] parts = new Component[15];
             for (int i = 0; i < 5; i++)
@@ -96,7 +104,7 @@ namespace Player
 
         private static BombComponent BuildSimon()
         {
-            SimonComponent module = MakeModule<SimonComponent>("SimonComponent");
+            SimonComponent module = MakeModule<SimonComponent>("SimonComponent", ComponentTypeEnum.Simon);
             module.toneGenerator = Make<ToneGenerator>("ToneGenerator", module.gameObject);
             module.buttons = new SimonButton[4];
             for (int i = 0; i < 4; i++)
@@ -112,7 +120,7 @@ namespace Player
 
         private static BombComponent BuildWhosOnFirst()
         {
-            WhosOnFirstComponent module = MakeModule<WhosOnFirstComponent>("WhosOnFirstComponent");
+            WhosOnFirstComponent module = MakeModule<WhosOnFirstComponent>("WhosOnFirstComponent", ComponentTypeEnum.WhosOnFirst);
             module.ButtonParent = Child("Buttons", module.gameObject).transform;
             module.Buttons = new KeypadButton[6];
             for (int i = 0; i < 6; i++)
@@ -128,7 +136,7 @@ namespace Player
 
         private static BombComponent BuildMemory()
         {
-            MemoryComponent module = MakeModule<MemoryComponent>("MemoryComponent");
+            MemoryComponent module = MakeModule<MemoryComponent>("MemoryComponent", ComponentTypeEnum.Memory);
             module.Buttons = new KeypadButton[4];
             for (int i = 0; i < 4; i++)
             {
@@ -141,7 +149,7 @@ namespace Player
 
         private static BombComponent BuildMorse()
         {
-            MorseCodeComponent module = MakeModule<MorseCodeComponent>("MorseCodeComponent");
+            MorseCodeComponent module = MakeModule<MorseCodeComponent>("MorseCodeComponent", ComponentTypeEnum.Morse);
             module.DownButton = MakeKeypadButton("Down", module.gameObject, 0);
             module.UpButton = MakeKeypadButton("Up", module.gameObject, 0);
             module.TransmitButton = MakeKeypadButton("Transmit", module.gameObject, 0);
@@ -154,7 +162,7 @@ namespace Player
 
         private static BombComponent BuildKeypad()
         {
-            KeypadComponent module = MakeModule<KeypadComponent>("KeypadComponent");
+            KeypadComponent module = MakeModule<KeypadComponent>("KeypadComponent", ComponentTypeEnum.Keypad);
             module.buttons = new KeypadButton[4];
             for (int i = 0; i < 4; i++)
             {
@@ -166,7 +174,7 @@ namespace Player
 
         private static BombComponent BuildMaze()
         {
-            MazeComponent module = MakeModule<MazeComponent>("MazeComponent");
+            MazeComponent module = MakeModule<MazeComponent>("MazeComponent", ComponentTypeEnum.Maze);
             module.ButtonUp = MakeKeypadButton("Up", module.gameObject, 0);
             module.ButtonLeft = MakeKeypadButton("Left", module.gameObject, 0);
             module.ButtonRight = MakeKeypadButton("Right", module.gameObject, 0);
@@ -180,7 +188,7 @@ namespace Player
 
         private static BombComponent BuildBigButton()
         {
-            ButtonComponent module = MakeModule<ButtonComponent>("ButtonComponent");
+            ButtonComponent module = MakeModule<ButtonComponent>("ButtonComponent", ComponentTypeEnum.BigButton);
             PressableButton button = Make<PressableButton>("Button", module.gameObject);
             button.text = MakeText("Label", button.gameObject);
             button.text.gameObject.AddComponent<HideOnLightsChange>();
@@ -202,7 +210,7 @@ namespace Player
 
         private static BombComponent BuildVenn()
         {
-            VennWireComponent module = MakeModule<VennWireComponent>("VennWireComponent");
+            VennWireComponent module = MakeModule<VennWireComponent>("VennWireComponent", ComponentTypeEnum.Venn);
             module.Wires = new VennSnippableWire[6];
             for (int i = 0; i < 6; i++)
             {
@@ -231,7 +239,7 @@ namespace Player
 
         private static BombComponent BuildWireSequence()
         {
-            WireSequenceComponent module = MakeModule<WireSequenceComponent>("WireSequenceComponent");
+            WireSequenceComponent module = MakeModule<WireSequenceComponent>("WireSequenceComponent", ComponentTypeEnum.WireSequence);
             module.TimeToSolve = 0f;
             module.DeathBarParent = Make<DeathBarParent>("DeathBar", module.gameObject);
             module.StageIndicator = Make<StageIndicatorBar>("StageIndicator", module.gameObject);
@@ -267,16 +275,17 @@ namespace Player
 
         #region Needy modules
 
-        private static T MakeNeedy<T>(string name) where T : NeedyComponent
+        private static T MakeNeedy<T>(string name, ComponentTypeEnum type) where T : NeedyComponent
         {
             T module = Make<T>(name);
+            module.ComponentType = type;
             AddSelectable(module.gameObject);
             return module;
         }
 
         private static BombComponent BuildNeedyVent()
         {
-            NeedyVentComponent module = MakeNeedy<NeedyVentComponent>("NeedyVentComponent");
+            NeedyVentComponent module = MakeNeedy<NeedyVentComponent>("NeedyVentComponent", ComponentTypeEnum.NeedyVentGas);
             module.VentText = Child("VentText", module.gameObject);
             module.DetonateText = Child("DetonateText", module.gameObject);
             module.VentingCompleteText = Child("VentingCompleteText", module.gameObject);
@@ -290,7 +299,7 @@ namespace Player
 
         private static BombComponent BuildNeedyDischarge()
         {
-            NeedyDischargeComponent module = MakeNeedy<NeedyDischargeComponent>("NeedyDischargeComponent");
+            NeedyDischargeComponent module = MakeNeedy<NeedyDischargeComponent>("NeedyDischargeComponent", ComponentTypeEnum.NeedyCapacitor);
             module.DeathBarParent = Make<DeathBarParent>("DeathBar", module.gameObject);
             module.DischargeButton = Make<SpringedSwitch>("Lever", module.gameObject);
             module.DischargeLight = Make<LightBulb>("Light", module.gameObject);
@@ -308,7 +317,7 @@ namespace Player
 
         private static BombComponent BuildNeedyKnob()
         {
-            NeedyKnobComponent module = MakeNeedy<NeedyKnobComponent>("NeedyKnobComponent");
+            NeedyKnobComponent module = MakeNeedy<NeedyKnobComponent>("NeedyKnobComponent", ComponentTypeEnum.NeedyKnob);
             module.RotationBacking = Make<Rotater>("Backing", module.gameObject);
             PointingKnob knob = Make<PointingKnob>("Knob", module.gameObject);
             knob.InteractionCenterPoint = Child("Center", knob.gameObject).transform;

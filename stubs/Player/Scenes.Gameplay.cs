@@ -199,6 +199,8 @@ namespace Player
             generator.BombPrefab = BuildBomb();
             generator.TimerPrefab = BuildTimer();
             generator.EmptyComponentPrefab = Make<BombComponent>("Empty");
+            generator.EmptyComponentPrefab.ComponentType = Assets.Scripts.Missions.ComponentTypeEnum.Empty;
+            generator.EmptyComponentPrefab.IsSolvable = false;
             AddSelectable(generator.EmptyComponentPrefab.gameObject);
             generator.ComponentPrefabs = BuildModules();
             generator.WidgetGenerator = BuildWidgetGenerator(generator.gameObject);
@@ -216,7 +218,8 @@ namespace Player
             bombSelectable.ChildRowLength = 2;
             bombSelectable.Children = new Selectable[2];
             bomb.gameObject.AddComponent<Rigidbody>();
-            bomb.gameObject.AddComponent<FloatingHoldable>();
+            FloatingHoldable holdable = bomb.gameObject.AddComponent<FloatingHoldable>();
+            holdable.Faces = new Assets.Scripts.Input.FaceSelectable[2];
             bomb.visualTransform = Child("Visual", bomb.gameObject).transform;
             bomb.Faces = new List<BombFace>();
             for (int f = 0; f < 2; f++)
@@ -224,6 +227,8 @@ namespace Player
                 BombFace face = Make<BombFace>(f == 0 ? "FrontFace" : "RearFace", bomb.visualTransform.gameObject);
                 Selectable faceSelectable = AddSelectable(face.gameObject);
                 faceSelectable.Parent = bombSelectable;
+                faceSelectable.IsPassThrough = true;
+                holdable.Faces[f] = new Assets.Scripts.Input.FaceSelectable { Face = f == 0 ? Assets.Scripts.Input.FaceEnum.Front : Assets.Scripts.Input.FaceEnum.Rear, Selectable = faceSelectable };
                 faceSelectable.ChildRowLength = 3;
                 faceSelectable.Children = new Selectable[6];
                 bombSelectable.Children[f] = faceSelectable;
@@ -256,6 +261,8 @@ namespace Player
         private static TimerComponent BuildTimer()
         {
             TimerComponent timer = Make<TimerComponent>("TimerComponent");
+            timer.ComponentType = Assets.Scripts.Missions.ComponentTypeEnum.Timer;
+            timer.IsSolvable = false;
             AddSelectable(timer.gameObject);
             timer.text = Make<TextMeshPro>("TimerText", timer.gameObject);
             timer.LightGlow = Make<MeshRenderer>("LightGlow", timer.gameObject);
