@@ -50,13 +50,37 @@ namespace Tests
         }
 
         /// <summary>
-        /// NewWorld clears every singleton field, also those the game fills once when the class
-        /// loads (MissionManager's); this gives them a new instance, as a fresh process would.
+        /// NewWorld clears every field that holds an instance of its own class, also those the
+        /// class fills once when it loads (MissionManager's instance, the rule sets' queryable
+        /// properties); this runs those classes' static initializers again, as a fresh process would.
         /// </summary>
         public static void RestoreEagerSingletons()
         {
-            System.Reflection.FieldInfo field = typeof(Assets.Scripts.Missions.MissionManager).GetField("instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
-            field.SetValue(null, System.Activator.CreateInstance(typeof(Assets.Scripts.Missions.MissionManager), true));
+            foreach (System.Type type in Player.Scenes.GameAssembly.GetTypes())
+            {
+                if (type.ContainsGenericParameters || type.TypeInitializer == null)
+                {
+                    continue;
+                }
+                foreach (System.Reflection.FieldInfo f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                {
+                    if (!f.IsLiteral && !f.IsInitOnly && f.FieldType.IsAssignableFrom(type) && !f.FieldType.IsValueType && f.FieldType != typeof(object) && f.GetValue(null) == null)
+                    {
+                        RunStaticInitializer(type);
+                        break;
+                    }
+                }
+            }
+        }
+
+        /// <summary>Runs the class's static initializer once more (reflection will not run it twice).</summary>
+        private static void RunStaticInitializer(System.Type type)
+        {
+            System.Reflection.Emit.DynamicMethod method = new System.Reflection.Emit.DynamicMethod("Rerun" + type.Name, null, System.Type.EmptyTypes, type.Module, true);
+            System.Reflection.Emit.ILGenerator il = method.GetILGenerator();
+            il.Emit(System.Reflection.Emit.OpCodes.Call, type.TypeInitializer);
+            il.Emit(System.Reflection.Emit.OpCodes.Ret);
+            ((System.Action)method.CreateDelegate(typeof(System.Action)))();
         }
 
         /// <summary>The long-lived objects that the title scene makes once, where it has not made them.</summary>

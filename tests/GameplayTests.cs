@@ -23,6 +23,16 @@ namespace Tests
     
         [Theory]
         [InlineData(ComponentTypeEnum.Wires)]
+        [InlineData(ComponentTypeEnum.Password)]
+        [InlineData(ComponentTypeEnum.WhosOnFirst)]
+        [InlineData(ComponentTypeEnum.Simon)]
+        [InlineData(ComponentTypeEnum.Memory)]
+        [InlineData(ComponentTypeEnum.Morse)]
+        [InlineData(ComponentTypeEnum.Keypad)]
+        [InlineData(ComponentTypeEnum.Maze)]
+        [InlineData(ComponentTypeEnum.BigButton)]
+        [InlineData(ComponentTypeEnum.Venn)]
+        [InlineData(ComponentTypeEnum.WireSequence)]
         public void TheBotSolvesAModuleAndTheBombIsDefused(ComponentTypeEnum type)
         {
             GameplayState state = GameHarness.StartRound(77, 300f, 3, type);
