@@ -24,7 +24,7 @@ namespace Tests
         {
             Assets.Scripts.Missions.Mission mission = ScriptableObject.CreateInstance<Assets.Scripts.Missions.Mission>();
             mission.name = "testmission";
-            mission.GeneratorSetting = new Assets.Scripts.Missions.GeneratorSetting { TimeLimit = timeLimit, NumStrikes = numStrikes, OptionalWidgetCount = 5 };
+            mission.GeneratorSetting = new Assets.Scripts.Missions.GeneratorSetting { TimeLimit = timeLimit, NumStrikes = numStrikes, OptionalWidgetCount = 5, TimeBeforeNeedyActivation = 5f };
             foreach (Assets.Scripts.Missions.ComponentTypeEnum type in types)
             {
                 Assets.Scripts.Missions.ComponentPool pool = new Assets.Scripts.Missions.ComponentPool();
@@ -140,6 +140,34 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// The bomb's layout: each slot's module type by face and anchor, then the widgets with
+        /// their edgework answers.
+        /// </summary>
+        public static string DescribeBomb(Bomb bomb)
+        {
+            System.Collections.Generic.List<string> parts = new System.Collections.Generic.List<string>();
+            foreach (BombComponent component in bomb.BombComponents)
+            {
+                Transform anchor = component.transform.parent;
+                parts.Add(anchor.parent.name + "/" + anchor.name + "=" + component.ComponentType);
+            }
+            parts.Add("serial=" + WidgetHelpers.GetSerialNumber(bomb.WidgetManager));
+            parts.Add("batteries=" + WidgetHelpers.GetTotalBatteries(bomb.WidgetManager));
+            parts.Add("indicators=" + string.Join(",", WidgetHelpers.GetIndicatorLabels(bomb.WidgetManager)));
+            foreach (Widget widget in bomb.GetComponentsInChildren<Widget>())
+            {
+                parts.Add(widget.GetType().Name + "@" + widget.transform.parent.name);
+            }
+            return string.Join(";", parts);
+        }
+
+        /// <summary>Runs frames of simulated seconds.</summary>
+        public static void RunSeconds(float seconds)
+        {
+            Engine.Run(Mathf.CeilToInt(seconds * 60f));
+        }
+
         /// <summary>The game's test bot, on its own object in the round.</summary>
         public static DefuseBot AddBot()
         {
@@ -155,6 +183,20 @@ namespace Tests
             Engine.RunUntil(() => done, maxFrames);
             Object.Destroy(runner.gameObject);
             return done;
+        }
+
+        /// <summary>Runs a coroutine (the bot) for the simulated seconds, calling the check each frame.</summary>
+        public static void RunCoroutineFor(IEnumerator routine, float seconds, System.Action eachFrame)
+        {
+            Runner runner = new GameObject("CoroutineRunner").AddComponent<Runner>();
+            runner.StartCoroutine(routine);
+            int frames = Mathf.CeilToInt(seconds * 60f);
+            for (int i = 0; i < frames; i++)
+            {
+                Engine.Step();
+                eachFrame();
+            }
+            Object.Destroy(runner.gameObject);
         }
 
         private static IEnumerator Wrap(IEnumerator routine, System.Action onDone)

@@ -1,6 +1,8 @@
-// The gameplay round (L18, M3), the bomb generator (L22, M49/M50) and the modules with their solvers (M36-M45, A11).
+// The gameplay round (L18, M3, L3), the bomb generator (L22, M49/M50) and the modules with their solvers (M36-M45, A11).
 using System.Linq;
+using Assets.Scripts.AutomatedTesting.Solvers;
 using Assets.Scripts.Missions;
+using Assets.Scripts.Records;
 using EngineStandIn;
 using Xunit;
 
@@ -16,11 +18,37 @@ namespace Tests
             Assert.True(state.RoundStarted);
             Bomb bomb = state.Bomb;
             Assert.Equal(1234, bomb.Seed);
+            Assert.Equal(300f, state.GetTotalRoundTime());
             Assert.True(bomb.GetTimer().IsUpdating);
             Assert.Equal(3, bomb.GetSolvableComponentCount());
             Assert.True(bomb.BombComponents.Where(c => c.IsSolvable).All(c => c.IsActive));
+            Assert.True(bomb.WidgetManager.GetWidgetQueryResponses(KMBombInfo.QUERYKEY_GET_BATTERIES, null).Count + bomb.WidgetManager.GetWidgetQueryResponses(KMBombInfo.QUERYKEY_GET_INDICATOR, null).Count + bomb.WidgetManager.GetWidgetQueryResponses(KMBombInfo.QUERYKEY_GET_PORTS, null).Count > 0);
+            Assert.Equal("firsttime", RecordManager.Instance.GetCurrentRecord().MissionID);
         }
-    
+
+        [Fact]
+        public void TheSameSeedBuildsTheSameBomb()
+        {
+            string first = GameHarness.DescribeBomb(GameHarness.StartRound("firsttime", 4321).Bomb);
+            string second = GameHarness.DescribeBomb(GameHarness.StartRound("firsttime", 4321).Bomb);
+
+            Assert.Equal(first, second);
+            Assert.Contains("=Wires", first);
+            Assert.Contains("=Empty", first);
+        }
+
+        [Fact]
+        public void ASettingWithMoreModulesThanSlotsFillsEverySlot()
+        {
+            ComponentTypeEnum[] types = Enumerable.Repeat(ComponentTypeEnum.Memory, 14).ToArray();
+            GameplayState state = GameHarness.StartRound(5, 300f, 3, types);
+
+            // Two faces of six slots: one holds the timer, eleven hold modules.
+            Assert.Equal(11, state.Bomb.GetSolvableComponentCount());
+            Assert.Equal(11, state.Bomb.GetMaxModules());
+            Assert.DoesNotContain(state.Bomb.BombComponents, c => c.ComponentType == ComponentTypeEnum.Empty);
+        }
+
         [Theory]
         [InlineData(ComponentTypeEnum.Wires)]
         [InlineData(ComponentTypeEnum.Password)]
@@ -42,6 +70,108 @@ namespace Tests
 
             Assert.True(state.Bomb.IsSolved());
             Assert.Equal(0, state.Bomb.NumStrikes);
+            Assert.False(state.Bomb.GetTimer().IsUpdating);
+            Assert.Equal(GameResultEnum.Defused, RecordManager.Instance.GetCurrentRecord().Result);
+        }
+
+        [Theory]
+        [InlineData(ComponentTypeEnum.Wires)]
+        [InlineData(ComponentTypeEnum.Password)]
+        [InlineData(ComponentTypeEnum.WhosOnFirst)]
+        [InlineData(ComponentTypeEnum.Simon)]
+        [InlineData(ComponentTypeEnum.Memory)]
+        [InlineData(ComponentTypeEnum.Morse)]
+        [InlineData(ComponentTypeEnum.Keypad)]
+        [InlineData(ComponentTypeEnum.Maze)]
+        [InlineData(ComponentTypeEnum.BigButton)]
+        [InlineData(ComponentTypeEnum.Venn)]
+        [InlineData(ComponentTypeEnum.WireSequence)]
+        public void TheBotsStrikeStepStrikesAModuleAndTheLastStrikeExplodesTheBomb(ComponentTypeEnum type)
+        {
+            GameplayState state = GameHarness.StartRound(78, 300f, 1, type);
+            DefuseBot bot = GameHarness.AddBot();
+
+            Assert.True(GameHarness.RunCoroutine(bot.StrikeExplodeBomb(), 6000));
+
+            Assert.True(state.Bomb.HasDetonated);
+            Assert.Equal(1, state.Bomb.NumStrikes);
+            Assert.False(state.Bomb.BombComponents.Single(c => c.ComponentType == type).IsSolved);
+            GameRecord record = RecordManager.Instance.GetCurrentRecord();
+            Assert.Equal(GameResultEnum.ExplodedDueToStrikes, record.Result);
+            Assert.Equal(type, record.Strikes.Single().ComponentType);
+        }
+
+        [Fact]
+        public void StrikesSpeedTheTimerUpUntilTheLimitExplodesTheBomb()
+        {
+            GameplayState state = GameHarness.StartRound(79, 300f, 3, ComponentTypeEnum.Memory);
+            DefuseBot bot = GameHarness.AddBot();
+            Bomb bomb = state.Bomb;
+            float rateAfterOne = 0f;
+            Events.BombComponentEvents.OnComponentStrike += (source, final) =>
+            {
+                if (bomb.NumStrikes == 1)
+                {
+                    rateAfterOne = bomb.GetTimer().GetRate();
+                }
+            };
+
+            Assert.True(GameHarness.RunCoroutine(bot.StrikeExplodeBomb(), 6000));
+
+            Assert.Equal(1.25f, rateAfterOne);
+            Assert.Equal(3, bomb.NumStrikes);
+            Assert.True(bomb.HasDetonated);
+            Assert.False(bomb.GetTimer().IsUpdating);
+        }
+
+        [Fact]
+        public void TheBombExplodesWhenItsTimerRunsOut()
+        {
+            GameplayState state = GameHarness.StartRound(80, 20f, 3, ComponentTypeEnum.Wires);
+
+            GameHarness.RunSeconds(19f);
+            Assert.False(state.Bomb.HasDetonated);
+            GameHarness.RunSeconds(2f);
+
+            Assert.True(state.Bomb.HasDetonated);
+            Assert.Equal(0f, state.Bomb.GetTimer().TimeRemaining);
+            Assert.Equal(GameResultEnum.ExplodedDueToTime, RecordManager.Instance.GetCurrentRecord().Result);
+            Assert.Equal("00.00", state.Bomb.GetTimer().text.text);
+        }
+
+        [Theory]
+        [InlineData(ComponentTypeEnum.NeedyVentGas)]
+        [InlineData(ComponentTypeEnum.NeedyCapacitor)]
+        [InlineData(ComponentTypeEnum.NeedyKnob)]
+        public void ANeedyModuleActivatesAndItsSolverKeepsItFromStriking(ComponentTypeEnum type)
+        {
+            GameplayState state = GameHarness.StartRound(81, 600f, 3, type);
+            NeedyComponent needy = (NeedyComponent)state.Bomb.BombComponents.Single(c => c.ComponentType == type);
+            DefuseBot bot = GameHarness.AddBot();
+            bool wasRunning = false;
+            GameHarness.RunCoroutineFor(bot.SolveBomb(), 150f, () => wasRunning |= needy.State == NeedyComponent.NeedyStateEnum.Running);
+
+            Assert.True(wasRunning);
+            Assert.Equal(0, state.Bomb.NumStrikes);
+            Assert.False(state.Bomb.HasDetonated);
+        }
+
+        [Theory]
+        [InlineData(ComponentTypeEnum.NeedyVentGas)]
+        [InlineData(ComponentTypeEnum.NeedyCapacitor)]
+        public void ANeedyModuleLeftAloneStrikesWhenItsTimeRunsOut(ComponentTypeEnum type)
+        {
+            GameplayState state = GameHarness.StartRound(82, 600f, 3, type);
+            NeedyComponent needy = (NeedyComponent)state.Bomb.BombComponents.Single(c => c.ComponentType == type);
+
+            GameHarness.RunSeconds(4f);
+            Assert.Equal(NeedyComponent.NeedyStateEnum.AwaitingActivation, needy.State);
+            GameHarness.RunSeconds(2f);
+            Assert.Equal(NeedyComponent.NeedyStateEnum.Running, needy.State);
+            GameHarness.RunSeconds(needy.CountdownTime + 1f);
+
+            Assert.Equal(1, state.Bomb.NumStrikes);
+            Assert.Equal(type, RecordManager.Instance.GetCurrentRecord().Strikes.Single().ComponentType);
         }
     }
 }
