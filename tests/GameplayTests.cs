@@ -98,7 +98,7 @@ namespace Tests
             Assert.False(state.Bomb.BombComponents.Single(c => c.ComponentType == type).IsSolved);
             GameRecord record = RecordManager.Instance.GetCurrentRecord();
             Assert.Equal(GameResultEnum.ExplodedDueToStrikes, record.Result);
-            Assert.Equal(type, record.Strikes.Single().ComponentType);
+            Assert.Equal(type, record.Strikes.Single(s => s != null).ComponentType);
         }
 
         [Fact]
@@ -171,7 +171,7 @@ namespace Tests
             GameHarness.RunSeconds(needy.CountdownTime + 1f);
 
             Assert.Equal(1, state.Bomb.NumStrikes);
-            Assert.Equal(type, RecordManager.Instance.GetCurrentRecord().Strikes.Single().ComponentType);
+            Assert.Equal(type, RecordManager.Instance.GetCurrentRecord().Strikes.Single(s => s != null).ComponentType);
         }
     }
 }

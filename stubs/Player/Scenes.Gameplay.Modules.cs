@@ -271,6 +271,14 @@ namespace Player
             return page;
         }
 
+        /// <summary>A part drawn with its own material.</summary>
+        private static GameObject MakeRendered(string name, GameObject parent)
+        {
+            MeshRenderer renderer = Make<MeshRenderer>(name, parent);
+            renderer.sharedMaterial = new Material(Shader.Find("Standard"));
+            return renderer.gameObject;
+        }
+
         #endregion
 
         #region Needy modules
@@ -303,7 +311,8 @@ namespace Player
             module.DeathBarParent = Make<DeathBarParent>("DeathBar", module.gameObject);
             module.DischargeButton = Make<SpringedSwitch>("Lever", module.gameObject);
             module.DischargeLight = Make<LightBulb>("Light", module.gameObject);
-            module.DischargeLight.gameObject.AddComponent<MeshRenderer>();
+            module.DischargeSpeed = 320f;
+            module.DischargeLight.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
             module.DischargeLight.Glow = Make<VertexColor>("Glow", module.DischargeLight.gameObject);
             module.DischargeLight.Glow.gameObject.AddComponent<MeshFilter>();
             module.DischargeLight.Glow.gameObject.AddComponent<MeshRenderer>();
@@ -324,6 +333,11 @@ namespace Player
             knob.Interaction0AnglePoint = Child("Angle0", knob.gameObject).transform;
             knob.InteractionOrthogonalPlanePoint = Child("Plane", knob.gameObject).transform;
             knob.HUD = Make<FourWayDirectionHUD>("HUD", knob.gameObject);
+            knob.HUD.Background = MakeRendered("Background", knob.HUD.gameObject);
+            knob.HUD.UpIndicator = MakeRendered("Up", knob.HUD.gameObject);
+            knob.HUD.DownIndicator = MakeRendered("Down", knob.HUD.gameObject);
+            knob.HUD.LeftIndicator = MakeRendered("Left", knob.HUD.gameObject);
+            knob.HUD.RightIndicator = MakeRendered("Right", knob.HUD.gameObject);
             module.PointingKnob = knob;
             module.LEDs = new NeedyKnobLED[12];
             for (int i = 0; i < module.LEDs.Length; i++)
