@@ -216,5 +216,27 @@ namespace Tests
             Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("gameplayScene"), 600));
             Assert.Null(GameObject.Find("SetupRoom(Clone)"));
         }
+    
+        [Fact]
+        public void ARoundStartedFromTheBinderEndsOnTheResultPageAndContinuesToTheSetupRoom()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(false)));
+                DefuseBot bot = GameHarness.MainBot();
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.StartMission(new TestMissionData { MissionID = "firsttime" })));
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForState(SceneManager.State.Gameplay), 3000));
+                Assert.True(GameHarness.RunMainBot(bot, bot.SolveBomb(), 20000));
+                Assert.True(Engine.RunUntil(() => SceneManager.Instance.CurrentState == SceneManager.State.PostGame, 1200));
+                Assert.True(SceneManager.Instance.PostGameState.Room.BombBinder.ResultDefusedPage.gameObject.activeSelf);
+                Assert.True(ProgressionManager.Instance.HasBeatenMission("firsttime"));
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.GoToSetupRoom(), 3000));
+                Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+                Assert.True(SceneManager.Instance.SetupState.Room.GetComponent<SetupRoom>().FreeplayDevice.gameObject.activeSelf);
+                Assert.Empty(log.Errors);
+            }
+        }
     }
 }

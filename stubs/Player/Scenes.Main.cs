@@ -12,6 +12,7 @@ namespace Player
         private static void RegisterMain()
         {
             Engine.RegisterScene("mainScene", BuildMainScene);
+            PostGameStateBuilder = BuildMainPostGameState;
         }
 
         /// <summary>The main scene: a SceneManager with the unlock and setup stages (the round and its result are the gameplay scene's).</summary>
