@@ -41,13 +41,40 @@ namespace Tests
         }
 
         [Fact]
-        public void AReturningPlayerEntersTheSetupRoom()
+        public void AReturningPlayerEntersTheSetupRoomWithTheBinderSelected()
         {
             using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
             {
                 Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
-                Engine.Run(300);
+
                 Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+                SetupRoom room = SceneManager.Instance.SetupState.Room.GetComponent<SetupRoom>();
+                Assert.True(room.gameObject.activeInHierarchy);
+                Assert.False(SceneManager.Instance.UnlockState.Room.activeSelf);
+                Assert.Same(room, SceneManager.Instance.CurrentRoom);
+                Assert.Same(room.BombBinder.Selectable, KTInputManager.Instance.SelectableManager.GetCurrentSelectable());
+                Assert.True(room.FreeplayDevice.gameObject.activeSelf);
+                Assert.Contains("firsttime", File.ReadAllText(Path.Combine(Application.persistentDataPath, "progression.xml")));
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void AGameOverviewStartedFromTheBinderReturnsToTheSetupRoom()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(false)));
+                DefuseBot bot = GameHarness.MainBot();
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.StartMission(new TestMissionData { MissionID = MissionManager.GAME_OVERVIEW_MISSION_ID })));
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForState(SceneManager.State.Unlock)));
+                Assert.Equal(UnlockState.DisplayType.GameOverview, SceneManager.Instance.UnlockState.CurrentDisplayType);
+                Assert.True(GameHarness.RunMainBot(bot, bot.HandleGameOverview()));
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForState(SceneManager.State.Setup)));
+                Assert.True(SceneManager.Instance.SetupState.Room.activeSelf);
+                Assert.False(SceneManager.Instance.UnlockState.Room.activeSelf);
                 Assert.Empty(log.Errors);
             }
         }
