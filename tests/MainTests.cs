@@ -1,6 +1,7 @@
 // The main scene (M2 stage changes, M5 setup room, L10/M11 binder, L12 freeplay briefcase, M10/G dossier, M8 result pages).
 using System.IO;
 using Assets.Scripts.AutomatedTesting;
+using Assets.Scripts.DossierMenu;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Progression;
 using Assets.Scripts.Records;
@@ -264,6 +265,71 @@ namespace Tests
                 Assert.True(SceneManager.Instance.SetupState.Room.GetComponent<SetupRoom>().FreeplayDevice.gameObject.activeSelf);
                 Assert.Empty(log.Errors);
             }
+        }
+    
+        [Fact]
+        public void TheAccessibilityPageVetoesDifferentModulesAndSavesThemOnLeaving()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                MainMenu dossier = SceneManager.Instance.SetupState.Room.GetComponent<SetupRoom>().MainMenu;
+                AccessibilityMenuPage page = dossier.AccessibilityMenuPage;
+                ComponentTypeEnum[] veto = PlayerSettingsManager.Instance.PlayerSettings.AccessibilitySettings.AccessibilityVeto;
+                DefuseBot bot = GameHarness.MainBot();
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "Options"))));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "Accessibility"))));
+                Assert.True(page.gameObject.activeSelf);
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(page.Vetos[0].PlusEntry)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(page.Vetos[1].PlusEntry)));
+                Assert.NotEqual(ComponentTypeEnum.Empty, veto[0]);
+                Assert.NotEqual(ComponentTypeEnum.Empty, veto[1]);
+                Assert.NotEqual(veto[0], veto[1]);
+
+                // No wrap-around: below None the slot stays at None.
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(page.Vetos[2].MinusEntry)));
+                Assert.Equal(ComponentTypeEnum.Empty, veto[2]);
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(page, "Back"))));
+                Assert.True(dossier.OptionsMenuPage.gameObject.activeSelf);
+                string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "playerSettings.xml"));
+                Assert.Contains(veto[0].ToString(), saved);
+                Assert.Contains(veto[1].ToString(), saved);
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void ResettingTheRoomPutsAMovedPropBack()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            SetupRoom room = SceneManager.Instance.SetupState.Room.GetComponent<SetupRoom>();
+            Vector3 origin = room.FreeplayDevice.transform.position;
+            bool reset = false;
+            room.OnRoomReset += () => reset = true;
+
+            room.FreeplayDevice.transform.position = origin + new Vector3(3f, 1f, 0f);
+            SceneManager.Instance.ResetRoom();
+
+            Assert.True(reset);
+            Assert.Equal(origin, room.FreeplayDevice.transform.position);
+        }
+
+        [Fact]
+        public void ExitIsIgnoredWhileAStageChangeRuns()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            GameHarness.MarkScenes("gameplayLoadingScene", "gameplayScene");
+            SceneManager.Instance.StartMission("firsttime", 3);
+            Assert.Equal(SceneManager.State.Transitioning, SceneManager.Instance.CurrentState);
+
+            SceneManager.Instance.Exit();
+
+            Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("gameplayLoadingScene"), 600));
+            Assert.False(Engine.QuitRequested);
+            Assert.Equal(3, GameplayState.BombSeedToUse);
         }
     }
 }
