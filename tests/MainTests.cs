@@ -20,28 +20,6 @@ namespace Tests
         }
 
         [Fact]
-        public void AFreshSaveShowsTheOverviewThenTheVerificationCode()
-        {
-            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
-            {
-                Assert.True(GameHarness.BootToMainScene());
-                Assert.Equal(SceneManager.State.Unlock, SceneManager.Instance.CurrentState);
-                DefuseBot bot = GameHarness.MainBot();
-
-                Assert.True(GameHarness.RunMainBot(bot, bot.HandleGameOverview()));
-                Assert.True(ProgressionManager.Instance.HasWatchedGameOverview());
-                Assert.True(ProgressionManager.Instance.HasBeatenMission("gameoverviewtutorial"));
-                Assert.False(ProgressionManager.Instance.HasUnlockedCurrentBombClass());
-
-                Assert.True(GameHarness.RunMainBot(bot, bot.HandleVerificationScreen()));
-                Assert.True(ProgressionManager.Instance.HasUnlockedCurrentBombClass());
-                Assert.True(Engine.RunUntil(() => MenuManager.Instance.CurrentScreen is ControlsTutorialIntro, 300));
-                Assert.Equal(SceneManager.State.Unlock, SceneManager.Instance.CurrentState);
-                Assert.Empty(log.Errors);
-            }
-        }
-
-        [Fact]
         public void AReturningPlayerEntersTheSetupRoomWithTheBinderSelected()
         {
             using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
@@ -330,6 +308,37 @@ namespace Tests
             Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("gameplayLoadingScene"), 600));
             Assert.False(Engine.QuitRequested);
             Assert.Equal(3, GameplayState.BombSeedToUse);
+        }
+    
+        [Fact]
+        public void AFreshSaveGoesThroughTheUnlockStepsToTheSetupRoom()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene());
+                DefuseBot bot = GameHarness.MainBot();
+
+                Assert.Equal(SceneManager.State.Unlock, SceneManager.Instance.CurrentState);
+                Assert.True(GameHarness.RunMainBot(bot, bot.HandleGameOverview()));
+                Assert.True(ProgressionManager.Instance.HasWatchedGameOverview());
+                Assert.True(ProgressionManager.Instance.HasBeatenMission(MissionManager.GAME_OVERVIEW_MISSION_ID));
+                Assert.False(ProgressionManager.Instance.HasUnlockedCurrentBombClass());
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.HandleVerificationScreen()));
+                Assert.True(ProgressionManager.Instance.HasUnlockedCurrentBombClass());
+                Assert.False(ProgressionManager.Instance.HasCompletedControlsTutorial());
+
+                // The practice: select the first device, cut the third wire, pick up the second, press its button,
+                // turn it, put everything down, then the completion screen.
+                Assert.True(GameHarness.RunMainBot(bot, bot.HandleGamepadTutorial(), 6000));
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForState(SceneManager.State.Setup)));
+
+                Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+                Assert.True(ProgressionManager.Instance.HasCompletedControlsTutorial());
+                Assert.True(ProgressionManager.Instance.HasBeatenMission(MissionManager.CONTROLS_TUTORIAL_MISSION_ID));
+                Assert.False(SceneManager.Instance.UnlockState.Room.activeSelf);
+                Assert.Empty(log.Errors);
+            }
         }
     }
 }

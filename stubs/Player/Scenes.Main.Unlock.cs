@@ -29,6 +29,8 @@ namespace Player
             menus.LearnMoreScreenNonVRPrefab = BuildMainLearnMoreScreen();
             menus.VerificationScreenPrefab = BuildMainVerificationScreen();
             menus.ControlsTutorialIntroPrefab = BuildMainControlsTutorialIntro();
+            menus.ControlsTutorialScreenPrefab = BuildMainControlsTutorialScreen();
+            menus.ControlsTutorialCompletePrefab = BuildMainControlsTutorialComplete();
             return room.gameObject;
         }
 

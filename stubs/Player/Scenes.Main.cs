@@ -13,6 +13,7 @@ namespace Player
         {
             Engine.RegisterScene("mainScene", BuildMainScene);
             PostGameStateBuilder = BuildMainPostGameState;
+            RegisterMainControlsTutorial();
         }
 
         /// <summary>The main scene: a SceneManager with the unlock and setup stages (the round and its result are the gameplay scene's).</summary>
