@@ -340,5 +340,37 @@ namespace Tests
                 Assert.Empty(log.Errors);
             }
         }
+    
+        [Fact]
+        public void ALanguageChosenFromTheDossierIsConfirmedAndTheTitleShownAgain()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                MainMenu dossier = SceneManager.Instance.SetupState.Room.GetComponent<SetupRoom>().MainMenu;
+                DefuseBot bot = GameHarness.MainBot();
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
+                Selectable language = GameHarness.Entry(dossier.SetupMenuPage, "Language");
+                Assert.NotNull(language);
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(language)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForScreen<LanguageScreen>()));
+                Assert.Equal(UnlockState.DisplayType.LanguageSelect, SceneManager.Instance.UnlockState.CurrentDisplayType);
+
+                LanguageScreen screen = (LanguageScreen)MenuManager.Instance.CurrentScreen;
+                LanguageSelectButton[] buttons = screen.GetComponentsInChildren<LanguageSelectButton>();
+                Assert.Equal(Localization.GetAllLanguageChoices().Count, buttons.Length);
+                LanguageSelectButton last = buttons[buttons.Length - 1];
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(last.GetComponent<Selectable>())));
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForScreen<LanguageConfirmScreen>()));
+                Assert.Equal(Localization.GetAllLanguageChoices()[buttons.Length - 1].Code, LanguageConfirmScreen.NextLanguageCode);
+
+                LanguageConfirmScreen confirm = (LanguageConfirmScreen)MenuManager.Instance.CurrentScreen;
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(confirm.ContinueButton)));
+                Assert.True(Engine.RunUntil(() => GameHarness.Title != null, 600));
+                Assert.Equal(LanguageConfirmScreen.NextLanguageCode, Localization.GetCurrentLanguageCode());
+                Assert.Empty(log.Errors);
+            }
+        }
     }
 }
