@@ -36,7 +36,19 @@ namespace Tests
 
         private static GameplayState StartRound(string missionId, Assets.Scripts.Missions.Mission customMission, int seed)
         {
+            PrepareRound(missionId, customMission, seed);
+            UnityEngine.SceneManagement.SceneManager.LoadScene("gameplayScene");
+            Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 2000);
+            return SceneManager.Instance.GameplayState;
+        }
+
+        /// <summary>A booted game with the round's choices set, as the setup room leaves them.</summary>
+        public static void PrepareRound(string missionId, Assets.Scripts.Missions.Mission customMission, int seed)
+        {
             NewWorld();
+            // Engine.Reset forgets the pending scene loads but not their operations, which then
+            // hold back the next load; a fresh process has neither.
+            ((System.Collections.IList)typeof(Engine).GetField("pendingOps", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
             RestoreEagerSingletons();
             Boot();
             EnsureRoundServices();
@@ -44,9 +56,6 @@ namespace Tests
             GameplayState.FreeplaySettings = null;
             GameplayState.CustomMission = customMission;
             GameplayState.BombSeedToUse = seed;
-            UnityEngine.SceneManagement.SceneManager.LoadScene("gameplayScene");
-            Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 2000);
-            return SceneManager.Instance.GameplayState;
         }
 
         /// <summary>
@@ -86,6 +95,10 @@ namespace Tests
         /// <summary>The long-lived objects that the title scene makes once, where it has not made them.</summary>
         public static void EnsureRoundServices()
         {
+            if (!Assets.Scripts.Platform.AbstractPlatformUtil.Instance.IsInitialized)
+            {
+                Assets.Scripts.Platform.AbstractPlatformUtil.Instance.LateInitialize();
+            }
             if (MusicManager.Instance == null)
             {
                 GameObject music = Resources.Load<GameObject>("All/Prefabs/MusicManager");

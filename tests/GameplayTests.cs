@@ -74,6 +74,21 @@ namespace Tests
             Assert.Equal(GameResultEnum.Defused, RecordManager.Instance.GetCurrentRecord().Result);
         }
 
+        [Fact]
+        public void TheBombIsDefusedOnlyWhenItsLastModulePasses()
+        {
+            GameplayState state = GameHarness.StartRound(76, 300f, 3, ComponentTypeEnum.Wires, ComponentTypeEnum.Keypad);
+            DefuseBot bot = GameHarness.AddBot();
+
+            Assert.True(GameHarness.RunCoroutine(bot.SolveSingleModule(), 6000));
+            Assert.Equal(1, state.Bomb.GetSolvedComponentCount());
+            Assert.False(state.Bomb.IsSolved());
+            Assert.True(state.Bomb.GetTimer().IsUpdating);
+
+            Assert.True(GameHarness.RunCoroutine(bot.SolveSingleModule(), 6000));
+            Assert.True(state.Bomb.IsSolved());
+        }
+
         [Theory]
         [InlineData(ComponentTypeEnum.Wires)]
         [InlineData(ComponentTypeEnum.Password)]
@@ -172,6 +187,51 @@ namespace Tests
 
             Assert.Equal(1, state.Bomb.NumStrikes);
             Assert.Equal(type, RecordManager.Instance.GetCurrentRecord().Strikes.Single(s => s != null).ComponentType);
+        }
+
+        [Fact]
+        public void TheLoadingSceneShowsForFiveSecondsThenStartsTheRound()
+        {
+            GameHarness.PrepareRound("firsttime", null, 99);
+            UnityEngine.SceneManagement.SceneManager.LoadScene("gameplayLoadingScene");
+            float start = UnityEngine.Time.realtimeSinceStartup;
+
+            Assert.True(Engine.RunUntil(() => SceneManager.Instance != null, 1200));
+
+            Assert.True(UnityEngine.Time.realtimeSinceStartup - start >= 5f);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<GameplayLoadingManager>());
+            Assert.True(Engine.RunUntil(() => SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 1200));
+            Assert.Equal(99, SceneManager.Instance.GameplayState.Bomb.Seed);
+        }
+
+        [Fact]
+        public void ARetryLoadsTheSameBombAgain()
+        {
+            GameplayState state = GameHarness.StartRound("firsttime", 555);
+            string layout = GameHarness.DescribeBomb(state.Bomb);
+
+            SceneManager.Instance.EnterGameplayState(true);
+            Assert.True(Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != state && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 2000));
+
+            Assert.Equal(layout, GameHarness.DescribeBomb(SceneManager.Instance.GameplayState.Bomb));
+        }
+
+        [Fact]
+        public void TheWidgetsAnswerTheEdgeworkQuestionsAndLightUpWithTheRound()
+        {
+            Bomb bomb = GameHarness.StartRound("firsttime", 2468).Bomb;
+            Widget[] widgets = bomb.GetComponentsInChildren<Widget>();
+
+            Assert.Equal(5, widgets.Length);
+            int batteries = widgets.OfType<BatteryWidget>().Sum(w => w.GetNumberOfBatteries());
+            Assert.Equal(batteries, WidgetHelpers.GetTotalBatteries(bomb.WidgetManager));
+            foreach (IndicatorWidget indicator in widgets.OfType<IndicatorWidget>())
+            {
+                Assert.Contains(indicator.Label, WidgetHelpers.GetIndicatorLabels(bomb.WidgetManager));
+                Assert.Equal(indicator.On, WidgetHelpers.HasLitIndicator(bomb.WidgetManager, indicator.Label));
+                Assert.Equal(indicator.On, indicator.LEDOn.activeSelf);
+            }
+            Assert.Equal(widgets.OfType<IndicatorWidget>().Count(), WidgetHelpers.GetIndicatorLabels(bomb.WidgetManager).Distinct().Count());
         }
     }
 }
