@@ -75,6 +75,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ADefusedMissionIsRecordedBeatenAsTheRoundEnds()
+        {
+            GameplayState state = GameHarness.StartRound("firsttime", 31);
+            DefuseBot bot = GameHarness.AddBot();
+
+            Assert.True(GameHarness.RunCoroutine(bot.SolveBomb(), 12000));
+            Assert.False(Assets.Scripts.Progression.ProgressionManager.Instance.HasBeatenMission("firsttime"));
+            Assert.True(state.GetElapsedRealTime() > 0f);
+            GameHarness.RunSeconds(11f);
+
+            Assert.True(Assets.Scripts.Progression.ProgressionManager.Instance.HasBeatenMission("firsttime"));
+            Assert.Equal(SceneManager.State.PostGame, SceneManager.Instance.CurrentState);
+            Assert.False(state.Bomb.gameObject.activeSelf);
+            Assert.Equal(GameResultEnum.Defused, RecordManager.Instance.GetCurrentRecord().Result);
+        }
+
+        [Fact]
         public void TheBombIsDefusedOnlyWhenItsLastModulePasses()
         {
             GameplayState state = GameHarness.StartRound(76, 300f, 3, ComponentTypeEnum.Wires, ComponentTypeEnum.Keypad);
