@@ -22,16 +22,29 @@ namespace Tests
         /// </summary>
         public static GameplayState StartRound(int seed, float timeLimit, int numStrikes, params Assets.Scripts.Missions.ComponentTypeEnum[] types)
         {
+            return StartRound(seed, Setting(timeLimit, numStrikes, types));
+        }
+
+        /// <summary>A round of a custom mission (as a mod mission runs) with the generator setting.</summary>
+        public static GameplayState StartRound(int seed, Assets.Scripts.Missions.GeneratorSetting setting)
+        {
             Assets.Scripts.Missions.Mission mission = ScriptableObject.CreateInstance<Assets.Scripts.Missions.Mission>();
             mission.name = "testmission";
-            mission.GeneratorSetting = new Assets.Scripts.Missions.GeneratorSetting { TimeLimit = timeLimit, NumStrikes = numStrikes, OptionalWidgetCount = 5, TimeBeforeNeedyActivation = 5f };
+            mission.GeneratorSetting = setting;
+            return StartRound(ModMission.CUSTOM_MISSION_ID, mission, seed);
+        }
+
+        /// <summary>A generator setting with one pool of each module type.</summary>
+        public static Assets.Scripts.Missions.GeneratorSetting Setting(float timeLimit, int numStrikes, params Assets.Scripts.Missions.ComponentTypeEnum[] types)
+        {
+            Assets.Scripts.Missions.GeneratorSetting setting = new Assets.Scripts.Missions.GeneratorSetting { TimeLimit = timeLimit, NumStrikes = numStrikes, OptionalWidgetCount = 5, TimeBeforeNeedyActivation = 5f };
             foreach (Assets.Scripts.Missions.ComponentTypeEnum type in types)
             {
                 Assets.Scripts.Missions.ComponentPool pool = new Assets.Scripts.Missions.ComponentPool();
                 pool.ComponentTypes.Add(type);
-                mission.GeneratorSetting.ComponentPools.Add(pool);
+                setting.ComponentPools.Add(pool);
             }
-            return StartRound(ModMission.CUSTOM_MISSION_ID, mission, seed);
+            return setting;
         }
 
         private static GameplayState StartRound(string missionId, Assets.Scripts.Missions.Mission customMission, int seed)

@@ -49,6 +49,19 @@ namespace Tests
             Assert.DoesNotContain(state.Bomb.BombComponents, c => c.ComponentType == ComponentTypeEnum.Empty);
         }
 
+        [Fact]
+        public void AFrontFaceOnlySettingKeepsTheTimerAndModulesOnTheFront()
+        {
+            GeneratorSetting setting = GameHarness.Setting(300f, 3, Enumerable.Repeat(ComponentTypeEnum.Keypad, 8).ToArray());
+            setting.FrontFaceOnly = true;
+            Bomb bomb = GameHarness.StartRound(6, setting).Bomb;
+            BombFace front = bomb.Faces[0];
+
+            Assert.Equal(5, bomb.GetSolvableComponentCount());
+            Assert.All(bomb.BombComponents.Where(c => c.IsSolvable || c is TimerComponent), c => Assert.Same(front, c.GetComponentInParent<BombFace>()));
+            Assert.All(bomb.BombComponents.Where(c => c.GetComponentInParent<BombFace>() != front), c => Assert.Equal(ComponentTypeEnum.Empty, c.ComponentType));
+        }
+
         [Theory]
         [InlineData(ComponentTypeEnum.Wires)]
         [InlineData(ComponentTypeEnum.Password)]
