@@ -22,21 +22,46 @@ namespace Tests
         /// </summary>
         public static GameplayState StartRound(int seed, float timeLimit, int numStrikes, params Assets.Scripts.Missions.ComponentTypeEnum[] types)
         {
+            return StartRound(seed, Setting(timeLimit, numStrikes, types));
+        }
+
+        /// <summary>A round of a custom mission (as a mod mission runs) with the generator setting.</summary>
+        public static GameplayState StartRound(int seed, Assets.Scripts.Missions.GeneratorSetting setting)
+        {
             Assets.Scripts.Missions.Mission mission = ScriptableObject.CreateInstance<Assets.Scripts.Missions.Mission>();
             mission.name = "testmission";
-            mission.GeneratorSetting = new Assets.Scripts.Missions.GeneratorSetting { TimeLimit = timeLimit, NumStrikes = numStrikes, OptionalWidgetCount = 5, TimeBeforeNeedyActivation = 5f };
+            mission.GeneratorSetting = setting;
+            return StartRound(ModMission.CUSTOM_MISSION_ID, mission, seed);
+        }
+
+        /// <summary>A generator setting with one pool of each module type.</summary>
+        public static Assets.Scripts.Missions.GeneratorSetting Setting(float timeLimit, int numStrikes, params Assets.Scripts.Missions.ComponentTypeEnum[] types)
+        {
+            Assets.Scripts.Missions.GeneratorSetting setting = new Assets.Scripts.Missions.GeneratorSetting { TimeLimit = timeLimit, NumStrikes = numStrikes, OptionalWidgetCount = 5, TimeBeforeNeedyActivation = 5f };
             foreach (Assets.Scripts.Missions.ComponentTypeEnum type in types)
             {
                 Assets.Scripts.Missions.ComponentPool pool = new Assets.Scripts.Missions.ComponentPool();
                 pool.ComponentTypes.Add(type);
-                mission.GeneratorSetting.ComponentPools.Add(pool);
+                setting.ComponentPools.Add(pool);
             }
-            return StartRound(ModMission.CUSTOM_MISSION_ID, mission, seed);
+            return setting;
         }
 
         private static GameplayState StartRound(string missionId, Assets.Scripts.Missions.Mission customMission, int seed)
         {
+            PrepareRound(missionId, customMission, seed);
+            UnityEngine.SceneManagement.SceneManager.LoadScene("gameplayScene");
+            Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 2000);
+            return SceneManager.Instance.GameplayState;
+        }
+
+        /// <summary>A booted game with the round's choices set, as the setup room leaves them.</summary>
+        public static void PrepareRound(string missionId, Assets.Scripts.Missions.Mission customMission, int seed)
+        {
             NewWorld();
+            // Engine.Reset forgets the pending scene loads but not their operations, which then
+            // hold back the next load; a fresh process has neither.
+            ((System.Collections.IList)typeof(Engine).GetField("pendingOps", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
             RestoreEagerSingletons();
             Boot();
             EnsureRoundServices();
@@ -44,9 +69,6 @@ namespace Tests
             GameplayState.FreeplaySettings = null;
             GameplayState.CustomMission = customMission;
             GameplayState.BombSeedToUse = seed;
-            UnityEngine.SceneManagement.SceneManager.LoadScene("gameplayScene");
-            Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 2000);
-            return SceneManager.Instance.GameplayState;
         }
 
         /// <summary>
@@ -86,6 +108,10 @@ namespace Tests
         /// <summary>The long-lived objects that the title scene makes once, where it has not made them.</summary>
         public static void EnsureRoundServices()
         {
+            if (!Assets.Scripts.Platform.AbstractPlatformUtil.Instance.IsInitialized)
+            {
+                Assets.Scripts.Platform.AbstractPlatformUtil.Instance.LateInitialize();
+            }
             if (MusicManager.Instance == null)
             {
                 GameObject music = Resources.Load<GameObject>("All/Prefabs/MusicManager");
