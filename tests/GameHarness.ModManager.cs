@@ -27,9 +27,9 @@ namespace Tests
 
             public string StoreDir { get; private set; }
 
-            public ModWorld(bool steam = false)
+            public ModWorld(bool steam = false, string dir = null)
             {
-                Dir = NewWorld();
+                Dir = NewWorld(dir);
                 // The mission manager is made once by its class's static initializer, which the new world cleared.
                 if (Assets.Scripts.Missions.MissionManager.Instance == null)
                 {

@@ -1,13 +1,20 @@
 // Tests of the mod manager scene: the mod warning, installed mods, the hub, and the Workshop over the Steam stand-in.
 using System.IO;
 using System.Linq;
+using Assets.Scripts.Mods;
+using Assets.Scripts.Mods.Screens;
+using Assets.Scripts.Settings;
 using EngineStandIn;
+using Steamworks;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
     public class ModManagerTests
     {
+        #region The warning and the hub (M14, M20)
+
         [Fact]
         public void EnablingModsAtTheWarningOpensTheHub()
         {
@@ -22,8 +29,454 @@ namespace Tests
 
                 Assert.NotNull(hub);
                 Assert.True(ModManager.Instance.AreModsEnabled());
+                Assert.NotNull(ModManager.Instance.ModDefaultPrefabs);
+                Assert.False(hub.SteamWorkshopBrowserButton.gameObject.activeSelf);
                 Assert.Empty(log.Errors);
             }
         }
+
+        [Fact]
+        public void DecliningModsReturnsToTheSetupRoomWithModsOff()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld())
+            {
+                world.AddMod("AMod", "A mod");
+                ModWarningScreen warning = GameHarness.EnterModManager<ModWarningScreen>();
+
+                warning.DisableModsButton.HandleInteract();
+
+                Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("mainScene"), 600));
+                Assert.False(ModManager.Instance.AreModsEnabled());
+            }
+        }
+
+        [Fact]
+        public void CancelOnTheEnableButtonStillDisablesMods()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld())
+            {
+                world.AddMod("AMod", "A mod");
+                ModWarningScreen warning = GameHarness.EnterModManager<ModWarningScreen>();
+
+                warning.EnableModsButton.HandleCancel();
+
+                Assert.False(ModManager.Instance.AreModsEnabled());
+                Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("mainScene"), 600));
+            }
+        }
+
+        [Fact]
+        public void WithModsAlwaysOnTheWarningIsSkipped()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld())
+            {
+                world.AddMod("AMod", "A mod");
+                Assert.True(GameHarness.BootToTitle());
+                PlayerSettingsManager.Instance.PlayerSettings.UseModsAlways = true;
+                GameHarness.PressSelectOnTitle();
+
+                Assert.NotNull(GameHarness.WaitForScreen<ModManagerMainMenuScreen>(900));
+            }
+        }
+
+        #endregion
+
+        #region Installed mods (M15, M18, M19)
+
+        [Fact]
+        public void ManageModsListsInstalledModsByTitle()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld())
+            {
+                world.AddMod("b", "Beta");
+                world.AddMod("a", "Alpha");
+                ManageModsScreen screen = OpenManageMods();
+
+                ManageModEntry[] shown = screen.GetComponentsInChildren<ManageModEntry>();
+                Assert.Equal(new[] { "Alpha", "Beta" }, shown.Select(e => e.Title.text).ToArray());
+                Assert.Equal("ModManager/label_itemDisplay", GameHarness.Term(screen.Status));
+                Assert.Equal("2", GameHarness.Param(screen.Status, "TOTAL_NUM"));
+                Assert.True(shown[0].ToggleButtonEnabled.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void NoInstalledModsSaysSo()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld())
+            {
+                string mod = world.AddMod("a", "Alpha");
+                ModManagerMainMenuScreen hub = EnterHub();
+                Directory.Delete(mod, true);
+
+                ManageModsScreen screen = GameHarness.Press<ManageModsScreen>(hub.ManageModsButton);
+
+                Assert.Empty(screen.GetComponentsInChildren<ManageModEntry>());
+                Assert.Equal("ModManager/label_noInstalledMods", GameHarness.Term(screen.Status));
+            }
+        }
+
+        [Fact]
+        public void AModWithABrokenInfoFileIsListedUnderItsPath()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld())
+            {
+                string path = world.AddMod("broken", null, "{ not json");
+                ManageModsScreen screen = OpenManageMods();
+
+                ModInfo info = ModManager.Instance.InstalledModInfos[path];
+                Assert.Equal(path, info.Title);
+                Assert.Equal("Error parsing modInfo.json", info.Author);
+                Assert.Equal("broken", info.ID);
+                Assert.Equal(path, screen.GetComponentInChildren<ManageModEntry>().Title.text);
+            }
+        }
+
+        [Fact]
+        public void FourteenModsToAPage()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld())
+            {
+                for (int i = 0; i < 15; i++)
+                {
+                    world.AddMod("m" + i, "Mod " + i.ToString("00"));
+                }
+                ManageModsScreen screen = OpenManageMods();
+                Assert.Equal(14, screen.GetComponentsInChildren<ManageModEntry>().Length);
+                Assert.True(screen.NextButton.gameObject.activeSelf);
+
+                screen.NextButton.HandleInteract();
+
+                Assert.Equal("Mod 14", screen.GetComponentInChildren<ManageModEntry>().Title.text);
+                Assert.Equal("15", GameHarness.Param(screen.Status, "START_NUM"));
+                Assert.False(screen.NextButton.gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void DisablingAModIsSavedAndShown()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld())
+            {
+                string path = world.AddMod("a", "Alpha");
+                ManageModsScreen screen = OpenManageMods();
+                ManageModEntry entry = screen.GetComponentInChildren<ManageModEntry>();
+
+                entry.ToggleButton.HandleInteract();
+
+                Assert.False(ModManager.Instance.IsModEnabled(path));
+                Assert.True(entry.ToggleButtonDisabled.activeSelf);
+                Assert.Contains(path, File.ReadAllText(Path.Combine(world.Dir, "modSettings.xml")));
+            }
+        }
+
+        [Fact]
+        public void ADisabledModStaysDisabledAfterARestart()
+        {
+            string dir;
+            string path;
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld())
+            {
+                dir = world.Dir;
+                path = world.AddMod("a", "Alpha");
+                OpenManageMods().GetComponentInChildren<ManageModEntry>().ToggleButton.HandleInteract();
+            }
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(dir: dir))
+            {
+                ManageModsScreen screen = OpenManageMods();
+
+                Assert.False(ModManager.Instance.IsModEnabled(path));
+                Assert.True(screen.GetComponentInChildren<ManageModEntry>().ToggleButtonDisabled.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void ALocalModsDetailsShowItsInfoAndStatus()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld())
+            {
+                world.AddMod("a", "Alpha");
+                ManageModsScreen list = OpenManageMods();
+                ManageModEntry entry = list.GetComponentInChildren<ManageModEntry>();
+                entry.ToggleButton.HandleInteract();
+
+                ModDetailScreen details = GameHarness.Press<ModDetailScreen>(entry.ViewDetailsButton);
+
+                Assert.Equal("Alpha", details.TitleText.text);
+                Assert.Equal("Tester", details.AuthorText.text);
+                Assert.Equal("About Alpha", details.DescriptionText.text);
+                Assert.Equal("ModManager/label_modStatusDisabled", GameHarness.Term(details.StatusText));
+                Assert.False(details.SteamObjects[0].activeSelf);
+
+                Assert.NotNull(GameHarness.Press<ManageModsScreen>(details.BackButton));
+            }
+        }
+
+        #endregion
+
+        #region Loading mods and the manual (M16, M17)
+
+        [Fact]
+        public void ReturningToTheGameLoadsTheModsBuildsTheManualAndGoesBackToSetup()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld())
+            using (GameHarness.ErrorLog log = new GameHarness.ErrorLog())
+            {
+                ModManagerManualInstructionScreen.HasShownOnce = false;
+                world.AddMod("a", "Alpha");
+                ModManagerMainMenuScreen hub = EnterHub();
+
+                ModManagerManualInstructionScreen manual = GameHarness.Press<ModManagerManualInstructionScreen>(hub.ReturnToGameButton, 900);
+
+                Assert.NotNull(manual);
+                Assert.True(File.Exists(Path.Combine(world.Dir, "Manual", "Manual.pdf")));
+                Assert.True(File.Exists(Path.Combine(world.Dir, "Manual", "ModsOnlyManual.pdf")));
+                manual.ContinueButton.HandleInteract();
+                Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("mainScene"), 600));
+                Assert.True(ModManagerManualInstructionScreen.HasShownOnce);
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        #endregion
+
+        #region The Workshop (M20-M26)
+
+        [Fact]
+        public void WithSteamTheHubShowsTheWorkshopAndPendingDownloads()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
+            {
+                world.AddItem(1001, "Pending", installed: false);
+                Subscribe(world, 1001);
+                ModManagerMainMenuScreen hub = EnterHub();
+                Engine.Run(2);
+
+                Assert.True(hub.SteamWorkshopBrowserButton.gameObject.activeSelf);
+                Assert.True(hub.DownloadingStatus.gameObject.activeSelf);
+                Assert.Equal("1", GameHarness.Param(hub.DownloadingStatus, "PENDING_COUNT"));
+                Assert.NotNull(SteamWorkshopRequestManager.Instance.GetCachedModInfo(1001));
+            }
+        }
+
+        [Fact]
+        public void BrowsingWorkshopItemsPagesTenAtATime()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
+            using (GameHarness.ErrorLog log = new GameHarness.ErrorLog())
+            {
+                for (ulong id = 1; id <= 12; id++)
+                {
+                    world.AddItem(2000 + id, "Item " + id);
+                }
+                SteamWorkshopBrowserScreen browser = OpenBrowser();
+
+                Assert.Equal(10, ShownEntries(browser).Length);
+                Assert.Equal("12", GameHarness.Param(browser.PageDisplay, "TOTAL_NUM"));
+                browser.NextButton.HandleInteract();
+                Assert.True(Engine.RunUntil(() => ShownEntries(browser).Length == 2, 120));
+                Assert.Equal("11", GameHarness.Param(browser.PageDisplay, "START_NUM"));
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void SortingByVotesAndFilteringByTag()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
+            {
+                world.AddItem(3001, "Plain module", new[] { "Regular Module" }, votesUp: 1);
+                world.AddItem(3002, "Popular mission", new[] { "Missions" }, votesUp: 50);
+                world.AddItem(3003, "Needy module", new[] { "Needy Module" }, votesUp: 9);
+                SteamWorkshopBrowserScreen browser = OpenBrowser();
+
+                browser.SortByVoteButton.HandleInteract();
+                Assert.True(Engine.RunUntil(() => ShownEntries(browser).Length == 3, 120));
+                Assert.Equal("Popular mission", ShownEntries(browser)[0].Title.text);
+
+                SteamWorkshopBrowserTagButton modules = browser.GetComponentsInChildren<SteamWorkshopBrowserTagButton>()[1];
+                modules.GetComponent<Selectable>().HandleInteract();
+                Assert.True(Engine.RunUntil(() => ShownEntries(browser).Length == 1, 120));
+            }
+        }
+
+        [Fact]
+        public void AnEmptyStoreShowsNoResults()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
+            {
+                SteamWorkshopBrowserScreen browser = OpenBrowser(() => true);
+                Assert.True(Engine.RunUntil(() => GameHarness.Term(browser.Status) == "ModManager/label_noResults", 300));
+                Assert.Empty(ShownEntries(browser));
+                Assert.False(browser.NextButton.gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void PagesPastTheFiftiethItemComeFromTheNextWorkshopPage()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
+            {
+                for (ulong id = 1; id <= 55; id++)
+                {
+                    world.AddItem(4000 + id, "Item " + id.ToString("00"), votesUp: (uint)id);
+                }
+                SteamWorkshopBrowserScreen browser = OpenBrowser();
+                browser.SortByVoteButton.HandleInteract();
+                Assert.True(Engine.RunUntil(() => ShownEntries(browser).Length == 10, 120));
+                for (int page = 0; page < 5; page++)
+                {
+                    browser.NextButton.HandleInteract();
+                    Engine.RunUntil(() => ShownEntries(browser).Length > 0, 120);
+                }
+
+                Assert.Equal("51", GameHarness.Param(browser.PageDisplay, "START_NUM"));
+                Assert.Equal(new[] { "Item 05", "Item 04", "Item 03", "Item 02", "Item 01" }, ShownEntries(browser).Select(e => e.Title.text).ToArray());
+                Assert.False(browser.NextButton.gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void AnItemsDetailsOpenFromTheBrowser()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
+            {
+                world.AddItem(5001, "Detailed", new[] { "Regular Module" }, votesUp: 3);
+                ModDetailScreen details = OpenDetails(world, 5001);
+
+                Assert.Equal("Detailed", details.TitleText.text);
+                Assert.Equal("About Detailed", details.DescriptionText.text);
+                Assert.Equal("3", details.VoteUpCount.text);
+                Assert.True(details.SteamObjects[0].activeSelf);
+                Assert.Equal("ModManager/button_subscribe", GameHarness.Term(details.SubscribeButtonText));
+                Assert.NotNull(SteamWorkshopRequestManager.Instance.GetCachedModInfo(5001));
+            }
+        }
+
+        [Fact]
+        public void SubscribingAndUnsubscribingFromTheDetails()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
+            {
+                world.AddItem(6001, "Wanted");
+                ModDetailScreen details = OpenDetails(world, 6001);
+                PublishedFileId_t id = new PublishedFileId_t(6001);
+
+                details.SubscribeButton.HandleInteract();
+                Assert.True(Engine.RunUntil(() => IsSubscribed(id), 120));
+                Assert.True(Engine.RunUntil(() => GameHarness.Term(details.SubscribeButtonText) == "ModManager/button_unsubscribe", 120));
+
+                details.SubscribeButton.HandleInteract();
+                Assert.True(Engine.RunUntil(() => !IsSubscribed(id), 120));
+            }
+        }
+
+        [Fact]
+        public void AnItemWithUnsubscribedRequiredItemsAsksToSubscribeToAll()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
+            {
+                world.AddItem(7002, "Required");
+                world.AddItem(7001, "Needs one", children: new ulong[] { 7002 });
+                ModDetailScreen details = OpenDetails(world, 7001);
+
+                SteamWorkshopChildItemsPopup popup = GameHarness.Press<SteamWorkshopChildItemsPopup>(details.SubscribeButton);
+                Assert.NotNull(popup);
+                Assert.Equal("Needs one", popup.TitleText.text);
+
+                popup.SubscribeAllButton.HandleInteract();
+                Assert.True(Engine.RunUntil(() => IsSubscribed(new PublishedFileId_t(7001)) && IsSubscribed(new PublishedFileId_t(7002)), 120));
+            }
+        }
+
+        [Fact]
+        public void VotingAnItemUpIsShownAndKept()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
+            {
+                world.AddItem(8001, "Liked");
+                ModDetailScreen details = OpenDetails(world, 8001);
+
+                details.VoteUpButton.HandleInteract();
+
+                Assert.True(Engine.RunUntil(() => details.VoteUpImage.material == details.VoteUpMaterial, 120));
+                Assert.Equal(SteamWorkshopInfo.VoteStatusEnum.VotedUp, SteamWorkshopRequestManager.Instance.GetCachedModInfo(8001).SteamInfo.VoteStatus);
+                Assert.Contains("8001", File.ReadAllText(Path.Combine(world.StoreDir, "state.json")));
+            }
+        }
+
+        [Fact]
+        public void FavouritingAnItemListsItUnderMyFavourites()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
+            {
+                world.AddItem(9001, "Loved");
+                world.AddItem(9002, "Other");
+                ModDetailScreen details = OpenDetails(world, 9001);
+
+                details.FavoriteButton.HandleInteract();
+                Assert.True(Engine.RunUntil(() => ModDetailScreen.IsFavorited(new PublishedFileId_t(9001)), 120));
+                Assert.True(Engine.RunUntil(() => details.FavoriteButtonImage.material == details.FavoriteButtonMaterialFav, 120));
+
+                SteamWorkshopBrowserScreen browser = GameHarness.Press<SteamWorkshopBrowserScreen>(details.BackButton);
+                SteamWorkshopBrowserTagButton favourites = browser.GetComponentsInChildren<SteamWorkshopBrowserTagButton>()[4];
+                favourites.GetComponent<Selectable>().HandleInteract();
+                Assert.True(Engine.RunUntil(() => ShownEntries(browser).Length == 1, 120));
+                Assert.Equal("Loved", ShownEntries(browser)[0].Title.text);
+            }
+        }
+
+        #endregion
+
+        #region Helpers
+
+        private static ModManagerMainMenuScreen EnterHub()
+        {
+            ModWarningScreen warning = GameHarness.EnterModManager<ModWarningScreen>();
+            return GameHarness.Press<ModManagerMainMenuScreen>(warning.EnableModsButton, 900);
+        }
+
+        private static ManageModsScreen OpenManageMods()
+        {
+            return GameHarness.Press<ManageModsScreen>(EnterHub().ManageModsButton);
+        }
+
+        private static SteamWorkshopBrowserScreen OpenBrowser(System.Func<bool> ready = null)
+        {
+            ModManagerMainMenuScreen hub = EnterHub();
+            SteamWorkshopCategorySelectScreen categories = GameHarness.Press<SteamWorkshopCategorySelectScreen>(hub.SteamWorkshopBrowserButton);
+            SteamWorkshopBrowserScreen browser = GameHarness.Press<SteamWorkshopBrowserScreen>(categories.BrowseItemsButton);
+            Engine.RunUntil(ready ?? (() => ShownEntries(browser).Length > 0), 300);
+            return browser;
+        }
+
+        private static ModDetailScreen OpenDetails(GameHarness.ModWorld world, ulong id)
+        {
+            SteamWorkshopBrowserScreen browser = OpenBrowser();
+            WorkshopBrowserEntry entry = ShownEntries(browser).First(e => e.Title.text == SteamWorkshopItemTitle(id));
+            return GameHarness.Press<ModDetailScreen>(entry.GetComponent<Selectable>());
+        }
+
+        private static string SteamWorkshopItemTitle(ulong id)
+        {
+            return Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(System.Environment.GetEnvironmentVariable("STEAM_STANDIN_WORKSHOP"), id.ToString(), "item.json")))["title"].ToString();
+        }
+
+        private static WorkshopBrowserEntry[] ShownEntries(SteamWorkshopBrowserScreen browser)
+        {
+            return browser.GetComponentsInChildren<WorkshopBrowserEntry>();
+        }
+
+        private static bool IsSubscribed(PublishedFileId_t id)
+        {
+            return ((EItemState)SteamUGC.GetItemState(id) & EItemState.k_EItemStateSubscribed) != 0;
+        }
+
+        private static void Subscribe(GameHarness.ModWorld world, ulong id)
+        {
+            File.WriteAllText(Path.Combine(world.StoreDir, "state.json"), "{\"subscribed\": [" + id + "]}");
+        }
+
+        #endregion
     }
 }
