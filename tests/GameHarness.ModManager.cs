@@ -47,6 +47,8 @@ namespace Tests
                 {
                     Environment.SetEnvironmentVariable("STEAM_STANDIN_RUNNING", "1");
                     Environment.SetEnvironmentVariable("STEAM_STANDIN_WORKSHOP", StoreDir);
+                    // A mod found at the title leads there to the mod manager.
+                    AddMod("LocalMod", "Local mod");
                 }
             }
 
@@ -96,12 +98,39 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// The bundled base manual that the combined manual is built on is missing art here: a blank one of 23 pages
+        /// (the mod pages go in before pages 16 and 20) is written where the engine's resources are read.
+        /// </summary>
+        public static void BlankBaseManual()
+        {
+            string dir = Path.Combine(AppContext.BaseDirectory, "Resources", "PC", "Manual");
+            string file = Path.Combine(dir, "Bomb-Defusal-Manual_1.pdf");
+            if (!File.Exists(file))
+            {
+                Directory.CreateDirectory(dir);
+                using (PdfSharp.Pdf.PdfDocument manual = new PdfSharp.Pdf.PdfDocument())
+                {
+                    for (int i = 0; i < 23; i++)
+                    {
+                        manual.AddPage();
+                    }
+                    manual.Save(file);
+                }
+            }
+        }
+
         /// <summary>Boots, passes the title (mods found, so the mod manager scene loads) and waits for its first screen.</summary>
         public static T EnterModManager<T>() where T : MenuScreen
         {
             if (!BootToTitle())
             {
                 return null;
+            }
+            // The mod manager's placeholder preview is missing art, which is blank.
+            if (ModManager.Instance.PlaceHolderTexture == null)
+            {
+                typeof(ModManager).GetProperty("PlaceHolderTexture").SetValue(ModManager.Instance, new Texture2D(2, 2));
             }
             PressSelectOnTitle();
             return WaitForScreen<T>(900);

@@ -223,6 +223,7 @@ namespace Tests
             using (GameHarness.ErrorLog log = new GameHarness.ErrorLog())
             {
                 ModManagerManualInstructionScreen.HasShownOnce = false;
+                GameHarness.BlankBaseManual();
                 world.AddMod("a", "Alpha");
                 ModManagerMainMenuScreen hub = EnterHub();
 
@@ -296,7 +297,8 @@ namespace Tests
 
                 SteamWorkshopBrowserTagButton modules = browser.GetComponentsInChildren<SteamWorkshopBrowserTagButton>()[1];
                 modules.GetComponent<Selectable>().HandleInteract();
-                Assert.True(Engine.RunUntil(() => ShownEntries(browser).Length == 1, 120));
+                Assert.True(Engine.RunUntil(() => ShownEntries(browser).Length == 2, 120));
+                Assert.DoesNotContain("Popular mission", ShownEntries(browser).Select(e => e.Title.text));
             }
         }
 
