@@ -68,15 +68,19 @@ namespace Tests
 
             /// <summary>A Workshop item in the store folder; installed items have a content folder with a modInfo.json.</summary>
             public void AddItem(ulong id, string title, string[] tags = null, uint votesUp = 0, ulong[] children = null,
-                bool collection = false, bool installed = false)
+                bool collection = false, bool installed = false, int preview = 0)
             {
                 string folder = Path.Combine(StoreDir, id.ToString());
                 Directory.CreateDirectory(folder);
+                if (preview > 0)
+                {
+                    File.WriteAllBytes(Path.Combine(folder, "preview.png"), new Texture2D(preview, preview).EncodeToPNG());
+                }
                 File.WriteAllText(Path.Combine(folder, "item.json"), JsonConvert.SerializeObject(new Dictionary<string, object>
                 {
                     { "id", id }, { "title", title }, { "description", "About " + title }, { "tags", tags ?? new string[0] },
                     { "owner", 76561197960265729UL }, { "votes_up", votesUp }, { "children", children ?? new ulong[0] },
-                    { "collection", collection }, { "time_created", 1500000000 + (long)id }, { "time_updated", 1500000000 + (long)id },
+                    { "collection", collection }, { "preview", preview > 0 ? "preview.png" : null }, { "time_created", 1500000000 + (long)id }, { "time_updated", 1500000000 + (long)id },
                 }));
                 if (installed)
                 {
@@ -98,6 +102,28 @@ namespace Tests
             }
         }
 
+        /// <summary>A blank PDF of the given pages.</summary>
+        public static void WritePdf(string file, int pages)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            using (PdfSharp.Pdf.PdfDocument pdf = new PdfSharp.Pdf.PdfDocument())
+            {
+                for (int i = 0; i < pages; i++)
+                {
+                    pdf.AddPage();
+                }
+                pdf.Save(file);
+            }
+        }
+
+        public static int PdfPages(string file)
+        {
+            using (PdfSharp.Pdf.PdfDocument pdf = PdfSharp.Pdf.IO.PdfReader.Open(file, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import))
+            {
+                return pdf.PageCount;
+            }
+        }
+
         /// <summary>
         /// The bundled base manual that the combined manual is built on is missing art here: a blank one of 23 pages
         /// (the mod pages go in before pages 16 and 20) is written where the engine's resources are read.
@@ -108,15 +134,7 @@ namespace Tests
             string file = Path.Combine(dir, "Bomb-Defusal-Manual_1.pdf");
             if (!File.Exists(file))
             {
-                Directory.CreateDirectory(dir);
-                using (PdfSharp.Pdf.PdfDocument manual = new PdfSharp.Pdf.PdfDocument())
-                {
-                    for (int i = 0; i < 23; i++)
-                    {
-                        manual.AddPage();
-                    }
-                    manual.Save(file);
-                }
+                WritePdf(file, 23);
             }
         }
 

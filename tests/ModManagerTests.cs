@@ -1,4 +1,5 @@
 // Tests of the mod manager scene: the mod warning, installed mods, the hub, and the Workshop over the Steam stand-in.
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Assets.Scripts.Mods;
@@ -224,18 +225,64 @@ namespace Tests
             {
                 ModManagerManualInstructionScreen.HasShownOnce = false;
                 GameHarness.BlankBaseManual();
-                world.AddMod("a", "Alpha");
+                string mod = world.AddMod("a", "Alpha");
+                GameHarness.WritePdf(Path.Combine(mod, "Manual", "Modules", "Alpha.PDF"), 2);
+                GameHarness.WritePdf(Path.Combine(mod, "Manual", "Appendix", "Alpha appendix.pdf"), 1);
+                File.WriteAllText(Path.Combine(mod, "Manual", "Modules", "notes.txt"), "not a manual");
                 ModManagerMainMenuScreen hub = EnterHub();
 
                 ModManagerManualInstructionScreen manual = GameHarness.Press<ModManagerManualInstructionScreen>(hub.ReturnToGameButton, 900);
 
                 Assert.NotNull(manual);
-                Assert.True(File.Exists(Path.Combine(world.Dir, "Manual", "Manual.pdf")));
-                Assert.True(File.Exists(Path.Combine(world.Dir, "Manual", "ModsOnlyManual.pdf")));
+                Assert.Equal(26, GameHarness.PdfPages(Path.Combine(world.Dir, "Manual", "Manual.pdf")));
+                Assert.Equal(3, GameHarness.PdfPages(Path.Combine(world.Dir, "Manual", "ModsOnlyManual.pdf")));
                 manual.ContinueButton.HandleInteract();
                 Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("mainScene"), 600));
                 Assert.True(ModManagerManualInstructionScreen.HasShownOnce);
                 Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void ADisabledModIsNotLoaded()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld())
+            {
+                ModManagerManualInstructionScreen.HasShownOnce = true;
+                world.AddMod("a", "Alpha");
+                world.AddMod("b", "Beta");
+                ManageModsScreen list = OpenManageMods();
+                list.GetComponentInChildren<ManageModEntry>().ToggleButton.HandleInteract();
+                List<ModManager.LoadingStatus> statuses = WatchLoading();
+
+                ReturnToGame(list);
+
+                ModManager.LoadingStatus loading = statuses.Last(s => s.CurrentState == ModManager.LoadingStatus.State.Loading);
+                Assert.Equal(1, loading.TotalItemNum);
+                Assert.Equal("Beta", loading.CurrentModName);
+            }
+        }
+
+        [Fact]
+        public void DisablingALoadedModUnloadsItOnTheNextReturn()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld())
+            {
+                ModManagerManualInstructionScreen.HasShownOnce = true;
+                world.AddMod("a", "Alpha");
+                ReturnToGame(OpenManageMods());
+                Assert.False(ModManager.Instance.HaveModsEverBeenUnloaded);
+
+                // Back in from the setup room, as its mod manager prop does.
+                UnityEngine.SceneManagement.SceneManager.LoadScene("modManagerScene");
+                ModManagerMainMenuScreen hub = GameHarness.WaitForScreen<ModManagerMainMenuScreen>(900);
+                ManageModsScreen list = GameHarness.Press<ManageModsScreen>(hub.ManageModsButton);
+                list.GetComponentInChildren<ManageModEntry>().ToggleButton.HandleInteract();
+                List<ModManager.LoadingStatus> statuses = WatchLoading();
+                ReturnToGame(list);
+
+                Assert.Contains(statuses, s => s.CurrentState == ModManager.LoadingStatus.State.Disabling && s.CurrentModName == "Alpha");
+                Assert.True(ModManager.Instance.HaveModsEverBeenUnloaded);
             }
         }
 
@@ -428,9 +475,95 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void PreviewImagesAreDownloadedOnceAndLargeOnesShrunk()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
+            {
+                world.AddItem(1101, "Full size", preview: 256);
+                world.AddItem(1102, "Shrunk", preview: 64);
+                world.AddItem(1103, "No picture");
+                SteamWorkshopBrowserScreen browser = OpenBrowser();
+                Assert.True(Engine.RunUntil(() => ShownEntries(browser).All(e => e.PreviewImage.texture != null), 120));
+
+                Texture full = Entry(browser, "Full size").PreviewImage.texture;
+                Assert.Equal("preview_img_1101", full.name);
+                Assert.Equal(256, full.width);
+                Assert.Equal(32, Entry(browser, "Shrunk").PreviewImage.texture.width);
+                Assert.Same(ModManager.Instance.PlaceHolderTexture, Entry(browser, "No picture").PreviewImage.texture);
+
+                browser.SortByVoteButton.HandleInteract();
+                Assert.True(Engine.RunUntil(() => ShownEntries(browser).Length == 3 && Entry(browser, "Full size").PreviewImage.texture != null, 120));
+                Assert.Same(full, Entry(browser, "Full size").PreviewImage.texture);
+            }
+        }
+
+        [Fact]
+        public void SubscribingToACollectionSubscribesToAllItsItems()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
+            {
+                world.AddItem(1201, "First");
+                world.AddItem(1202, "Second");
+                world.AddItem(1200, "Set", children: new ulong[] { 1201, 1202 }, collection: true);
+                ModManagerMainMenuScreen hub = EnterHub();
+                SteamWorkshopCategorySelectScreen categories = GameHarness.Press<SteamWorkshopCategorySelectScreen>(hub.SteamWorkshopBrowserButton);
+                SteamWorkshopBrowserScreen browser = GameHarness.Press<SteamWorkshopBrowserScreen>(categories.BrowseCollectionsButton);
+                Assert.True(Engine.RunUntil(() => ShownEntries(browser).Length == 1, 300));
+                ModDetailScreen details = GameHarness.Press<ModDetailScreen>(ShownEntries(browser)[0].GetComponent<Selectable>());
+
+                Assert.True(details.CollectionPanel.activeSelf);
+                Assert.Equal(new[] { "First", "Second" }, details.CollectionPanel.GetComponentsInChildren<ChildItemEntry>().Select(c => c.Title.text).ToArray());
+                details.SubscribeButton.HandleInteract();
+                Assert.True(Engine.RunUntil(() => new ulong[] { 1200, 1201, 1202 }.All(id => IsSubscribed(new PublishedFileId_t(id))), 120));
+
+                details.UnsubscribeButton.HandleInteract();
+                Assert.True(Engine.RunUntil(() => new ulong[] { 1200, 1201, 1202 }.All(id => !IsSubscribed(new PublishedFileId_t(id))), 120));
+            }
+        }
+
+        [Fact]
+        public void AFailedVoteShowsTheErrorScreenAndBackReturns()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
+            {
+                world.AddItem(1301, "Going away");
+                ModDetailScreen details = OpenDetails(world, 1301);
+                Directory.Delete(Path.Combine(world.StoreDir, "1301"), true);
+
+                ModManagerErrorScreen error = GameHarness.Press<ModManagerErrorScreen>(details.VoteUpButton);
+
+                Assert.Equal("FileNotFound", error.ErrorCode.text);
+                Assert.Equal(SteamWorkshopUtil.ERROR_TERM, GameHarness.Term(error.ErrorText));
+                Assert.Equal(SteamWorkshopInfo.VoteStatusEnum.NotVoted, SteamWorkshopRequestManager.Instance.GetCachedModInfo(1301).SteamInfo.VoteStatus);
+                Assert.NotNull(GameHarness.Press<ModDetailScreen>(error.BackButton));
+            }
+        }
+
         #endregion
 
         #region Helpers
+
+        private static List<ModManager.LoadingStatus> WatchLoading()
+        {
+            List<ModManager.LoadingStatus> statuses = new List<ModManager.LoadingStatus>();
+            ModManager.Instance.OnLoadingStatusChange += statuses.Add;
+            return statuses;
+        }
+
+        /// <summary>Back to the hub and out through its Return to game button, until the setup room's scene loads.</summary>
+        private static void ReturnToGame(MenuScreen from)
+        {
+            Selectable back = from is ManageModsScreen ? ((ManageModsScreen)from).BackButton : null;
+            ModManagerMainMenuScreen hub = GameHarness.Press<ModManagerMainMenuScreen>(back);
+            hub.ReturnToGameButton.HandleInteract();
+            Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("mainScene"), 900));
+        }
+
+        private static WorkshopBrowserEntry Entry(SteamWorkshopBrowserScreen browser, string title)
+        {
+            return ShownEntries(browser).First(e => e.Title.text == title);
+        }
 
         private static ModManagerMainMenuScreen EnterHub()
         {
