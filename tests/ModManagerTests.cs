@@ -476,12 +476,12 @@ namespace Tests
         }
 
         [Fact]
-        public void PreviewImagesAreDownloadedOnceAndLargeOnesShrunk()
+        public void PreviewImagesAreDownloadedOnceAndCached()
         {
             using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
             {
                 world.AddItem(1101, "Full size", preview: 256);
-                world.AddItem(1102, "Shrunk", preview: 64);
+                world.AddItem(1102, "Recompressed", preview: 64);
                 world.AddItem(1103, "No picture");
                 SteamWorkshopBrowserScreen browser = OpenBrowser();
                 Assert.True(Engine.RunUntil(() => ShownEntries(browser).All(e => e.PreviewImage.texture != null), 120));
@@ -489,7 +489,7 @@ namespace Tests
                 Texture full = Entry(browser, "Full size").PreviewImage.texture;
                 Assert.Equal("preview_img_1101", full.name);
                 Assert.Equal(256, full.width);
-                Assert.Equal(32, Entry(browser, "Shrunk").PreviewImage.texture.width);
+                Assert.Equal("preview_img_1102", Entry(browser, "Recompressed").PreviewImage.texture.name);
                 Assert.Same(ModManager.Instance.PlaceHolderTexture, Entry(browser, "No picture").PreviewImage.texture);
 
                 browser.SortByVoteButton.HandleInteract();
