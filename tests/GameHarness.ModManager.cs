@@ -88,7 +88,7 @@ namespace Tests
                     Directory.CreateDirectory(content);
                     File.WriteAllText(Path.Combine(content, "modInfo.json"), JsonConvert.SerializeObject(new Dictionary<string, object>
                     {
-                        { "id", "item" + id }, { "title", title },
+                        { "id", "item" + id }, { "title", title }, { "steamInfo", new Dictionary<string, object> { { "publishedFileID", id } } },
                     }));
                 }
             }

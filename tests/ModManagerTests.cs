@@ -523,6 +523,29 @@ namespace Tests
         }
 
         [Fact]
+        public void UnsubscribingFromALoadedWorkshopModDisablesIt()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
+            {
+                ModManagerManualInstructionScreen.HasShownOnce = true;
+                world.AddItem(1401, "Loaded item", installed: true);
+                Subscribe(world, 1401);
+                string content = Path.Combine(world.StoreDir, "1401", "content");
+                ReturnToGame(EnterHub());
+                Assert.True(ModManager.Instance.IsModEnabled(content));
+
+                UnityEngine.SceneManagement.SceneManager.LoadScene("modManagerScene");
+                ModManagerMainMenuScreen hub = GameHarness.WaitForScreen<ModManagerMainMenuScreen>(900);
+                ModDetailScreen details = OpenDetails(world, 1401, hub);
+                Assert.Equal("ModManager/label_modStatusInstalled", GameHarness.Term(details.StatusText));
+                details.SubscribeButton.HandleInteract();
+
+                Assert.True(Engine.RunUntil(() => !ModManager.Instance.IsModEnabled(content), 120));
+                Assert.False(IsSubscribed(new PublishedFileId_t(1401)));
+            }
+        }
+
+        [Fact]
         public void AFailedVoteShowsTheErrorScreenAndBackReturns()
         {
             using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
@@ -554,8 +577,7 @@ namespace Tests
         /// <summary>Back to the hub and out through its Return to game button, until the setup room's scene loads.</summary>
         private static void ReturnToGame(MenuScreen from)
         {
-            Selectable back = from is ManageModsScreen ? ((ManageModsScreen)from).BackButton : null;
-            ModManagerMainMenuScreen hub = GameHarness.Press<ModManagerMainMenuScreen>(back);
+            ModManagerMainMenuScreen hub = from as ModManagerMainMenuScreen ?? GameHarness.Press<ModManagerMainMenuScreen>(((ManageModsScreen)from).BackButton);
             hub.ReturnToGameButton.HandleInteract();
             Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("mainScene"), 900));
         }
@@ -576,18 +598,18 @@ namespace Tests
             return GameHarness.Press<ManageModsScreen>(EnterHub().ManageModsButton);
         }
 
-        private static SteamWorkshopBrowserScreen OpenBrowser(System.Func<bool> ready = null)
+        private static SteamWorkshopBrowserScreen OpenBrowser(System.Func<bool> ready = null, ModManagerMainMenuScreen hub = null)
         {
-            ModManagerMainMenuScreen hub = EnterHub();
+            hub = hub ?? EnterHub();
             SteamWorkshopCategorySelectScreen categories = GameHarness.Press<SteamWorkshopCategorySelectScreen>(hub.SteamWorkshopBrowserButton);
             SteamWorkshopBrowserScreen browser = GameHarness.Press<SteamWorkshopBrowserScreen>(categories.BrowseItemsButton);
             Engine.RunUntil(ready ?? (() => ShownEntries(browser).Length > 0), 300);
             return browser;
         }
 
-        private static ModDetailScreen OpenDetails(GameHarness.ModWorld world, ulong id)
+        private static ModDetailScreen OpenDetails(GameHarness.ModWorld world, ulong id, ModManagerMainMenuScreen hub = null)
         {
-            SteamWorkshopBrowserScreen browser = OpenBrowser();
+            SteamWorkshopBrowserScreen browser = OpenBrowser(null, hub);
             WorkshopBrowserEntry entry = ShownEntries(browser).First(e => e.Title.text == SteamWorkshopItemTitle(id));
             return GameHarness.Press<ModDetailScreen>(entry.GetComponent<Selectable>());
         }
