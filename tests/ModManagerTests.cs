@@ -546,6 +546,41 @@ namespace Tests
         }
 
         [Fact]
+        public void TheUsersFavouritesAreFetchedOnTheWayIn()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
+            {
+                world.AddItem(1501, "Old favourite");
+                world.AddItem(1502, "Not a favourite");
+                File.WriteAllText(Path.Combine(world.StoreDir, "state.json"), "{\"favorites\": [1501]}");
+
+                Assert.NotNull(EnterHub());
+
+                Assert.True(ModDetailScreen.IsFavorited(new PublishedFileId_t(1501)));
+                Assert.False(ModDetailScreen.IsFavorited(new PublishedFileId_t(1502)));
+            }
+        }
+
+        [Fact]
+        public void LeavingTheBrowserDropsADetailsReplyStillOnItsWay()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
+            {
+                // An item with required items is asked for afresh (the others answer from the cache at once).
+                world.AddItem(1602, "Required");
+                world.AddItem(1601, "Asked for", children: new ulong[] { 1602 });
+                SteamWorkshopBrowserScreen browser = OpenBrowser();
+
+                Entry(browser, "Asked for").GetComponent<Selectable>().HandleInteract();
+                browser.BackButton.HandleInteract();
+
+                Assert.NotNull(GameHarness.WaitForScreen<SteamWorkshopCategorySelectScreen>());
+                Engine.Run(120);
+                Assert.IsType<SteamWorkshopCategorySelectScreen>(MenuManager.Instance.CurrentScreen);
+            }
+        }
+
+        [Fact]
         public void AFailedVoteShowsTheErrorScreenAndBackReturns()
         {
             using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
