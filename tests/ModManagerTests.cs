@@ -236,6 +236,7 @@ namespace Tests
                 Assert.NotNull(manual);
                 Assert.Equal(26, GameHarness.PdfPages(Path.Combine(world.Dir, "Manual", "Manual.pdf")));
                 Assert.Equal(3, GameHarness.PdfPages(Path.Combine(world.Dir, "Manual", "ModsOnlyManual.pdf")));
+                manual.OpenManualFolderButton.HandleInteract();
                 manual.ContinueButton.HandleInteract();
                 Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("mainScene"), 600));
                 Assert.True(ModManagerManualInstructionScreen.HasShownOnce);

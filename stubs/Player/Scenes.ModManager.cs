@@ -142,13 +142,11 @@ namespace Player
             screen.VoteDownTransparentMaterial = ModMaterial("VoteDownTransparent");
             screen.FavoriteButton = ModButton("Favorite", steam);
             screen.FavoriteButtonImage = Make<RawImage>("FavoriteImage", screen.FavoriteButton.gameObject);
-            screen.FavoriteButtonText = Make<TextMeshProUGUI>("FavoriteText", screen.FavoriteButton.gameObject);
             screen.FavoriteButtonMaterialFav = ModMaterial("Favorite");
             screen.FavoriteButtonMaterialNotFav = ModMaterial("NotFavorite");
             screen.SubscribeButton = ModButton("Subscribe", steam);
             screen.SubscribeButtonText = ModTerm("SubscribeText", screen.SubscribeButton.gameObject);
             screen.UnsubscribeButton = ModButton("Unsubscribe", steam);
-            screen.UnsubscribeButtonText = ModTerm("UnsubscribeText", screen.UnsubscribeButton.gameObject);
             screen.OpenWorkshopButton = ModButton("OpenWorkshop", steam);
             screen.BackButton = ModButton("Back", go);
             return ModParents(screen);
