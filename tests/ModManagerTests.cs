@@ -309,6 +309,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ManageModsListsSubscribedItemsStillToDownload()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
+            {
+                world.AddItem(1002, "Pending item");
+                Subscribe(world, 1002);
+                ManageModsScreen screen = GameHarness.Press<ManageModsScreen>(EnterHub().ManageModsButton);
+                Engine.Run(2);
+
+                ManageModEntry pending = screen.GetComponentsInChildren<ManageModEntry>().First(e => e.Title.text == "Pending item");
+                Assert.True(pending.DownloadBar.activeSelf);
+                Assert.Equal("ModManager/label_modStatusDownloadPending", GameHarness.Term(pending.DownloadText));
+                ManageModEntry local = screen.GetComponentsInChildren<ManageModEntry>().First(e => e.Title.text == "Local mod");
+                Assert.False(local.DownloadBar.activeSelf);
+            }
+        }
+
+        [Fact]
         public void BrowsingWorkshopItemsPagesTenAtATime()
         {
             using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
