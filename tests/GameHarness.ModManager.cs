@@ -38,6 +38,7 @@ namespace Tests
                 }
                 Scenes.RegisterModManager();
                 MarkScenes("mainScene");
+                BlankBaseManual();
                 oldModPath = ModManager.MOD_PATH;
                 ModsDir = Path.Combine(Dir, "mods");
                 Directory.CreateDirectory(ModsDir);

@@ -224,7 +224,6 @@ namespace Tests
             using (GameHarness.ErrorLog log = new GameHarness.ErrorLog())
             {
                 ModManagerManualInstructionScreen.HasShownOnce = false;
-                GameHarness.BlankBaseManual();
                 string mod = world.AddMod("a", "Alpha");
                 GameHarness.WritePdf(Path.Combine(mod, "Manual", "Modules", "Alpha.PDF"), 2);
                 GameHarness.WritePdf(Path.Combine(mod, "Manual", "Appendix", "Alpha appendix.pdf"), 1);
