@@ -59,50 +59,14 @@ namespace Tests
         public static void PrepareRound(string missionId, Assets.Scripts.Missions.Mission customMission, int seed)
         {
             NewWorld();
-            // Engine.Reset forgets the pending scene loads but not their operations, which then
-            // hold back the next load; a fresh process has neither.
-            ((System.Collections.IList)typeof(Engine).GetField("pendingOps", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
-            RestoreEagerSingletons();
             Boot();
             EnsureRoundServices();
             GameplayState.MissionToLoad = missionId;
             GameplayState.FreeplaySettings = null;
             GameplayState.CustomMission = customMission;
             GameplayState.BombSeedToUse = seed;
-        }
-
-        /// <summary>
-        /// NewWorld clears every field that holds an instance of its own class, also those the
-        /// class fills once when it loads (MissionManager's instance, the rule sets' queryable
-        /// properties); this runs those classes' static initializers again, as a fresh process would.
-        /// </summary>
-        public static void RestoreEagerSingletons()
-        {
-            foreach (System.Type type in Player.Scenes.GameAssembly.GetTypes())
-            {
-                if (type.ContainsGenericParameters || type.TypeInitializer == null)
-                {
-                    continue;
-                }
-                foreach (System.Reflection.FieldInfo f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
-                {
-                    if (!f.IsLiteral && !f.IsInitOnly && f.FieldType.IsAssignableFrom(type) && !f.FieldType.IsValueType && f.FieldType != typeof(object) && f.GetValue(null) == null)
-                    {
-                        RunStaticInitializer(type);
-                        break;
-                    }
-                }
-            }
-        }
-
-        /// <summary>Runs the class's static initializer once more (reflection will not run it twice).</summary>
-        private static void RunStaticInitializer(System.Type type)
-        {
-            System.Reflection.Emit.DynamicMethod method = new System.Reflection.Emit.DynamicMethod("Rerun" + type.Name, null, System.Type.EmptyTypes, type.Module, true);
-            System.Reflection.Emit.ILGenerator il = method.GetILGenerator();
-            il.Emit(System.Reflection.Emit.OpCodes.Call, type.TypeInitializer);
-            il.Emit(System.Reflection.Emit.OpCodes.Ret);
-            ((System.Action)method.CreateDelegate(typeof(System.Action)))();
+            // One frame lets the services' Start keep them across the scene load, as on the title.
+            Engine.Step();
         }
 
         /// <summary>The long-lived objects that the title scene makes once, where it has not made them.</summary>

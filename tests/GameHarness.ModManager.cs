@@ -30,12 +30,6 @@ namespace Tests
             public ModWorld(bool steam = false, string dir = null)
             {
                 Dir = NewWorld(dir);
-                // The mission manager is made once by its class's static initializer, which the new world cleared.
-                if (Assets.Scripts.Missions.MissionManager.Instance == null)
-                {
-                    typeof(Assets.Scripts.Missions.MissionManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic)
-                        .SetValue(null, Activator.CreateInstance(typeof(Assets.Scripts.Missions.MissionManager), true));
-                }
                 Scenes.RegisterModManager();
                 MarkScenes("mainScene");
                 BlankBaseManual();

@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using EngineStandIn;
 using Player;
 
@@ -28,7 +29,10 @@ namespace Tests
             Engine.RunUntil(() => KTInputManager.Instance != null, 600);
         }
 
-        /// <summary>Forgets the game's singletons, static events and once-per-process flags.</summary>
+        /// <summary>
+        /// Forgets the game's singletons, static events and once-per-process flags, then runs again the static
+        /// initializers of the classes whose singletons it forgot (those made when the class loads), as a new process would.
+        /// </summary>
         private static void ResetGameStatics()
         {
             foreach (Type type in Scenes.GameAssembly.GetTypes())
@@ -37,22 +41,37 @@ namespace Tests
                 {
                     continue;
                 }
+                bool forgotSingleton = false;
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsLiteral || f.IsInitOnly)
                     {
                         continue;
                     }
-                    string name = f.Name.Replace("<", string.Empty).Replace(">k__BackingField", string.Empty).TrimStart('_').ToLowerInvariant();
-                    bool singleton = (name == "instance" || name == "s_instance") && !f.FieldType.IsValueType;
+                    bool singleton = f.FieldType.IsAssignableFrom(type) && !f.FieldType.IsValueType && f.FieldType != typeof(object);
                     if (singleton || typeof(Delegate).IsAssignableFrom(f.FieldType))
                     {
+                        forgotSingleton |= singleton;
                         f.SetValue(null, null);
                     }
+                }
+                if (forgotSingleton && type.TypeInitializer != null)
+                {
+                    RunStaticInitializer(type);
                 }
             }
             typeof(Preloader).GetField("hasDoneFirstLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
             typeof(LoadingManager).GetField("hasDoneFirstLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        }
+
+        /// <summary>Runs the class's static initializer once more (reflection will not run it twice).</summary>
+        private static void RunStaticInitializer(Type type)
+        {
+            DynamicMethod method = new DynamicMethod("Rerun" + type.Name, null, Type.EmptyTypes, type.Module, true);
+            ILGenerator il = method.GetILGenerator();
+            il.Emit(OpCodes.Call, type.TypeInitializer);
+            il.Emit(OpCodes.Ret);
+            ((Action)method.CreateDelegate(typeof(Action)))();
         }
     }
 }

@@ -16,7 +16,6 @@ namespace Tests
     {
         public void Dispose()
         {
-            GameHarness.ForgetHeldSceneLoads();
         }
 
         [Fact]

@@ -25,6 +25,7 @@ namespace Player
             RegisterTitle();
             RegisterMain();
             RegisterGameplay();
+            RegisterModManager();
             return true;
         }
 
