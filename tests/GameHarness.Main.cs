@@ -41,7 +41,7 @@ namespace Tests
         public static bool BootToMainScene(System.Action progression = null)
         {
             NewTitleWorld();
-            RenewMissionManager();
+            RestoreEagerSingletons();
             if (!BootToTitle())
             {
                 return false;
@@ -56,16 +56,6 @@ namespace Tests
                 progression();
             }
             return Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.CurrentState != SceneManager.State.Transitioning, 900);
-        }
-
-        /// <summary>
-        /// NewWorld forgets every singleton field, also the mission manager's, which its field initializer made
-        /// once per process: a new one, as a new process has.
-        /// </summary>
-        public static void RenewMissionManager()
-        {
-            FieldInfo field = typeof(MissionManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic);
-            field.SetValue(null, Activator.CreateInstance(typeof(MissionManager), true));
         }
 
         /// <summary>
