@@ -372,5 +372,34 @@ namespace Tests
                 Assert.Empty(log.Errors);
             }
         }
+    
+        [Fact]
+        public void TheGraphicsPageAppliesAndSavesTheAntiAliasing()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                MainMenu dossier = SceneManager.Instance.SetupState.Room.GetComponent<SetupRoom>().MainMenu;
+                GraphicsMenuPage page = dossier.GraphicsMenuPage;
+                int before = PlayerSettingsManager.Instance.PlayerSettings.AntiAliasing;
+                DefuseBot bot = GameHarness.MainBot();
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "Options"))));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "Graphics"))));
+                Assert.True(page.gameObject.activeSelf);
+                MenuEntryPlusMinus antiAliasing = GameHarness.Entry(page, "Anti-Aliasing").GetComponent<MenuEntryPlusMinus>();
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(before >= 8 ? antiAliasing.MinusEntry : antiAliasing.PlusEntry)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(page, "Apply"))));
+                int applied = PlayerSettingsManager.Instance.PlayerSettings.AntiAliasing;
+                Assert.NotEqual(before, applied);
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(page, "Back"))));
+
+                Assert.True(dossier.OptionsMenuPage.gameObject.activeSelf);
+                string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "playerSettings.xml"));
+                Assert.Contains("<AntiAliasing>" + applied + "</AntiAliasing>", saved);
+                Assert.Empty(log.Errors);
+            }
+        }
     }
 }
