@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using EngineStandIn;
 using log4net;
+using Player;
 using log4net.Appender;
 using log4net.Core;
 using log4net.Repository.Hierarchy;
@@ -18,27 +19,6 @@ namespace Tests
         public static LoadingManager Title
         {
             get { return UnityEngine.Object.FindObjectOfType<LoadingManager>(); }
-        }
-
-        /// <summary>
-        /// NewWorld, and the title's once-per-process flag forgotten too (LoadingManager.hasDoneFirstLoad: the
-        /// one-time objects are made again in a new world).
-        /// </summary>
-        public static string NewTitleWorld(string dir = null)
-        {
-            ForgetHeldSceneLoads();
-            dir = NewWorld(dir);
-            typeof(LoadingManager).GetField("hasDoneFirstLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-            return dir;
-        }
-
-        /// <summary>
-        /// Engine.Reset forgets the queued scene loads but not their operations; a load still held back (the
-        /// title's background load of the next scene) would hold back every scene load of the next world.
-        /// </summary>
-        public static void ForgetHeldSceneLoads()
-        {
-            ((System.Collections.IList)typeof(Engine).GetField("pendingOps", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         }
 
         /// <summary>Boots and runs frames until the title listens for "press to continue".</summary>
@@ -63,6 +43,48 @@ namespace Tests
             return GameObject.Find(markedName) != null;
         }
 
+        /// <summary>
+        /// Stands in for the main scene as far as the language screens go: a menu manager holding the player's
+        /// language screen prefabs.
+        /// </summary>
+        public static void MarkMainSceneWithLanguageScreens()
+        {
+            Engine.RegisterScene("mainScene", () =>
+            {
+                MenuManager menu = Scenes.Make<MenuManager>("mainScene");
+                menu.LanguageScreenPrefab = Scenes.LanguageScreenAsset();
+                menu.LanguageConfirmScreenPrefab = Scenes.LanguageConfirmScreenAsset();
+            });
+        }
+
+        /// <summary>Runs frames until the menu manager's top screen is a T that takes input.</summary>
+        public static T WaitForScreen<T>(int maxFrames = 300) where T : MenuScreen
+        {
+            Engine.RunUntil(() => MenuManager.Instance != null && MenuManager.Instance.CurrentScreen is T
+                && KTInputManager.Instance.GetCurrentSelectable() != null, maxFrames);
+            return MenuManager.Instance == null ? null : MenuManager.Instance.CurrentScreen as T;
+        }
+
+        /// <summary>Runs one of the automated player's steps to its end.</summary>
+        public static bool Do(DefuseBot bot, System.Collections.IEnumerator step, int maxFrames = 120)
+        {
+            Coroutine running = bot.StartCoroutine(step);
+            bool done = false;
+            bot.StartCoroutine(After(running, () => done = true));
+            return Engine.RunUntil(() => done, maxFrames);
+        }
+
+        private static System.Collections.IEnumerator After(Coroutine running, Action then)
+        {
+            yield return running;
+            then();
+        }
+
+        public static DefuseBot NewBot()
+        {
+            return new GameObject("DefuseBot").AddComponent<DefuseBot>();
+        }
+
         /// <summary>Presses select on the virtual gamepad as the automated player does on the title screen.</summary>
         public static DefuseBot PressSelectOnTitle()
         {
@@ -75,26 +97,39 @@ namespace Tests
         public sealed class ErrorLog : IDisposable
         {
             private readonly Hierarchy repository;
-            private readonly MemoryAppender memory = new MemoryAppender();
+            private readonly List<string> errors = new List<string>();
+            private MemoryAppender memory;
 
             public ErrorLog()
             {
                 repository = (Hierarchy)LogManager.GetRepository(typeof(Preloader).Assembly);
-                memory.Threshold = Level.Error;
                 repository.ConfigurationChanged += Attach;
                 Attach(null, null);
             }
 
             public List<string> Errors
             {
-                get { return memory.GetEvents().Select(e => e.LoggerName + ": " + e.RenderedMessage).ToList(); }
+                get
+                {
+                    Collect();
+                    return errors;
+                }
             }
 
+            // A new configuration closes the old appenders, so each configuration gets a new one.
             private void Attach(object sender, EventArgs e)
             {
-                if (!repository.Root.Appenders.Contains(memory))
+                Collect();
+                memory = new MemoryAppender();
+                memory.Threshold = Level.Error;
+                repository.Root.AddAppender(memory);
+            }
+
+            private void Collect()
+            {
+                if (memory != null)
                 {
-                    repository.Root.AddAppender(memory);
+                    errors.AddRange(memory.PopAllEvents().Select(e => e.LoggerName + ": " + e.RenderedMessage));
                 }
             }
 

@@ -1,4 +1,4 @@
-// The title scene (L1 title screen, L4 background scene loading, L5 loading overlay, M62 title music, M64 fades).
+// The title scene (L1 title screen, L2 the language of an old save, L4 background scene loading, L5 loading overlay, M62 title music, M64 fades).
 using System.IO;
 using System.Linq;
 using Assets.Scripts.Settings;
@@ -14,13 +14,12 @@ namespace Tests
     {
         public void Dispose()
         {
-            GameHarness.ForgetHeldSceneLoads();
         }
 
         [Fact]
         public void TheTitleWaitsForContinueWithoutErrors()
         {
-            GameHarness.NewTitleWorld();
+            GameHarness.NewWorld();
             GameHarness.MarkScenes("mainScene");
             using (GameHarness.ErrorLog log = new GameHarness.ErrorLog())
             {
@@ -42,7 +41,7 @@ namespace Tests
         [Fact]
         public void ASelectPressOnTheVirtualGamepadLoadsTheMainScene()
         {
-            GameHarness.NewTitleWorld();
+            GameHarness.NewWorld();
             GameHarness.MarkScenes("mainScene");
             Assert.True(GameHarness.BootToTitle());
 
@@ -59,9 +58,32 @@ namespace Tests
         }
 
         [Fact]
+        public void TheLoadingLabelShowsWhileLoadingAndFadesAwayAtThePrompt()
+        {
+            GameHarness.NewWorld();
+            GameHarness.MarkScenes("mainScene");
+            GameHarness.Boot();
+            Assert.True(Engine.RunUntil(() => LoadingOverlay.Instance != null, 120));
+            Engine.Run(60);
+            PulseChildOpacity label = LoadingOverlay.Instance.NonVRSmallLoadingLabel.ChildOpacity;
+            Assert.True(LoadingOverlay.Instance.IsVisible);
+            Assert.True(label.Opacity > 0.7f);
+
+            Assert.True(Engine.RunUntil(() => GameHarness.Title.IsListeningForContinue, 600));
+            Engine.Run(120);
+            Assert.False(LoadingOverlay.Instance.IsVisible);
+            Assert.Equal(0f, label.Opacity);
+
+            GameHarness.PressSelectOnTitle();
+            Assert.True(Engine.RunUntil(() => LoadingOverlay.Instance.IsVisible, 60));
+            Engine.Run(20);
+            Assert.True(label.Opacity > 0f);
+        }
+
+        [Fact]
         public void TheTitleMusicFadesInToTheSettingsVolume()
         {
-            GameHarness.NewTitleWorld();
+            GameHarness.NewWorld();
             GameHarness.Boot();
             PlayerSettingsManager.Instance.PlayerSettings.MusicVolume = 40;
             Assert.True(Engine.RunUntil(() => GameHarness.Title != null && GameHarness.Title.IsListeningForContinue, 900));
@@ -75,7 +97,7 @@ namespace Tests
         [Fact]
         public void SkipTitleScreenInTheSettingsGoesOnWithoutAPress()
         {
-            GameHarness.NewTitleWorld();
+            GameHarness.NewWorld();
             GameHarness.Boot();
             PlayerSettingsManager.Instance.PlayerSettings.SkipTitleScreen = true;
             GameHarness.MarkScenes("mainScene");
@@ -86,7 +108,7 @@ namespace Tests
         [Fact]
         public void WithModsInstalledTheModManagerSceneIsLoadedInstead()
         {
-            string dir = GameHarness.NewTitleWorld();
+            string dir = GameHarness.NewWorld();
             string modPath = ModManager.MOD_PATH;
             ModManager.MOD_PATH = Path.Combine(dir, "mods");
             Directory.CreateDirectory(Path.Combine(ModManager.MOD_PATH, "AMod"));
@@ -108,7 +130,7 @@ namespace Tests
         [Fact]
         public void ReturningToTheEngagementScreenShowsTheTitleAgainWithoutNewOneTimeObjects()
         {
-            GameHarness.NewTitleWorld();
+            GameHarness.NewWorld();
             GameHarness.MarkScenes("mainScene");
             Assert.True(GameHarness.BootToTitle());
             GameHarness.PressSelectOnTitle();
@@ -121,6 +143,68 @@ namespace Tests
             Assert.Single(Object.FindObjectsOfType<LoadingOverlay>());
             Assert.Single(Object.FindObjectsOfType<MasterAudio>());
             Assert.True(LoadingManager.IsAwaitingUserAtEngagementScreen);
+        }
+
+        [Fact]
+        public void ABackPressOnTheTitleDoesNotContinue()
+        {
+            GameHarness.NewWorld();
+            GameHarness.MarkScenes("mainScene");
+            Assert.True(GameHarness.BootToTitle());
+            BackPressingBot bot = new GameObject("DefuseBot").AddComponent<BackPressingBot>();
+
+            Assert.True(GameHarness.Do(bot, bot.Back()));
+            Engine.Run(120);
+
+            Assert.True(GameHarness.Title.IsListeningForContinue);
+            Assert.True(LoadingManager.IsAwaitingUserAtEngagementScreen);
+        }
+
+        [Fact]
+        public void AnOldSaveWithoutALanguageIsTakenAsEnglish()
+        {
+            string dir = GameHarness.NewWorld();
+            GameHarness.Boot();
+            Assets.Scripts.Progression.ProgressionManager.Instance.RecordUnlockedBombClass("1");
+            Assets.Scripts.Progression.ProgressionManager.Instance.WriteProgressionSaveData();
+            Assert.True(string.IsNullOrEmpty(PlayerSettingsManager.Instance.PlayerSettings.LanguageCode));
+
+            GameHarness.NewWorld(dir);
+            GameHarness.Boot();
+
+            Assert.Equal("en", PlayerSettingsManager.Instance.PlayerSettings.LanguageCode);
+            Assert.Contains("<LanguageCode>en</LanguageCode>", File.ReadAllText(Path.Combine(dir, "playerSettings.xml")));
+        }
+
+        [Fact]
+        public void ANewFadePreemptsTheOldOneWhoseCallbackNeverRuns()
+        {
+            GameHarness.NewWorld();
+            GameHarness.Boot();
+            bool firstDone = false;
+            bool secondDone = false;
+            using (GameHarness.ErrorLog log = new GameHarness.ErrorLog())
+            {
+                ScreenFaderUtil.StateChangeFader.FadeToBlack(1f, true, () => firstDone = true);
+                Engine.Run(10);
+                ScreenFaderUtil.StateChangeFader.FadeIn(Color.black, 0f, false, () => secondDone = true);
+
+                Assert.Equal(new Color(0f, 0f, 0f, 0f), ScreenFaderUtil.StateChangeFader.CurrentColor);
+                Assert.True(Engine.RunUntil(() => secondDone, 10));
+                Engine.Run(90);
+                Assert.False(firstDone);
+                Assert.False(ScreenFaderUtil.StateChangeFader.IsFading);
+                Assert.Contains(log.Errors, e => e.Contains("Starting a fade but lastOnComplete is not null"));
+            }
+        }
+
+        /// <summary>The automated player with its back press (Deselect) open to the test.</summary>
+        public class BackPressingBot : DefuseBot
+        {
+            public System.Collections.IEnumerator Back()
+            {
+                return LetGo();
+            }
         }
     }
 }
