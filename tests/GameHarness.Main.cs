@@ -40,7 +40,7 @@ namespace Tests
         /// </summary>
         public static bool BootToMainScene(System.Action progression = null)
         {
-            NewTitleWorld();
+            NewWorld();
             RestoreEagerSingletons();
             if (!BootToTitle())
             {

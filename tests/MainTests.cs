@@ -12,13 +12,8 @@ using Xunit;
 
 namespace Tests
 {
-    public class MainTests : System.IDisposable
+    public class MainTests
     {
-        public void Dispose()
-        {
-            GameHarness.ForgetHeldSceneLoads();
-        }
-
         [Fact]
         public void AReturningPlayerEntersTheSetupRoomWithTheBinderSelected()
         {

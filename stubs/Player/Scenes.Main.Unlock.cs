@@ -31,8 +31,8 @@ namespace Player
             menus.ControlsTutorialIntroPrefab = BuildMainControlsTutorialIntro();
             menus.ControlsTutorialScreenPrefab = BuildMainControlsTutorialScreen();
             menus.ControlsTutorialCompletePrefab = BuildMainControlsTutorialComplete();
-            menus.LanguageScreenPrefab = BuildMainLanguageScreen();
-            menus.LanguageConfirmScreenPrefab = BuildMainLanguageConfirmScreen();
+            menus.LanguageScreenPrefab = LanguageScreenAsset();
+            menus.LanguageConfirmScreenPrefab = LanguageConfirmScreenAsset();
             return room.gameObject;
         }
 
@@ -90,43 +90,6 @@ namespace Player
             Selectable begin = MainSelectable(Child("Begin", screen.gameObject));
             Make<TextMeshPro>("Text", begin.gameObject);
             MainGrid(selectable, 1, begin);
-            return screen;
-        }
-
-        /// <summary>
-        /// The language list: a button a language (made from the prefab under the button root, two a row) and
-        /// Cancel below, each animating in.
-        /// </summary>
-        private static LanguageScreen BuildMainLanguageScreen()
-        {
-            LanguageScreen screen = Make<LanguageScreen>("LanguageScreen");
-            screen.gameObject.AddComponent<Selectable>();
-            screen.MaxItems = 16;
-            screen.VerticalSpacing = 0.05f;
-            screen.HorizontalSpacing = 0.1f;
-            screen.ButtonRoot = Child("Buttons", screen.gameObject).transform;
-            GameObject cancel = Make<MenuAnimateInFadeChildren>("Cancel", screen.gameObject).gameObject;
-            screen.CancelButton = MainSelectable(Child("Button", cancel));
-            Make<TextMeshPro>("Label", screen.CancelButton.gameObject);
-
-            LanguageSelectButton button = Make<LanguageSelectButton>("LanguageSelectButton");
-            MainSelectable(button.gameObject);
-            button.gameObject.AddComponent<MenuAnimateInFadeChildren>();
-            button.Label = Make<TextMeshPro>("Label", button.gameObject);
-            screen.LanguageSelectButtonPrefab = button;
-            return screen;
-        }
-
-        /// <summary>The language confirmation: Cancel and Continue side by side.</summary>
-        private static LanguageConfirmScreen BuildMainLanguageConfirmScreen()
-        {
-            LanguageConfirmScreen screen = Make<LanguageConfirmScreen>("LanguageConfirmScreen");
-            Selectable selectable = screen.gameObject.AddComponent<Selectable>();
-            Make<TextMeshPro>("Question", screen.gameObject);
-            screen.CancelButton = MainSelectable(Child("Cancel", screen.gameObject));
-            screen.ContinueButton = MainSelectable(Child("Continue", screen.gameObject));
-            MainGrid(selectable, 2, screen.CancelButton, screen.ContinueButton);
-            selectable.DefaultSelectableIndex = 1;
             return screen;
         }
 
