@@ -151,8 +151,8 @@ public class UnlockState : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fades out and goes on to the setup room (or the mod manager where the scene has one). Only
-	/// the first call counts until the stage is entered again.
+	/// Fades out and goes on to the setup room (or to the mod manager where the scene has no setup
+	/// room). Only the first call counts until the stage is entered again.
 	/// </summary>
 	public void ExitTransition()
 	{
@@ -164,23 +164,20 @@ public class UnlockState : MonoBehaviour
 		logger.Info("Exiting UnlockState");
 
 		KTInputManager.Instance.RootSelectable = null;
-		SceneManager.Instance.FadeOut(FadeOutTime, delegate
+		if (SceneManager.Instance.SetupState == null && SceneManager.Instance.ModManagerState != null)
 		{
-			if (SceneManager.Instance.SetupState != null)
-			{
-				SceneManager.Instance.EnterSetupState();
-			}
-			else if (SceneManager.Instance.ModManagerState != null)
+			SceneManager.Instance.FadeOut(FadeOutTime, delegate
 			{
 				ExitState();
 				SceneManager.Instance.EnterModManagerState();
-			}
-			else
-			{
-				ExitState();
-				SceneManager.Instance.ReturnToSetupState();
-			}
-		});
+			});
+		}
+		else
+		{
+			// The main scene starts again and picks the setup room; the state is Transitioning
+			// from now on, so nothing takes the fading stage for the unlock stage.
+			SceneManager.Instance.ReturnToSetupState();
+		}
 	}
 
 	/// <summary>
