@@ -26,10 +26,11 @@ namespace Tests
         }
 
         /// <summary>A round of a custom mission (as a mod mission runs) with the generator setting.</summary>
-        public static GameplayState StartRound(int seed, Assets.Scripts.Missions.GeneratorSetting setting)
+        public static GameplayState StartRound(int seed, Assets.Scripts.Missions.GeneratorSetting setting, bool pacingEvents = false)
         {
             Assets.Scripts.Missions.Mission mission = ScriptableObject.CreateInstance<Assets.Scripts.Missions.Mission>();
             mission.name = "testmission";
+            mission.PacingEventsEnabled = pacingEvents;
             mission.GeneratorSetting = setting;
             return StartRound(ModMission.CUSTOM_MISSION_ID, mission, seed);
         }

@@ -50,6 +50,23 @@ namespace Tests
         }
 
         [Fact]
+        public void TheRoomsLightsComeOnWithTheModulesAndTheEmergencyLightsAtOneMinuteLeft()
+        {
+            GameplayState state = GameHarness.StartRound(7, GameHarness.Setting(75f, 3, ComponentTypeEnum.Wires), true);
+            LightmapRoom lighting = state.Room.GetComponentInChildren<LightmapRoom>();
+            Assets.Scripts.Props.EmergencyLight emergency = state.Room.GetComponentInChildren<Assets.Scripts.Props.EmergencyLight>();
+
+            Assert.Equal(FacilityRoom.LIGHTS_NORMAL_NAME, lighting.CurrentLightingConfig.Name);
+            Assert.NotEqual(UnityEngine.Color.red, emergency.RealtimeLights[0].color);
+            GameHarness.RunSeconds(14f);
+            Assert.NotEqual(UnityEngine.Color.red, emergency.RealtimeLights[0].color);
+            GameHarness.RunSeconds(2f);
+
+            Assert.Equal(UnityEngine.Color.red, emergency.RealtimeLights[0].color);
+            Assert.Equal(FacilityRoom.LIGHTS_EMERGENCY_NAME, lighting.CurrentLightingConfig.Name);
+        }
+
+        [Fact]
         public void AFrontFaceOnlySettingKeepsTheTimerAndModulesOnTheFront()
         {
             GeneratorSetting setting = GameHarness.Setting(300f, 3, Enumerable.Repeat(ComponentTypeEnum.Keypad, 8).ToArray());
@@ -235,15 +252,17 @@ namespace Tests
         }
 
         [Fact]
-        public void ARetryLoadsTheSameBombAgain()
+        public void ARetryAfterAnExplosionLoadsTheSameBombAgain()
         {
-            GameplayState state = GameHarness.StartRound("firsttime", 555);
+            GameplayState state = GameHarness.StartRound(555, GameHarness.Setting(10f, 3, ComponentTypeEnum.Wires, ComponentTypeEnum.Simon));
             string layout = GameHarness.DescribeBomb(state.Bomb);
+            Assert.True(Engine.RunUntil(() => state.Bomb.HasDetonated, 1200));
 
             SceneManager.Instance.EnterGameplayState(true);
-            Assert.True(Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != state && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 2000));
+            Assert.True(Engine.RunUntil(() => SceneManager.Instance != null && !ReferenceEquals(SceneManager.Instance.GameplayState, state) && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 2000));
 
             Assert.Equal(layout, GameHarness.DescribeBomb(SceneManager.Instance.GameplayState.Bomb));
+            Assert.False(SceneManager.Instance.GameplayState.Bomb.HasDetonated);
         }
 
         [Fact]

@@ -50,18 +50,78 @@ namespace Player
             return state.gameObject;
         }
 
-        /// <summary>A room: a 3-wide selectable grid with the bomb in the middle and the dossier on the left.</summary>
+        /// <summary>
+        /// The facility room: a 3-wide selectable grid with the dossier, the bomb and the alarm
+        /// clock; a ceiling light and an emergency light over the room's lighting set-ups.
+        /// </summary>
         private static GameObject BuildGameplayRoom()
         {
-            GameplayRoom room = Make<GameplayRoom>("GameplayRoom");
+            FacilityRoom room = Make<FacilityRoom>("FacilityRoom");
             Selectable selectable = room.gameObject.AddComponent<Selectable>();
             selectable.ChildRowLength = 3;
             selectable.Children = new Selectable[3];
             room.BombSpawnPosition = MakeSpawnPoint("BombSpawn", room.gameObject, 1, 0);
             room.DossierSpawn = MakeSpawnPoint("DossierSpawn", room.gameObject, 0, 0);
+            room.AlarmClockSpawn = MakeSpawnPoint("AlarmClockSpawn", room.gameObject, 2, 0);
+            room.AlarmClockSpawnNonVR = Child("AlarmClockSpawnNonVR", room.gameObject).transform;
             room.PlayerSpawnPosition = Child("PlayerSpawn", room.gameObject).transform;
             room.DossierMenuPrefab = BuildDossier();
+            room.AlarmClockPrefab = BuildAlarmClock();
+
+            LightmapRoom lighting = Make<LightmapRoom>("Lighting", room.gameObject);
+            lighting.LightingConfigs = new[]
+            {
+                LightSetUp(FacilityRoom.LIGHTS_NORMAL_NAME, true),
+                LightSetUp(FacilityRoom.LIGHTS_OFF_NAME, false),
+                LightSetUp(FacilityRoom.LIGHTS_EMERGENCY_NAME, false),
+                LightSetUp(FacilityRoom.LIGHTS_BUZZ_NAME, true),
+            };
+            room.CeilingLight = Make<Assets.Scripts.Props.CeilingLight>("CeilingLight", room.gameObject);
+            room.CeilingLight.LightmappingControl = lighting;
+            room.CeilingLight.BuzzSoundPosition = room.CeilingLight.transform;
+            Assets.Scripts.Props.EmergencyLight emergency = Make<Assets.Scripts.Props.EmergencyLight>("EmergencyLight", room.gameObject);
+            emergency.LightmappingControl = lighting;
+            emergency.RealtimeLights = new[] { Make<Light>("Light", emergency.gameObject) };
+            emergency.RealtimeLightTint = Color.red;
+            emergency.Renderers = new Renderer[] { MakeRendered("Lamp", emergency.gameObject).GetComponent<Renderer>() };
+            emergency.RendererTint = Color.red;
             return room.gameObject;
+        }
+
+        /// <summary>A lighting set-up with no baked maps: only whether the room's lights are on.</summary>
+        private static Assets.Scripts.Lightmapping.LightConfiguration LightSetUp(string name, bool roomLightsOn)
+        {
+            return new Assets.Scripts.Lightmapping.LightConfiguration
+            {
+                Name = name,
+                RoomLightsOn = roomLightsOn,
+                Lights = new Light[0],
+                LightmapInactiveGameObjects = new GameObject[0],
+                RealtimeInactiveGameObjects = new GameObject[0],
+                LightMapTextures = new Texture2D[0],
+                RendererInfoData = new Assets.Scripts.Lightmapping.RendererInfo[0],
+            };
+        }
+
+        /// <summary>The alarm clock: a holdable with a snooze button, its time display and glow.</summary>
+        private static GameObject BuildAlarmClock()
+        {
+            Assets.Scripts.Props.AlarmClock clock = Make<Assets.Scripts.Props.AlarmClock>("AlarmClock");
+            clock.gameObject.AddComponent<Rigidbody>();
+            clock.gameObject.AddComponent<FloatingHoldable>();
+            clock.SnoozeButton = MakeKeypadButton("Snooze", clock.gameObject, 0);
+            Selectable selectable = clock.gameObject.AddComponent<Selectable>();
+            selectable.ChildRowLength = 1;
+            selectable.Children = new[] { clock.SnoozeButton.gameObject.AddComponent<Selectable>() };
+            selectable.Children[0].Parent = selectable;
+            clock.Text = MakeText("Text", clock.gameObject);
+            clock.TimeText = MakeText("Time", clock.gameObject);
+            clock.TimeText.gameObject.AddComponent<MeshRenderer>();
+            clock.Glow = Make<VertexColor>("Glow", clock.gameObject);
+            clock.Glow.gameObject.AddComponent<MeshFilter>();
+            clock.Glow.gameObject.AddComponent<MeshRenderer>();
+            clock.LightGlowAnchor = Child("GlowAnchor", clock.gameObject).transform;
+            return clock.gameObject;
         }
 
         private static HoldableSpawnPoint MakeSpawnPoint(string name, GameObject parent, int x, int y)
