@@ -111,7 +111,6 @@ namespace Player
             {
                 SimonButton button = Make<SimonButton>("Button" + i, module.gameObject);
                 button.gameObject.AddComponent<Animator>();
-                button.ButtonGO = Child("Pad", button.gameObject);
                 module.buttons[i] = button;
             }
             SetSelectableGrid(module, 2, module.buttons);
@@ -240,7 +239,6 @@ namespace Player
         private static BombComponent BuildWireSequence()
         {
             WireSequenceComponent module = MakeModule<WireSequenceComponent>("WireSequenceComponent", ComponentTypeEnum.WireSequence);
-            module.TimeToSolve = 0f;
             module.DeathBarParent = Make<DeathBarParent>("DeathBar", module.gameObject);
             module.StageIndicator = Make<StageIndicatorBar>("StageIndicator", module.gameObject);
             module.UpButton = Make<InteractiveObject>("Up", module.gameObject).gameObject.AddComponent<Selectable>();

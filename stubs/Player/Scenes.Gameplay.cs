@@ -114,7 +114,6 @@ namespace Player
             selectable.ChildRowLength = 1;
             selectable.Children = new[] { clock.SnoozeButton.gameObject.AddComponent<Selectable>() };
             selectable.Children[0].Parent = selectable;
-            clock.Text = MakeText("Text", clock.gameObject);
             clock.TimeText = MakeText("Time", clock.gameObject);
             clock.TimeText.gameObject.AddComponent<MeshRenderer>();
             clock.Glow = Make<VertexColor>("Glow", clock.gameObject);
@@ -150,7 +149,7 @@ namespace Player
             profile.EntryText = MakeText("Text", profile.gameObject);
             profile.ChangeProfileEntry = BuildMenuEntry("ChangeProfile", profile.gameObject);
             profile.ProfileName = MakeText("ProfileName", profile.gameObject);
-            profile.ProfilePic = Make<MeshRenderer>("ProfilePic", profile.gameObject);
+            profile.ProfilePic = MakeRendered("ProfilePic", profile.gameObject).GetComponent<MeshRenderer>();
             menu.MenuEntryCurrentProfilePrefab = profile.gameObject;
             menu.SetupMenuPagePrefab = Make<SetupMenuPage>("SetupMenuPage");
             menu.GameplayMenuPagePrefab = Make<GameplayMenuPage>("GameplayMenuPage");
@@ -280,11 +279,10 @@ namespace Player
             bomb.gameObject.AddComponent<Rigidbody>();
             FloatingHoldable holdable = bomb.gameObject.AddComponent<FloatingHoldable>();
             holdable.Faces = new Assets.Scripts.Input.FaceSelectable[2];
-            bomb.visualTransform = Child("Visual", bomb.gameObject).transform;
             bomb.Faces = new List<BombFace>();
             for (int f = 0; f < 2; f++)
             {
-                BombFace face = Make<BombFace>(f == 0 ? "FrontFace" : "RearFace", bomb.visualTransform.gameObject);
+                BombFace face = Make<BombFace>(f == 0 ? "FrontFace" : "RearFace", bomb.gameObject);
                 Selectable faceSelectable = AddSelectable(face.gameObject);
                 faceSelectable.Parent = bombSelectable;
                 faceSelectable.IsPassThrough = true;
@@ -311,7 +309,7 @@ namespace Player
             bomb.WidgetAreas = new List<GameObject>();
             for (int i = 0; i < 4; i++)
             {
-                GameObject area = Child("WidgetArea" + i, bomb.visualTransform.gameObject);
+                GameObject area = Child("WidgetArea" + i, bomb.gameObject);
                 area.transform.localScale = new Vector3(0.24f, 1f, 0.12f);
                 bomb.WidgetAreas.Add(area);
             }
