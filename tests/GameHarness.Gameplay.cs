@@ -22,7 +22,7 @@ namespace Tests
         /// </summary>
         public static GameplayState StartRound(int seed, float timeLimit, int numStrikes, params Assets.Scripts.Missions.ComponentTypeEnum[] types)
         {
-            return StartRound(seed, Setting(timeLimit, numStrikes, types));
+            return StartRound(seed, RoundSetting(timeLimit, numStrikes, types));
         }
 
         /// <summary>A round of a custom mission (as a mod mission runs) with the generator setting.</summary>
@@ -36,7 +36,7 @@ namespace Tests
         }
 
         /// <summary>A generator setting with one pool of each module type.</summary>
-        public static Assets.Scripts.Missions.GeneratorSetting Setting(float timeLimit, int numStrikes, params Assets.Scripts.Missions.ComponentTypeEnum[] types)
+        public static Assets.Scripts.Missions.GeneratorSetting RoundSetting(float timeLimit, int numStrikes, params Assets.Scripts.Missions.ComponentTypeEnum[] types)
         {
             Assets.Scripts.Missions.GeneratorSetting setting = new Assets.Scripts.Missions.GeneratorSetting { TimeLimit = timeLimit, NumStrikes = numStrikes, OptionalWidgetCount = 5, TimeBeforeNeedyActivation = 5f };
             foreach (Assets.Scripts.Missions.ComponentTypeEnum type in types)
@@ -190,32 +190,32 @@ namespace Tests
         }
 
         /// <summary>Runs frames of simulated seconds.</summary>
-        public static void RunSeconds(float seconds)
+        public static void RunGameSeconds(float seconds)
         {
             Engine.Run(Mathf.CeilToInt(seconds * 60f));
         }
 
         /// <summary>The game's test bot, on its own object in the round.</summary>
-        public static DefuseBot AddBot()
+        public static DefuseBot AddDefuseBot()
         {
             return new GameObject("DefuseBot").AddComponent<DefuseBot>();
         }
 
         /// <summary>Runs a coroutine (a solver step) on a helper object until it ends or the frames run out.</summary>
-        public static bool RunCoroutine(IEnumerator routine, int maxFrames = 3000)
+        public static bool RunBotRoutine(IEnumerator routine, int maxFrames = 3000)
         {
             bool done = false;
-            Runner runner = new GameObject("CoroutineRunner").AddComponent<Runner>();
-            runner.StartCoroutine(Wrap(routine, () => done = true));
+            BotRunner runner = new GameObject("CoroutineRunner").AddComponent<BotRunner>();
+            runner.StartCoroutine(WrapBotRoutine(routine, () => done = true));
             Engine.RunUntil(() => done, maxFrames);
             Object.Destroy(runner.gameObject);
             return done;
         }
 
         /// <summary>Runs a coroutine (the bot) for the simulated seconds, calling the check each frame.</summary>
-        public static void RunCoroutineFor(IEnumerator routine, float seconds, System.Action eachFrame)
+        public static void RunBotRoutineFor(IEnumerator routine, float seconds, System.Action eachFrame)
         {
-            Runner runner = new GameObject("CoroutineRunner").AddComponent<Runner>();
+            BotRunner runner = new GameObject("CoroutineRunner").AddComponent<BotRunner>();
             runner.StartCoroutine(routine);
             int frames = Mathf.CeilToInt(seconds * 60f);
             for (int i = 0; i < frames; i++)
@@ -226,13 +226,13 @@ namespace Tests
             Object.Destroy(runner.gameObject);
         }
 
-        private static IEnumerator Wrap(IEnumerator routine, System.Action onDone)
+        private static IEnumerator WrapBotRoutine(IEnumerator routine, System.Action onDone)
         {
             yield return routine;
             onDone();
         }
 
-        private class Runner : MonoBehaviour
+        private class BotRunner : MonoBehaviour
         {
         }
     }

@@ -52,15 +52,15 @@ namespace Tests
         [Fact]
         public void TheRoomsLightsComeOnWithTheModulesAndTheEmergencyLightsAtOneMinuteLeft()
         {
-            GameplayState state = GameHarness.StartRound(7, GameHarness.Setting(75f, 3, ComponentTypeEnum.Wires), true);
+            GameplayState state = GameHarness.StartRound(7, GameHarness.RoundSetting(75f, 3, ComponentTypeEnum.Wires), true);
             LightmapRoom lighting = state.Room.GetComponentInChildren<LightmapRoom>();
             Assets.Scripts.Props.EmergencyLight emergency = state.Room.GetComponentInChildren<Assets.Scripts.Props.EmergencyLight>();
 
             Assert.Equal(FacilityRoom.LIGHTS_NORMAL_NAME, lighting.CurrentLightingConfig.Name);
             Assert.NotEqual(UnityEngine.Color.red, emergency.RealtimeLights[0].color);
-            GameHarness.RunSeconds(14f);
+            GameHarness.RunGameSeconds(14f);
             Assert.NotEqual(UnityEngine.Color.red, emergency.RealtimeLights[0].color);
-            GameHarness.RunSeconds(2f);
+            GameHarness.RunGameSeconds(2f);
 
             Assert.Equal(UnityEngine.Color.red, emergency.RealtimeLights[0].color);
             Assert.Equal(FacilityRoom.LIGHTS_EMERGENCY_NAME, lighting.CurrentLightingConfig.Name);
@@ -69,7 +69,7 @@ namespace Tests
         [Fact]
         public void AFrontFaceOnlySettingKeepsTheTimerAndModulesOnTheFront()
         {
-            GeneratorSetting setting = GameHarness.Setting(300f, 3, Enumerable.Repeat(ComponentTypeEnum.Keypad, 8).ToArray());
+            GeneratorSetting setting = GameHarness.RoundSetting(300f, 3, Enumerable.Repeat(ComponentTypeEnum.Keypad, 8).ToArray());
             setting.FrontFaceOnly = true;
             Bomb bomb = GameHarness.StartRound(6, setting).Bomb;
             BombFace front = bomb.Faces[0];
@@ -94,9 +94,9 @@ namespace Tests
         public void TheBotSolvesAModuleAndTheBombIsDefused(ComponentTypeEnum type)
         {
             GameplayState state = GameHarness.StartRound(77, 300f, 3, type);
-            DefuseBot bot = GameHarness.AddBot();
+            DefuseBot bot = GameHarness.AddDefuseBot();
 
-            Assert.True(GameHarness.RunCoroutine(bot.SolveBomb(), 6000));
+            Assert.True(GameHarness.RunBotRoutine(bot.SolveBomb(), 6000));
 
             Assert.True(state.Bomb.IsSolved());
             Assert.Equal(0, state.Bomb.NumStrikes);
@@ -108,12 +108,12 @@ namespace Tests
         public void ADefusedMissionIsRecordedBeatenAsTheRoundEnds()
         {
             GameplayState state = GameHarness.StartRound("firsttime", 31);
-            DefuseBot bot = GameHarness.AddBot();
+            DefuseBot bot = GameHarness.AddDefuseBot();
 
-            Assert.True(GameHarness.RunCoroutine(bot.SolveBomb(), 12000));
+            Assert.True(GameHarness.RunBotRoutine(bot.SolveBomb(), 12000));
             Assert.False(Assets.Scripts.Progression.ProgressionManager.Instance.HasBeatenMission("firsttime"));
             Assert.True(state.GetElapsedRealTime() > 0f);
-            GameHarness.RunSeconds(11f);
+            GameHarness.RunGameSeconds(11f);
 
             Assert.True(Assets.Scripts.Progression.ProgressionManager.Instance.HasBeatenMission("firsttime"));
             Assert.Equal(SceneManager.State.PostGame, SceneManager.Instance.CurrentState);
@@ -125,14 +125,14 @@ namespace Tests
         public void TheBombIsDefusedOnlyWhenItsLastModulePasses()
         {
             GameplayState state = GameHarness.StartRound(76, 300f, 3, ComponentTypeEnum.Wires, ComponentTypeEnum.Keypad);
-            DefuseBot bot = GameHarness.AddBot();
+            DefuseBot bot = GameHarness.AddDefuseBot();
 
-            Assert.True(GameHarness.RunCoroutine(bot.SolveSingleModule(), 6000));
+            Assert.True(GameHarness.RunBotRoutine(bot.SolveSingleModule(), 6000));
             Assert.Equal(1, state.Bomb.GetSolvedComponentCount());
             Assert.False(state.Bomb.IsSolved());
             Assert.True(state.Bomb.GetTimer().IsUpdating);
 
-            Assert.True(GameHarness.RunCoroutine(bot.SolveSingleModule(), 6000));
+            Assert.True(GameHarness.RunBotRoutine(bot.SolveSingleModule(), 6000));
             Assert.True(state.Bomb.IsSolved());
         }
 
@@ -151,9 +151,9 @@ namespace Tests
         public void TheBotsStrikeStepStrikesAModuleAndTheLastStrikeExplodesTheBomb(ComponentTypeEnum type)
         {
             GameplayState state = GameHarness.StartRound(78, 300f, 1, type);
-            DefuseBot bot = GameHarness.AddBot();
+            DefuseBot bot = GameHarness.AddDefuseBot();
 
-            Assert.True(GameHarness.RunCoroutine(bot.StrikeExplodeBomb(), 6000));
+            Assert.True(GameHarness.RunBotRoutine(bot.StrikeExplodeBomb(), 6000));
 
             Assert.True(state.Bomb.HasDetonated);
             Assert.Equal(1, state.Bomb.NumStrikes);
@@ -167,7 +167,7 @@ namespace Tests
         public void StrikesSpeedTheTimerUpUntilTheLimitExplodesTheBomb()
         {
             GameplayState state = GameHarness.StartRound(79, 300f, 3, ComponentTypeEnum.Memory);
-            DefuseBot bot = GameHarness.AddBot();
+            DefuseBot bot = GameHarness.AddDefuseBot();
             Bomb bomb = state.Bomb;
             float rateAfterOne = 0f;
             Events.BombComponentEvents.OnComponentStrike += (source, final) =>
@@ -178,7 +178,7 @@ namespace Tests
                 }
             };
 
-            Assert.True(GameHarness.RunCoroutine(bot.StrikeExplodeBomb(), 6000));
+            Assert.True(GameHarness.RunBotRoutine(bot.StrikeExplodeBomb(), 6000));
 
             Assert.Equal(1.25f, rateAfterOne);
             Assert.Equal(3, bomb.NumStrikes);
@@ -191,9 +191,9 @@ namespace Tests
         {
             GameplayState state = GameHarness.StartRound(80, 20f, 3, ComponentTypeEnum.Wires);
 
-            GameHarness.RunSeconds(19f);
+            GameHarness.RunGameSeconds(19f);
             Assert.False(state.Bomb.HasDetonated);
-            GameHarness.RunSeconds(2f);
+            GameHarness.RunGameSeconds(2f);
 
             Assert.True(state.Bomb.HasDetonated);
             Assert.Equal(0f, state.Bomb.GetTimer().TimeRemaining);
@@ -209,9 +209,9 @@ namespace Tests
         {
             GameplayState state = GameHarness.StartRound(81, 600f, 3, type);
             NeedyComponent needy = (NeedyComponent)state.Bomb.BombComponents.Single(c => c.ComponentType == type);
-            DefuseBot bot = GameHarness.AddBot();
+            DefuseBot bot = GameHarness.AddDefuseBot();
             bool wasRunning = false;
-            GameHarness.RunCoroutineFor(bot.SolveBomb(), 150f, () => wasRunning |= needy.State == NeedyComponent.NeedyStateEnum.Running);
+            GameHarness.RunBotRoutineFor(bot.SolveBomb(), 150f, () => wasRunning |= needy.State == NeedyComponent.NeedyStateEnum.Running);
 
             Assert.True(wasRunning);
             Assert.Equal(0, state.Bomb.NumStrikes);
@@ -226,11 +226,11 @@ namespace Tests
             GameplayState state = GameHarness.StartRound(82, 600f, 3, type);
             NeedyComponent needy = (NeedyComponent)state.Bomb.BombComponents.Single(c => c.ComponentType == type);
 
-            GameHarness.RunSeconds(4f);
+            GameHarness.RunGameSeconds(4f);
             Assert.Equal(NeedyComponent.NeedyStateEnum.AwaitingActivation, needy.State);
-            GameHarness.RunSeconds(2f);
+            GameHarness.RunGameSeconds(2f);
             Assert.Equal(NeedyComponent.NeedyStateEnum.Running, needy.State);
-            GameHarness.RunSeconds(needy.CountdownTime + 1f);
+            GameHarness.RunGameSeconds(needy.CountdownTime + 1f);
 
             Assert.Equal(1, state.Bomb.NumStrikes);
             Assert.Equal(type, RecordManager.Instance.GetCurrentRecord().Strikes.Single(s => s != null).ComponentType);
@@ -254,7 +254,7 @@ namespace Tests
         [Fact]
         public void ARetryAfterAnExplosionLoadsTheSameBombAgain()
         {
-            GameplayState state = GameHarness.StartRound(555, GameHarness.Setting(10f, 3, ComponentTypeEnum.Wires, ComponentTypeEnum.Simon));
+            GameplayState state = GameHarness.StartRound(555, GameHarness.RoundSetting(10f, 3, ComponentTypeEnum.Wires, ComponentTypeEnum.Simon));
             string layout = GameHarness.DescribeBomb(state.Bomb);
             Assert.True(Engine.RunUntil(() => state.Bomb.HasDetonated, 1200));
 

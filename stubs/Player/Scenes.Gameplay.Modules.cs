@@ -37,13 +37,13 @@ namespace Player
         {
             T module = Make<T>(name);
             module.ComponentType = type;
-            AddSelectable(module.gameObject);
-            AddStatusLight(module);
+            AddPartSelectable(module.gameObject);
+            AddModuleStatusLight(module);
             return module;
         }
 
         /// <summary>A wire model that the selectable highlights.</summary>
-        private static GameObject WireModel(string name, GameObject parent)
+        private static GameObject MakeWireModel(string name, GameObject parent)
         {
             return Make<Highlightable>(name, parent).gameObject;
         }
@@ -61,19 +61,19 @@ namespace Player
                 GameObject red = Child("Red", wire.gameObject);
                 GameObject white = Child("White", wire.gameObject);
                 GameObject yellow = Child("Yellow", wire.gameObject);
-                wire.WireBlack = WireModel("Whole", black);
-                wire.WireBlue = WireModel("Whole", blue);
-                wire.WireRed = WireModel("Whole", red);
-                wire.WireWhite = WireModel("Whole", white);
-                wire.WireYellow = WireModel("Whole", yellow);
-                wire.WireSnippedBlack = WireModel("Snipped", black);
-                wire.WireSnippedBlue = WireModel("Snipped", blue);
-                wire.WireSnippedRed = WireModel("Snipped", red);
-                wire.WireSnippedWhite = WireModel("Snipped", white);
-                wire.WireSnippedYellow = WireModel("Snipped", yellow);
+                wire.WireBlack = MakeWireModel("Whole", black);
+                wire.WireBlue = MakeWireModel("Whole", blue);
+                wire.WireRed = MakeWireModel("Whole", red);
+                wire.WireWhite = MakeWireModel("Whole", white);
+                wire.WireYellow = MakeWireModel("Whole", yellow);
+                wire.WireSnippedBlack = MakeWireModel("Snipped", black);
+                wire.WireSnippedBlue = MakeWireModel("Snipped", blue);
+                wire.WireSnippedRed = MakeWireModel("Snipped", red);
+                wire.WireSnippedWhite = MakeWireModel("Snipped", white);
+                wire.WireSnippedYellow = MakeWireModel("Snipped", yellow);
                 module.wires.Add(wire);
             }
-            SetSelectableGrid(module, 1, module.wires.ToArray());
+            SetModuleSelectableGrid(module, 1, module.wires.ToArray());
             return module;
         }
 
@@ -85,20 +85,20 @@ namespace Player
             for (int i = 0; i < 5; i++)
             {
                 CharSpinner spinner = Make<CharSpinner>("Spinner" + i, module.gameObject);
-                spinner.Display = MakeText("Display", spinner.gameObject);
+                spinner.Display = MakePartText("Display", spinner.gameObject);
                 spinner.Display.gameObject.AddComponent<MeshRenderer>();
-                spinner.UpButton = MakeKeypadButton("Up", spinner.gameObject, 0);
-                spinner.DownButton = MakeKeypadButton("Down", spinner.gameObject, 1);
+                spinner.UpButton = MakePartKeypadButton("Up", spinner.gameObject, 0);
+                spinner.DownButton = MakePartKeypadButton("Down", spinner.gameObject, 1);
                 module.Spinners.Add(spinner);
                 parts[i] = spinner.UpButton;
                 parts[5 + i] = spinner.DownButton;
             }
-            module.SubmitButton = MakeKeypadButton("Submit", module.gameObject, 0);
+            module.SubmitButton = MakePartKeypadButton("Submit", module.gameObject, 0);
             parts[12] = module.SubmitButton;
             module.DisplayOn = Child("DisplayOn", module.gameObject);
             module.DisplayOff = Child("DisplayOff", module.gameObject);
             module.DisplayGlow = Child("DisplayGlow", module.gameObject);
-            SetSelectableGrid(module, 5, parts);
+            SetModuleSelectableGrid(module, 5, parts);
             return module;
         }
 
@@ -113,7 +113,7 @@ namespace Player
                 button.gameObject.AddComponent<Animator>();
                 module.buttons[i] = button;
             }
-            SetSelectableGrid(module, 2, module.buttons);
+            SetModuleSelectableGrid(module, 2, module.buttons);
             return module;
         }
 
@@ -124,12 +124,12 @@ namespace Player
             module.Buttons = new KeypadButton[6];
             for (int i = 0; i < 6; i++)
             {
-                module.Buttons[i] = MakeKeypadButton("Button" + i, module.ButtonParent.gameObject, i);
+                module.Buttons[i] = MakePartKeypadButton("Button" + i, module.ButtonParent.gameObject, i);
             }
-            module.DisplayText = MakeText("Display", module.gameObject);
+            module.DisplayText = MakePartText("Display", module.gameObject);
             module.StageIndicator = Make<StageIndicatorBar>("StageIndicator", module.gameObject);
             module.StageIndicator.NumStages = 3;
-            SetSelectableGrid(module, 2, module.Buttons);
+            SetModuleSelectableGrid(module, 2, module.Buttons);
             return module;
         }
 
@@ -139,23 +139,23 @@ namespace Player
             module.Buttons = new KeypadButton[4];
             for (int i = 0; i < 4; i++)
             {
-                module.Buttons[i] = MakeKeypadButton("Button" + i, module.gameObject, i);
+                module.Buttons[i] = MakePartKeypadButton("Button" + i, module.gameObject, i);
             }
-            module.DisplayText = MakeText("Display", module.gameObject);
-            SetSelectableGrid(module, 4, module.Buttons);
+            module.DisplayText = MakePartText("Display", module.gameObject);
+            SetModuleSelectableGrid(module, 4, module.Buttons);
             return module;
         }
 
         private static BombComponent BuildMorse()
         {
             MorseCodeComponent module = MakeModule<MorseCodeComponent>("MorseCodeComponent", ComponentTypeEnum.Morse);
-            module.DownButton = MakeKeypadButton("Down", module.gameObject, 0);
-            module.UpButton = MakeKeypadButton("Up", module.gameObject, 0);
-            module.TransmitButton = MakeKeypadButton("Transmit", module.gameObject, 0);
+            module.DownButton = MakePartKeypadButton("Down", module.gameObject, 0);
+            module.UpButton = MakePartKeypadButton("Up", module.gameObject, 0);
+            module.TransmitButton = MakePartKeypadButton("Transmit", module.gameObject, 0);
             module.LampOn = Child("LampOn", module.gameObject);
             module.LampOff = Child("LampOff", module.gameObject);
-            module.FrequencyText = MakeText("Frequency", module.gameObject);
-            SetSelectableGrid(module, 2, module.DownButton, module.UpButton, module.TransmitButton);
+            module.FrequencyText = MakePartText("Frequency", module.gameObject);
+            SetModuleSelectableGrid(module, 2, module.DownButton, module.UpButton, module.TransmitButton);
             return module;
         }
 
@@ -165,23 +165,23 @@ namespace Player
             module.buttons = new KeypadButton[4];
             for (int i = 0; i < 4; i++)
             {
-                module.buttons[i] = MakeKeypadButton("Button" + i, module.gameObject, i);
+                module.buttons[i] = MakePartKeypadButton("Button" + i, module.gameObject, i);
             }
-            SetSelectableGrid(module, 2, module.buttons);
+            SetModuleSelectableGrid(module, 2, module.buttons);
             return module;
         }
 
         private static BombComponent BuildMaze()
         {
             MazeComponent module = MakeModule<MazeComponent>("MazeComponent", ComponentTypeEnum.Maze);
-            module.ButtonUp = MakeKeypadButton("Up", module.gameObject, 0);
-            module.ButtonLeft = MakeKeypadButton("Left", module.gameObject, 0);
-            module.ButtonRight = MakeKeypadButton("Right", module.gameObject, 0);
-            module.ButtonDown = MakeKeypadButton("Down", module.gameObject, 0);
+            module.ButtonUp = MakePartKeypadButton("Up", module.gameObject, 0);
+            module.ButtonLeft = MakePartKeypadButton("Left", module.gameObject, 0);
+            module.ButtonRight = MakePartKeypadButton("Right", module.gameObject, 0);
+            module.ButtonDown = MakePartKeypadButton("Down", module.gameObject, 0);
             module.CurrentMarker = Child("Current", module.gameObject).transform;
             module.GoalMarker = Child("Goal", module.gameObject).transform;
             module.IdentifierMarkers = new[] { Child("Identifier0", module.gameObject).transform, Child("Identifier1", module.gameObject).transform };
-            SetSelectableGrid(module, 3, null, module.ButtonUp, null, module.ButtonLeft, null, module.ButtonRight, null, module.ButtonDown, null);
+            SetModuleSelectableGrid(module, 3, null, module.ButtonUp, null, module.ButtonLeft, null, module.ButtonRight, null, module.ButtonDown, null);
             return module;
         }
 
@@ -189,7 +189,7 @@ namespace Player
         {
             ButtonComponent module = MakeModule<ButtonComponent>("ButtonComponent", ComponentTypeEnum.BigButton);
             PressableButton button = Make<PressableButton>("Button", module.gameObject);
-            button.text = MakeText("Label", button.gameObject);
+            button.text = MakePartText("Label", button.gameObject);
             button.text.gameObject.AddComponent<HideOnLightsChange>();
             button.Button_Top_Red = Child("TopRed", button.gameObject);
             button.Button_Top_Green = Child("TopGreen", button.gameObject);
@@ -203,7 +203,7 @@ namespace Player
             {
                 module.StripLights[i] = Child("Strip" + i, module.gameObject);
             }
-            SetSelectableGrid(module, 1, button);
+            SetModuleSelectableGrid(module, 1, button);
             return module;
         }
 
@@ -214,25 +214,25 @@ namespace Player
             for (int i = 0; i < 6; i++)
             {
                 VennSnippableWire wire = Make<VennSnippableWire>("Wire" + i, module.gameObject);
-                wire.WireRed = WireModel("Red", wire.gameObject);
-                wire.WireBlue = WireModel("Blue", wire.gameObject);
-                wire.WireWhite = WireModel("White", wire.gameObject);
-                wire.WireRedBlue = WireModel("RedBlue", wire.gameObject);
-                wire.WireRedWhite = WireModel("RedWhite", wire.gameObject);
-                wire.WireBlueWhite = WireModel("BlueWhite", wire.gameObject);
-                wire.WireSnippedRed = WireModel("RedSnipped", wire.gameObject);
-                wire.WireSnippedBlue = WireModel("BlueSnipped", wire.gameObject);
-                wire.WireSnippedWhite = WireModel("WhiteSnipped", wire.gameObject);
-                wire.WireSnippedRedBlue = WireModel("RedBlueSnipped", wire.gameObject);
-                wire.WireSnippedRedWhite = WireModel("RedWhiteSnipped", wire.gameObject);
-                wire.WireSnippedBlueWhite = WireModel("BlueWhiteSnipped", wire.gameObject);
+                wire.WireRed = MakeWireModel("Red", wire.gameObject);
+                wire.WireBlue = MakeWireModel("Blue", wire.gameObject);
+                wire.WireWhite = MakeWireModel("White", wire.gameObject);
+                wire.WireRedBlue = MakeWireModel("RedBlue", wire.gameObject);
+                wire.WireRedWhite = MakeWireModel("RedWhite", wire.gameObject);
+                wire.WireBlueWhite = MakeWireModel("BlueWhite", wire.gameObject);
+                wire.WireSnippedRed = MakeWireModel("RedSnipped", wire.gameObject);
+                wire.WireSnippedBlue = MakeWireModel("BlueSnipped", wire.gameObject);
+                wire.WireSnippedWhite = MakeWireModel("WhiteSnipped", wire.gameObject);
+                wire.WireSnippedRedBlue = MakeWireModel("RedBlueSnipped", wire.gameObject);
+                wire.WireSnippedRedWhite = MakeWireModel("RedWhiteSnipped", wire.gameObject);
+                wire.WireSnippedBlueWhite = MakeWireModel("BlueWhiteSnipped", wire.gameObject);
                 wire.LEDOn = Child("LEDOn", wire.gameObject);
                 wire.LEDOff = Child("LEDOff", wire.gameObject);
                 wire.LEDGlow = Child("LEDGlow", wire.gameObject);
                 wire.SymbolText = Child("Symbol", wire.gameObject);
                 module.Wires[i] = wire;
             }
-            SetSelectableGrid(module, 6, module.Wires);
+            SetModuleSelectableGrid(module, 6, module.Wires);
             return module;
         }
 
@@ -245,7 +245,7 @@ namespace Player
             module.DownButton = Make<InteractiveObject>("Down", module.gameObject).gameObject.AddComponent<Selectable>();
             module.PagePrefab = BuildWireSequencePage();
             module.PageAnchor = Child("PageAnchor", module.gameObject);
-            SetSelectableGrid(module, 1, module.UpButton, module.DownButton);
+            SetModuleSelectableGrid(module, 1, module.UpButton, module.DownButton);
             return module;
         }
 
@@ -253,16 +253,16 @@ namespace Player
         private static WireSequencePage BuildWireSequencePage()
         {
             WireSequencePage page = Make<WireSequencePage>("WireSequencePage");
-            page.OneText = MakeText("One", page.gameObject);
-            page.TwoText = MakeText("Two", page.gameObject);
-            page.ThreeText = MakeText("Three", page.gameObject);
+            page.OneText = MakePartText("One", page.gameObject);
+            page.TwoText = MakePartText("Two", page.gameObject);
+            page.ThreeText = MakePartText("Three", page.gameObject);
             page.Wires = new List<WireSequenceWire>();
             for (int i = 0; i < 9; i++)
             {
                 WireSequenceWire wire = Make<WireSequenceWire>("Wire" + i, page.gameObject);
                 wire.gameObject.AddComponent<Selectable>();
-                wire.WireWhole = WireModel("Whole", wire.gameObject);
-                wire.WireSnipped = WireModel("Snipped", wire.gameObject);
+                wire.WireWhole = MakeWireModel("Whole", wire.gameObject);
+                wire.WireSnipped = MakeWireModel("Snipped", wire.gameObject);
                 wire.gameObject.SetActive(false);
                 page.Wires.Add(wire);
             }
@@ -270,7 +270,7 @@ namespace Player
         }
 
         /// <summary>A part drawn with its own material.</summary>
-        private static GameObject MakeRendered(string name, GameObject parent)
+        private static GameObject MakeRenderedPart(string name, GameObject parent)
         {
             MeshRenderer renderer = Make<MeshRenderer>(name, parent);
             renderer.sharedMaterial = new Material(Shader.Find("Standard"));
@@ -285,7 +285,7 @@ namespace Player
         {
             T module = Make<T>(name);
             module.ComponentType = type;
-            AddSelectable(module.gameObject);
+            AddPartSelectable(module.gameObject);
             return module;
         }
 
@@ -296,10 +296,10 @@ namespace Player
             module.DetonateText = Child("DetonateText", module.gameObject);
             module.VentingCompleteText = Child("VentingCompleteText", module.gameObject);
             module.PreventsText = Child("PreventsText", module.gameObject);
-            module.InputText = MakeText("Input", module.gameObject);
-            module.YesButton = MakeKeypadButton("Yes", module.gameObject, 0);
-            module.NoButton = MakeKeypadButton("No", module.gameObject, 1);
-            SetSelectableGrid(module, 2, module.YesButton, module.NoButton);
+            module.InputText = MakePartText("Input", module.gameObject);
+            module.YesButton = MakePartKeypadButton("Yes", module.gameObject, 0);
+            module.NoButton = MakePartKeypadButton("No", module.gameObject, 1);
+            SetModuleSelectableGrid(module, 2, module.YesButton, module.NoButton);
             return module;
         }
 
@@ -318,7 +318,7 @@ namespace Player
             module.Capacitor.IntactCapacitor = Child("Intact", module.Capacitor.gameObject);
             module.Capacitor.ExplodedCapacitor = Child("Exploded", module.Capacitor.gameObject);
             module.ToneGenerator = Make<ToneGenerator>("ToneGenerator", module.gameObject);
-            SetSelectableGrid(module, 1, module.DischargeButton);
+            SetModuleSelectableGrid(module, 1, module.DischargeButton);
             return module;
         }
 
@@ -331,11 +331,11 @@ namespace Player
             knob.Interaction0AnglePoint = Child("Angle0", knob.gameObject).transform;
             knob.InteractionOrthogonalPlanePoint = Child("Plane", knob.gameObject).transform;
             knob.HUD = Make<FourWayDirectionHUD>("HUD", knob.gameObject);
-            knob.HUD.Background = MakeRendered("Background", knob.HUD.gameObject);
-            knob.HUD.UpIndicator = MakeRendered("Up", knob.HUD.gameObject);
-            knob.HUD.DownIndicator = MakeRendered("Down", knob.HUD.gameObject);
-            knob.HUD.LeftIndicator = MakeRendered("Left", knob.HUD.gameObject);
-            knob.HUD.RightIndicator = MakeRendered("Right", knob.HUD.gameObject);
+            knob.HUD.Background = MakeRenderedPart("Background", knob.HUD.gameObject);
+            knob.HUD.UpIndicator = MakeRenderedPart("Up", knob.HUD.gameObject);
+            knob.HUD.DownIndicator = MakeRenderedPart("Down", knob.HUD.gameObject);
+            knob.HUD.LeftIndicator = MakeRenderedPart("Left", knob.HUD.gameObject);
+            knob.HUD.RightIndicator = MakeRenderedPart("Right", knob.HUD.gameObject);
             module.PointingKnob = knob;
             module.LEDs = new NeedyKnobLED[12];
             for (int i = 0; i < module.LEDs.Length; i++)
@@ -345,7 +345,7 @@ namespace Player
                 led.PassLED = Child("Pass", led.gameObject);
                 module.LEDs[i] = led;
             }
-            SetSelectableGrid(module, 1, knob);
+            SetModuleSelectableGrid(module, 1, knob);
             return module;
         }
 

@@ -36,7 +36,7 @@ namespace Player
             widget.SizeX = 2;
             widget.SizeZ = 1;
             widget.LightGlow = Make<MeshRenderer>("Glow", widget.gameObject);
-            widget.LabelText = MakeText("Label", widget.gameObject);
+            widget.LabelText = MakePartText("Label", widget.gameObject);
             widget.LEDOff = Child("LEDOff", widget.gameObject);
             widget.LEDOn = Child("LEDOn", widget.gameObject);
             return widget;
@@ -50,13 +50,13 @@ namespace Player
             widget.SizeZ = 1;
             widget.PortGroups = new List<GameObject>
             {
-                PortGroup(widget.gameObject, "GroupA", PortWidget.PortType.DVI, PortWidget.PortType.PS2, PortWidget.PortType.RJ45, PortWidget.PortType.StereoRCA),
-                PortGroup(widget.gameObject, "GroupB", PortWidget.PortType.Parallel, PortWidget.PortType.Serial),
+                MakePortGroup(widget.gameObject, "GroupA", PortWidget.PortType.DVI, PortWidget.PortType.PS2, PortWidget.PortType.RJ45, PortWidget.PortType.StereoRCA),
+                MakePortGroup(widget.gameObject, "GroupB", PortWidget.PortType.Parallel, PortWidget.PortType.Serial),
             };
             return widget;
         }
 
-        private static GameObject PortGroup(GameObject parent, string name, params PortWidget.PortType[] types)
+        private static GameObject MakePortGroup(GameObject parent, string name, params PortWidget.PortType[] types)
         {
             GameObject group = Child(name, parent);
             foreach (PortWidget.PortType type in types)

@@ -60,21 +60,21 @@ namespace Player
             Selectable selectable = room.gameObject.AddComponent<Selectable>();
             selectable.ChildRowLength = 3;
             selectable.Children = new Selectable[3];
-            room.BombSpawnPosition = MakeSpawnPoint("BombSpawn", room.gameObject, 1, 0);
-            room.DossierSpawn = MakeSpawnPoint("DossierSpawn", room.gameObject, 0, 0);
-            room.AlarmClockSpawn = MakeSpawnPoint("AlarmClockSpawn", room.gameObject, 2, 0);
+            room.BombSpawnPosition = MakeRoomSpawnPoint("BombSpawn", room.gameObject, 1, 0);
+            room.DossierSpawn = MakeRoomSpawnPoint("DossierSpawn", room.gameObject, 0, 0);
+            room.AlarmClockSpawn = MakeRoomSpawnPoint("AlarmClockSpawn", room.gameObject, 2, 0);
             room.AlarmClockSpawnNonVR = Child("AlarmClockSpawnNonVR", room.gameObject).transform;
             room.PlayerSpawnPosition = Child("PlayerSpawn", room.gameObject).transform;
-            room.DossierMenuPrefab = BuildDossier();
-            room.AlarmClockPrefab = BuildAlarmClock();
+            room.DossierMenuPrefab = BuildGameplayDossier();
+            room.AlarmClockPrefab = BuildGameplayAlarmClock();
 
             LightmapRoom lighting = Make<LightmapRoom>("Lighting", room.gameObject);
             lighting.LightingConfigs = new[]
             {
-                LightSetUp(FacilityRoom.LIGHTS_NORMAL_NAME, true),
-                LightSetUp(FacilityRoom.LIGHTS_OFF_NAME, false),
-                LightSetUp(FacilityRoom.LIGHTS_EMERGENCY_NAME, false),
-                LightSetUp(FacilityRoom.LIGHTS_BUZZ_NAME, true),
+                MakeLightSetUp(FacilityRoom.LIGHTS_NORMAL_NAME, true),
+                MakeLightSetUp(FacilityRoom.LIGHTS_OFF_NAME, false),
+                MakeLightSetUp(FacilityRoom.LIGHTS_EMERGENCY_NAME, false),
+                MakeLightSetUp(FacilityRoom.LIGHTS_BUZZ_NAME, true),
             };
             room.CeilingLight = Make<Assets.Scripts.Props.CeilingLight>("CeilingLight", room.gameObject);
             room.CeilingLight.LightmappingControl = lighting;
@@ -83,13 +83,13 @@ namespace Player
             emergency.LightmappingControl = lighting;
             emergency.RealtimeLights = new[] { Make<Light>("Light", emergency.gameObject) };
             emergency.RealtimeLightTint = Color.red;
-            emergency.Renderers = new Renderer[] { MakeRendered("Lamp", emergency.gameObject).GetComponent<Renderer>() };
+            emergency.Renderers = new Renderer[] { MakeRenderedPart("Lamp", emergency.gameObject).GetComponent<Renderer>() };
             emergency.RendererTint = Color.red;
             return room.gameObject;
         }
 
         /// <summary>A lighting set-up with no baked maps: only whether the room's lights are on.</summary>
-        private static Assets.Scripts.Lightmapping.LightConfiguration LightSetUp(string name, bool roomLightsOn)
+        private static Assets.Scripts.Lightmapping.LightConfiguration MakeLightSetUp(string name, bool roomLightsOn)
         {
             return new Assets.Scripts.Lightmapping.LightConfiguration
             {
@@ -104,17 +104,17 @@ namespace Player
         }
 
         /// <summary>The alarm clock: a holdable with a snooze button, its time display and glow.</summary>
-        private static GameObject BuildAlarmClock()
+        private static GameObject BuildGameplayAlarmClock()
         {
             Assets.Scripts.Props.AlarmClock clock = Make<Assets.Scripts.Props.AlarmClock>("AlarmClock");
             clock.gameObject.AddComponent<Rigidbody>();
             clock.gameObject.AddComponent<FloatingHoldable>();
-            clock.SnoozeButton = MakeKeypadButton("Snooze", clock.gameObject, 0);
+            clock.SnoozeButton = MakePartKeypadButton("Snooze", clock.gameObject, 0);
             Selectable selectable = clock.gameObject.AddComponent<Selectable>();
             selectable.ChildRowLength = 1;
             selectable.Children = new[] { clock.SnoozeButton.gameObject.AddComponent<Selectable>() };
             selectable.Children[0].Parent = selectable;
-            clock.TimeText = MakeText("Time", clock.gameObject);
+            clock.TimeText = MakePartText("Time", clock.gameObject);
             clock.TimeText.gameObject.AddComponent<MeshRenderer>();
             clock.Glow = Make<VertexColor>("Glow", clock.gameObject);
             clock.Glow.gameObject.AddComponent<MeshFilter>();
@@ -123,7 +123,7 @@ namespace Player
             return clock.gameObject;
         }
 
-        private static HoldableSpawnPoint MakeSpawnPoint(string name, GameObject parent, int x, int y)
+        private static HoldableSpawnPoint MakeRoomSpawnPoint(string name, GameObject parent, int x, int y)
         {
             HoldableSpawnPoint point = Make<HoldableSpawnPoint>(name, parent);
             point.HoldableTarget = Make<HoldableTarget>(name + "Target", parent);
@@ -133,7 +133,7 @@ namespace Player
         }
 
         /// <summary>The gameplay dossier: a holdable folder with the gameplay menu page.</summary>
-        private static MainMenu BuildDossier()
+        private static MainMenu BuildGameplayDossier()
         {
             MainMenu menu = Make<MainMenu>("Dossier");
             menu.gameObject.AddComponent<Selectable>();
@@ -143,33 +143,33 @@ namespace Player
             menu.TitleText = Make<TypewrittenText>("Title", menu.gameObject);
             menu.FrontPageOccluder = Make<CrosshairOccluder>("FrontPageOccluder", menu.gameObject);
             menu.EntryAnchor = Child("EntryAnchor", menu.gameObject).transform;
-            menu.MenuEntryPrefab = BuildMenuEntry("MenuEntry").gameObject;
-            menu.MenuEntryPlusMinusPrefab = BuildPlusMinusEntry("MenuEntryPlusMinus").gameObject;
+            menu.MenuEntryPrefab = BuildDossierEntry("MenuEntry").gameObject;
+            menu.MenuEntryPlusMinusPrefab = BuildDossierPlusMinusEntry("MenuEntryPlusMinus").gameObject;
             MenuEntryCurrentProfile profile = Make<MenuEntryCurrentProfile>("MenuEntryCurrentProfile");
-            profile.EntryText = MakeText("Text", profile.gameObject);
-            profile.ChangeProfileEntry = BuildMenuEntry("ChangeProfile", profile.gameObject);
-            profile.ProfileName = MakeText("ProfileName", profile.gameObject);
-            profile.ProfilePic = MakeRendered("ProfilePic", profile.gameObject).GetComponent<MeshRenderer>();
+            profile.EntryText = MakePartText("Text", profile.gameObject);
+            profile.ChangeProfileEntry = BuildDossierEntry("ChangeProfile", profile.gameObject);
+            profile.ProfileName = MakePartText("ProfileName", profile.gameObject);
+            profile.ProfilePic = MakeRenderedPart("ProfilePic", profile.gameObject).GetComponent<MeshRenderer>();
             menu.MenuEntryCurrentProfilePrefab = profile.gameObject;
             menu.SetupMenuPagePrefab = Make<SetupMenuPage>("SetupMenuPage");
             menu.GameplayMenuPagePrefab = Make<GameplayMenuPage>("GameplayMenuPage");
             menu.OptionsMenuPagePrefab = Make<OptionsMenuPage>("OptionsMenuPage");
             menu.DemoMenuPagePrefab = Make<DemoMenuPage>("DemoMenuPage");
             CreditsMenuPage credits = Make<CreditsMenuPage>("CreditsMenuPage");
-            credits.BackEntry = BuildMenuEntry("Back", credits.gameObject);
-            credits.ToggleEntry = BuildMenuEntry("Toggle", credits.gameObject);
+            credits.BackEntry = BuildDossierEntry("Back", credits.gameObject);
+            credits.ToggleEntry = BuildDossierEntry("Toggle", credits.gameObject);
             credits.TextScroller = Make<TextScroller>("TextScroller", credits.gameObject);
-            credits.CreditsText = MakeText("Credits", credits.TextScroller.gameObject);
+            credits.CreditsText = MakePartText("Credits", credits.TextScroller.gameObject);
             credits.TextScroller.Text = credits.CreditsText;
-            credits.LicenseText = MakeText("License", credits.TextScroller.gameObject);
+            credits.LicenseText = MakePartText("License", credits.TextScroller.gameObject);
             menu.CreditsMenuPagePrefab = credits;
             SoundMenuPage sound = Make<SoundMenuPage>("SoundMenuPage");
-            sound.MusicEntryLeft = BuildMenuEntry("MusicLeft", sound.gameObject);
-            sound.MusicValue = MakeText("MusicValue", sound.gameObject);
-            sound.MusicEntryRight = BuildMenuEntry("MusicRight", sound.gameObject);
-            sound.SfxEntryLeft = BuildMenuEntry("SfxLeft", sound.gameObject);
-            sound.SfxValue = MakeText("SfxValue", sound.gameObject);
-            sound.SfxEntryRight = BuildMenuEntry("SfxRight", sound.gameObject);
+            sound.MusicEntryLeft = BuildDossierEntry("MusicLeft", sound.gameObject);
+            sound.MusicValue = MakePartText("MusicValue", sound.gameObject);
+            sound.MusicEntryRight = BuildDossierEntry("MusicRight", sound.gameObject);
+            sound.SfxEntryLeft = BuildDossierEntry("SfxLeft", sound.gameObject);
+            sound.SfxValue = MakePartText("SfxValue", sound.gameObject);
+            sound.SfxEntryRight = BuildDossierEntry("SfxRight", sound.gameObject);
             sound.BackEntryTransform = Child("Back", sound.gameObject).transform;
             menu.SoundMenuPagePrefab = sound;
             menu.GraphicsMenuPagePrefab = Make<GraphicsMenuPage>("GraphicsMenuPage");
@@ -177,29 +177,29 @@ namespace Player
             accessibility.BackEntryTransform = Child("Back", accessibility.gameObject).transform;
             for (int i = 0; i < accessibility.Vetos.Length; i++)
             {
-                accessibility.Vetos[i] = BuildPlusMinusEntry("Veto" + i, accessibility.gameObject);
+                accessibility.Vetos[i] = BuildDossierPlusMinusEntry("Veto" + i, accessibility.gameObject);
             }
             menu.AccessibilityMenuPagePrefab = accessibility;
             return menu;
         }
 
-        private static MenuEntry BuildMenuEntry(string name, GameObject parent = null)
+        private static MenuEntry BuildDossierEntry(string name, GameObject parent = null)
         {
             MenuEntry entry = Make<MenuEntry>(name, parent);
             entry.gameObject.AddComponent<AudioSource>();
-            entry.EntryText = MakeText("Text", entry.gameObject);
+            entry.EntryText = MakePartText("Text", entry.gameObject);
             return entry;
         }
 
-        private static MenuEntryPlusMinus BuildPlusMinusEntry(string name, GameObject parent = null)
+        private static MenuEntryPlusMinus BuildDossierPlusMinusEntry(string name, GameObject parent = null)
         {
             MenuEntryPlusMinus entry = Make<MenuEntryPlusMinus>(name, parent);
             entry.gameObject.AddComponent<AudioSource>();
-            entry.EntryText = MakeText("Text", entry.gameObject);
-            entry.Label = MakeText("Label", entry.gameObject);
-            entry.Value = MakeText("Value", entry.gameObject);
-            entry.MinusEntry = BuildMenuEntry("Minus", entry.gameObject);
-            entry.PlusEntry = BuildMenuEntry("Plus", entry.gameObject);
+            entry.EntryText = MakePartText("Text", entry.gameObject);
+            entry.Label = MakePartText("Label", entry.gameObject);
+            entry.Value = MakePartText("Value", entry.gameObject);
+            entry.MinusEntry = BuildDossierEntry("Minus", entry.gameObject);
+            entry.PlusEntry = BuildDossierEntry("Plus", entry.gameObject);
             return entry;
         }
 
@@ -255,12 +255,12 @@ namespace Player
         private static GameObject BuildBombGenerator()
         {
             BombGenerator generator = Make<BombGenerator>("BombGenerator");
-            generator.BombPrefab = BuildBomb();
-            generator.TimerPrefab = BuildTimer();
+            generator.BombPrefab = BuildBombCasing();
+            generator.TimerPrefab = BuildBombTimer();
             generator.EmptyComponentPrefab = Make<BombComponent>("Empty");
             generator.EmptyComponentPrefab.ComponentType = Assets.Scripts.Missions.ComponentTypeEnum.Empty;
             generator.EmptyComponentPrefab.IsSolvable = false;
-            AddSelectable(generator.EmptyComponentPrefab.gameObject);
+            AddPartSelectable(generator.EmptyComponentPrefab.gameObject);
             generator.ComponentPrefabs = BuildModules();
             generator.WidgetGenerator = BuildWidgetGenerator(generator.gameObject);
             return generator.gameObject;
@@ -270,10 +270,10 @@ namespace Player
         /// The casing: two faces of six slots (3 by 2), each with a backing; widget areas on the
         /// four sides.
         /// </summary>
-        private static GameObject BuildBomb()
+        private static GameObject BuildBombCasing()
         {
             Bomb bomb = Make<Bomb>("Bomb");
-            Selectable bombSelectable = AddSelectable(bomb.gameObject);
+            Selectable bombSelectable = AddPartSelectable(bomb.gameObject);
             bombSelectable.ChildRowLength = 2;
             bombSelectable.Children = new Selectable[2];
             bomb.gameObject.AddComponent<Rigidbody>();
@@ -283,7 +283,7 @@ namespace Player
             for (int f = 0; f < 2; f++)
             {
                 BombFace face = Make<BombFace>(f == 0 ? "FrontFace" : "RearFace", bomb.gameObject);
-                Selectable faceSelectable = AddSelectable(face.gameObject);
+                Selectable faceSelectable = AddPartSelectable(face.gameObject);
                 faceSelectable.Parent = bombSelectable;
                 faceSelectable.IsPassThrough = true;
                 holdable.Faces[f] = new Assets.Scripts.Input.FaceSelectable { Face = f == 0 ? Assets.Scripts.Input.FaceEnum.Front : Assets.Scripts.Input.FaceEnum.Rear, Selectable = faceSelectable };
@@ -316,12 +316,12 @@ namespace Player
             return bomb.gameObject;
         }
 
-        private static TimerComponent BuildTimer()
+        private static TimerComponent BuildBombTimer()
         {
             TimerComponent timer = Make<TimerComponent>("TimerComponent");
             timer.ComponentType = Assets.Scripts.Missions.ComponentTypeEnum.Timer;
             timer.IsSolvable = false;
-            AddSelectable(timer.gameObject);
+            AddPartSelectable(timer.gameObject);
             timer.text = Make<TextMeshPro>("TimerText", timer.gameObject);
             timer.LightGlow = Make<MeshRenderer>("LightGlow", timer.gameObject);
             StrikeIndicator strikes = Make<StrikeIndicator>("StrikeIndicator", timer.gameObject);
@@ -344,7 +344,7 @@ namespace Player
 
         #region Parts
 
-        private static Selectable AddSelectable(GameObject go)
+        private static Selectable AddPartSelectable(GameObject go)
         {
             return go.AddComponent<Selectable>();
         }
@@ -353,9 +353,9 @@ namespace Player
         /// Makes the module's selectable the parent of the given parts, laid out in a grid of the
         /// row length, and adds the status light.
         /// </summary>
-        private static Selectable SetSelectableGrid(BombComponent module, int rowLength, params Component[] parts)
+        private static Selectable SetModuleSelectableGrid(BombComponent module, int rowLength, params Component[] parts)
         {
-            Selectable selectable = module.GetComponent<Selectable>() ?? AddSelectable(module.gameObject);
+            Selectable selectable = module.GetComponent<Selectable>() ?? AddPartSelectable(module.gameObject);
             selectable.ChildRowLength = rowLength;
             selectable.Children = new Selectable[parts.Length];
             for (int i = 0; i < parts.Length; i++)
@@ -364,7 +364,7 @@ namespace Player
                 {
                     continue;
                 }
-                Selectable child = parts[i].GetComponent<Selectable>() ?? AddSelectable(parts[i].gameObject);
+                Selectable child = parts[i].GetComponent<Selectable>() ?? AddPartSelectable(parts[i].gameObject);
                 child.Parent = selectable;
                 selectable.Children[i] = child;
             }
@@ -372,21 +372,21 @@ namespace Player
             return selectable;
         }
 
-        private static void AddStatusLight(BombComponent module)
+        private static void AddModuleStatusLight(BombComponent module)
         {
             Make<StatusLightParent>("StatusLight", module.gameObject);
         }
 
-        private static TextMeshPro MakeText(string name, GameObject parent)
+        private static TextMeshPro MakePartText(string name, GameObject parent)
         {
             return Make<TextMeshPro>(name, parent);
         }
 
-        private static KeypadButton MakeKeypadButton(string name, GameObject parent, int index)
+        private static KeypadButton MakePartKeypadButton(string name, GameObject parent, int index)
         {
             KeypadButton button = Make<KeypadButton>(name, parent);
             button.ButtonIndex = index;
-            button.Text = MakeText("Text", button.gameObject);
+            button.Text = MakePartText("Text", button.gameObject);
             button.LEDCorrect = Child("LEDCorrect", button.gameObject);
             button.LEDWrong = Child("LEDWrong", button.gameObject);
             return button;
