@@ -27,6 +27,21 @@ namespace Tests
         }
 
         [Fact]
+        public void FreeplaySettingsBuildABombOfThatManyModulesWithOneNeedy()
+        {
+            GameHarness.PrepareRound(Assets.Scripts.Missions.FreeplayMissionGenerator.FREEPLAY_MISSION_ID, null, 8);
+            GameplayState.FreeplaySettings = new Assets.Scripts.Settings.FreeplaySettings { ModuleCount = 6, Time = 240f, IsHardCore = true, HasNeedy = true };
+            UnityEngine.SceneManagement.SceneManager.LoadScene("gameplayScene");
+            Assert.True(Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 2000));
+            Bomb bomb = SceneManager.Instance.GameplayState.Bomb;
+
+            Assert.Equal(5, bomb.GetSolvableComponentCount());
+            Assert.Single(bomb.BombComponents.OfType<NeedyComponent>());
+            Assert.Equal(1, bomb.NumStrikesToLose);
+            Assert.Equal(240f, SceneManager.Instance.GameplayState.GetTotalRoundTime());
+        }
+
+        [Fact]
         public void TheSameSeedBuildsTheSameBomb()
         {
             string first = GameHarness.DescribeBomb(GameHarness.StartRound("firsttime", 4321).Bomb);
