@@ -82,6 +82,23 @@ namespace Tests
         }
 
         [Fact]
+        public void AnIdleTeamThatIsDoingWellGetsTheAlarmClockOrTheLightsCut()
+        {
+            GameplayState state = GameHarness.StartRound(9, GameHarness.RoundSetting(600f, 3, ComponentTypeEnum.Wires, ComponentTypeEnum.Keypad), true);
+            bool alarm = false;
+            bool lightsCut = false;
+            Events.EnvironmentEvents.OnAlarmClockChange += on => alarm |= on;
+            Events.EnvironmentEvents.OnLightsOff += initial => lightsCut |= !initial;
+            Assert.True(GameHarness.RunBotRoutine(GameHarness.AddDefuseBot().SolveSingleModule(), 6000));
+
+            GameHarness.RunGameSeconds(25f);
+            Assert.False(alarm || lightsCut);
+            GameHarness.RunGameSeconds(120f);
+
+            Assert.True(alarm || lightsCut);
+        }
+
+        [Fact]
         public void AFrontFaceOnlySettingKeepsTheTimerAndModulesOnTheFront()
         {
             GeneratorSetting setting = GameHarness.RoundSetting(300f, 3, Enumerable.Repeat(ComponentTypeEnum.Keypad, 8).ToArray());
