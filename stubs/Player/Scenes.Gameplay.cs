@@ -1,4 +1,4 @@
-// The player's the gameplay scenes and the bomb generator with its module prefabs.
+// The player's gameplay scenes (gameplayScene, gameplayLoadingScene), the facility room, the Prefabs object and the bomb generator's casing and timer.
 using System.Collections.Generic;
 using Assets.Scripts.DossierMenu;
 using EngineStandIn;
