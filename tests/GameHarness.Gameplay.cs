@@ -60,16 +60,32 @@ namespace Tests
         public static void PrepareRound(string missionId, Assets.Scripts.Missions.Mission customMission, int seed)
         {
             NewWorld();
-            // Engine.Reset forgets the pending scene loads but not their operations, which then
-            // hold back the next load; a fresh process has neither.
-            ((System.Collections.IList)typeof(Engine).GetField("pendingOps", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
             RestoreEagerSingletons();
             Boot();
+            // Where the player has a title scene, it makes the long-lived objects once; the round
+            // is loaded when the title waits for "press to continue".
+            int frames = 0;
+            Engine.RunUntil(() =>
+            {
+                frames++;
+                LoadingManager title = Object.FindObjectOfType<LoadingManager>();
+                return title != null ? title.IsListeningForContinue : frames > 60;
+            }, 900);
+            DropHeldSceneLoads();
             EnsureRoundServices();
             GameplayState.MissionToLoad = missionId;
             GameplayState.FreeplaySettings = null;
             GameplayState.CustomMission = customMission;
             GameplayState.BombSeedToUse = seed;
+        }
+
+        /// <summary>The title's background load of the main scene (held until the player continues) is dropped, so the round's scene loads instead.</summary>
+        private static void DropHeldSceneLoads()
+        {
+            foreach (string field in new[] { "pendingLoads", "pendingOps" })
+            {
+                ((System.Collections.IList)typeof(Engine).GetField(field, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
+            }
         }
 
         /// <summary>
