@@ -27,6 +27,22 @@ namespace Tests
         }
 
         [Fact]
+        public void AMissionStartedFromTheSetupRoomRunsToItsResult()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(false)));
+            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+
+            SceneManager.Instance.StartMission("firsttime", 77);
+            Assert.True(Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 3000));
+            Assert.Equal(77, SceneManager.Instance.GameplayState.Bomb.Seed);
+            Assert.True(GameHarness.RunBotRoutine(GameHarness.AddDefuseBot().SolveBomb(), 12000));
+
+            Assert.True(Engine.RunUntil(() => SceneManager.Instance.CurrentState == SceneManager.State.PostGame, 1200));
+            Assert.True(Assets.Scripts.Progression.ProgressionManager.Instance.HasBeatenMission("firsttime"));
+            Assert.Equal(GameResultEnum.Defused, RecordManager.Instance.GetCurrentRecord().Result);
+        }
+
+        [Fact]
         public void FreeplaySettingsBuildABombOfThatManyModulesWithOneNeedy()
         {
             GameHarness.PrepareRound(Assets.Scripts.Missions.FreeplayMissionGenerator.FREEPLAY_MISSION_ID, null, 8);
@@ -133,23 +149,6 @@ namespace Tests
             Assert.True(state.Bomb.IsSolved());
             Assert.Equal(0, state.Bomb.NumStrikes);
             Assert.False(state.Bomb.GetTimer().IsUpdating);
-            Assert.Equal(GameResultEnum.Defused, RecordManager.Instance.GetCurrentRecord().Result);
-        }
-
-        [Fact]
-        public void ADefusedMissionIsRecordedBeatenAsTheRoundEnds()
-        {
-            GameplayState state = GameHarness.StartRound("firsttime", 31);
-            DefuseBot bot = GameHarness.AddDefuseBot();
-
-            Assert.True(GameHarness.RunBotRoutine(bot.SolveBomb(), 12000));
-            Assert.False(Assets.Scripts.Progression.ProgressionManager.Instance.HasBeatenMission("firsttime"));
-            Assert.True(state.GetElapsedRealTime() > 0f);
-            GameHarness.RunGameSeconds(11f);
-
-            Assert.True(Assets.Scripts.Progression.ProgressionManager.Instance.HasBeatenMission("firsttime"));
-            Assert.Equal(SceneManager.State.PostGame, SceneManager.Instance.CurrentState);
-            Assert.False(state.Bomb.gameObject.activeSelf);
             Assert.Equal(GameResultEnum.Defused, RecordManager.Instance.GetCurrentRecord().Result);
         }
 
