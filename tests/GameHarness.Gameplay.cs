@@ -22,20 +22,21 @@ namespace Tests
         /// </summary>
         public static GameplayState StartRound(int seed, float timeLimit, int numStrikes, params Assets.Scripts.Missions.ComponentTypeEnum[] types)
         {
-            return StartRound(seed, Setting(timeLimit, numStrikes, types));
+            return StartRound(seed, RoundSetting(timeLimit, numStrikes, types));
         }
 
         /// <summary>A round of a custom mission (as a mod mission runs) with the generator setting.</summary>
-        public static GameplayState StartRound(int seed, Assets.Scripts.Missions.GeneratorSetting setting)
+        public static GameplayState StartRound(int seed, Assets.Scripts.Missions.GeneratorSetting setting, bool pacingEvents = false)
         {
             Assets.Scripts.Missions.Mission mission = ScriptableObject.CreateInstance<Assets.Scripts.Missions.Mission>();
             mission.name = "testmission";
+            mission.PacingEventsEnabled = pacingEvents;
             mission.GeneratorSetting = setting;
             return StartRound(ModMission.CUSTOM_MISSION_ID, mission, seed);
         }
 
         /// <summary>A generator setting with one pool of each module type.</summary>
-        public static Assets.Scripts.Missions.GeneratorSetting Setting(float timeLimit, int numStrikes, params Assets.Scripts.Missions.ComponentTypeEnum[] types)
+        public static Assets.Scripts.Missions.GeneratorSetting RoundSetting(float timeLimit, int numStrikes, params Assets.Scripts.Missions.ComponentTypeEnum[] types)
         {
             Assets.Scripts.Missions.GeneratorSetting setting = new Assets.Scripts.Missions.GeneratorSetting { TimeLimit = timeLimit, NumStrikes = numStrikes, OptionalWidgetCount = 5, TimeBeforeNeedyActivation = 5f };
             foreach (Assets.Scripts.Missions.ComponentTypeEnum type in types)
@@ -60,6 +61,16 @@ namespace Tests
         {
             NewWorld();
             Boot();
+            // Where the player has a title scene, it makes the long-lived objects once; the round
+            // is loaded when the title waits for "press to continue".
+            int frames = 0;
+            Engine.RunUntil(() =>
+            {
+                frames++;
+                LoadingManager title = Object.FindObjectOfType<LoadingManager>();
+                return title != null ? title.IsListeningForContinue : frames > 60;
+            }, 900);
+            DropHeldSceneLoads();
             EnsureRoundServices();
             GameplayState.MissionToLoad = missionId;
             GameplayState.FreeplaySettings = null;
@@ -67,6 +78,15 @@ namespace Tests
             GameplayState.BombSeedToUse = seed;
             // One frame lets the services' Start keep them across the scene load, as on the title.
             Engine.Step();
+        }
+
+        /// <summary>The title's background load of the main scene (held until the player continues) is dropped, so the round's scene loads instead.</summary>
+        private static void DropHeldSceneLoads()
+        {
+            foreach (string field in new[] { "pendingLoads", "pendingOps" })
+            {
+                ((System.Collections.IList)typeof(Engine).GetField(field, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
+            }
         }
 
         /// <summary>The long-lived objects that the title scene makes once, where it has not made them.</summary>
@@ -153,32 +173,32 @@ namespace Tests
         }
 
         /// <summary>Runs frames of simulated seconds.</summary>
-        public static void RunSeconds(float seconds)
+        public static void RunGameSeconds(float seconds)
         {
             Engine.Run(Mathf.CeilToInt(seconds * 60f));
         }
 
         /// <summary>The game's test bot, on its own object in the round.</summary>
-        public static DefuseBot AddBot()
+        public static DefuseBot AddDefuseBot()
         {
             return new GameObject("DefuseBot").AddComponent<DefuseBot>();
         }
 
         /// <summary>Runs a coroutine (a solver step) on a helper object until it ends or the frames run out.</summary>
-        public static bool RunCoroutine(IEnumerator routine, int maxFrames = 3000)
+        public static bool RunBotRoutine(IEnumerator routine, int maxFrames = 3000)
         {
             bool done = false;
-            Runner runner = new GameObject("CoroutineRunner").AddComponent<Runner>();
-            runner.StartCoroutine(Wrap(routine, () => done = true));
+            BotRunner runner = new GameObject("CoroutineRunner").AddComponent<BotRunner>();
+            runner.StartCoroutine(WrapBotRoutine(routine, () => done = true));
             Engine.RunUntil(() => done, maxFrames);
             Object.Destroy(runner.gameObject);
             return done;
         }
 
         /// <summary>Runs a coroutine (the bot) for the simulated seconds, calling the check each frame.</summary>
-        public static void RunCoroutineFor(IEnumerator routine, float seconds, System.Action eachFrame)
+        public static void RunBotRoutineFor(IEnumerator routine, float seconds, System.Action eachFrame)
         {
-            Runner runner = new GameObject("CoroutineRunner").AddComponent<Runner>();
+            BotRunner runner = new GameObject("CoroutineRunner").AddComponent<BotRunner>();
             runner.StartCoroutine(routine);
             int frames = Mathf.CeilToInt(seconds * 60f);
             for (int i = 0; i < frames; i++)
@@ -189,13 +209,13 @@ namespace Tests
             Object.Destroy(runner.gameObject);
         }
 
-        private static IEnumerator Wrap(IEnumerator routine, System.Action onDone)
+        private static IEnumerator WrapBotRoutine(IEnumerator routine, System.Action onDone)
         {
             yield return routine;
             onDone();
         }
 
-        private class Runner : MonoBehaviour
+        private class BotRunner : MonoBehaviour
         {
         }
     }

@@ -27,6 +27,37 @@ namespace Tests
         }
 
         [Fact]
+        public void AMissionStartedFromTheSetupRoomRunsToItsResult()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(false)));
+            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+
+            SceneManager.Instance.StartMission("firsttime", 77);
+            Assert.True(Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 3000));
+            Assert.Equal(77, SceneManager.Instance.GameplayState.Bomb.Seed);
+            Assert.True(GameHarness.RunBotRoutine(GameHarness.AddDefuseBot().SolveBomb(), 12000));
+
+            Assert.True(Engine.RunUntil(() => SceneManager.Instance.CurrentState == SceneManager.State.PostGame, 1200));
+            Assert.True(Assets.Scripts.Progression.ProgressionManager.Instance.HasBeatenMission("firsttime"));
+            Assert.Equal(GameResultEnum.Defused, RecordManager.Instance.GetCurrentRecord().Result);
+        }
+
+        [Fact]
+        public void FreeplaySettingsBuildABombOfThatManyModulesWithOneNeedy()
+        {
+            GameHarness.PrepareRound(Assets.Scripts.Missions.FreeplayMissionGenerator.FREEPLAY_MISSION_ID, null, 8);
+            GameplayState.FreeplaySettings = new Assets.Scripts.Settings.FreeplaySettings { ModuleCount = 6, Time = 240f, IsHardCore = true, HasNeedy = true };
+            UnityEngine.SceneManagement.SceneManager.LoadScene("gameplayScene");
+            Assert.True(Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 2000));
+            Bomb bomb = SceneManager.Instance.GameplayState.Bomb;
+
+            Assert.Equal(5, bomb.GetSolvableComponentCount());
+            Assert.Single(bomb.BombComponents.OfType<NeedyComponent>());
+            Assert.Equal(1, bomb.NumStrikesToLose);
+            Assert.Equal(240f, SceneManager.Instance.GameplayState.GetTotalRoundTime());
+        }
+
+        [Fact]
         public void TheSameSeedBuildsTheSameBomb()
         {
             string first = GameHarness.DescribeBomb(GameHarness.StartRound("firsttime", 4321).Bomb);
@@ -50,9 +81,43 @@ namespace Tests
         }
 
         [Fact]
+        public void TheRoomsLightsComeOnWithTheModulesAndTheEmergencyLightsAtOneMinuteLeft()
+        {
+            GameplayState state = GameHarness.StartRound(7, GameHarness.RoundSetting(75f, 3, ComponentTypeEnum.Wires), true);
+            LightmapRoom lighting = state.Room.GetComponentInChildren<LightmapRoom>();
+            Assets.Scripts.Props.EmergencyLight emergency = state.Room.GetComponentInChildren<Assets.Scripts.Props.EmergencyLight>();
+
+            Assert.Equal(FacilityRoom.LIGHTS_NORMAL_NAME, lighting.CurrentLightingConfig.Name);
+            Assert.NotEqual(UnityEngine.Color.red, emergency.RealtimeLights[0].color);
+            GameHarness.RunGameSeconds(14f);
+            Assert.NotEqual(UnityEngine.Color.red, emergency.RealtimeLights[0].color);
+            GameHarness.RunGameSeconds(2f);
+
+            Assert.Equal(UnityEngine.Color.red, emergency.RealtimeLights[0].color);
+            Assert.Equal(FacilityRoom.LIGHTS_EMERGENCY_NAME, lighting.CurrentLightingConfig.Name);
+        }
+
+        [Fact]
+        public void AnIdleTeamThatIsDoingWellGetsTheAlarmClockOrTheLightsCut()
+        {
+            GameplayState state = GameHarness.StartRound(9, GameHarness.RoundSetting(600f, 3, ComponentTypeEnum.Wires, ComponentTypeEnum.Keypad), true);
+            bool alarm = false;
+            bool lightsCut = false;
+            Events.EnvironmentEvents.OnAlarmClockChange += on => alarm |= on;
+            Events.EnvironmentEvents.OnLightsOff += initial => lightsCut |= !initial;
+            Assert.True(GameHarness.RunBotRoutine(GameHarness.AddDefuseBot().SolveSingleModule(), 6000));
+
+            GameHarness.RunGameSeconds(25f);
+            Assert.False(alarm || lightsCut);
+            GameHarness.RunGameSeconds(120f);
+
+            Assert.True(alarm || lightsCut);
+        }
+
+        [Fact]
         public void AFrontFaceOnlySettingKeepsTheTimerAndModulesOnTheFront()
         {
-            GeneratorSetting setting = GameHarness.Setting(300f, 3, Enumerable.Repeat(ComponentTypeEnum.Keypad, 8).ToArray());
+            GeneratorSetting setting = GameHarness.RoundSetting(300f, 3, Enumerable.Repeat(ComponentTypeEnum.Keypad, 8).ToArray());
             setting.FrontFaceOnly = true;
             Bomb bomb = GameHarness.StartRound(6, setting).Bomb;
             BombFace front = bomb.Faces[0];
@@ -77,9 +142,9 @@ namespace Tests
         public void TheBotSolvesAModuleAndTheBombIsDefused(ComponentTypeEnum type)
         {
             GameplayState state = GameHarness.StartRound(77, 300f, 3, type);
-            DefuseBot bot = GameHarness.AddBot();
+            DefuseBot bot = GameHarness.AddDefuseBot();
 
-            Assert.True(GameHarness.RunCoroutine(bot.SolveBomb(), 6000));
+            Assert.True(GameHarness.RunBotRoutine(bot.SolveBomb(), 6000));
 
             Assert.True(state.Bomb.IsSolved());
             Assert.Equal(0, state.Bomb.NumStrikes);
@@ -88,34 +153,17 @@ namespace Tests
         }
 
         [Fact]
-        public void ADefusedMissionIsRecordedBeatenAsTheRoundEnds()
-        {
-            GameplayState state = GameHarness.StartRound("firsttime", 31);
-            DefuseBot bot = GameHarness.AddBot();
-
-            Assert.True(GameHarness.RunCoroutine(bot.SolveBomb(), 12000));
-            Assert.False(Assets.Scripts.Progression.ProgressionManager.Instance.HasBeatenMission("firsttime"));
-            Assert.True(state.GetElapsedRealTime() > 0f);
-            GameHarness.RunSeconds(11f);
-
-            Assert.True(Assets.Scripts.Progression.ProgressionManager.Instance.HasBeatenMission("firsttime"));
-            Assert.Equal(SceneManager.State.PostGame, SceneManager.Instance.CurrentState);
-            Assert.False(state.Bomb.gameObject.activeSelf);
-            Assert.Equal(GameResultEnum.Defused, RecordManager.Instance.GetCurrentRecord().Result);
-        }
-
-        [Fact]
         public void TheBombIsDefusedOnlyWhenItsLastModulePasses()
         {
             GameplayState state = GameHarness.StartRound(76, 300f, 3, ComponentTypeEnum.Wires, ComponentTypeEnum.Keypad);
-            DefuseBot bot = GameHarness.AddBot();
+            DefuseBot bot = GameHarness.AddDefuseBot();
 
-            Assert.True(GameHarness.RunCoroutine(bot.SolveSingleModule(), 6000));
+            Assert.True(GameHarness.RunBotRoutine(bot.SolveSingleModule(), 6000));
             Assert.Equal(1, state.Bomb.GetSolvedComponentCount());
             Assert.False(state.Bomb.IsSolved());
             Assert.True(state.Bomb.GetTimer().IsUpdating);
 
-            Assert.True(GameHarness.RunCoroutine(bot.SolveSingleModule(), 6000));
+            Assert.True(GameHarness.RunBotRoutine(bot.SolveSingleModule(), 6000));
             Assert.True(state.Bomb.IsSolved());
         }
 
@@ -134,9 +182,9 @@ namespace Tests
         public void TheBotsStrikeStepStrikesAModuleAndTheLastStrikeExplodesTheBomb(ComponentTypeEnum type)
         {
             GameplayState state = GameHarness.StartRound(78, 300f, 1, type);
-            DefuseBot bot = GameHarness.AddBot();
+            DefuseBot bot = GameHarness.AddDefuseBot();
 
-            Assert.True(GameHarness.RunCoroutine(bot.StrikeExplodeBomb(), 6000));
+            Assert.True(GameHarness.RunBotRoutine(bot.StrikeExplodeBomb(), 6000));
 
             Assert.True(state.Bomb.HasDetonated);
             Assert.Equal(1, state.Bomb.NumStrikes);
@@ -150,7 +198,7 @@ namespace Tests
         public void StrikesSpeedTheTimerUpUntilTheLimitExplodesTheBomb()
         {
             GameplayState state = GameHarness.StartRound(79, 300f, 3, ComponentTypeEnum.Memory);
-            DefuseBot bot = GameHarness.AddBot();
+            DefuseBot bot = GameHarness.AddDefuseBot();
             Bomb bomb = state.Bomb;
             float rateAfterOne = 0f;
             Events.BombComponentEvents.OnComponentStrike += (source, final) =>
@@ -161,7 +209,7 @@ namespace Tests
                 }
             };
 
-            Assert.True(GameHarness.RunCoroutine(bot.StrikeExplodeBomb(), 6000));
+            Assert.True(GameHarness.RunBotRoutine(bot.StrikeExplodeBomb(), 6000));
 
             Assert.Equal(1.25f, rateAfterOne);
             Assert.Equal(3, bomb.NumStrikes);
@@ -174,9 +222,9 @@ namespace Tests
         {
             GameplayState state = GameHarness.StartRound(80, 20f, 3, ComponentTypeEnum.Wires);
 
-            GameHarness.RunSeconds(19f);
+            GameHarness.RunGameSeconds(19f);
             Assert.False(state.Bomb.HasDetonated);
-            GameHarness.RunSeconds(2f);
+            GameHarness.RunGameSeconds(2f);
 
             Assert.True(state.Bomb.HasDetonated);
             Assert.Equal(0f, state.Bomb.GetTimer().TimeRemaining);
@@ -192,9 +240,9 @@ namespace Tests
         {
             GameplayState state = GameHarness.StartRound(81, 600f, 3, type);
             NeedyComponent needy = (NeedyComponent)state.Bomb.BombComponents.Single(c => c.ComponentType == type);
-            DefuseBot bot = GameHarness.AddBot();
+            DefuseBot bot = GameHarness.AddDefuseBot();
             bool wasRunning = false;
-            GameHarness.RunCoroutineFor(bot.SolveBomb(), 150f, () => wasRunning |= needy.State == NeedyComponent.NeedyStateEnum.Running);
+            GameHarness.RunBotRoutineFor(bot.SolveBomb(), 150f, () => wasRunning |= needy.State == NeedyComponent.NeedyStateEnum.Running);
 
             Assert.True(wasRunning);
             Assert.Equal(0, state.Bomb.NumStrikes);
@@ -209,11 +257,11 @@ namespace Tests
             GameplayState state = GameHarness.StartRound(82, 600f, 3, type);
             NeedyComponent needy = (NeedyComponent)state.Bomb.BombComponents.Single(c => c.ComponentType == type);
 
-            GameHarness.RunSeconds(4f);
+            GameHarness.RunGameSeconds(4f);
             Assert.Equal(NeedyComponent.NeedyStateEnum.AwaitingActivation, needy.State);
-            GameHarness.RunSeconds(2f);
+            GameHarness.RunGameSeconds(2f);
             Assert.Equal(NeedyComponent.NeedyStateEnum.Running, needy.State);
-            GameHarness.RunSeconds(needy.CountdownTime + 1f);
+            GameHarness.RunGameSeconds(needy.CountdownTime + 1f);
 
             Assert.Equal(1, state.Bomb.NumStrikes);
             Assert.Equal(type, RecordManager.Instance.GetCurrentRecord().Strikes.Single(s => s != null).ComponentType);
@@ -235,15 +283,17 @@ namespace Tests
         }
 
         [Fact]
-        public void ARetryLoadsTheSameBombAgain()
+        public void ARetryAfterAnExplosionLoadsTheSameBombAgain()
         {
-            GameplayState state = GameHarness.StartRound("firsttime", 555);
+            GameplayState state = GameHarness.StartRound(555, GameHarness.RoundSetting(10f, 3, ComponentTypeEnum.Wires, ComponentTypeEnum.Simon));
             string layout = GameHarness.DescribeBomb(state.Bomb);
+            Assert.True(Engine.RunUntil(() => state.Bomb.HasDetonated, 1200));
 
             SceneManager.Instance.EnterGameplayState(true);
-            Assert.True(Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != state && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 2000));
+            Assert.True(Engine.RunUntil(() => SceneManager.Instance != null && !ReferenceEquals(SceneManager.Instance.GameplayState, state) && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 2000));
 
             Assert.Equal(layout, GameHarness.DescribeBomb(SceneManager.Instance.GameplayState.Bomb));
+            Assert.False(SceneManager.Instance.GameplayState.Bomb.HasDetonated);
         }
 
         [Fact]
