@@ -42,5 +42,23 @@ namespace Tests
             Assert.Equal("0", suite.Attribute("errors").Value);
             Assert.Contains("Round result: Defused", suite.Element("testcase").Element("system-out").Value);
         }
+
+        [Theory]
+        [InlineData("SolveMissionsTestFixture")]
+        [InlineData("ProfilerTestFixture")]
+        [InlineData("UnlockStateTestFixture")]
+        [InlineData("VerificationTestFixture")]
+        [InlineData("SaveFileTestFixture")]
+        [InlineData("CaptureMarketingScreenshotsTestFixture")]
+        [InlineData("CaptureVerificationScreenshotsTestFixture")]
+        public void AFixtureRunsItsTestsAndReportsThemPassed(string fixture)
+        {
+            XDocument report = RunPlayer("--frames", "400000", "-runTests", fixture);
+
+            XElement suite = report.Root.Element("testsuite");
+            Assert.NotEqual("0", suite.Attribute("tests").Value);
+            Assert.Equal("0", suite.Attribute("failures").Value);
+            Assert.Equal("0", suite.Attribute("errors").Value);
+        }
     }
 }
