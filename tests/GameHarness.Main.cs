@@ -38,9 +38,9 @@ namespace Tests
         /// A new world, past the title into the main scene until its first stage is entered. The progression
         /// step runs once the title has loaded the save (before the main scene picks its first stage).
         /// </summary>
-        public static bool BootToMainScene(System.Action progression = null)
+        public static bool BootToMainScene(System.Action progression = null, string dir = null)
         {
-            NewWorld();
+            NewWorld(dir);
             if (!BootToTitle())
             {
                 return false;
