@@ -32,7 +32,6 @@ namespace Tests
                 Dir = NewWorld(dir);
                 Scenes.RegisterModManager();
                 MarkScenes("mainScene");
-                BlankBaseManual();
                 oldModPath = ModManager.MOD_PATH;
                 ModsDir = Path.Combine(Dir, "mods");
                 Directory.CreateDirectory(ModsDir);
@@ -119,31 +118,12 @@ namespace Tests
             }
         }
 
-        /// <summary>
-        /// The bundled base manual that the combined manual is built on is missing art here: a blank one of 23 pages
-        /// (the mod pages go in before pages 16 and 20) is written where the engine's resources are read.
-        /// </summary>
-        public static void BlankBaseManual()
-        {
-            string dir = Path.Combine(AppContext.BaseDirectory, "Resources", "PC", "Manual");
-            string file = Path.Combine(dir, "Bomb-Defusal-Manual_1.pdf");
-            if (!File.Exists(file))
-            {
-                WritePdf(file, 23);
-            }
-        }
-
         /// <summary>Boots, passes the title (mods found, so the mod manager scene loads) and waits for its first screen.</summary>
         public static T EnterModManager<T>() where T : MenuScreen
         {
             if (!BootToTitle())
             {
                 return null;
-            }
-            // The mod manager's placeholder preview is missing art, which is blank.
-            if (ModManager.Instance.PlaceHolderTexture == null)
-            {
-                typeof(ModManager).GetProperty("PlaceHolderTexture").SetValue(ModManager.Instance, new Texture2D(2, 2));
             }
             PressSelectOnTitle();
             return WaitForScreen<T>(900);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources (engine core): prefabs the player registered, and files under Resources/.
+// Stand-in for UnityEngine.Resources (engine core): prefabs the player registered, and files under Resources/ (text, JSON-filled ScriptableObjects, images as blank textures).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,6 +41,13 @@ namespace UnityEngine
                 JsonConvert.PopulateObject(File.ReadAllText(file), so);
                 so.name = Path.GetFileName(path);
                 return so;
+            }
+            if (systemTypeInstance.IsAssignableFrom(typeof(Texture2D)) && (file.EndsWith(".png") || file.EndsWith(".jpg")))
+            {
+                Texture2D texture = new Texture2D(2, 2);
+                texture.LoadImage(File.ReadAllBytes(file));
+                texture.name = Path.GetFileName(path);
+                return texture;
             }
             if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
             {
