@@ -111,6 +111,11 @@ public class PostGameState : MonoBehaviour
 			}
 
 			logger.Info("Results screen bomb binder dismissed (continue). Restarting...");
+			// The next team's turn comes once the result is dismissed, as the skipped post-game does.
+			if (Assets.Scripts.Tournaments.TournamentManager.Instance.IsRunningTournament())
+			{
+				Assets.Scripts.Tournaments.TournamentManager.Instance.CurrentTournament.StartNextTurn();
+			}
 
 			float loadDelay = 0.5f;
 			LoadingOverlay.Instance.Enable();
