@@ -185,7 +185,7 @@ public class MusicManager :MonoBehaviour
     {
         // Each subfolder becomes one gameplay playlist with no stinger; Directory.GetDirectories
         // throws if the folder does not exist.
-        string[] gameplayList = Directory.GetDirectories(Directory.GetCurrentDirectory() + "\\" + GAMEPLAY_PATH);
+        string[] gameplayList = Directory.GetDirectories(Path.Combine(Directory.GetCurrentDirectory(), GAMEPLAY_PATH));
         foreach(string dir in gameplayList)
         {
             string playlistname = CreatePlaylist(dir);
@@ -197,7 +197,7 @@ public class MusicManager :MonoBehaviour
 
     protected void LoadSetupMusic()
     {
-        string[] gameplayList = Directory.GetDirectories(Directory.GetCurrentDirectory() + "\\" + SETUP_PATH);
+        string[] gameplayList = Directory.GetDirectories(Path.Combine(Directory.GetCurrentDirectory(), SETUP_PATH));
         foreach (string dir in gameplayList)
         {
             
