@@ -46,17 +46,21 @@ namespace Tests
         [Fact]
         public void ATournamentRoundOfAMissionIdThatDoesNotExistCannotBeStarted()
         {
-            Tournament tournament = GameHarness.BootToTournament(new[] { "nosuchmission" }, new[] { "Reds" }, 5);
-            Assert.Null(Assets.Scripts.Missions.MissionManager.Instance.GetMission("nosuchmission"));
-            TournamentWhiteboard board = UnityEngine.Object.FindObjectOfType<TournamentWhiteboard>();
-            Assert.Equal("BombBinder/TournamentComplete", board.TournamentDetailPage.TextTitle.Term);
-            Assert.Equal(string.Empty, board.TournamentDetailPage.TextTime.text);
-            DefuseBot bot = GameHarness.MainBot();
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Tournament tournament = GameHarness.BootToTournament(new[] { "nosuchmission" }, new[] { "Reds" }, 5);
+                Assert.Null(Assets.Scripts.Missions.MissionManager.Instance.GetMission("nosuchmission"));
+                TournamentWhiteboard board = UnityEngine.Object.FindObjectOfType<TournamentWhiteboard>();
+                Assert.Equal("BombBinder/TournamentComplete", board.TournamentDetailPage.TextTitle.Term);
+                Assert.Equal(string.Empty, board.TournamentDetailPage.TextTime.text);
+                DefuseBot bot = GameHarness.MainBot();
 
-            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(board.TournamentDetailPage.StartButton)));
-            GameHarness.RunGameSeconds(3f);
-            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
-            Assert.Equal(0, tournament.CurrentRoundIndex);
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(board.TournamentDetailPage.StartButton)));
+                GameHarness.RunGameSeconds(3f);
+                Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+                Assert.Equal(0, tournament.CurrentRoundIndex);
+                Assert.Empty(log.Errors);
+            }
         }
 
         [Fact]
@@ -80,25 +84,29 @@ namespace Tests
         [Fact]
         public void TheSpectatorOverlayShowsTheBombTimerOrTheScoreboard()
         {
-            GameplayState state = GameHarness.StartRound("firsttime", 12);
-            MirroredDisplayOverlay overlay = UnityEngine.Object.Instantiate(Engine.BuildAsset(Scenes.BuildRoundMirroredDisplayOverlay)).GetComponent<MirroredDisplayOverlay>();
-            Engine.Step();
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                GameplayState state = GameHarness.StartRound("firsttime", 12);
+                MirroredDisplayOverlay overlay = UnityEngine.Object.Instantiate(Engine.BuildAsset(Scenes.BuildRoundMirroredDisplayOverlay)).GetComponent<MirroredDisplayOverlay>();
+                Engine.Step();
 
-            Assert.True(overlay.BombTimerOverlay.gameObject.activeSelf);
-            Assert.False(overlay.ScoreboardOverlay.gameObject.activeSelf);
-            TimerComponent timer = state.Bomb.GetTimer();
-            Assert.Equal(timer.GetFormattedTime(timer.TimeRemaining, true), overlay.BombTimerOverlay.Text.text);
-            Assert.NotEqual(string.Empty, overlay.BombTimerOverlay.Text.text);
+                Assert.True(overlay.BombTimerOverlay.gameObject.activeSelf);
+                Assert.False(overlay.ScoreboardOverlay.gameObject.activeSelf);
+                TimerComponent timer = state.Bomb.GetTimer();
+                Assert.Equal(timer.GetFormattedTime(timer.TimeRemaining, true), overlay.BombTimerOverlay.Text.text);
+                Assert.NotEqual(string.Empty, overlay.BombTimerOverlay.Text.text);
 
-            TournamentSettings settings = new TournamentSettings();
-            settings.MissionIDs.Add("firsttime");
-            settings.TeamNames.Add("Reds");
-            TournamentManager.Instance.CurrentTournament = new Tournament(settings);
-            overlay.EnableScoreboard();
-            Engine.Step();
-            Assert.False(overlay.BombTimerOverlay.gameObject.activeSelf);
-            Assert.Equal("Reds: 0 (0:00)", overlay.ScoreboardOverlay.Text.text);
-            TournamentManager.Instance.CurrentTournament = null;
+                TournamentSettings settings = new TournamentSettings();
+                settings.MissionIDs.Add("firsttime");
+                settings.TeamNames.Add("Reds");
+                TournamentManager.Instance.CurrentTournament = new Tournament(settings);
+                overlay.EnableScoreboard();
+                Engine.Step();
+                Assert.False(overlay.BombTimerOverlay.gameObject.activeSelf);
+                Assert.Equal("Reds: 0 (0:00)", overlay.ScoreboardOverlay.Text.text);
+                TournamentManager.Instance.CurrentTournament = null;
+                Assert.Empty(log.Errors);
+            }
         }
 
         [Fact]
@@ -116,18 +124,22 @@ namespace Tests
         [Fact]
         public void TheGameplayMusicStingsThenPlaysTheFinalTrackForTheLast30Seconds()
         {
-            GameplayState state = GameHarness.StartMusicRound("GameRoomA", 45f);
-            GameplayMusicController music = MusicManager.Instance.GameplayMusicController;
-            DarkTonic.MasterAudio.PlaylistController playlist = music.GetComponent<DarkTonic.MasterAudio.PlaylistController>();
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                GameplayState state = GameHarness.StartMusicRound("GameRoomA", 45f);
+                GameplayMusicController music = MusicManager.Instance.GameplayMusicController;
+                DarkTonic.MasterAudio.PlaylistController playlist = music.GetComponent<DarkTonic.MasterAudio.PlaylistController>();
 
-            Assert.Equal("GameRoomA", playlist.CurrentPlaylist.playlistName);
-            Assert.Equal(0, GameHarness.GameplaySongIndex());
-            Assert.Equal("Stinger", music.Settings.StingerName);
-            Assert.True(Engine.RunUntil(() => state.GetTimeRemaining() < 36f, 1200));
-            Assert.Null(music.Settings.StingerName);
-            Assert.Equal(0, GameHarness.GameplaySongIndex());
-            Assert.True(Engine.RunUntil(() => state.GetTimeRemaining() < 29.5f, 1200));
-            Assert.Equal(1, GameHarness.GameplaySongIndex());
+                Assert.Equal("GameRoomA", playlist.CurrentPlaylist.playlistName);
+                Assert.Equal(0, GameHarness.GameplaySongIndex());
+                Assert.Equal("Stinger", music.Settings.StingerName);
+                Assert.True(Engine.RunUntil(() => state.GetTimeRemaining() < 36f, 1200));
+                Assert.Null(music.Settings.StingerName);
+                Assert.Equal(0, GameHarness.GameplaySongIndex());
+                Assert.True(Engine.RunUntil(() => state.GetTimeRemaining() < 29.5f, 1200));
+                Assert.Equal(1, GameHarness.GameplaySongIndex());
+                Assert.Empty(log.Errors);
+            }
         }
 
         [Fact]
@@ -143,16 +155,20 @@ namespace Tests
         [Fact]
         public void TheSetupRoomAndTheResultPlayTheirStagesMusic()
         {
-            PostGameState postGame = GameHarness.ShowResultAfterRound("firsttime", null, GameResultEnum.ExplodedDueToTime);
-            DarkTonic.MasterAudio.PlaylistController playlist = MusicManager.Instance.MusicController.GetComponent<DarkTonic.MasterAudio.PlaylistController>();
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                PostGameState postGame = GameHarness.ShowResultAfterRound("firsttime", null, GameResultEnum.ExplodedDueToTime);
+                DarkTonic.MasterAudio.PlaylistController playlist = MusicManager.Instance.MusicController.GetComponent<DarkTonic.MasterAudio.PlaylistController>();
 
-            Assert.NotNull(postGame);
-            Assert.Equal("PostGameLose", playlist.CurrentPlaylist.playlistName);
-            MusicManager.Instance.PlaySetupMusic();
-            Assert.StartsWith("SetupRoom", playlist.CurrentPlaylist.playlistName);
-            MusicManager.Instance.MusicController.ShouldFade = false;
-            MusicManager.Instance.PlaySetupMusic();
-            Assert.Equal("Intro", playlist.CurrentPlaylist.playlistName);
+                Assert.NotNull(postGame);
+                Assert.Equal("PostGameLose", playlist.CurrentPlaylist.playlistName);
+                MusicManager.Instance.PlaySetupMusic();
+                Assert.StartsWith("SetupRoom", playlist.CurrentPlaylist.playlistName);
+                MusicManager.Instance.MusicController.ShouldFade = false;
+                MusicManager.Instance.PlaySetupMusic();
+                Assert.Equal("Intro", playlist.CurrentPlaylist.playlistName);
+                Assert.Empty(log.Errors);
+            }
         }
 
         [Fact]
