@@ -119,6 +119,16 @@ namespace Tests
             Engine.Step();
 
             Assert.False(overlay.SpectatorWarning.gameObject.activeSelf);
+
+            // A headset that mirrors its view to the monitor.
+            typeof(Assets.Scripts.VR.AbstractVRDevice).GetField("instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, new Assets.Scripts.VR.KTSteamVRDevice());
+            UnityEngine.XR.XRSettings.showDeviceView = true;
+            overlay.ShowSpecatorWarning();
+            GameHarness.RunGameSeconds(1f);
+            Assert.True(overlay.SpectatorWarning.gameObject.activeSelf);
+            Assert.True(overlay.SpectatorWarning.Opacity > 0f);
+            GameHarness.RunGameSeconds(5f);
+            Assert.False(overlay.SpectatorWarning.gameObject.activeSelf);
         }
 
         [Fact]
