@@ -10,7 +10,7 @@ namespace Tests
     public static partial class GameHarness
     {
         /// <summary>
-        /// Past the title into a main scene whose setup room has its tournament whiteboard, with a started
+        /// Past the title into the main scene, with a started
         /// tournament of the missions for the teams saved before the main scene loads (as a restart finds it).
         /// </summary>
         public static Tournament BootToTournament(string[] missionIDs, string[] teams, int seed)
@@ -19,7 +19,6 @@ namespace Tests
             bool booted = BootToMainScene(() =>
             {
                 RecordUnlockStepsDone(true);
-                Engine.RegisterScene("mainScene", Scenes.BuildRoundMainScene);
                 TournamentSettings settings = new TournamentSettings { Name = "Cup", Seed = seed };
                 settings.MissionIDs.AddRange(missionIDs);
                 settings.TeamNames.AddRange(teams);

@@ -59,6 +59,7 @@ namespace Player
             room.BombBinderPrefab = BuildMainBombBinder();
             room.DossierMenuPrefab = BuildMainDossier();
             room.ModManagerHoldablePrefab = BuildMainModManagerHoldable();
+            AddRoundTournamentWhiteboard(room);
             return room.gameObject;
         }
 

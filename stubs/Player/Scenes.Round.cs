@@ -30,20 +30,6 @@ namespace Player
             }
         }
 
-        /// <summary>The main scene with the whiteboard in its setup room (the room of the setup stage's template).</summary>
-        public static void BuildRoundMainScene()
-        {
-            BuildMainScene();
-            SceneManager sceneManager = Resources.FindObjectsOfTypeAll<SceneManager>().Last(s => s.SetupStatePrefab != null);
-            SetupState setup = sceneManager.SetupStatePrefab.GetComponent<SetupState>();
-            GameObject room = setup.RoomPrefabPool.Objects[0];
-            Engine.BuildAsset(() =>
-            {
-                AddRoundTournamentWhiteboard(room.GetComponent<SetupRoom>());
-                return room;
-            });
-        }
-
         /// <summary>The whiteboard: the round's detail page (title, texts and its start button), the team to play and the standings.</summary>
         private static TournamentWhiteboard BuildRoundTournamentWhiteboard()
         {
