@@ -60,9 +60,9 @@ public class ICPathComponent : BombComponent, IWireParent
                     prevChip = AddChip(i, j, availableTraces);
                     layer.Add(prevChip);
                 }
-                // Each chip is related to the next chip by definition - ie: the output of every chip in one layer is a single trace. 
-                layer.Add(AddChip(i, ICPathComponent.TRACES_PER_ROW - 1, 1));
             }
+            // Each chip is related to the next chip by definition - ie: the output of every chip in one layer is a single trace. 
+            layer.Add(AddChip(i, ICPathComponent.TRACES_PER_ROW - 1, 1));
             chips.Add(layer);
         }
     }

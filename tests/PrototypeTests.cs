@@ -1,0 +1,214 @@
+// The prototype modules on a bomb: music (M46), oscilloscope (M47), IC path (L23), gas vent (A-I6), test keypad, tic-tac-toe.
+using System.Linq;
+using System.Reflection;
+using Assets.Prototype.GasVent;
+using EngineStandIn;
+using Player;
+using Xunit;
+
+namespace Tests
+{
+    public class PrototypeTests
+    {
+        private static T Private<T>(object target, string field)
+        {
+            return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
+
+        [Fact]
+        public void TheMusicModulePassesWhenStoppedOnTheRightNote()
+        {
+            MusicComponent music = GameHarness.StartPrototypeRound<MusicComponent>(31, Scenes.BuildMusicPrototype);
+            Assert.True(music.IsActive);
+            int correct = Private<int>(music, "correctNote");
+
+            GameHarness.PressPart(music.buttons[0]);
+            Assert.True(Engine.RunUntil(() => music.toneGenerator.GetTuneIndex() == correct, 600));
+            GameHarness.PressPart(music.buttons[1]);
+
+            Assert.True(music.IsSolved);
+            Assert.True(music.Bomb.IsSolved());
+            Assert.Equal(0, music.Bomb.NumStrikes);
+            Assert.False(music.toneGenerator.IsPlaying());
+            Assert.Empty(GameHarness.PrototypeErrors);
+        }
+
+        [Fact]
+        public void TheMusicModuleStrikesOnAWrongNoteButNotWhenSilent()
+        {
+            MusicComponent music = GameHarness.StartPrototypeRound<MusicComponent>(32, Scenes.BuildMusicPrototype);
+            int correct = Private<int>(music, "correctNote");
+
+            GameHarness.PressPart(music.buttons[1]);
+            Assert.Equal(0, music.Bomb.NumStrikes);
+
+            GameHarness.PressPart(music.buttons[0]);
+            int wrong = correct == 0 ? 1 : 0;
+            Assert.True(Engine.RunUntil(() => music.toneGenerator.GetTuneIndex() == wrong, 600));
+            GameHarness.PressPart(music.buttons[1]);
+
+            Assert.False(music.IsSolved);
+            Assert.Equal(1, music.Bomb.NumStrikes);
+            Assert.Empty(GameHarness.PrototypeErrors);
+        }
+
+        [Fact]
+        public void EveryMusicTuneHasItsRightNoteWithinTheTune()
+        {
+            float[][] tunes = (float[][])typeof(MusicComponent).GetField("tunes", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            int[] correct = (int[])typeof(MusicComponent).GetField("correctIndex", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+
+            for (int i = 0; i < tunes.Length; i++)
+            {
+                Assert.InRange(correct[i], 0, tunes[i].Length - 1);
+            }
+        }
+
+        [Fact]
+        public void TheGasVentReadoutCountsToTheHeldButtonsTargetAndBackToZero()
+        {
+            GasVentComponent vent = GameHarness.StartPrototypeRound<GasVentComponent>(33, Scenes.BuildGasVentPrototype);
+            Assert.Equal("00", vent.Readout.Text.text);
+
+            GameHarness.PressPart(vent.ReadButtons[1]);
+            Assert.True(Engine.RunUntil(() => vent.Readout.DisplayValue == 20, 300));
+            GameHarness.RunGameSeconds(0.5f);
+            Assert.Equal(20, vent.Readout.DisplayValue);
+            Assert.Equal("20", vent.Readout.Text.text);
+
+            GameHarness.ReleasePart(vent.ReadButtons[1]);
+            Assert.True(Engine.RunUntil(() => vent.Readout.DisplayValue == 0, 300));
+
+            // The second vent button is index 3: its target is 40.
+            GameHarness.PressPart(vent.VentButtons[1]);
+            Assert.True(Engine.RunUntil(() => vent.Readout.DisplayValue == 40, 300));
+
+            Assert.False(vent.IsSolved);
+            Assert.Equal(0, vent.Bomb.NumStrikes);
+            Assert.Empty(GameHarness.PrototypeErrors);
+        }
+
+        [Fact]
+        public void TheTestKeypadShowsTheNextSymbolsOnEachPressWithoutAnAnswer()
+        {
+            TestKeypad keypad = GameHarness.StartPrototypeRound<TestKeypad>(34, Scenes.BuildTestKeypadPrototype);
+            Assert.Equal(SymbolPool.Symbols.Take(4), keypad.buttons.Select(b => b.Text.text));
+
+            GameHarness.PressPart(keypad.buttons[2]);
+            GameHarness.ReleasePart(keypad.buttons[2]);
+
+            Assert.Equal(SymbolPool.Symbols.Skip(4).Take(4), keypad.buttons.Select(b => b.Text.text));
+            Assert.False(keypad.IsSolved);
+            Assert.Equal(0, keypad.Bomb.NumStrikes);
+            Assert.Empty(GameHarness.PrototypeErrors);
+        }
+
+        [Fact]
+        public void TheTestKeypadBlanksTheRestWhenThePoolRunsOutThenStartsAgain()
+        {
+            TestKeypad keypad = GameHarness.StartPrototypeRound<TestKeypad>(35, Scenes.BuildTestKeypadPrototype);
+            int pages = (SymbolPool.Symbols.Count + 3) / 4;
+            for (int i = 1; i < pages; i++)
+            {
+                GameHarness.PressPart(keypad.buttons[0]);
+                GameHarness.ReleasePart(keypad.buttons[0]);
+            }
+            int left = SymbolPool.Symbols.Count - (pages - 1) * 4;
+            Assert.Equal(SymbolPool.Symbols.Skip((pages - 1) * 4), keypad.buttons.Take(left).Select(b => b.Text.text));
+            Assert.All(keypad.buttons.Skip(left), b => Assert.Equal(string.Empty, b.Text.text));
+
+            GameHarness.PressPart(keypad.buttons[0]);
+            Assert.Equal(SymbolPool.Symbols.Take(4), keypad.buttons.Select(b => b.Text.text));
+            Assert.Empty(GameHarness.PrototypeErrors);
+        }
+
+        [Fact]
+        public void TheTicTacToeModulePutsANumberedButtonOnEachAnchor()
+        {
+            TicTacToeComponent board = GameHarness.StartPrototypeRound<TicTacToeComponent>(36, Scenes.BuildTicTacToePrototype);
+
+            KeypadButton[] buttons = board.GetComponentsInChildren<KeypadButton>().Where(b => b.transform.parent == board.transform).ToArray();
+            Assert.Equal(9, buttons.Length);
+            for (int i = 0; i < 9; i++)
+            {
+                KeypadButton button = buttons.Single(b => b.name == "Button " + (i + 1));
+                Assert.Equal(board.ButtonAnchors[i].transform.position, button.transform.position);
+            }
+            Assert.Empty(GameHarness.PrototypeErrors);
+        }
+
+        [Fact]
+        public void TheOscilloscopeReportsAPassAtOrAboveTheTargetPhaseAndAStrikeBelowIt()
+        {
+            OscilloscopeComponent scope = GameHarness.StartPrototypeRound<OscilloscopeComponent>(37, Scenes.BuildOscilloscopePrototype);
+            Selectable display = scope.Display.GetComponent<Selectable>();
+            int passes = 0;
+            Events.BombComponentEvents.ComponentPassEvent onPass = (source, final) => passes += source == scope ? 1 : 0;
+            Events.BombComponentEvents.OnComponentPass += onPass;
+            Engine.Step();
+            Assert.NotNull(scope.Display.GetComponent<UnityEngine.Renderer>().material.mainTexture);
+
+            // A phase far above the target still passes: the check is one-sided.
+            display.HandleAnalog(20f, 0f);
+            display.HandleInteract();
+            display.OnInteractEnded();
+            Assert.Equal(1, passes);
+            Assert.Equal(0, scope.Bomb.NumStrikes);
+
+            display.HandleAnalog(-24f, 0f);
+            display.HandleInteract();
+            display.OnInteractEnded();
+            Events.BombComponentEvents.OnComponentPass -= onPass;
+            Assert.Equal(1, passes);
+            Assert.Equal(1, scope.Bomb.NumStrikes);
+            Assert.False(scope.IsSolved);
+            Assert.Empty(GameHarness.PrototypeErrors);
+        }
+
+        [Fact]
+        public void TheICPathPassesWhenEveryHotWireIsCutAndStrikesOnAColdOne()
+        {
+            ICPathComponent path = GameHarness.StartPrototypeRound<ICPathComponent>(38, Scenes.BuildICPathPrototype);
+            int sequence = (int)typeof(ICPathComponent).GetMethod("CheckLayers", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(path, null);
+            bool[] hot = Enumerable.Range(0, 7).Select(i => ((sequence >> (6 - i)) & 1) == 1).ToArray();
+            Assert.Contains(true, hot);
+
+            int cold = System.Array.IndexOf(hot, false);
+            if (cold >= 0)
+            {
+                GameHarness.PressPart(path.Wires[cold]);
+                Assert.Equal(1, path.Bomb.NumStrikes);
+                Assert.False(path.IsSolved);
+            }
+            for (int i = 0; i < 7; i++)
+            {
+                if (hot[i])
+                {
+                    GameHarness.PressPart(path.Wires[i]);
+                }
+            }
+
+            Assert.True(path.IsSolved);
+            Assert.Equal(cold >= 0 ? 1 : 0, path.Bomb.NumStrikes);
+            Assert.Empty(GameHarness.PrototypeErrors);
+        }
+
+        [Fact]
+        public void EachICPathRowEndsInOneSingleTraceChipAndItsLightsShowTheStartPattern()
+        {
+            ICPathComponent path = GameHarness.StartPrototypeRound<ICPathComponent>(39, Scenes.BuildICPathPrototype);
+            System.Collections.Generic.List<System.Collections.Generic.List<ICChip>> rows = Private<System.Collections.Generic.List<System.Collections.Generic.List<ICChip>>>(path, "chips");
+            int pattern = Private<int>(path, "startPattern");
+
+            Assert.Equal(3, rows.Count);
+            Assert.All(rows, row => Assert.Single(row, c => c.Position == 6));
+            Assert.All(rows, row => Assert.Equal(1, row.Last().NumProngs));
+            Assert.Equal(1, pattern & 1);
+            for (int i = 0; i < 7; i++)
+            {
+                Assert.Equal(((pattern >> (6 - i)) & 1) == 1, path.HotLights[i].PassLight.activeSelf);
+            }
+            Assert.Empty(GameHarness.PrototypeErrors);
+        }
+    }
+}
