@@ -51,6 +51,31 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// Plays the rhythm module as a player who knows the rules: presses the start button, then
+        /// acts on each part the machine shows inside the valid window, leaving out the last part
+        /// (the one that reaches the don't-cut number) unless told to act on it too. Runs until the
+        /// module passes, strikes, or the frames run out.
+        /// </summary>
+        public static bool PlayRhythm(Assets.Scripts.Components.RhythmHeavenComponent module, bool actOnLast, int maxFrames = 3000)
+        {
+            System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            System.Reflection.FieldInfo validTime = typeof(Assets.Scripts.Components.RhythmHeavenComponent).GetField("isValidTime", flags);
+            System.Reflection.FieldInfo queue = typeof(Assets.Scripts.Components.RhythmHeavenComponent).GetField("actionQueue", flags);
+            System.Reflection.FieldInfo animating = typeof(SubComponentMachine).GetField("animatingCount", flags);
+            PressPart(module.SubComponents.StartButton);
+            return Engine.RunUntil(() =>
+            {
+                RhythmSubComponent current = module.SubComponents.CurrentSubComponent;
+                bool last = ((System.Collections.Queue)queue.GetValue(module)).Count <= 1;
+                if ((bool)validTime.GetValue(module) && (int)animating.GetValue(module.SubComponents) == 0 && current != module.SubComponents.NoSubComponent && !current.Interacted && (actOnLast || !last))
+                {
+                    current.GetComponent<Selectable>().HandleInteract();
+                }
+                return module.IsSolved || module.Bomb.NumStrikes > 0;
+            }, maxFrames);
+        }
+
         /// <summary>Presses a part through its selectable, as the player's interact button does, and lets a frame run.</summary>
         public static void PressPart(Component part)
         {

@@ -210,5 +210,34 @@ namespace Tests
             }
             Assert.Empty(GameHarness.PrototypeErrors);
         }
+
+        [Fact]
+        public void TheRhythmModulePassesWhenEveryPartButTheLastIsActedOnInTime()
+        {
+            Assets.Scripts.Components.RhythmHeavenComponent rhythm = GameHarness.StartPrototypeRound<Assets.Scripts.Components.RhythmHeavenComponent>(40, Scenes.BuildRhythmPrototype);
+            Assert.True(rhythm.IsActive);
+            Assert.Same(rhythm.SubComponents.StartButton, rhythm.SubComponents.CurrentSubComponent);
+
+            Assert.True(GameHarness.PlayRhythm(rhythm, false));
+
+            Assert.True(rhythm.IsSolved);
+            Assert.True(rhythm.Bomb.IsSolved());
+            Assert.Equal(0, rhythm.Bomb.NumStrikes);
+            GameHarness.RunGameSeconds(0.5f);
+            Assert.Same(rhythm.SubComponents.NoSubComponent, rhythm.SubComponents.CurrentSubComponent);
+            Assert.Empty(GameHarness.PrototypeErrors);
+        }
+
+        [Fact]
+        public void TheRhythmModuleStrikesWhenTheLastPartIsActedOn()
+        {
+            Assets.Scripts.Components.RhythmHeavenComponent rhythm = GameHarness.StartPrototypeRound<Assets.Scripts.Components.RhythmHeavenComponent>(41, Scenes.BuildRhythmPrototype);
+
+            Assert.True(GameHarness.PlayRhythm(rhythm, true));
+
+            Assert.False(rhythm.IsSolved);
+            Assert.Equal(1, rhythm.Bomb.NumStrikes);
+            Assert.Empty(GameHarness.PrototypeErrors);
+        }
     }
 }

@@ -126,6 +126,73 @@ namespace Player
             }).GetComponent<BombComponent>();
         }
 
+        /// <summary>
+        /// The rhythm module: the parts machine with its eight parts, the scrolling indicator and
+        /// the feedback animators; a one-second cycle with a 0.2 s tick lead-in, a valid window of
+        /// a fifth of a cycle.
+        /// </summary>
+        public static BombComponent BuildRhythmPrototype()
+        {
+            return Engine.BuildAsset(() =>
+            {
+                Assets.Scripts.Components.RhythmHeavenComponent module = MakeModule<Assets.Scripts.Components.RhythmHeavenComponent>("RhythmHeavenComponent", ComponentTypeEnum.Empty);
+                module.TimePerCycle = 1.0;
+                module.TickLeadInTime = 0.2;
+                module.QuarterTickLeadInTime = 0.1;
+                module.HitLeadInTime = 0.1;
+                module.FillerLeadInTime = 0.05;
+                module.ValidRegion = 0.2;
+                module.Indicator = Make<ScrollingIndicator>("Indicator", module.gameObject);
+                module.Indicator.IndicatorMarker = Child("Marker", module.Indicator.gameObject).transform;
+                module.Indicator.FreezeTime = 0.2f;
+                module.Indicator.CatchUpDuration = 0.2f;
+                module.Indicator.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+                module.ActionFeedback = Make<Animator>("ActionFeedback", module.gameObject);
+                module.ActionFeedbackGlow = Make<VertexColor>("ActionFeedbackGlow", module.gameObject);
+                module.ActionFeedbackGlow.gameObject.AddComponent<MeshFilter>();
+                module.ActionFeedbackGlow.gameObject.AddComponent<MeshRenderer>();
+                module.LightGlowAnimator = Make<Animator>("LightGlow", module.gameObject);
+
+                SubComponentMachine machine = Make<SubComponentMachine>("SubComponents", module.gameObject);
+                machine.RemovableRigidbodyPrefab = Make<Rigidbody>("RemovableRigidbody");
+                machine.StartPosition = Child("StartPosition", machine.gameObject).transform;
+                machine.StartPosition.localPosition = new Vector3(0f, -0.05f, 0f);
+                machine.RestPosition = Child("RestPosition", machine.gameObject).transform;
+                machine.OutPosition = Child("OutPosition", machine.gameObject).transform;
+                machine.OutPosition.localPosition = new Vector3(0f, -0.05f, 0f);
+                machine.MovementParent = Child("MovementParent", machine.gameObject).transform;
+                machine.RemoveDirection = Child("RemoveDirection", machine.gameObject).transform;
+                machine.RemoveForce = 1f;
+                machine.SelectableParent = module.GetComponent<Selectable>();
+                machine.NoSubComponent = Make<RhythmSubComponent>("None", machine.MovementParent.gameObject);
+                machine.StartButton = MakeRhythmPart<RhythmSubComponent>("StartButton", machine.MovementParent.gameObject);
+                machine.WarmUpButton1 = MakeRhythmPart<RhythmSubComponent>("WarmUpButton1", machine.MovementParent.gameObject);
+                machine.WarmUpButton2 = MakeRhythmPart<RhythmSubComponent>("WarmUpButton2", machine.MovementParent.gameObject);
+                SnippableWire wire = MakePrototypeWire("Wire", machine.MovementParent.gameObject);
+                wire.gameObject.AddComponent<Selectable>().Highlight = wire.WireBlack.GetComponent<Highlightable>();
+                machine.Wire = wire.gameObject.AddComponent<WireRhythmSubComponent>();
+                machine.Fuse = MakeRhythmPart<RhythmSubComponent>("Fuse", machine.MovementParent.gameObject);
+                machine.Fuse.Removable = true;
+                SwitchRhythmSubComponent toggle = MakeRhythmPart<SwitchRhythmSubComponent>("Switch", machine.MovementParent.gameObject);
+                toggle.Switch = Child("Lever", toggle.gameObject).transform;
+                toggle.OnRotation = new Vector3(30f, 0f, 0f);
+                toggle.OffRotation = new Vector3(-30f, 0f, 0f);
+                machine.Switch = toggle;
+                machine.Knob = MakeRhythmPart<RhythmSubComponent>("Knob", machine.MovementParent.gameObject);
+                module.SubComponents = machine;
+                return module.gameObject;
+            }).GetComponent<BombComponent>();
+        }
+
+        /// <summary>A part the machine shows: the interactive object the player presses, and its selectable.</summary>
+        private static T MakeRhythmPart<T>(string name, GameObject parent) where T : RhythmSubComponent
+        {
+            T part = Make<T>(name, parent);
+            part.gameObject.AddComponent<InteractiveObject>();
+            AddPartSelectable(part.gameObject);
+            return part;
+        }
+
         /// <summary>A snippable wire: each colour a group of the whole and the snipped model (setting the colour destroys the other groups).</summary>
         private static SnippableWire MakePrototypeWire(string name, GameObject parent)
         {
