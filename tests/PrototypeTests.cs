@@ -239,5 +239,82 @@ namespace Tests
             Assert.Equal(1, rhythm.Bomb.NumStrikes);
             Assert.Empty(GameHarness.PrototypeErrors);
         }
+
+        [Fact]
+        public void TheRhythmModuleRestartsWithoutAStrikeOnAPressOutOfTime()
+        {
+            Assets.Scripts.Components.RhythmHeavenComponent rhythm = GameHarness.StartPrototypeRound<Assets.Scripts.Components.RhythmHeavenComponent>(42, Scenes.BuildRhythmPrototype);
+            SubComponentMachine machine = rhythm.SubComponents;
+            GameHarness.PressPart(machine.StartButton);
+            Assert.True(Engine.RunUntil(() => machine.CurrentSubComponent == machine.WarmUpButton1 && Private<int>(machine, "animatingCount") == 0, 600));
+
+            // Out of the valid window (early in the first beat), the press is taken but restarts the sequence.
+            GameHarness.RunGameSeconds(0.1f);
+            GameHarness.PressPart(machine.WarmUpButton1);
+            Assert.True(machine.WarmUpButton1.Interacted);
+            GameHarness.PressPart(machine.WarmUpButton1);
+
+            Assert.True(Engine.RunUntil(() => machine.CurrentSubComponent == machine.StartButton, 600));
+            Assert.False(machine.StartButton.Interacted);
+            Assert.Equal(0, rhythm.Bomb.NumStrikes);
+            Assert.False(rhythm.IsSolved);
+            Assert.Empty(GameHarness.PrototypeErrors);
+        }
+
+        [Fact]
+        public void TheTutorialButtonOpensItsLidCountsTheHoldAndReportsTheRelease()
+        {
+            GameHarness.PrepareRound("firsttime", null, 1);
+            TutorialButtonComponent module = UnityEngine.Object.Instantiate(Scenes.BuildTutorialButtonPrototype());
+            int releases = 0;
+            module.OnReleaseAction = () => releases++;
+            Engine.Step();
+            Selectable moduleSelectable = module.GetComponent<Selectable>();
+            Selectable buttonSelectable = module.button.GetComponent<Selectable>();
+            Assert.Equal(BombGame.ButtonInstruction.Press, module.ButtonInstruction);
+            Assert.True(module.button.Button_Top_Red.activeSelf);
+            Assert.False(module.button.Button_Top_Blue.activeSelf);
+
+            moduleSelectable.HandleInteract();
+            Assert.True(module.LidAnimator.GetBool("IsLidOpen"));
+
+            // A release with no press started is ignored.
+            buttonSelectable.OnInteractEnded();
+            Assert.Equal(0, releases);
+
+            buttonSelectable.HandleInteract();
+            GameHarness.RunGameSeconds(0.25f);
+            Assert.False(module.IsHolding);
+            GameHarness.RunGameSeconds(0.5f);
+            Assert.True(module.IsHolding);
+            buttonSelectable.OnInteractEnded();
+            Assert.Equal(1, releases);
+            Assert.False(module.IsHolding);
+            Assert.True(module.LED_Off.activeSelf);
+
+            buttonSelectable.HandleCancel();
+            Assert.False(module.LidAnimator.GetBool("IsLidOpen"));
+        }
+
+        [Fact]
+        public void TheTutorialButtonLidFollowsTheSelectionWhenSetToOpenOnSelection()
+        {
+            GameHarness.PrepareRound("firsttime", null, 1);
+            TutorialButtonComponent module = UnityEngine.Object.Instantiate(Scenes.BuildTutorialButtonPrototype());
+            module.LidBehaviour = TutorialButtonComponent.OpenLidBehaviour.OnSelection;
+            Engine.Step();
+            Selectable moduleSelectable = module.GetComponent<Selectable>();
+            Selectable buttonSelectable = module.button.GetComponent<Selectable>();
+
+            moduleSelectable.HandleSelect(true);
+            Assert.True(module.LidAnimator.GetBool("IsLidOpen"));
+            // Moving onto the module's own button keeps the lid open; leaving the button for the module too.
+            moduleSelectable.HandleDeselect(buttonSelectable);
+            buttonSelectable.HandleDeselect(moduleSelectable);
+            Assert.True(module.LidAnimator.GetBool("IsLidOpen"));
+
+            moduleSelectable.HandleDeselect(null);
+            Assert.False(module.LidAnimator.GetBool("IsLidOpen"));
+        }
     }
 }

@@ -193,6 +193,36 @@ namespace Player
             return part;
         }
 
+        /// <summary>
+        /// The tutorial big button: the module's selectable over the pressable button (with its
+        /// colour tops and label), the off LED and the lid animator.
+        /// </summary>
+        public static TutorialButtonComponent BuildTutorialButtonPrototype()
+        {
+            return Engine.BuildAsset(() =>
+            {
+                TutorialButtonComponent module = Make<TutorialButtonComponent>("TutorialButtonComponent");
+                Selectable moduleSelectable = AddPartSelectable(module.gameObject);
+                PressableButton button = Make<PressableButton>("Button", module.gameObject);
+                button.text = MakePartText("Label", button.gameObject);
+                button.text.gameObject.AddComponent<HideOnLightsChange>();
+                button.Button_Top_Red = Child("TopRed", button.gameObject);
+                button.Button_Top_Green = Child("TopGreen", button.gameObject);
+                button.Button_Top_White = Child("TopWhite", button.gameObject);
+                button.Button_Top_Blue = Child("TopBlue", button.gameObject);
+                button.Button_Top_Yellow = Child("TopYellow", button.gameObject);
+                Selectable buttonSelectable = AddPartSelectable(button.gameObject);
+                buttonSelectable.Parent = moduleSelectable;
+                moduleSelectable.ChildRowLength = 1;
+                moduleSelectable.Children = new Selectable[] { buttonSelectable };
+                moduleSelectable.Init();
+                module.button = button;
+                module.LED_Off = Child("LEDOff", module.gameObject);
+                module.LidAnimator = Make<Animator>("Lid", module.gameObject);
+                return module.gameObject;
+            }).GetComponent<TutorialButtonComponent>();
+        }
+
         /// <summary>A snippable wire: each colour a group of the whole and the snipped model (setting the colour destroys the other groups).</summary>
         private static SnippableWire MakePrototypeWire(string name, GameObject parent)
         {
