@@ -1,4 +1,4 @@
-// The prototype modules on a bomb: music (M46), oscilloscope (M47), IC path (L23), gas vent (A-I6), test keypad, tic-tac-toe.
+// The prototype modules on a bomb: music (M46), oscilloscope (M47), the rhythm parts machine (M48, A-I5), IC path (L23), gas vent (A-I6), test keypad, tic-tac-toe; the tutorial big button (M58).
 using System.Linq;
 using System.Reflection;
 using Assets.Prototype.GasVent;
@@ -85,6 +85,19 @@ namespace Tests
 
             Assert.False(vent.IsSolved);
             Assert.Equal(0, vent.Bomb.NumStrikes);
+            Assert.Empty(GameHarness.PrototypeErrors);
+        }
+
+        [Fact]
+        public void TheGasVentButtonsLockOnceTheBombHasDetonated()
+        {
+            GasVentComponent vent = GameHarness.StartPrototypeRound<GasVentComponent>(43, Scenes.BuildGasVentPrototype, 2f);
+            Assert.True(Engine.RunUntil(() => vent.Bomb.HasDetonated, 600));
+
+            GameHarness.PressPart(vent.ReadButtons[0]);
+            GameHarness.RunGameSeconds(0.5f);
+
+            Assert.Equal(0, vent.Readout.DisplayValue);
             Assert.Empty(GameHarness.PrototypeErrors);
         }
 
