@@ -3,8 +3,6 @@ public struct ClickedEventArgs
 {
     public uint controllerIndex;
     public uint flags;
-    public float padX;
-    public float padY;
 }
 
 public delegate void ClickedEventHandler(object sender, ClickedEventArgs e);

@@ -26,7 +26,6 @@ namespace Steamworks
         public CSteamID m_steamIDUser;
         public int m_nGlobalRank;
         public int m_nScore;
-        public int m_cDetails;
     }
 
     public struct LeaderboardFindResult_t
@@ -41,8 +40,6 @@ namespace Steamworks
         public SteamLeaderboard_t m_hSteamLeaderboard;
         public int m_nScore;
         public byte m_bScoreChanged;
-        public int m_nGlobalRankNew;
-        public int m_nGlobalRankPrevious;
     }
 
     public struct LeaderboardScoresDownloaded_t

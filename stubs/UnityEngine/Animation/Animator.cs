@@ -39,21 +39,10 @@ namespace UnityEngine
             Ints()[name] = value;
         }
 
-        public int GetInteger(string name)
-        {
-            int value;
-            return Ints().TryGetValue(name, out value) ? value : 0;
-        }
-
         // With no state machine to take it, a trigger stays set until reset.
         public void SetTrigger(string name)
         {
             Triggers().Add(name);
-        }
-
-        public void ResetTrigger(string name)
-        {
-            Triggers().Remove(name);
         }
 
         public void Play(string stateName)

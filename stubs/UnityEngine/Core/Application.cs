@@ -59,8 +59,6 @@ namespace UnityEngine
 
         public static bool runInBackground { get; set; }
 
-        public static int targetFrameRate { get; set; }
-
         public static ThreadPriority backgroundLoadingPriority { get; set; }
 
         public static void Quit()

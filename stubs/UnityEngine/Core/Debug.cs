@@ -35,11 +35,6 @@ namespace UnityEngine
             LogWarning(message);
         }
 
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            LogWarning(string.Format(format, args));
-        }
-
         public static void LogError(object message)
         {
             Application.Write(LogType.Error, message);

@@ -54,11 +54,6 @@ namespace UnityEngine
             }
         }
 
-        public static void SetInt(string key, int value)
-        {
-            Set(key, value);
-        }
-
         public static int GetInt(string key)
         {
             return GetInt(key, 0);
@@ -97,23 +92,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue)
         {
             return Get(key, defaultValue);
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
         }
 
         public static void Save()

@@ -39,8 +39,6 @@ namespace UnityEngine
             get { return deltaTime; }
         }
 
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-
         public static float timeScale
         {
             get { return scale; }

@@ -180,19 +180,9 @@ namespace UnityEngine
             return localToWorldMatrix.MultiplyPoint3x4(p);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 p)
-        {
-            return worldToLocalMatrix.MultiplyPoint3x4(p);
-        }
-
         public Vector3 TransformDirection(Vector3 d)
         {
             return rotation * d;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 d)
-        {
-            return Quaternion.Inverse(rotation) * d;
         }
 
         public Vector3 TransformVector(Vector3 v)
@@ -208,11 +198,6 @@ namespace UnityEngine
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
             Rotate(new Vector3(xAngle, yAngle, zAngle));
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position = position + TransformDirection(translation);
         }
 
         public void LookAt(Vector3 worldPosition)
@@ -252,28 +237,6 @@ namespace UnityEngine
             return t;
         }
 
-        public Transform FindChild(string n)
-        {
-            return Find(n);
-        }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentRef)
-            {
-                if (t == p)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        public int GetSiblingIndex()
-        {
-            return parentRef == null ? 0 : parentRef.children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (parentRef != null)
@@ -291,14 +254,6 @@ namespace UnityEngine
         public void SetAsLastSibling()
         {
             SetSiblingIndex(int.MaxValue);
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
         }
     }
 }

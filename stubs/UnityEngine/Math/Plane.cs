@@ -39,29 +39,9 @@ namespace UnityEngine
             set { m_Distance = value; }
         }
 
-        public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint)
-        {
-            this = new Plane(inNormal, inPoint);
-        }
-
-        public void Set3Points(Vector3 a, Vector3 b, Vector3 c)
-        {
-            this = new Plane(a, b, c);
-        }
-
         public float GetDistanceToPoint(Vector3 point)
         {
             return Vector3.Dot(m_Normal, point) + m_Distance;
-        }
-
-        public bool GetSide(Vector3 point)
-        {
-            return GetDistanceToPoint(point) > 0f;
-        }
-
-        public Vector3 ClosestPointOnPlane(Vector3 point)
-        {
-            return point - m_Normal * GetDistanceToPoint(point);
         }
 
         public bool Raycast(Ray ray, out float enter)

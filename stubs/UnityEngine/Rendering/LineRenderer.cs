@@ -12,10 +12,5 @@ namespace UnityEngine
             positions[index] = position;
             m_Positions = positions;
         }
-
-        public Vector3 GetPosition(int index)
-        {
-            return m_Positions[index];
-        }
     }
 }

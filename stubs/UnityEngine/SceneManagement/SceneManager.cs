@@ -15,24 +15,9 @@ namespace UnityEngine.SceneManagement
             get { return Engine.LoadedScenes().Count; }
         }
 
-        public static Scene GetSceneAt(int index)
-        {
-            return Engine.LoadedScenes()[index];
-        }
-
         public static Scene GetActiveScene()
         {
             return Engine.ActiveScene;
-        }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded)
-            {
-                return false;
-            }
-            Engine.ActiveScene = scene;
-            return true;
         }
 
         public static Scene GetSceneByName(string name)
