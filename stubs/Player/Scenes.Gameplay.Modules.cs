@@ -55,22 +55,7 @@ namespace Player
             module.wires = new List<SnippableWire>();
             for (int i = 0; i < 6; i++)
             {
-                SnippableWire wire = Make<SnippableWire>("Wire" + i, module.gameObject);
-                GameObject black = Child("Black", wire.gameObject);
-                GameObject blue = Child("Blue", wire.gameObject);
-                GameObject red = Child("Red", wire.gameObject);
-                GameObject white = Child("White", wire.gameObject);
-                GameObject yellow = Child("Yellow", wire.gameObject);
-                wire.WireBlack = MakeWireModel("Whole", black);
-                wire.WireBlue = MakeWireModel("Whole", blue);
-                wire.WireRed = MakeWireModel("Whole", red);
-                wire.WireWhite = MakeWireModel("Whole", white);
-                wire.WireYellow = MakeWireModel("Whole", yellow);
-                wire.WireSnippedBlack = MakeWireModel("Snipped", black);
-                wire.WireSnippedBlue = MakeWireModel("Snipped", blue);
-                wire.WireSnippedRed = MakeWireModel("Snipped", red);
-                wire.WireSnippedWhite = MakeWireModel("Snipped", white);
-                wire.WireSnippedYellow = MakeWireModel("Snipped", yellow);
+                SnippableWire wire = MakeSnippableWire("Wire" + i, module.gameObject);
                 module.wires.Add(wire);
             }
             SetModuleSelectableGrid(module, 1, module.wires.ToArray());

@@ -119,7 +119,7 @@ namespace Player
                     light.PassLight = Child("Pass", light.gameObject);
                     light.StrikeLight = Child("Strike", light.gameObject);
                     module.HotLights[i] = light;
-                    module.Wires[i] = MakePrototypeWire("Wire" + i, module.gameObject);
+                    module.Wires[i] = MakeSnippableWire("Wire" + i, module.gameObject);
                 }
                 SetModuleSelectableGrid(module, 7, module.Wires);
                 return module.gameObject;
@@ -168,7 +168,7 @@ namespace Player
                 machine.StartButton = MakeRhythmPart<RhythmSubComponent>("StartButton", machine.MovementParent.gameObject);
                 machine.WarmUpButton1 = MakeRhythmPart<RhythmSubComponent>("WarmUpButton1", machine.MovementParent.gameObject);
                 machine.WarmUpButton2 = MakeRhythmPart<RhythmSubComponent>("WarmUpButton2", machine.MovementParent.gameObject);
-                SnippableWire wire = MakePrototypeWire("Wire", machine.MovementParent.gameObject);
+                SnippableWire wire = MakeSnippableWire("Wire", machine.MovementParent.gameObject);
                 wire.gameObject.AddComponent<Selectable>().Highlight = wire.WireBlack.GetComponent<Highlightable>();
                 machine.Wire = wire.gameObject.AddComponent<WireRhythmSubComponent>();
                 machine.Fuse = MakeRhythmPart<RhythmSubComponent>("Fuse", machine.MovementParent.gameObject);
@@ -224,7 +224,7 @@ namespace Player
         }
 
         /// <summary>A snippable wire: each colour a group of the whole and the snipped model (setting the colour destroys the other groups).</summary>
-        private static SnippableWire MakePrototypeWire(string name, GameObject parent)
+        private static SnippableWire MakeSnippableWire(string name, GameObject parent)
         {
             SnippableWire wire = Make<SnippableWire>(name, parent);
             GameObject black = Child("Black", wire.gameObject);
