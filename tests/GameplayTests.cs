@@ -1,4 +1,5 @@
 // The gameplay round (L18, M3, L3), the bomb generator (L22, M49/M50) and the modules with their solvers (M36-M45, A11).
+using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.AutomatedTesting.Solvers;
 using Assets.Scripts.Missions;
@@ -127,18 +128,20 @@ namespace Tests
             Assert.All(bomb.BombComponents.Where(c => c.GetComponentInParent<BombFace>() != front), c => Assert.Equal(ComponentTypeEnum.Empty, c.ComponentType));
         }
 
+        /// <summary>Every solvable module type that has a solver.</summary>
+        public static IEnumerable<object[]> SolvableTypes()
+        {
+            ComponentTypeEnum[] types =
+            {
+                ComponentTypeEnum.Wires, ComponentTypeEnum.Password, ComponentTypeEnum.WhosOnFirst, ComponentTypeEnum.Simon,
+                ComponentTypeEnum.Memory, ComponentTypeEnum.Morse, ComponentTypeEnum.Keypad, ComponentTypeEnum.Maze,
+                ComponentTypeEnum.BigButton, ComponentTypeEnum.Venn, ComponentTypeEnum.WireSequence,
+            };
+            return types.Select(t => new object[] { t });
+        }
+
         [Theory]
-        [InlineData(ComponentTypeEnum.Wires)]
-        [InlineData(ComponentTypeEnum.Password)]
-        [InlineData(ComponentTypeEnum.WhosOnFirst)]
-        [InlineData(ComponentTypeEnum.Simon)]
-        [InlineData(ComponentTypeEnum.Memory)]
-        [InlineData(ComponentTypeEnum.Morse)]
-        [InlineData(ComponentTypeEnum.Keypad)]
-        [InlineData(ComponentTypeEnum.Maze)]
-        [InlineData(ComponentTypeEnum.BigButton)]
-        [InlineData(ComponentTypeEnum.Venn)]
-        [InlineData(ComponentTypeEnum.WireSequence)]
+        [MemberData(nameof(SolvableTypes))]
         public void TheBotSolvesAModuleAndTheBombIsDefused(ComponentTypeEnum type)
         {
             GameplayState state = GameHarness.StartRound(77, 300f, 3, type);
@@ -168,17 +171,7 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(ComponentTypeEnum.Wires)]
-        [InlineData(ComponentTypeEnum.Password)]
-        [InlineData(ComponentTypeEnum.WhosOnFirst)]
-        [InlineData(ComponentTypeEnum.Simon)]
-        [InlineData(ComponentTypeEnum.Memory)]
-        [InlineData(ComponentTypeEnum.Morse)]
-        [InlineData(ComponentTypeEnum.Keypad)]
-        [InlineData(ComponentTypeEnum.Maze)]
-        [InlineData(ComponentTypeEnum.BigButton)]
-        [InlineData(ComponentTypeEnum.Venn)]
-        [InlineData(ComponentTypeEnum.WireSequence)]
+        [MemberData(nameof(SolvableTypes))]
         public void TheBotsStrikeStepStrikesAModuleAndTheLastStrikeExplodesTheBomb(ComponentTypeEnum type)
         {
             GameplayState state = GameHarness.StartRound(78, 300f, 1, type);
