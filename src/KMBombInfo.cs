@@ -78,14 +78,6 @@ public class KMBombInfo : MonoBehaviour
 		return SolvedModuleNamesHandler != null ? SolvedModuleNamesHandler() : new List<string>();
 	}
 
-	/// <summary>
-	/// The answers of every widget on the bomb to one of the QUERYKEY_ keys.
-	/// </summary>
-	public List<string> QueryWidgets(string queryKey, string queryInfo)
-	{
-		return WidgetQueryResponsesHandler != null ? WidgetQueryResponsesHandler(queryKey, queryInfo) : new List<string>();
-	}
-
 	public bool IsBombPresent()
 	{
 		return IsBombPresentHandler != null && IsBombPresentHandler();

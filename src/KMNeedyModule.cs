@@ -53,16 +53,6 @@ public class KMNeedyModule : MonoBehaviour
 	/// </summary>
 	public KMStrikeEvent OnStrike;
 
-	/// <summary>
-	/// Set by the game.
-	/// </summary>
-	public Func<float> GetNeedyTimeRemainingHandler;
-
-	/// <summary>
-	/// Set by the game.
-	/// </summary>
-	public Action<float> SetNeedyTimeRemainingHandler;
-
 	public void HandlePass()
 	{
 		if (OnPass != null)
@@ -76,22 +66,6 @@ public class KMNeedyModule : MonoBehaviour
 		if (OnStrike != null)
 		{
 			OnStrike();
-		}
-	}
-
-	/// <summary>
-	/// Seconds left on the countdown; -1 when it is not running.
-	/// </summary>
-	public float GetNeedyTimeRemaining()
-	{
-		return GetNeedyTimeRemainingHandler != null ? GetNeedyTimeRemainingHandler() : -1f;
-	}
-
-	public void SetNeedyTimeRemaining(float time)
-	{
-		if (SetNeedyTimeRemainingHandler != null)
-		{
-			SetNeedyTimeRemainingHandler(time);
 		}
 	}
 }

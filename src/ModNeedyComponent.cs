@@ -37,14 +37,6 @@ public class ModNeedyComponent : NeedyComponent
 			HandleStrike(InteractionTypeEnum.Needy);
 			return true;
 		};
-		proxy.GetNeedyTimeRemainingHandler = delegate
-		{
-			return State == NeedyStateEnum.Running ? timer.TimeRemaining : -1f;
-		};
-		proxy.SetNeedyTimeRemainingHandler = delegate(float time)
-		{
-			timer.TimeRemaining = time;
-		};
 	}
 
 	public override void Activate()
