@@ -1,0 +1,171 @@
+// Test helpers for the developer tools: a tool's own scene, its context-menu commands, a pad held by hand, the log it writes.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using EngineStandIn;
+using InControl;
+using log4net;
+using log4net.Appender;
+using log4net.Core;
+using log4net.Repository.Hierarchy;
+using UnityEngine;
+
+namespace Tests
+{
+    public static partial class GameHarness
+    {
+        private const string ToolSceneName = "toolTestScene";
+
+        /// <summary>
+        /// Loads a scene built by the builder as the engine loads a scene (all objects made first, then woken
+        /// up) and runs its first frame.
+        /// </summary>
+        public static void LoadToolScene(Action builder)
+        {
+            Engine.RegisterScene(ToolSceneName, builder);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(ToolSceneName);
+            Engine.Step();
+        }
+
+        /// <summary>Runs the component's [ContextMenu] command of that name, as the editor's menu does.</summary>
+        public static void RunContextMenu(Component component, string item)
+        {
+            MethodInfo method = component.GetType()
+                .GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .Single(m => m.GetCustomAttributes<ContextMenu>().Any(a => a.menuItem == item));
+            method.Invoke(component, null);
+        }
+
+        /// <summary>The size written in a PNG file's header.</summary>
+        public static Vector2 PngSize(string file)
+        {
+            byte[] data = System.IO.File.ReadAllBytes(file);
+            Assert(data.Length > 24 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G', file + " is no PNG");
+            int w = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+            int h = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+            return new Vector2(w, h);
+        }
+
+        private static void Assert(bool condition, string message)
+        {
+            if (!condition)
+            {
+                throw new InvalidOperationException(message);
+            }
+        }
+
+        /// <summary>A pad in the player's hands: buttons held or tapped by the test, attached until disposed.</summary>
+        public sealed class HandPad : InputDevice, IDisposable
+        {
+            private readonly HashSet<InputControlType> held = new HashSet<InputControlType>();
+            private readonly HashSet<InputControlType> tapped = new HashSet<InputControlType>();
+
+            public HandPad()
+                : base("Hand pad")
+            {
+                foreach (InputControlType type in new[] { InputControlType.Action1, InputControlType.Action2, InputControlType.Action3, InputControlType.Action4, InputControlType.LeftBumper, InputControlType.RightBumper, InputControlType.LeftTrigger, InputControlType.RightTrigger })
+                {
+                    AddControl(type, type.ToString());
+                }
+                InputManager.AttachDevice(this);
+            }
+
+            public void Hold(InputControlType type, bool down)
+            {
+                if (down)
+                {
+                    held.Add(type);
+                }
+                else
+                {
+                    held.Remove(type);
+                }
+            }
+
+            /// <summary>Down for the next frame only.</summary>
+            public void Tap(InputControlType type)
+            {
+                tapped.Add(type);
+            }
+
+            public override void Update(ulong updateTick, float deltaTime)
+            {
+                foreach (InputControlType type in new[] { InputControlType.Action1, InputControlType.Action2, InputControlType.Action3, InputControlType.Action4, InputControlType.LeftBumper, InputControlType.RightBumper, InputControlType.LeftTrigger, InputControlType.RightTrigger })
+                {
+                    UpdateWithState(type, held.Contains(type) || tapped.Contains(type), updateTick, deltaTime);
+                }
+                tapped.Clear();
+            }
+
+            public void Dispose()
+            {
+                InputManager.DetachDevice(this);
+            }
+        }
+
+        /// <summary>Every line the tools log, through the engine's log and through log4net, until disposed.</summary>
+        public sealed class ToolLog : IDisposable
+        {
+            private readonly Hierarchy repository;
+            private readonly List<MemoryAppender> memories = new List<MemoryAppender>();
+            private readonly List<string> engineLines = new List<string>();
+            private readonly bool wasConfigured;
+            private bool reconfigured;
+
+            public ToolLog()
+            {
+                wasConfigured = ((Hierarchy)LogManager.GetRepository(typeof(Preloader).Assembly)).Configured;
+                repository = (Hierarchy)LogManager.GetRepository(typeof(Preloader).Assembly);
+                repository.ConfigurationChanged += Attach;
+                Attach(null, null);
+                Application.logMessageReceived += Keep;
+            }
+
+            public List<string> Lines
+            {
+                get { return engineLines.Concat(memories.SelectMany(m => m.GetEvents()).Select(e => e.RenderedMessage)).ToList(); }
+            }
+
+            public List<string> Errors
+            {
+                get
+                {
+                    return memories.SelectMany(m => m.GetEvents()).Where(e => e.Level >= Level.Error).Select(e => e.RenderedMessage)
+                        .Concat(engineLines.Where(l => l.StartsWith("Error: ") || l.StartsWith("Exception: "))).ToList();
+                }
+            }
+
+            private void Keep(string text, string stackTrace, LogType type)
+            {
+                engineLines.Add((type == LogType.Log ? string.Empty : type + ": ") + text);
+            }
+
+            private void Attach(object sender, EventArgs e)
+            {
+                reconfigured |= sender != null;
+                MemoryAppender memory = new MemoryAppender();
+                memories.Add(memory);
+                repository.Root.AddAppender(memory);
+                repository.Configured = true;
+            }
+
+            public void Dispose()
+            {
+                Application.logMessageReceived -= Keep;
+                repository.ConfigurationChanged -= Attach;
+                foreach (MemoryAppender memory in memories)
+                {
+                    if (repository.Root.Appenders.Contains(memory))
+                    {
+                        repository.Root.RemoveAppender(memory);
+                    }
+                }
+                if (!reconfigured)
+                {
+                    repository.Configured = wasConfigured;
+                }
+            }
+        }
+    }
+}

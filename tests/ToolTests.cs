@@ -1,0 +1,215 @@
+// The developer tools run in their own scenes or from their context menus: demo recording (L34), screenshots (L35, L37), controls mock-ups (L36), lightmap preview (L38), leak detector (L39), ambient-light tuner (L40), FPS counter (L41), follow-camera test (L42), test boot (L44), bake scale (L45), and the test components.
+using System.IO;
+using System.Linq;
+using EngineStandIn;
+using InControl;
+using Player;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class ToolTests
+    {
+        [Fact]
+        public void TheScreenshotCommandSavesAPictureOfTheAskedSizeInTheDataFolder()
+        {
+            string dir = GameHarness.NewWorld();
+            CaptureScreenshot capture = null;
+            using (GameHarness.ToolLog log = new GameHarness.ToolLog())
+            {
+                GameHarness.LoadToolScene(() =>
+                {
+                    capture = Scenes.Make<Camera>("ScreenshotCamera").gameObject.AddComponent<CaptureScreenshot>();
+                    capture.GetComponent<Camera>().fieldOfView = 40f;
+                    capture.resWidth = 64;
+                    capture.resHeight = 36;
+                });
+
+                GameHarness.RunContextMenu(capture, "Capture Screenshot");
+                Assert.Empty(Directory.GetFiles(dir, "*.png"));
+                Engine.Step();
+
+                string file = Directory.GetFiles(dir, "HighResScreenshot_64x36_*.png").Single();
+                Assert.Equal(new Vector2(64, 36), GameHarness.PngSize(file));
+                Assert.Contains(log.Lines, l => l.StartsWith("Attempting to save screenshot to " + file));
+                Assert.Equal(40f, capture.GetComponent<Camera>().fieldOfView);
+                Assert.Null(capture.GetComponent<Camera>().targetTexture);
+            }
+        }
+
+        [Fact]
+        public void TheFpsCounterShowsTheFramesOfEachSecond()
+        {
+            GameHarness.NewWorld();
+            TextMesh text = null;
+            GameHarness.LoadToolScene(() =>
+            {
+                text = Scenes.Make<TextMesh>("Fps");
+                text.gameObject.AddComponent<Fps>();
+            });
+
+            Engine.Run(30);
+            Assert.True(string.IsNullOrEmpty(text.text));
+            Engine.Run(100);
+
+            Assert.Equal("60", text.text);
+        }
+
+        [Fact]
+        public void BakeScaleFoldsTheScaleIntoTheMeshesAndTheBoxOfAnObjectAndItsChildren()
+        {
+            GameHarness.NewWorld();
+            MeshFilter crate = null;
+            MeshFilter lid = null;
+            Mesh shared = new Mesh { vertices = new[] { new Vector3(1f, 2f, 3f), new Vector3(-1f, 0f, 0.5f) } };
+            GameHarness.LoadToolScene(() =>
+            {
+                crate = Scenes.Make<MeshFilter>("Crate");
+                crate.transform.localScale = new Vector3(2f, 2f, 2f);
+                crate.sharedMesh = shared;
+                BoxCollider box = crate.gameObject.AddComponent<BoxCollider>();
+                box.center = new Vector3(0f, 0.5f, 0f);
+                lid = Scenes.Make<MeshFilter>("Lid", crate.gameObject);
+                lid.transform.localPosition = new Vector3(0f, 1f, 0f);
+                lid.sharedMesh = shared;
+                crate.gameObject.AddComponent<BakeScale>().IncludeChildren = true;
+            });
+
+            Assert.Equal(Vector3.one, crate.transform.localScale);
+            Assert.Equal(new[] { new Vector3(2f, 4f, 6f), new Vector3(-2f, 0f, 1f) }, crate.sharedMesh.vertices);
+            Assert.Equal(new Vector3(2f, 2f, 2f), crate.GetComponent<BoxCollider>().size);
+            Assert.Equal(new Vector3(0f, 1f, 0f), crate.GetComponent<BoxCollider>().center);
+            Assert.Equal(Vector3.one, lid.transform.localScale);
+            Assert.Equal(new Vector3(0f, 2f, 0f), lid.transform.position);
+            Assert.Equal(new[] { new Vector3(2f, 4f, 6f), new Vector3(-2f, 0f, 1f) }, lid.sharedMesh.vertices);
+            Assert.Equal(new[] { new Vector3(1f, 2f, 3f), new Vector3(-1f, 0f, 0.5f) }, shared.vertices);
+        }
+
+        [Fact]
+        public void BakeScaleTellsOfTheCollidersItCannotScale()
+        {
+            GameHarness.NewWorld();
+            BakeScale bake = null;
+            using (GameHarness.ToolLog log = new GameHarness.ToolLog())
+            {
+                GameHarness.LoadToolScene(() =>
+                {
+                    bake = Scenes.Make<BakeScale>("Post");
+                    bake.transform.localScale = new Vector3(1f, 3f, 1f);
+                    bake.gameObject.AddComponent<BoxCollider>();
+                    bake.gameObject.AddComponent<MeshCollider>();
+                    bake.gameObject.AddComponent<CapsuleCollider>();
+                    bake.gameObject.AddComponent<SphereCollider>();
+                });
+
+                Assert.Equal(new Vector3(1f, 3f, 1f), bake.GetComponent<BoxCollider>().size);
+                Assert.Contains(log.Errors, l => l.StartsWith("Trying to apply a non-uniform scale of (1, 3, 1) on Post, but it has a BoxCollider."));
+                Assert.Contains(log.Errors, l => l.StartsWith("Trying to bake scale on Post, but it has a MeshCollider."));
+                Assert.Contains(log.Errors, l => l.StartsWith("Trying to bake scale on Post, but it has a CapsuleCollider."));
+                Assert.Contains(log.Errors, l => l.StartsWith("Trying to bake scale on Post, but it has a SphereCollider."));
+                Assert.Equal(4, log.Errors.Count);
+
+                GameHarness.RunContextMenu(bake, "Perform Bake");
+                Assert.Equal(new Vector3(1f, 3f, 1f), bake.GetComponent<BoxCollider>().size);
+                Assert.Equal(7, log.Errors.Count);
+            }
+        }
+
+        [Fact]
+        public void TheFollowCameraTestSwingsItsObjectAndPutsTheCubeInFrontOfTheView()
+        {
+            GameHarness.NewWorld();
+            FollowCameraTest test = null;
+            GameHarness.LoadToolScene(() =>
+            {
+                test = Scenes.Make<FollowCameraTest>("Swing");
+                test.UpdateType = FollowCameraTest.UpdateEnum.LateUpdate;
+                test.Speed = 6f;
+                test.Distance = 1f;
+                test.Cube = Scenes.Make<MeshRenderer>("Cube").gameObject;
+                test.Cube.GetComponent<MeshRenderer>().sharedMaterial = Scenes.Blank();
+                test.TransformToFollow = new GameObject("Head").transform;
+                test.TransformToFollow.rotation = Quaternion.Euler(0f, 90f, 0f);
+            });
+
+            float min = 0f;
+            float max = 0f;
+            for (int i = 0; i < 120; i++)
+            {
+                Engine.Step();
+                min = Mathf.Min(min, test.transform.localPosition.x);
+                max = Mathf.Max(max, test.transform.localPosition.x);
+            }
+
+            Assert.InRange(max, 1f, 1.11f);
+            Assert.InRange(min, -1.11f, -1f);
+            Assert.True(Vector3.Distance(new Vector3(5f, 0f, 0f), test.Cube.transform.position) < 0.001f);
+            Assert.Equal(Color.red, test.Cube.GetComponent<MeshRenderer>().material.color);
+        }
+
+        [Fact]
+        public void TheAmbientLightTunerScalesTheAmbientLightWhileTheBumpersAreHeld()
+        {
+            GameHarness.NewWorld();
+            TextMeshPro text = null;
+            GameHarness.LoadToolScene(() =>
+            {
+                text = Scenes.Make<TextMeshPro>("AmbientText");
+                text.gameObject.AddComponent<AmbientLightTest>();
+            });
+            RenderSettings.ambientLight = new Color(0.5f, 0.4f, 0.2f, 1f);
+
+            using (GameHarness.HandPad pad = new GameHarness.HandPad())
+            {
+                pad.Tap(InputControlType.Action4);
+                Engine.Step();
+                pad.Hold(InputControlType.RightBumper, true);
+                Engine.Run(20);
+                pad.Hold(InputControlType.RightBumper, false);
+                pad.Hold(InputControlType.LeftTrigger, true);
+                Engine.Run(10);
+                pad.Hold(InputControlType.LeftTrigger, false);
+                Engine.Step();
+            }
+
+            Assert.Equal(0.55f, RenderSettings.ambientLight.r, 3);
+            Assert.Equal(0.44f, RenderSettings.ambientLight.g, 3);
+            Assert.Equal(((Color32)RenderSettings.ambientLight).ToString(), text.text);
+        }
+
+        [Fact]
+        public void TheLeakDetectorListsTheLoadedObjectsAndRunsTheCollectorsFromThePad()
+        {
+            GameHarness.NewWorld();
+            using (GameHarness.ToolLog log = new GameHarness.ToolLog())
+            {
+                DetectLeaks leaks = null;
+                GameHarness.LoadToolScene(() =>
+                {
+                    leaks = Scenes.Make<DetectLeaks>("DetectLeaks");
+                    leaks.NameToLookFor = "Gameplay-Bomb";
+                    new GameObject("Gameplay-Bomb");
+                    new GameObject("Setup-Binder");
+                });
+
+                GameHarness.RunContextMenu(leaks, "List Loaded GameObjects");
+                using (GameHarness.HandPad pad = new GameHarness.HandPad())
+                {
+                    pad.Tap(InputControlType.Action3);
+                    Engine.Step();
+                    pad.Tap(InputControlType.RightTrigger);
+                    Engine.Step();
+                }
+
+                Assert.Contains("Object Gameplay-Bomb is loaded!", log.Lines);
+                Assert.Contains("GAMEPLAY object Gameplay-Bomb is loaded.", log.Lines);
+                Assert.Contains("SETUP object Setup-Binder is loaded.", log.Lines);
+                Assert.Contains(log.Lines, l => l.Split('\n').Contains("DetectLeaks") && l.Split('\n').Contains("Setup-Binder"));
+                Assert.Contains("Calling Resources.UnloadUnusedAssets()", log.Lines);
+                Assert.Contains("Calling System.GC.Collect()", log.Lines);
+            }
+        }
+    }
+}
