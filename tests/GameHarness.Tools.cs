@@ -9,6 +9,7 @@ using log4net;
 using log4net.Appender;
 using log4net.Core;
 using log4net.Repository.Hierarchy;
+using Player;
 using UnityEngine;
 
 namespace Tests
@@ -53,6 +54,23 @@ namespace Tests
             {
                 throw new InvalidOperationException(message);
             }
+        }
+
+        /// <summary>A room whose lighting set-ups, named by their index, differ only in their ambient colour.</summary>
+        public static LightmapRoom LightmapRoomWithAmbients(params Color[] ambients)
+        {
+            LightmapRoom room = Scenes.Make<LightmapRoom>("LightmapRoom");
+            room.LightingConfigs = ambients.Select((ambient, i) => new Assets.Scripts.Lightmapping.LightConfiguration
+            {
+                Name = i.ToString(),
+                Ambient = ambient,
+                Lights = new Light[0],
+                LightmapInactiveGameObjects = new GameObject[0],
+                RealtimeInactiveGameObjects = new GameObject[0],
+                LightMapTextures = new Texture2D[0],
+                RendererInfoData = new Assets.Scripts.Lightmapping.RendererInfo[0],
+            }).ToArray();
+            return room;
         }
 
         /// <summary>A pad in the player's hands: buttons held or tapped by the test, attached until disposed.</summary>

@@ -211,5 +211,52 @@ namespace Tests
                 Assert.Contains("Calling System.GC.Collect()", log.Lines);
             }
         }
+
+        [Fact]
+        public void TheLightmapTestSceneSpawnsItsRoomAndThePreviewCyclesLightingAndShaders()
+        {
+            GameHarness.NewWorld();
+            LightmapPreview preview = null;
+            Renderer wall = null;
+            GameHarness.LoadToolScene(() =>
+            {
+                LightmapTestManager manager = Scenes.Make<LightmapTestManager>("LightmapTestManager");
+                manager.GameplayRoomPrefab = Engine.BuildAsset(() => GameHarness.LightmapRoomWithAmbients(Color.white, Color.red, Color.blue).gameObject).GetComponent<LightmapRoom>();
+                preview = Scenes.Make<LightmapPreview>("LightmapPreview");
+                preview.NormalShader = Shader.Find("KT/Normal");
+                preview.PreviewShader = Shader.Find("KT/Preview");
+                preview.NoLightmapShader = Shader.Find("KT/NoLightmap");
+                preview.EmergencyLight = Scenes.Make<Assets.Scripts.Props.EmergencyLight>("EmergencyLight");
+                preview.EmergencyLight.RealtimeLights = new[] { Scenes.Make<Light>("Light", preview.EmergencyLight.gameObject) };
+                preview.EmergencyLight.RealtimeLightTint = Color.red;
+                wall = Scenes.Make<MeshRenderer>("Wall");
+                wall.sharedMaterial = new Material(preview.NormalShader);
+            });
+            LightmapRoom room = Object.FindObjectsOfType<LightmapRoom>().Single();
+            Assert.Equal(Color.white, RenderSettings.ambientLight);
+
+            using (GameHarness.HandPad pad = new GameHarness.HandPad())
+            {
+                pad.Tap(InputControlType.RightBumper);
+                Engine.Step();
+                Assert.Equal("1", room.CurrentLightingConfig.Name);
+                Assert.Equal(Color.red, RenderSettings.ambientLight);
+                pad.Tap(InputControlType.LeftTrigger);
+                Engine.Step();
+                pad.Tap(InputControlType.LeftBumper);
+                Engine.Step();
+                Assert.Equal("2", room.CurrentLightingConfig.Name);
+                Assert.Equal(Color.blue, RenderSettings.ambientLight);
+            }
+
+            GameHarness.RunContextMenu(preview, "Swap Shaders");
+            Assert.Equal(preview.PreviewShader, wall.sharedMaterial.shader);
+            GameHarness.RunContextMenu(preview, "Swap Shaders");
+            Assert.Equal(preview.NoLightmapShader, wall.sharedMaterial.shader);
+
+            GameHarness.RunContextMenu(preview, "Toggle Emergency");
+            Engine.Step();
+            Assert.Equal(Color.red, preview.EmergencyLight.RealtimeLights[0].color);
+        }
     }
 }
