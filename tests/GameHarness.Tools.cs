@@ -56,6 +56,40 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// A demo scene over a booted game (as the title leaves it): the demo recorder's manager for the project in
+        /// the state given, the gameplay scene's Prefabs and its SceneManager as the manager's prefab, and the fixed camera named FixedCam that
+        /// stands for the head of a player without a headset. The second screen's own prefab (its manual is another
+        /// job's) is a blank here: a player without a headset never reads it. The project's mission is the one of
+        /// that ID in the game's missions. Runs until the round has started.
+        /// </summary>
+        public static DemoRecorderManager LoadDemoScene(DemoProject project, string missionId, DemoRecorderManager.DemoStateEnum state)
+        {
+            PrepareRound(null, null, 0);
+            Assets.Scripts.Missions.MissionManager.Instance.Initialize();
+            project.Mission = Assets.Scripts.Missions.MissionManager.Instance.GetMission(missionId);
+            Engine.RegisterPrefab("All/Prefabs/DemoCamera", () => Scenes.Make<Camera>("DemoCamera").gameObject);
+            DemoRecorderManager manager = null;
+            LoadToolScene(() =>
+            {
+                Scenes.BuildPrefabs();
+                manager = Scenes.Make<DemoRecorderManager>("DemoRecorderManager");
+                manager.DemoProject = project;
+                manager.InitialState = state;
+                manager.SceneManagerPrefab = Engine.BuildAsset(() =>
+                {
+                    SceneManager sceneManager = Scenes.Make<SceneManager>("SceneManager");
+                    sceneManager.GameplayStatePrefab = Scenes.BuildGameplayState();
+                    return sceneManager.gameObject;
+                });
+                manager.SecondScreenManagerPrefab = Engine.BuildAsset(() => new GameObject("SecondScreenManager"));
+                manager.LoadingOverlayPrefab = Resources.Load<GameObject>("All/Prefabs/LoadingOverlay");
+                Scenes.Make<Camera>("FixedCam").gameObject.AddComponent<AudioListener>();
+            });
+            Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 2000);
+            return manager;
+        }
+
         /// <summary>A room whose lighting set-ups, named by their index, differ only in their ambient colour.</summary>
         public static LightmapRoom LightmapRoomWithAmbients(params Color[] ambients)
         {

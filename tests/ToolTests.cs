@@ -258,5 +258,46 @@ namespace Tests
             Engine.Step();
             Assert.Equal(Color.red, preview.EmergencyLight.RealtimeLights[0].color);
         }
+
+        [Fact]
+        public void ADemoRecordsTheHeadOverTheProjectsRoundAndPlaysItBackOnTheFixedCamera()
+        {
+            DemoProject project = ScriptableObject.CreateInstance<DemoProject>();
+            project.Seed = 77;
+            project.Targets = new[] { new DemoProject.Target { DataType = Assets.Scripts.DemoRecorder.DemoRecorderData.DataTypeEnum.HMD, ObjectName = "FixedCam" } };
+            project.Data = new Assets.Scripts.DemoRecorder.DemoRecorderData[0];
+            Assets.Scripts.DemoRecorder.DemoRecorderData recorded;
+            using (GameHarness.ToolLog log = new GameHarness.ToolLog())
+            {
+                GameHarness.LoadDemoScene(project, "firsttime", DemoRecorderManager.DemoStateEnum.Recording);
+                Assert.Equal("firsttime", GameplayState.MissionToLoad);
+                Assert.Equal(77, SceneManager.Instance.GameplayState.Bomb.Seed);
+                Transform head = GameObject.Find("FixedCam").transform;
+                for (int i = 0; i < 30; i++)
+                {
+                    head.position += new Vector3(0.01f, 0f, 0f);
+                    head.rotation = Quaternion.Euler(0f, i, 0f);
+                    Engine.Step();
+                }
+                recorded = head.GetComponent<DemoRecorder>().Data;
+                Assert.Contains("Entering state Recording", log.Lines);
+                Assert.Contains("Changing state to Recording", log.Lines);
+                Assert.True(recorded.Ticks.Count >= 30);
+                Assert.Equal(head.position, recorded.Ticks[recorded.Ticks.Count - 1].Position);
+                Assert.Empty(log.Errors);
+            }
+
+            project.Data = new[] { recorded };
+            DemoRecorderManager player = GameHarness.LoadDemoScene(project, "firsttime", DemoRecorderManager.DemoStateEnum.Playback);
+            Transform fixedCam = GameObject.Find("FixedCam").transform;
+            Assert.NotNull(fixedCam.Find("DemoCamera"));
+            Assert.Null(fixedCam.GetComponent<AudioListener>());
+            Engine.Step();
+            Assert.Equal(recorded.Ticks[player.CurrentTick - recorded.InitialTick].Position, fixedCam.position);
+            Assert.True(Engine.RunUntil(() => player.CurrentTick == recorded.Ticks.Count - 1, 2000));
+            Engine.Step();
+            Assert.Equal(recorded.Ticks[recorded.Ticks.Count - 1].Position, fixedCam.position);
+            Assert.Equal(recorded.Ticks[recorded.Ticks.Count - 1].Rotation, fixedCam.rotation);
+        }
     }
 }
