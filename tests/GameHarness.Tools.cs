@@ -10,6 +10,7 @@ using log4net.Appender;
 using log4net.Core;
 using log4net.Repository.Hierarchy;
 using Player;
+using TMPro;
 using UnityEngine;
 
 namespace Tests
@@ -88,6 +89,70 @@ namespace Tests
             });
             Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 2000);
             return manager;
+        }
+
+        /// <summary>
+        /// The controls mock-ups over the setup room (the game booted into the main scene): a wall poster spawned by its
+        /// parent, the poster mock-up whose setup-room prefab holds the poster's material override, one mock object for
+        /// the PC mouse and one for the PS4 pad on the poster and on the dossier, and the dossier's two VR toggles (the
+        /// "use non-VR mode" one off in non-VR, its twin off in VR).
+        /// </summary>
+        public static ControlsPosterMockup AddControlsMockups()
+        {
+            ControlsPoster posterPrefab = Engine.BuildAsset(() =>
+            {
+                ControlsPoster poster = Scenes.Make<ControlsPoster>("ControlsPoster");
+                poster.ManualText = Scenes.Make<TextMeshPro>("ManualText", poster.gameObject);
+                poster.ManualTextNoURL = Scenes.Make<TextMeshPro>("ManualTextNoURL", poster.gameObject);
+                return poster.gameObject;
+            }).GetComponent<ControlsPoster>();
+            Wake<ControlsPosterParent>("ControlsPosterParent", null, parent => parent.ControlsPosterPrefab = posterPrefab.gameObject);
+
+            ControlsPosterMockup mockup = Scenes.Make<ControlsPosterMockup>("ControlsPosterMockup");
+            mockup.SetupRoomPrefab = Engine.BuildAsset(() =>
+            {
+                SetupRoom room = Scenes.Make<SetupRoom>("SetupRoom");
+                ControlsPosterParent parent = Scenes.Make<ControlsPosterParent>("ControlsPosterParent", room.gameObject);
+                MaterialOverride poster = Scenes.Make<MaterialOverride>("Poster", parent.gameObject);
+                poster.InputBasedOverride = true;
+                poster.PathToMouseMaterial = "Materials/ControlsPosterMouse";
+                poster.PathToGamepadMaterial = "Materials/ControlsPosterGamepad";
+                poster.PathToOculusTouchMaterial = "Materials/ControlsPosterTouch";
+                return room.gameObject;
+            }).GetComponent<SetupRoom>();
+            mockup.MeshRenderer = Scenes.Make<MeshRenderer>("PosterQuad");
+            mockup.MeshRenderer.sharedMaterial = Scenes.Blank();
+            mockup.ControlsPosterPrefabs = new Dictionary<ControlsMockEnum, GameObject>
+            {
+                { ControlsMockEnum.PCMouse, new GameObject("PosterMouse") },
+                { ControlsMockEnum.PS4Gamepad, new GameObject("PosterPS4") },
+            };
+
+            DossierControlsMockup dossierMockup = Scenes.Make<DossierControlsMockup>("DossierControlsMockup");
+            dossierMockup.DossierControlsPrefabs = new Dictionary<ControlsMockEnum, GameObject>
+            {
+                { ControlsMockEnum.PCMouse, new GameObject("DossierMouse") },
+                { ControlsMockEnum.PS4Gamepad, new GameObject("DossierPS4") },
+            };
+            MainMenu dossier = UnityEngine.Object.FindObjectOfType<MainMenu>();
+            Wake<VRToggle>("UseNonVRMode", dossier.gameObject, toggle => toggle.DisableInNonVR = true);
+            Wake<VRToggle>("UseVRMode", dossier.gameObject, toggle => toggle.DisableInVR = true);
+            return mockup;
+        }
+
+        /// <summary>A new object holding T, its fields set before it wakes up, as a scene's objects are.</summary>
+        private static T Wake<T>(string name, GameObject parent, Action<T> setFields) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            if (parent != null)
+            {
+                go.transform.SetParent(parent.transform, false);
+            }
+            T component = go.AddComponent<T>();
+            setFields(component);
+            go.SetActive(true);
+            return component;
         }
 
         /// <summary>A room whose lighting set-ups, named by their index, differ only in their ambient colour.</summary>

@@ -299,5 +299,40 @@ namespace Tests
             Assert.Equal(recorded.Ticks[recorded.Ticks.Count - 1].Position, fixedCam.position);
             Assert.Equal(recorded.Ticks[recorded.Ticks.Count - 1].Rotation, fixedCam.rotation);
         }
+
+        [Fact]
+        public void TheControlsMockupsShowThePosterAndTheDossierOfEachPlatform()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            using (GameHarness.ToolLog log = new GameHarness.ToolLog())
+            {
+                ControlsPosterMockup posterMockup = GameHarness.AddControlsMockups();
+                DossierControlsMockup dossierMockup = Object.FindObjectOfType<DossierControlsMockup>();
+                ControlsPoster poster = Object.FindObjectOfType<ControlsPoster>();
+                Transform dossier = Object.FindObjectOfType<MainMenu>().transform;
+                Assert.True(poster.ManualText.gameObject.activeSelf);
+                Assert.False(dossier.Find("UseNonVRMode").gameObject.activeSelf);
+
+                posterMockup.ChangeControlsMockType(ControlsMockEnum.PCOculusTouch);
+                dossierMockup.ChangeControlsMockType(ControlsMockEnum.PCOculusTouch);
+                Assert.Contains("Mocking up Controls Poster: PCOculusTouch", log.Lines);
+                Assert.Contains("Switch to material: PC/Materials/ControlsPosterTouch", log.Lines);
+                Assert.Contains("Mocking up Dossier Controls: PCOculusTouch", log.Lines);
+                Assert.True(poster.ManualText.gameObject.activeSelf);
+                Assert.True(dossier.Find("UseNonVRMode").gameObject.activeSelf);
+                Assert.False(dossier.Find("UseVRMode").gameObject.activeSelf);
+                Assert.False(dossierMockup.DossierControlsPrefabs[ControlsMockEnum.PCMouse].activeSelf);
+
+                posterMockup.ChangeControlsMockType(ControlsMockEnum.PS4Gamepad);
+                dossierMockup.ChangeControlsMockType(ControlsMockEnum.PS4Gamepad);
+                Assert.Contains("Switch to material: PS4/Materials/ControlsPosterGamepad", log.Lines);
+                Assert.False(poster.ManualText.gameObject.activeSelf);
+                Assert.False(poster.ManualTextNoURL.gameObject.activeSelf);
+                Assert.False(dossier.Find("UseNonVRMode").gameObject.activeSelf);
+                Assert.True(dossier.Find("UseVRMode").gameObject.activeSelf);
+                Assert.True(dossierMockup.DossierControlsPrefabs[ControlsMockEnum.PS4Gamepad].activeSelf);
+                Assert.False(dossierMockup.DossierControlsPrefabs[ControlsMockEnum.PCMouse].activeSelf);
+            }
+        }
     }
 }
