@@ -334,5 +334,43 @@ namespace Tests
                 Assert.False(dossierMockup.DossierControlsPrefabs[ControlsMockEnum.PCMouse].activeSelf);
             }
         }
+
+        [Fact]
+        public void TheManualWebsiteCaptureSavesEachPosterAndEachObjectInEveryLanguage()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            string dir = Application.persistentDataPath;
+            string language = I2.Loc.LocalizationManager.CurrentLanguageCode;
+            GameHarness.AddControlsMockups();
+            ControlsPosterScreenshotCapture posters = Scenes.Make<Camera>("PosterCamera").gameObject.AddComponent<ControlsPosterScreenshotCapture>();
+            posters.Preview = Scenes.Make<MeshRenderer>("Preview").gameObject;
+            posters.Preview.GetComponent<MeshRenderer>().sharedMaterial = Scenes.Blank();
+            BulkMultiLanguageScreenCapture objects = Scenes.Make<Camera>("ObjectCamera").gameObject.AddComponent<BulkMultiLanguageScreenCapture>();
+            objects.GetComponent<Camera>().targetTexture = new RenderTexture(320, 200, 24);
+            objects.ObjectsToCaptureParent = new GameObject("Objects");
+            GameObject wires = Scenes.Child("Wires", objects.ObjectsToCaptureParent);
+            GameObject button = Scenes.Child("Button", objects.ObjectsToCaptureParent);
+
+            GameHarness.RunContextMenu(posters, "Capture BombManualDotCom Images");
+            GameHarness.RunContextMenu(objects, "Capture BombManualDotCom Images");
+
+            string[] languages = I2.Loc.LocalizationManager.GetAllLanguagesCode(true, true).ToArray();
+            Assert.NotEmpty(languages);
+            Assert.Equal(languages.OrderBy(l => l), Directory.GetDirectories(Path.Combine(dir, "Screenshots/bombmanualdotcom/img/lang")).Select(Path.GetFileName).OrderBy(l => l));
+            foreach (string code in languages)
+            {
+                string folder = Path.Combine(dir, "Screenshots/bombmanualdotcom/img/lang", code);
+                Assert.Equal(System.Enum.GetValues(typeof(ControlsMockEnum)).Length + 2, Directory.GetFiles(folder).Length);
+                Assert.Equal(new Vector2(500, 500), GameHarness.PngSize(Path.Combine(folder, "Controls-PCMouse.png")));
+                Assert.Equal(new Vector2(480, 700), GameHarness.PngSize(Path.Combine(folder, "Controls-PS4Gamepad.png")));
+                Assert.Equal(new Vector2(550, 700), GameHarness.PngSize(Path.Combine(folder, "Controls-XboxOneGamepad.png")));
+                Assert.Equal(new Vector2(320, 200), GameHarness.PngSize(Path.Combine(folder, "Wires.png")));
+                Assert.Equal(new Vector2(320, 200), GameHarness.PngSize(Path.Combine(folder, "Button.png")));
+            }
+            Assert.Equal(language, I2.Loc.LocalizationManager.CurrentLanguageCode);
+            Assert.Equal("Preview-550x700", posters.Preview.name);
+            Assert.True(wires.activeSelf);
+            Assert.False(button.activeSelf);
+        }
     }
 }
