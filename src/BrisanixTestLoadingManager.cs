@@ -74,6 +74,11 @@ public class BrisanixTestLoadingManager : MonoBehaviour
 		{
 			yield return 0;
 		}
+		Assets.Scripts.Progression.ProgressionManager.Instance.Initialize();
+		while (!Assets.Scripts.Progression.ProgressionManager.Instance.Initialized)
+		{
+			yield return 0;
+		}
 		StatsIDs.Initialize();
 		Instantiate(Resources.Load<GameObject>("All/Prefabs/GlobalPrefabs"));
 

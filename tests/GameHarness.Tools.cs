@@ -155,6 +155,15 @@ namespace Tests
             return component;
         }
 
+        /// <summary>The test boot scene: the mod manager its boot reads at once, and the boot itself for mouse control.</summary>
+        public static BrisanixTestLoadingManager BuildTestBootScene()
+        {
+            Scenes.Make<ModManager>("ModManager");
+            BrisanixTestLoadingManager boot = Scenes.Make<BrisanixTestLoadingManager>("TestLoadingManager");
+            boot.ControlType = Assets.Scripts.Input.ControlType.Mouse;
+            return boot;
+        }
+
         /// <summary>A room whose lighting set-ups, named by their index, differ only in their ambient colour.</summary>
         public static LightmapRoom LightmapRoomWithAmbients(params Color[] ambients)
         {

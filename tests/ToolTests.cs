@@ -372,5 +372,49 @@ namespace Tests
             Assert.True(wires.activeSelf);
             Assert.False(button.activeSelf);
         }
+
+        [Fact]
+        public void TheTestBootStartsTheServicesAndLoadsTheMainSceneForTheFirstMission()
+        {
+            GameHarness.NewWorld();
+            using (GameHarness.ToolLog log = new GameHarness.ToolLog())
+            {
+                GameHarness.LoadToolScene(() => GameHarness.BuildTestBootScene());
+
+                Assert.True(Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.CurrentState != SceneManager.State.Transitioning, 1200));
+                Assert.Equal("firsttime", GameplayState.MissionToLoad);
+                Assert.Equal(Assets.Scripts.Input.ControlType.Mouse, KTInputManager.Instance.CurrentControlType);
+                Assert.NotNull(MusicManager.Instance);
+                Assert.Contains("Resolution requested: 1920x1080", log.Lines);
+                Assert.Contains("Initializing platform...", log.Lines);
+                Assert.Contains("Loading: mainScene", log.Lines);
+                Assert.Contains(log.Lines, l => l.StartsWith("Finished loading: "));
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Theory]
+        [InlineData(1000, 1000, "Warning: Resolution ratio is < 1.25, using fallback resolution.")]
+        [InlineData(0, 768, "Warning: Invalid resolution ratio 0x768, using fallback resolution.")]
+        public void TheTestBootFallsBackTo1024By768FromANarrowOrEmptyScreen(int width, int height, string warning)
+        {
+            GameHarness.NewWorld();
+            Screen.SetResolution(width, height, true);
+            try
+            {
+                using (GameHarness.ToolLog log = new GameHarness.ToolLog())
+                {
+                    GameHarness.LoadToolScene(() => GameHarness.BuildTestBootScene());
+
+                    Assert.Contains(warning, log.Lines);
+                    Assert.Equal(1024, Screen.width);
+                    Assert.Equal(768, Screen.height);
+                }
+            }
+            finally
+            {
+                Screen.SetResolution(1920, 1080, true);
+            }
+        }
     }
 }
