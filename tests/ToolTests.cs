@@ -416,5 +416,50 @@ namespace Tests
                 Screen.SetResolution(1920, 1080, true);
             }
         }
+
+        [Fact]
+        public void TheTestSceneBootstrapReadiesTheGameAndTheTestComponentsActOnTheirScene()
+        {
+            GameHarness.NewWorld();
+            TestFpsObjects fpsObjects = null;
+            ModManagerErrorScreen screen = null;
+            SkySphereTester skies = null;
+            RotateSmoothTest spinner = null;
+            DarkTonic.MasterAudio.PlaylistController music = null;
+            using (GameHarness.ToolLog log = new GameHarness.ToolLog())
+            {
+                GameHarness.LoadToolScene(() =>
+                {
+                    Scenes.Make<TestSceneBootstrap>("TestSceneBootstrap");
+                    Scenes.Make<TestLogger>("TestLogger");
+                    fpsObjects = Scenes.Make<TestFpsObjects>("FpsObjects");
+                    Object.Instantiate(Resources.Load<GameObject>("All/Prefabs/MasterAudioKtane"));
+                    music = Scenes.Make<DarkTonic.MasterAudio.PlaylistController>("Music");
+                    music.gameObject.AddComponent<TestMusicController>();
+                    Scenes.Make<TestMenuScreen>("TestMenuScreen");
+                    screen = Scenes.Make<ModManagerErrorScreen>("ErrorScreen");
+                    screen.BackButton = Scenes.Make<Selectable>("Back", screen.gameObject);
+                    skies = Scenes.Make<SkySphereTester>("SkySphereTester");
+                    skies.SkySphere = new GameObject("SkySphere");
+                    skies.SkySphereLite = new GameObject("SkySphereLite");
+                    spinner = Scenes.Make<RotateSmoothTest>("Spinner");
+                });
+                using (GameHarness.HandPad pad = new GameHarness.HandPad())
+                {
+                    pad.Tap(InputControlType.RightBumper);
+                    Engine.Run(9);
+                }
+
+                Assert.Equal(Assets.Scripts.Platform.AbstractPlatformUtil.Instance.PlayerController.CameraRig.transform, fpsObjects.transform.parent);
+                Assert.Equal(new Vector3(0f, -0.75f, 0f), fpsObjects.transform.localPosition);
+                Assert.Equal(Assets.Scripts.Input.ControlType.Mouse, KTInputManager.Instance.CurrentControlType);
+                Assert.Equal("GameRoomG", music.CurrentPlaylist.playlistName);
+                Assert.False(screen.gameObject.activeSelf);
+                Assert.False(skies.SkySphere.activeSelf);
+                Assert.True(skies.SkySphereLite.activeSelf);
+                Assert.Equal(20f, spinner.transform.localEulerAngles.y, 3);
+                Assert.Empty(log.Errors);
+            }
+        }
     }
 }
