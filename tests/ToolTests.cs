@@ -461,5 +461,29 @@ namespace Tests
                 Assert.Empty(log.Errors);
             }
         }
+
+        [Fact]
+        public void TheTournamentTesterSetsStartsAndFakesTurnsOnTheSetupRoomsWhiteboard()
+        {
+            Assert.NotNull(GameHarness.BootToTournament(new[] { "firsttime" }, new[] { "Greens" }, 1));
+            TournamentWhiteboard board = Object.FindObjectOfType<TournamentWhiteboard>();
+            TournamentTester tester = Scenes.Make<TournamentTester>("TournamentTester");
+            tester.TournamentSettings = new Assets.Scripts.Tournaments.TournamentSettings { Name = "Cup", Seed = 3 };
+            tester.TournamentSettings.MissionIDs.Add("firsttime");
+            tester.TournamentSettings.TeamNames.AddRange(new[] { "Reds", "Blues" });
+            Engine.Step();
+
+            GameHarness.RunContextMenu(tester, "Set Tournament");
+            GameHarness.RunContextMenu(tester, "Start Tournament");
+            Assert.Equal("Reds", board.CurrentTeamText.text);
+            GameHarness.RunContextMenu(tester, "Fake Turn (Defused)");
+            Assert.Equal("Blues", board.CurrentTeamText.text);
+            GameHarness.RunContextMenu(tester, "Fake Turn (Explode)");
+
+            Assets.Scripts.Tournaments.Tournament tournament = Assets.Scripts.Tournaments.TournamentManager.Instance.CurrentTournament;
+            Assert.True(tournament.IsComplete);
+            Assert.Equal(string.Empty, board.CurrentTeamText.text);
+            Assert.StartsWith("Reds: 1", board.StandingsText.text);
+        }
     }
 }
