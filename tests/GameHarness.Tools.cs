@@ -67,8 +67,11 @@ namespace Tests
         public static DemoRecorderManager LoadDemoScene(DemoProject project, string missionId, DemoRecorderManager.DemoStateEnum state)
         {
             PrepareRound(null, null, 0);
-            Assets.Scripts.Missions.MissionManager.Instance.Initialize();
-            project.Mission = Assets.Scripts.Missions.MissionManager.Instance.GetMission(missionId);
+            if (project != null)
+            {
+                Assets.Scripts.Missions.MissionManager.Instance.Initialize();
+                project.Mission = Assets.Scripts.Missions.MissionManager.Instance.GetMission(missionId);
+            }
             Engine.RegisterPrefab("All/Prefabs/DemoCamera", () => Scenes.Make<Camera>("DemoCamera").gameObject);
             DemoRecorderManager manager = null;
             LoadToolScene(() =>

@@ -300,6 +300,31 @@ namespace Tests
             Assert.Equal(recorded.Ticks[recorded.Ticks.Count - 1].Rotation, fixedCam.rotation);
         }
 
+        [Theory]
+        [InlineData(false, DemoRecorderManager.DemoStateEnum.None, false, "No DemoProject set! Use the DemoEditorWindow to create one.")]
+        [InlineData(true, DemoRecorderManager.DemoStateEnum.Recording, true, "Project contains recorded data! Clear this before attempting to record new data.")]
+        [InlineData(true, DemoRecorderManager.DemoStateEnum.Playback, false, "Found object with name FixedCam but could not find RecorderData with matching DataType (HMD)!")]
+        public void ADemoWithoutAProjectOrWithTheWrongDataNeitherRecordsNorPlays(bool hasProject, DemoRecorderManager.DemoStateEnum state, bool hasData, string error)
+        {
+            DemoProject project = null;
+            if (hasProject)
+            {
+                project = ScriptableObject.CreateInstance<DemoProject>();
+                project.Targets = new[] { new DemoProject.Target { DataType = Assets.Scripts.DemoRecorder.DemoRecorderData.DataTypeEnum.HMD, ObjectName = "FixedCam" } };
+                project.Data = hasData ? new[] { ScriptableObject.CreateInstance<Assets.Scripts.DemoRecorder.DemoRecorderData>() } : new Assets.Scripts.DemoRecorder.DemoRecorderData[0];
+            }
+            using (GameHarness.ToolLog log = new GameHarness.ToolLog())
+            {
+                GameHarness.LoadDemoScene(project, "firsttime", state);
+                Engine.Run(10);
+
+                Assert.Contains(log.Errors, l => l.Contains(error));
+                GameObject fixedCam = GameObject.Find("FixedCam");
+                Assert.Null(fixedCam.GetComponent<DemoRecorder>());
+                Assert.True(fixedCam.GetComponent<DemoPlaybackController>() == null || fixedCam.GetComponent<DemoPlaybackController>().State == DemoPlaybackController.PlaybackStateEnum.Stopped);
+            }
+        }
+
         [Fact]
         public void TheControlsMockupsShowThePosterAndTheDossierOfEachPlatform()
         {
