@@ -163,8 +163,8 @@ namespace InControl
             Vibrate(intensity, intensity);
         }
 
-        // No motor is ever present, so there is nothing to drive.
-        public void Vibrate(float leftMotor, float rightMotor)
+        // No motor is ever present, so there is nothing to drive; a device class with motors overrides this.
+        public virtual void Vibrate(float leftMotor, float rightMotor)
         {
         }
 

@@ -1,16 +1,18 @@
-// Stand-in for UnityEngine.Input (engine input): there are no real devices, so nothing is ever pressed or moved.
+// Stand-in for UnityEngine.Input (engine input): no real device is present; it reads what EngineStandIn.InputState holds (nothing, unless the player or a test sets it).
+using EngineStandIn;
+
 namespace UnityEngine
 {
     public static class Input
     {
         public static Vector3 mousePosition
         {
-            get { return Vector3.zero; }
+            get { return InputState.MousePosition; }
         }
 
         public static Vector2 mouseScrollDelta
         {
-            get { return Vector2.zero; }
+            get { return InputState.MouseScrollDelta; }
         }
 
         public static int touchCount
@@ -20,51 +22,52 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key)
         {
-            return false;
+            return InputState.IsHeld("key" + (int)key);
         }
 
         public static bool GetKeyDown(KeyCode key)
         {
-            return false;
+            return InputState.WentDown("key" + (int)key);
         }
 
         public static bool GetKeyUp(KeyCode key)
         {
-            return false;
+            return InputState.WentUp("key" + (int)key);
         }
 
         public static bool GetMouseButton(int button)
         {
-            return false;
+            return InputState.IsHeld("mouse" + button);
         }
 
         public static bool GetMouseButtonDown(int button)
         {
-            return false;
+            return InputState.WentDown("mouse" + button);
         }
 
         public static bool GetMouseButtonUp(int button)
         {
-            return false;
+            return InputState.WentUp("mouse" + button);
         }
 
         public static bool GetButton(string buttonName)
         {
-            return false;
+            return InputState.IsHeld("button" + buttonName);
         }
 
         public static bool GetButtonDown(string buttonName)
         {
-            return false;
+            return InputState.WentDown("button" + buttonName);
         }
 
         public static bool GetButtonUp(string buttonName)
         {
-            return false;
+            return InputState.WentUp("button" + buttonName);
         }
 
         public static void ResetInputAxes()
         {
+            InputState.ResetEdges();
         }
     }
 }

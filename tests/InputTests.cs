@@ -1,0 +1,132 @@
+// Input (issue 8): the input hub H1, rumble H2, the bot's virtual gamepad A12, the selection tree M51, holdables L25,
+// gamepad L26, mouse L30, camera rigs L29/M55, overrides M56, device profiles L31/M67, SimpleJSON M68, the input
+// buffer scene J1, the motion tutorial M57/M59, and the VR, gaze, 3-DOF and touch paths on a machine without them.
+using System.Linq;
+using Assets.Scripts.Input;
+using Assets.Scripts.Missions;
+using EngineStandIn;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class InputTests
+    {
+        private static SelectableManager Selection
+        {
+            get { return KTInputManager.Instance.SelectableManager; }
+        }
+
+        private static bool BootToSetupRoom()
+        {
+            return GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true));
+        }
+
+        [Fact]
+        public void TheBotsVirtualGamepadPicksUpTheBombEntersAModuleHoldsItsButtonAndBacksOut()
+        {
+            GameHarness.StartRound(3, 300f, 3, ComponentTypeEnum.BigButton);
+            FloatingHoldable bomb = Object.FindObjectOfType<Bomb>().GetComponent<FloatingHoldable>();
+            ButtonComponent module = Object.FindObjectOfType<ButtonComponent>();
+            DefuseBot bot = GameHarness.AddDefuseBot();
+
+            Assert.True(GameHarness.RunBotRoutine(bot.Select()));
+            Assert.Same(bomb, Selection.GetCurrentFloatingHoldable());
+            Assert.Equal(FloatingHoldable.HoldStateEnum.Held, bomb.HoldState);
+            Assert.Same(module.GetComponent<Selectable>(), GameHarness.Current);
+
+            Assert.True(GameHarness.RunBotRoutine(bot.Select()));
+            Assert.Same(module.Button.GetComponent<Selectable>(), GameHarness.Current);
+            Assert.True(GameHarness.RunBotRoutine(bot.SelectAndHold()));
+            GameHarness.RunGameSeconds(1f);
+            Assert.True(module.IsHolding);
+            Assert.True(GameHarness.RunBotRoutine(bot.ReleaseHeldSelection()));
+            Assert.False(module.IsHolding);
+
+            Assert.True(GameHarness.RunBotRoutine(bot.DropHoldable()));
+            Assert.Null(Selection.GetCurrentFloatingHoldable());
+            Assert.Same(bomb.GetComponent<Selectable>(), GameHarness.Current);
+        }
+
+        [Fact]
+        public void APickedUpBinderComesToTheHandAndGoesBackToItsRestSpot()
+        {
+            Assert.True(BootToSetupRoom());
+            FloatingHoldable binder = SceneManager.Instance.SetupState.Room.GetComponent<SetupRoom>().BombBinder.GetComponent<FloatingHoldable>();
+            Vector3 rest = binder.transform.position;
+            using (GameHarness.Pad pad = new GameHarness.Pad().TakeControl())
+            {
+                pad.Tap(pad.Actions.Select);
+                GameHarness.RunGameSeconds(1f);
+
+                Assert.Equal(FloatingHoldable.HoldStateEnum.Held, binder.HoldState);
+                Vector3 hand = binder.HoldableTarget.transform.position + binder.HoldableTarget.transform.forward * binder.FocusDistance;
+                Assert.True(Vector3.Distance(hand, binder.transform.position) < 0.01f, binder.transform.position + " " + hand);
+
+                for (int i = 0; i < 5 && Selection.GetCurrentFloatingHoldable() != null; i++)
+                {
+                    pad.Tap(pad.Actions.Deselect);
+                }
+                Assert.Equal(FloatingHoldable.HoldStateEnum.ReturningToPosition, binder.HoldState);
+                GameHarness.RunGameSeconds(1f);
+                Assert.Equal(FloatingHoldable.HoldStateEnum.Idle, binder.HoldState);
+                Assert.True(Vector3.Distance(rest, binder.transform.position) < 0.001f);
+            }
+        }
+
+        [Fact]
+        public void TheRightStickTurnsTheHeldBombOverToItsRearFace()
+        {
+            GameHarness.StartRound(3, 300f, 3, ComponentTypeEnum.BigButton, ComponentTypeEnum.Wires);
+            using (GameHarness.Pad pad = new GameHarness.Pad().TakeControl())
+            {
+                pad.Tap(pad.Actions.Select);
+                Assert.Equal(FaceEnum.Front, KTInputManager.Instance.GetActiveFace());
+
+                pad.Hold(pad.Actions.RotateLeft);
+                Assert.True(Engine.RunUntil(() => KTInputManager.Instance.GetActiveFace() == FaceEnum.Rear, 300));
+                pad.Release(pad.Actions.RotateLeft);
+
+                Assert.Equal("RearFace", GameHarness.Current.Parent.name);
+            }
+        }
+
+        [Fact]
+        public void HoldingTheBigButtonRumblesThePadBriefly()
+        {
+            GameHarness.StartRound(3, 300f, 3, ComponentTypeEnum.BigButton);
+            using (GameHarness.Pad pad = new GameHarness.Pad().TakeControl())
+            {
+                pad.Tap(pad.Actions.Select);
+                pad.Tap(pad.Actions.Select);
+                pad.Hold(pad.Actions.Select);
+                GameHarness.RunGameSeconds(1f);
+                pad.Release(pad.Actions.Select);
+
+                Assert.Contains(1f, pad.Device.Sent);
+                Assert.Equal(0f, pad.Device.Motor);
+            }
+        }
+
+        [Theory]
+        [InlineData(false, 2)]
+        [InlineData(true, 0)]
+        public void PressingPastTheRightEdgeOfABombFaceWrapsOnlyWhereTheFaceAllowsIt(bool wrap, int expectedX)
+        {
+            GameHarness.StartRound(3, 300f, 3, ComponentTypeEnum.BigButton);
+            using (GameHarness.Pad pad = new GameHarness.Pad().TakeControl())
+            {
+                pad.Tap(pad.Actions.Select);
+                GameHarness.Current.Parent.AllowSelectionWrapX = wrap;
+                pad.Tap(pad.Actions.ChangeSelectionRight);
+                pad.Tap(pad.Actions.ChangeSelectionRight);
+                Assert.Equal(2, GameHarness.Current.x);
+
+                pad.Tap(pad.Actions.ChangeSelectionRight);
+
+                Assert.Equal(expectedX, GameHarness.Current.x);
+                Assert.Equal(0, GameHarness.Current.y);
+            }
+        }
+    }
+}
