@@ -128,5 +128,145 @@ namespace Tests
                 Assert.Equal(0, GameHarness.Current.y);
             }
         }
+
+        [Fact]
+        public void EscapeInTheSetupRoomPicksUpTheDossierAndAgainPutsItDown()
+        {
+            Assert.True(BootToSetupRoom());
+            MainMenu dossier = SceneManager.Instance.SetupState.Room.GetComponent<SetupRoom>().MainMenu;
+            using (new GameHarness.Mouse())
+            {
+                PressKey(KeyCode.Escape);
+                Assert.Same(dossier.FloatingHoldable, Selection.GetCurrentFloatingHoldable());
+
+                PressKey(KeyCode.Escape);
+                Assert.Null(Selection.GetCurrentFloatingHoldable());
+                Assert.Equal(FloatingHoldable.HoldStateEnum.ReturningToPosition, dossier.FloatingHoldable.HoldState);
+            }
+        }
+
+        [Fact]
+        public void TheControlSchemeFollowsTheDeviceUsedLast()
+        {
+            Assert.True(BootToSetupRoom());
+            using (GameHarness.Mouse mouse = new GameHarness.Mouse())
+            using (GameHarness.Pad pad = new GameHarness.Pad().TakeControl())
+            {
+                mouse.Click(0);
+                Assert.Equal(ControlType.Mouse, KTInputManager.Instance.CurrentControlType);
+                Assert.True(Cursor.visible);
+
+                pad.Tap(pad.Actions.Select);
+                Assert.Equal(ControlType.Gamepad, KTInputManager.Instance.CurrentControlType);
+                Assert.Same(pad.Device, KTInputManager.CurrentDevice);
+                Assert.False(Cursor.visible);
+            }
+        }
+
+        [Theory]
+        [InlineData(0.2f, false)]
+        [InlineData(1f, true)]
+        public void ASecondPadTakesOverOnlyAfterHalfASecondWithoutPressesOnTheFirst(float idleSeconds, bool switches)
+        {
+            Assert.True(BootToSetupRoom());
+            using (GameHarness.Pad first = new GameHarness.Pad().TakeControl())
+            using (GameHarness.Pad second = new GameHarness.Pad())
+            {
+                first.Tap(first.Actions.Deselect);
+                GameHarness.RunGameSeconds(idleSeconds);
+                Selectable selected = GameHarness.Current;
+
+                second.Tap(second.Actions.Select);
+
+                Assert.Same(switches ? second.Device : first.Device, KTInputManager.CurrentDevice);
+                Assert.Same(selected, GameHarness.Current);
+                Assert.Null(Selection.GetCurrentFloatingHoldable());
+            }
+        }
+
+        [Fact]
+        public void AVirtualPressWithoutAPadControlIsRefusedWithAnError()
+        {
+            GameHarness.NewWorld();
+            GameHarness.Boot();
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            using (GameHarness.Pad pad = new GameHarness.Pad())
+            {
+                pad.Device.DoAction(pad.Actions.Menu, false);
+                pad.Device.DoAction(pad.Actions.InspectToggle, false);
+
+                Assert.Contains(log.Errors, e => e.EndsWith("No control configured for Start"));
+                Assert.Contains(log.Errors, e => e.EndsWith("No device binding for action: Inspect Toggle"));
+            }
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ThePointerOnTheLeftEdgeGlancesTheViewWhereTheRigAllowsIt(bool allowGlance)
+        {
+            Assert.True(BootToSetupRoom());
+            FixedCameraRig rig = (FixedCameraRig)SceneManager.Instance.PlayerController.CameraRig;
+            rig.AllowGlance = allowGlance;
+            using (GameHarness.Mouse mouse = new GameHarness.Mouse())
+            {
+                mouse.Click(0);
+                Assert.Equal(ControlType.Mouse, KTInputManager.Instance.CurrentControlType);
+
+                mouse.MoveTo(2f, Screen.height / 2f);
+                GameHarness.RunGameSeconds(2f);
+
+                float yaw = rig.YawControl.localEulerAngles.y;
+                Assert.True(allowGlance ? yaw > 300f && yaw < 330f : yaw == 0f, "yaw " + yaw);
+            }
+        }
+
+        [Fact]
+        public void AShortRightClickPutsTheHeldBinderDown()
+        {
+            Assert.True(BootToSetupRoom());
+            FloatingHoldable binder = SceneManager.Instance.SetupState.Room.GetComponent<SetupRoom>().BombBinder.GetComponent<FloatingHoldable>();
+            using (GameHarness.Mouse mouse = new GameHarness.Mouse())
+            using (GameHarness.Pad pad = new GameHarness.Pad().TakeControl())
+            {
+                pad.Tap(pad.Actions.Select);
+                mouse.Click(0);
+                Assert.Same(binder, Selection.GetCurrentFloatingHoldable());
+
+                for (int i = 0; i < 5 && Selection.GetCurrentFloatingHoldable() != null; i++)
+                {
+                    mouse.Click(1, 5);
+                }
+
+                Assert.Null(Selection.GetCurrentFloatingHoldable());
+                Assert.Equal(FloatingHoldable.HoldStateEnum.ReturningToPosition, binder.HoldState);
+            }
+        }
+
+        [Fact]
+        public void ThePlayerStandsAtTheRoomsSpawnBehindTheFixedRigsCameraAndRecentringDoesNothingWithoutAHeadset()
+        {
+            Assert.True(BootToSetupRoom());
+            PlayerController player = SceneManager.Instance.PlayerController;
+            FixedCameraRig rig = Assert.IsType<FixedCameraRig>(player.CameraRig);
+            Assert.Equal(SceneManager.Instance.SetupState.Room.GetComponent<Room>().PlayerSpawnPosition.position, player.transform.position);
+            Assert.Same(rig.CenterCamera, player.GetMainCamera());
+            Assert.Same(rig.CenterCamera, Camera.main);
+            Quaternion look = rig.CenterCamera.transform.rotation;
+
+            player.FadeAndRecenterCamera();
+            GameHarness.RunGameSeconds(1f);
+
+            Assert.Equal(look, rig.CenterCamera.transform.rotation);
+            Assert.Equal(SceneManager.Instance.SetupState.Room.GetComponent<Room>().PlayerSpawnPosition.position, player.transform.position);
+        }
+
+        private static void PressKey(KeyCode key)
+        {
+            InputState.SetKey(key, true);
+            Engine.Step();
+            InputState.SetKey(key, false);
+            Engine.Run(2);
+        }
     }
 }

@@ -71,8 +71,7 @@ namespace Player
             input.InGameManualControlsPrefab = Make<InteractiveManualControls>("InGameManualControls").gameObject;
             input.GamepadControlsPrefab = Make<GamepadControls>("GamepadControls").gameObject;
             MouseControls mouse = Make<MouseControls>("MouseControls");
-            mouse.Cursor = Make<KTMouseCursor>("Cursor", mouse.gameObject);
-            mouse.Cursor.gameObject.AddComponent<MeshRenderer>().sharedMaterial = Blank();
+            mouse.Cursor = BuildMouseCursor(mouse.gameObject);
             input.MouseControlsPrefab = mouse.gameObject;
             return input.gameObject;
         }

@@ -1,0 +1,24 @@
+// The player's input parts: the mouse cursor of the input manager's mouse controls, and the input-buffer test scene.
+using EngineStandIn;
+using UnityEngine;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        /// <summary>The mouse cursor: the quad's blank material, and one arrow image with its hotspot for each of the 8 glance directions.</summary>
+        private static KTMouseCursor BuildMouseCursor(GameObject parent)
+        {
+            KTMouseCursor cursor = Make<KTMouseCursor>("Cursor", parent);
+            cursor.gameObject.AddComponent<MeshRenderer>().sharedMaterial = Blank();
+            cursor.ArrowTextures = new Texture2D[8];
+            cursor.ArrowTextureHotspots = new Vector2[8];
+            for (int i = 0; i < 8; i++)
+            {
+                cursor.ArrowTextures[i] = new Texture2D(2, 2) { name = "Arrow" + i };
+                cursor.ArrowTextureHotspots[i] = new Vector2(1f, 1f);
+            }
+            return cursor;
+        }
+    }
+}
