@@ -261,6 +261,187 @@ namespace Tests
             Assert.Equal(SceneManager.Instance.SetupState.Room.GetComponent<Room>().PlayerSpawnPosition.position, player.transform.position);
         }
 
+        [Fact]
+        public void ALongRumbleOutlastsAShortOneAndRumbleStopsWhenTurnedOffOrOutsideGamepadMode()
+        {
+            Assert.True(BootToSetupRoom());
+            using (GameHarness.Mouse mouse = new GameHarness.Mouse())
+            using (GameHarness.Pad pad = new GameHarness.Pad().TakeControl())
+            {
+                KTInputManager.Instance.AddExplosionVibration();
+                KTInputManager.Instance.Vibrate(AbstractHapticUtil.HapticType.SettingsToggle, 0.5f);
+                GameHarness.RunGameSeconds(0.4f);
+                Assert.Equal(0.5f, pad.Device.Motor);
+                GameHarness.RunGameSeconds(0.5f);
+                Assert.Equal(0f, pad.Device.Motor);
+
+                Assets.Scripts.Settings.PlayerSettingsManager.Instance.PlayerSettings.RumbleEnabled = false;
+                pad.Device.Sent.Clear();
+                KTInputManager.Instance.AddExplosionVibration();
+                GameHarness.RunGameSeconds(0.2f);
+                Assert.DoesNotContain(pad.Device.Sent, v => v > 0f);
+
+                Assets.Scripts.Settings.PlayerSettingsManager.Instance.PlayerSettings.RumbleEnabled = true;
+                KTInputManager.Instance.AddExplosionVibration();
+                Engine.Step();
+                Assert.Equal(1f, pad.Device.Motor);
+                mouse.Click(0);
+                Engine.Step();
+                Assert.Equal(ControlType.Mouse, KTInputManager.Instance.CurrentControlType);
+                Assert.Equal(0f, pad.Device.Motor);
+            }
+        }
+
+        [Fact]
+        public void ASecondInputManagerIsRefused()
+        {
+            GameHarness.NewWorld();
+            GameHarness.Boot();
+            KTInputManager first = KTInputManager.Instance;
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Object.Instantiate(Resources.Load<GameObject>("All/Prefabs/KTInputManager"));
+
+                Assert.Contains(log.Errors, e => e.Contains("Tried to instantiate a second Input Manager!"));
+                Assert.Same(first, KTInputManager.Instance);
+            }
+        }
+
+        [Theory]
+        [InlineData(ControlType.Mouse, "MouseIcon(Clone)")]
+        [InlineData(ControlType.Gamepad, "GamepadIcon(Clone)")]
+        public void OverridesPickTheControlsPrefabAndTheFlatScreenTransformAndDropTheVRAndWindowsOnlyParts(ControlType controls, string expected)
+        {
+            GameHarness.NewWorld();
+            GameHarness.Boot();
+            KTInputManager.Instance.SetControlType(controls);
+            GameObject holder = new GameObject("Holder");
+            holder.SetActive(false);
+            PrefabOverride icon = holder.AddComponent<PrefabOverride>();
+            icon.InputBasedOverride = true;
+            icon.PathToMousePrefab = "Prefabs/ControlsIcons/Mouse";
+            icon.PathToGamepadNonVRPrefab = "Prefabs/ControlsIcons/Gamepad";
+            VRTransformOverride art = holder.AddComponent<VRTransformOverride>();
+            art.NonVRTransform = new GameObject("NonVRPose").transform;
+            art.NonVRTransform.localPosition = new Vector3(0f, 1f, 2f);
+            VRToggle vrOnly = Player.Scenes.Make<VRToggle>("VROnly", holder);
+            vrOnly.DisableInNonVR = true;
+            VRToggle flatOnly = Player.Scenes.Make<VRToggle>("FlatOnly", holder);
+            flatOnly.DestroyInVR = true;
+            PlatformToggle notOnWindows = Player.Scenes.Make<PlatformToggle>("NotOnWindows", holder);
+            notOnWindows.DestroyOnWindows = true;
+
+            holder.SetActive(true);
+            Engine.Step();
+
+            Assert.Equal(expected, icon.PrefabInstance.name);
+            Assert.Same(holder.transform, icon.PrefabInstance.transform.parent);
+            Assert.Equal(new Vector3(0f, 1f, 2f), holder.transform.localPosition);
+            Assert.False(vrOnly.gameObject.activeSelf);
+            Assert.True(flatOnly.gameObject.activeSelf);
+            Assert.True(notOnWindows == null);
+        }
+
+        [Theory]
+        [InlineData(ControlType.Gamepad, Assets.Scripts.Platform.AbstractPlatformUtil.PlatformSubtypeEnum.NotApplicable, false, Assets.Scripts.VR.AbstractVRDevice.VRDeviceType.Null, "PC/PadFlat")]
+        [InlineData(ControlType.Gamepad, Assets.Scripts.Platform.AbstractPlatformUtil.PlatformSubtypeEnum.Oculus, true, Assets.Scripts.VR.AbstractVRDevice.VRDeviceType.Oculus, "PC/PadVR")]
+        [InlineData(ControlType.Mouse, Assets.Scripts.Platform.AbstractPlatformUtil.PlatformSubtypeEnum.OSX, false, Assets.Scripts.VR.AbstractVRDevice.VRDeviceType.Null, "PC/MouseOSX")]
+        [InlineData(ControlType.Motion, Assets.Scripts.Platform.AbstractPlatformUtil.PlatformSubtypeEnum.SteamVR, true, Assets.Scripts.VR.AbstractVRDevice.VRDeviceType.OpenVR, "SteamVR/Wand")]
+        [InlineData(ControlType.Motion, Assets.Scripts.Platform.AbstractPlatformUtil.PlatformSubtypeEnum.OculusQuest, true, Assets.Scripts.VR.AbstractVRDevice.VRDeviceType.Oculus, "PC/Quest")]
+        [InlineData(ControlType.ThreeDOF, Assets.Scripts.Platform.AbstractPlatformUtil.PlatformSubtypeEnum.GearVR, true, Assets.Scripts.VR.AbstractVRDevice.VRDeviceType.Oculus, "PC/GearVR")]
+        [InlineData(ControlType.ThreeDOF, Assets.Scripts.Platform.AbstractPlatformUtil.PlatformSubtypeEnum.Daydream, true, Assets.Scripts.VR.AbstractVRDevice.VRDeviceType.Null, "PC/Daydream")]
+        public void AMaterialOverrideChoosesByControlsPlatformAndHeadset(ControlType controls, Assets.Scripts.Platform.AbstractPlatformUtil.PlatformSubtypeEnum subtype, bool vr, Assets.Scripts.VR.AbstractVRDevice.VRDeviceType device, string expected)
+        {
+            MaterialOverride chooser = new GameObject("Chooser").AddComponent<MaterialOverride>();
+            chooser.InputBasedOverride = true;
+            chooser.PathToGamepadNonVRMaterial = "PadFlat";
+            chooser.PathToGamepadMaterial = "PadVR";
+            chooser.PathToMouseMaterial = "Mouse";
+            chooser.PathToOSXMouseMaterial = "MouseOSX";
+            chooser.PathToSteamVRControllerMaterial = "Wand";
+            chooser.PathToOculusTouchMaterial = "Touch";
+            chooser.PathToOculusQuestMotionMaterial = "Quest";
+            chooser.PathToGearVRThreeDOFMaterial = "GearVR";
+            chooser.PathToDaydreamMaterial = "Daydream";
+
+            Assert.Equal(expected, chooser.GetPath("PC", controls, subtype, vr, device));
+        }
+
+        [Fact]
+        public void SimpleJsonParsesText()
+        {
+            Assert.NotNull(OVRSimpleJSON.JSON.Parse("{\"controllers\": [\"left\", \"right\"], \"version\": 2}"));
+        }
+
+        [Fact]
+        public void WithoutAHeadsetMotionControllersOrTouchScreenOnlyTheGamepadAndMouseSchemesAreBuiltAndChosen()
+        {
+            GameHarness.NewWorld();
+            GameHarness.Boot();
+            KTInputManager input = KTInputManager.Instance;
+            Assert.False(Assets.Scripts.Platform.AbstractPlatformUtil.Instance.IsVRMode());
+            Assert.Equal(Assets.Scripts.VR.AbstractVRDevice.VRDeviceType.Null, Assets.Scripts.VR.AbstractVRDevice.GetCurrentDeviceType());
+            Assert.IsType<FixedCameraRig>(Assets.Scripts.Platform.AbstractPlatformUtil.Instance.PlayerController.CameraRig);
+            Assert.NotNull(input.GamepadControls);
+            Assert.NotNull(input.MouseControls);
+            Assert.Null(input.GazeControls);
+            Assert.Null(input.TouchpadControls);
+            Assert.Null(input.ThreeDOFControls);
+            Assert.Null(input.TouchControls);
+            Assert.Null(input.MotionControls);
+
+            input.SetControlType(ControlType.Gamepad);
+            foreach (ControlType type in new[] { ControlType.Gaze, ControlType.ThreeDOF, ControlType.Touch, ControlType.Motion })
+            {
+                input.SetControlType(type, true);
+                Assert.Equal(ControlType.Gamepad, input.CurrentControlType);
+            }
+            Assert.False(input.IsMotionControlMode());
+            Assert.Equal(0, Input.touchCount);
+            Assert.Equal(0f, new OVRInputButtonSource(OVRInput.Button.One, OVRInput.Controller.LTouch).GetValue(InControl.InputDevice.Null));
+        }
+
+        [Fact]
+        public void WithoutATutorialScreenTheControllerCalloutsStayDark()
+        {
+            GameHarness.NewWorld();
+            GameHarness.Boot();
+            TrackedControllerHighlights callouts = new GameObject("Callouts").AddComponent<TrackedControllerHighlights>();
+            Assets.Scripts.Props.PulsingEmissive[] buttons = new Assets.Scripts.Props.PulsingEmissive[8];
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                buttons[i] = new GameObject("Button" + i).AddComponent<Assets.Scripts.Props.PulsingEmissive>();
+                buttons[i].Pulsing = true;
+            }
+            callouts.SelectButton = buttons[0];
+            callouts.DeselectButton = buttons[1];
+            callouts.Rotate = buttons[2];
+            callouts.ChangeSel = buttons[3];
+            callouts.L1 = buttons[4];
+            callouts.L2 = buttons[5];
+            callouts.R1 = buttons[6];
+            callouts.R2 = buttons[7];
+
+            Engine.Step();
+
+            Assert.All(buttons, b => Assert.False(b.Pulsing));
+        }
+
+        [Fact]
+        public void OnAFlatScreenTheControlsTutorialIsTheGamepadOneNotTheMotionOne()
+        {
+            Assert.True(GameHarness.BootToMainScene());
+            DefuseBot bot = GameHarness.MainBot();
+            Assert.True(GameHarness.RunMainBot(bot, bot.HandleGameOverview()));
+            Assert.True(GameHarness.RunMainBot(bot, bot.HandleVerificationScreen()));
+
+            bot.StartCoroutine(bot.HandleGamepadTutorial());
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<ControlsTutorialScreen>() != null, 3000));
+
+            Assert.Null(Object.FindObjectOfType<MotionControlsTutorialScreen>());
+            Assert.False(KTInputManager.Instance.IsMotionControlMode());
+        }
+
         private static void PressKey(KeyCode key)
         {
             InputState.SetKey(key, true);
