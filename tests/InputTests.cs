@@ -1,9 +1,11 @@
 // Input (issue 8): the input hub H1, rumble H2, the bot's virtual gamepad A12, the selection tree M51, holdables L25,
 // gamepad L26, mouse L30, camera rigs L29/M55, overrides M56, device profiles L31/M67, SimpleJSON M68, the input
 // buffer scene J1, the motion tutorial M57/M59, and the VR, gaze, 3-DOF and touch paths on a machine without them.
+using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Input;
 using Assets.Scripts.Missions;
+using Assets.Scripts.Test;
 using EngineStandIn;
 using UnityEngine;
 using Xunit;
@@ -440,6 +442,59 @@ namespace Tests
 
             Assert.Null(Object.FindObjectOfType<MotionControlsTutorialScreen>());
             Assert.False(KTInputManager.Instance.IsMotionControlMode());
+        }
+
+        [Theory]
+        [InlineData(false, "Unity")]
+        [InlineData(true, "InControl")]
+        public void TheInputBufferSceneLogsButtonOnesPressHoldAndReleaseAfterItsLongFrame(bool useInControl, string backend)
+        {
+            GameHarness.NewWorld();
+            List<string> log = new List<string>();
+            Application.logMessageReceived += (text, trace, type) => log.Add(text);
+            InputBufferTester.useInControl = useInControl;
+            using (new GameHarness.Mouse())
+            using (GameHarness.Pad pad = new GameHarness.Pad())
+            {
+                Engine.Boot(Player.Scenes.InputBufferTestScene, Player.Scenes.GameAssembly, typeof(Engine).Assembly);
+                Renderer tester = Object.FindObjectOfType<InputBufferTester>().GetComponent<Renderer>();
+                Renderer pressedCube = GameObject.Find("InputCubePressed").GetComponent<Renderer>();
+                InputState.SetButton("testButton2", true);
+                Engine.Step();
+                InputState.SetButton("testButton2", false);
+                Assert.Equal(Color.green, tester.material.color);
+                Engine.Step();
+
+                if (useInControl)
+                {
+                    pad.Hold(pad.Actions.Select);
+                }
+                else
+                {
+                    InputState.SetButton("testButton1", true);
+                    Engine.Run(2);
+                }
+                Assert.Equal(Color.green, pressedCube.material.color);
+                if (useInControl)
+                {
+                    pad.Release(pad.Actions.Select);
+                }
+                else
+                {
+                    InputState.SetButton("testButton1", false);
+                }
+
+                Assert.True(Engine.RunUntil(() => log.Any(l => l.Contains("Test complete")), 30));
+                string report = log.Single(l => l.Contains("Test complete"));
+                Assert.Contains("(" + backend + ")", report);
+                Assert.Contains("Long frame completed", report);
+                Assert.Contains(": 110", report);
+                Assert.Contains(": 010", report);
+                Assert.Contains(": 001", report);
+                Assert.Equal(Color.grey, tester.material.color);
+                Assert.Equal(Color.grey, pressedCube.material.color);
+            }
+            InputBufferTester.useInControl = false;
         }
 
         private static void PressKey(KeyCode key)

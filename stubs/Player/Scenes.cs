@@ -26,6 +26,7 @@ namespace Player
             RegisterMain();
             RegisterGameplay();
             RegisterModManager();
+            RegisterInput();
             return true;
         }
 
