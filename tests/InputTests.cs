@@ -497,6 +497,49 @@ namespace Tests
             InputBufferTester.useInControl = false;
         }
 
+        [Fact]
+        public void MotionControllersSeenAsJoysticksNeverTakeOverAsAGamepadButAnUnknownJoystickDoes()
+        {
+            Assert.True(BootToSetupRoom());
+            using (new GameHarness.Mouse())
+            using (GameHarness.Pad pad = new GameHarness.Pad().TakeControl())
+            {
+                string[] controllers = { "Oculus Touch Controller - Left", "OpenVR Controller - Right", "Oculus Remote" };
+                foreach (string controller in controllers)
+                {
+                    InputState.ConnectJoystick(controller);
+                }
+                InputState.ConnectJoystick("Generic Gamepad");
+                GameHarness.RunGameSeconds(1f);
+                string[] attached = InControl.InputManager.Devices.Select(d => d.Name).ToArray();
+                Assert.Contains("OculusTouchProfile", attached);
+                Assert.Contains("SteamVRProfile", attached);
+                Assert.Contains("OculusRemoteProfile", attached);
+                Assert.Contains("Generic Gamepad", attached);
+                Assert.DoesNotContain("TouchpadEmulatorProfile", attached);
+
+                PressJoystickButtons(1, 2, 3);
+                Assert.Same(pad.Device, KTInputManager.CurrentDevice);
+
+                PressJoystickButtons(4);
+                Assert.Equal("Generic Gamepad", KTInputManager.CurrentDevice.Name);
+            }
+        }
+
+        private static void PressJoystickButtons(params int[] joysticks)
+        {
+            foreach (int joystick in joysticks)
+            {
+                InputState.SetButton("joystick " + joystick + " button 0", true);
+            }
+            Engine.Step();
+            foreach (int joystick in joysticks)
+            {
+                InputState.SetButton("joystick " + joystick + " button 0", false);
+            }
+            Engine.Run(2);
+        }
+
         private static void PressKey(KeyCode key)
         {
             InputState.SetKey(key, true);

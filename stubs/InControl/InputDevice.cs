@@ -176,7 +176,7 @@ namespace InControl
             }
         }
 
-        private void UpdateWithValue(InputControlType target, float value)
+        internal void UpdateWithValue(InputControlType target, float value)
         {
             InputControl control;
             if (controlsByType.TryGetValue(target, out control))

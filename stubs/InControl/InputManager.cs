@@ -1,8 +1,10 @@
-// Stand-in for InControl.InputManager (the attached devices, the active one, and the once-a-frame input update).
+// Stand-in for InControl.InputManager (the attached devices, the active one, the device profiles found at setup, and the once-a-frame input update).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using EngineStandIn;
 using UnityEngine;
 
 namespace InControl
@@ -12,6 +14,9 @@ namespace InControl
         private static readonly List<InputDevice> devices = new List<InputDevice>();
         private static readonly ReadOnlyCollection<InputDevice> readOnlyDevices = devices.AsReadOnly();
         private static readonly List<PlayerActionSet> playerActionSets = new List<PlayerActionSet>();
+        private static readonly List<UnityInputDeviceProfile> joystickProfiles = new List<UnityInputDeviceProfile>();
+        private static readonly List<UnityInputDevice> joysticks = new List<UnityInputDevice>();
+        private static bool profilesDiscovered;
         private static InputDevice activeDevice;
         private static ulong currentTick;
         private static bool isSetup;
@@ -110,6 +115,70 @@ namespace InControl
             playerActionSets.Remove(actionSet);
         }
 
+        // The [AutoDiscover] profiles for this platform: joystick ones wait for their joystick, the others are attached at once.
+        private static void DiscoverProfiles()
+        {
+            profilesDiscovered = true;
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException)
+                {
+                    continue;
+                }
+                foreach (Type type in types)
+                {
+                    if (type.IsAbstract || !typeof(UnityInputDeviceProfile).IsAssignableFrom(type) || type.GetCustomAttribute<AutoDiscoverAttribute>() == null)
+                    {
+                        continue;
+                    }
+                    UnityInputDeviceProfile profile = (UnityInputDeviceProfile)Activator.CreateInstance(type);
+                    if (!profile.IsSupportedOnThisPlatform)
+                    {
+                        continue;
+                    }
+                    if (profile.IsJoystick)
+                    {
+                        joystickProfiles.Add(profile);
+                    }
+                    else
+                    {
+                        AttachDevice(new UnityInputDevice(profile, 0));
+                    }
+                }
+            }
+        }
+
+        // A joystick plugged in gets the device of the profile naming it (or an unknown one); one pulled out is detached.
+        private static void UpdateJoysticks()
+        {
+            List<string> names = InputState.JoystickNames;
+            foreach (UnityInputDevice joystick in joysticks.ToArray())
+            {
+                if (joystick.Joystick > names.Count || names[joystick.Joystick - 1] != joystick.JoystickName)
+                {
+                    joysticks.Remove(joystick);
+                    DetachDevice(joystick);
+                }
+            }
+            for (int i = 0; i < names.Count; i++)
+            {
+                if (joysticks.Exists(j => j.Joystick == i + 1))
+                {
+                    continue;
+                }
+                UnityInputDeviceProfile profile = joystickProfiles.Find(p => p.Matches(names[i]));
+                UnityInputDevice joystick = profile != null ? new UnityInputDevice(profile, i + 1) : new UnityInputDevice(names[i], i + 1);
+                joystick.JoystickName = names[i];
+                joysticks.Add(joystick);
+                AttachDevice(joystick);
+            }
+        }
+
         private static void Hook()
         {
             EngineStandIn.Engine.BeforeUpdate -= Update;
@@ -120,6 +189,11 @@ namespace InControl
         // then every action set reads its bindings.
         private static void Update()
         {
+            if (!profilesDiscovered)
+            {
+                DiscoverProfiles();
+            }
+            UpdateJoysticks();
             currentTick++;
             float deltaTime = Time.unscaledDeltaTime;
 

@@ -1,4 +1,4 @@
-// Stand-in for InControl.UnityInputDeviceProfile (the description of a joystick model; none is ever connected).
+// Stand-in for InControl.UnityInputDeviceProfile (the description of a joystick model, or of a device that is not a joystick, and the platforms it is for).
 using UnityEngine;
 
 namespace InControl
@@ -26,6 +26,36 @@ namespace InControl
         public InputControlMapping[] ButtonMappings { get; protected set; }
 
         public InputControlMapping[] AnalogMappings { get; protected set; }
+
+        // Without platform names a profile is for every platform; otherwise one name must be part of the platform's.
+        internal bool IsSupportedOnThisPlatform
+        {
+            get
+            {
+                if (IncludePlatforms == null || IncludePlatforms.Length == 0)
+                {
+                    return true;
+                }
+                foreach (string platform in IncludePlatforms)
+                {
+                    if (InputManager.Platform.ToUpperInvariant().Contains(platform.ToUpperInvariant()))
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            }
+        }
+
+        internal bool IsJoystick
+        {
+            get { return JoystickNames != null && JoystickNames.Length > 0; }
+        }
+
+        internal bool Matches(string joystickName)
+        {
+            return IsJoystick && System.Array.IndexOf(JoystickNames, joystickName) >= 0;
+        }
 
         private class MouseButtonSource : InputControlSource
         {

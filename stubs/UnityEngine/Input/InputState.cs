@@ -1,4 +1,4 @@
-// The engine stand-in's input state (no engine counterpart): the pointer, mouse buttons, keys and named buttons held down, set by the player or a test and read by UnityEngine.Input.
+// The engine stand-in's input state (no engine counterpart): the pointer, mouse buttons, keys, named buttons and joysticks, set by the player or a test and read by UnityEngine.Input.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -20,6 +20,14 @@ namespace EngineStandIn
 
         public static Vector2 MouseScrollDelta { get; set; }
 
+        /// <summary>The joysticks plugged in, by the engine's joystick name, numbered from 1 in this order.</summary>
+        internal static readonly List<string> JoystickNames = new List<string>();
+
+        public static void ConnectJoystick(string joystickName)
+        {
+            JoystickNames.Add(joystickName);
+        }
+
         public static void SetMouseButton(int button, bool down)
         {
             Set("mouse" + button, down);
@@ -39,6 +47,7 @@ namespace EngineStandIn
         public static void Clear()
         {
             held.Clear();
+            JoystickNames.Clear();
             thisFrame.Clear();
             lastFrame.Clear();
             MousePosition = Vector3.zero;

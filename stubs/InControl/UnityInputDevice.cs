@@ -1,0 +1,73 @@
+// Stand-in for InControl.UnityInputDevice (a joystick, or a non-joystick profile, read through its device profile's mappings).
+using System.Collections.Generic;
+using EngineStandIn;
+
+namespace InControl
+{
+    internal class UnityInputDevice : InputDevice
+    {
+        private readonly List<InputControlMapping> mappings = new List<InputControlMapping>();
+
+        /// <summary>A device read through a profile's mappings; a profile without mappings gives a device with no controls.</summary>
+        public UnityInputDevice(UnityInputDeviceProfile profile, int joystick)
+            : base(profile.Name)
+        {
+            Meta = profile.Meta;
+            Joystick = joystick;
+            mappings.AddRange(profile.ButtonMappings ?? new InputControlMapping[0]);
+            mappings.AddRange(profile.AnalogMappings ?? new InputControlMapping[0]);
+            foreach (InputControlMapping mapping in mappings)
+            {
+                AddControl(mapping.Target, mapping.Handle);
+            }
+        }
+
+        /// <summary>A joystick that no profile knows: its first four buttons read as the four action buttons.</summary>
+        public UnityInputDevice(string joystickName, int joystick)
+            : base(joystickName)
+        {
+            IsKnown = false;
+            Joystick = joystick;
+            InputControlType[] actions = { InputControlType.Action1, InputControlType.Action2, InputControlType.Action3, InputControlType.Action4 };
+            for (int i = 0; i < actions.Length; i++)
+            {
+                mappings.Add(new InputControlMapping { Handle = "Button " + i, Target = actions[i], Source = new JoystickButtonSource(joystick, i) });
+                AddControl(actions[i], "Button " + i);
+            }
+        }
+
+        /// <summary>The engine's joystick number (from 1), or 0 for a profile that is not a joystick.</summary>
+        public int Joystick { get; private set; }
+
+        public string JoystickName { get; set; }
+
+        public override void Update(ulong updateTick, float deltaTime)
+        {
+            foreach (InputControlMapping mapping in mappings)
+            {
+                UpdateWithValue(mapping.Target, mapping.Source.GetValue(this));
+            }
+        }
+
+        // The engine's joystick button, held when the button named "joystick N button B" is.
+        private class JoystickButtonSource : InputControlSource
+        {
+            private readonly string buttonName;
+
+            public JoystickButtonSource(int joystick, int button)
+            {
+                buttonName = "joystick " + joystick + " button " + button;
+            }
+
+            public float GetValue(InputDevice inputDevice)
+            {
+                return GetState(inputDevice) ? 1f : 0f;
+            }
+
+            public bool GetState(InputDevice inputDevice)
+            {
+                return InputState.IsHeld("button" + buttonName);
+            }
+        }
+    }
+}
