@@ -5,7 +5,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Input;
 using Assets.Scripts.Missions;
+using Assets.Scripts.Platform;
+using Assets.Scripts.Settings;
 using Assets.Scripts.Test;
+using Assets.Scripts.VR;
 using EngineStandIn;
 using UnityEngine;
 using Xunit;
@@ -277,13 +280,13 @@ namespace Tests
                 GameHarness.RunGameSeconds(0.5f);
                 Assert.Equal(0f, pad.Device.Motor);
 
-                Assets.Scripts.Settings.PlayerSettingsManager.Instance.PlayerSettings.RumbleEnabled = false;
+                PlayerSettingsManager.Instance.PlayerSettings.RumbleEnabled = false;
                 pad.Device.Sent.Clear();
                 KTInputManager.Instance.AddExplosionVibration();
                 GameHarness.RunGameSeconds(0.2f);
                 Assert.DoesNotContain(pad.Device.Sent, v => v > 0f);
 
-                Assets.Scripts.Settings.PlayerSettingsManager.Instance.PlayerSettings.RumbleEnabled = true;
+                PlayerSettingsManager.Instance.PlayerSettings.RumbleEnabled = true;
                 KTInputManager.Instance.AddExplosionVibration();
                 Engine.Step();
                 Assert.Equal(1f, pad.Device.Motor);
@@ -345,16 +348,18 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(ControlType.Gamepad, Assets.Scripts.Platform.AbstractPlatformUtil.PlatformSubtypeEnum.NotApplicable, false, Assets.Scripts.VR.AbstractVRDevice.VRDeviceType.Null, "PC/PadFlat")]
-        [InlineData(ControlType.Gamepad, Assets.Scripts.Platform.AbstractPlatformUtil.PlatformSubtypeEnum.Oculus, true, Assets.Scripts.VR.AbstractVRDevice.VRDeviceType.Oculus, "PC/PadVR")]
-        [InlineData(ControlType.Mouse, Assets.Scripts.Platform.AbstractPlatformUtil.PlatformSubtypeEnum.OSX, false, Assets.Scripts.VR.AbstractVRDevice.VRDeviceType.Null, "PC/MouseOSX")]
-        [InlineData(ControlType.Motion, Assets.Scripts.Platform.AbstractPlatformUtil.PlatformSubtypeEnum.SteamVR, true, Assets.Scripts.VR.AbstractVRDevice.VRDeviceType.OpenVR, "SteamVR/Wand")]
-        [InlineData(ControlType.Motion, Assets.Scripts.Platform.AbstractPlatformUtil.PlatformSubtypeEnum.OculusQuest, true, Assets.Scripts.VR.AbstractVRDevice.VRDeviceType.Oculus, "PC/Quest")]
-        [InlineData(ControlType.ThreeDOF, Assets.Scripts.Platform.AbstractPlatformUtil.PlatformSubtypeEnum.GearVR, true, Assets.Scripts.VR.AbstractVRDevice.VRDeviceType.Oculus, "PC/GearVR")]
-        [InlineData(ControlType.ThreeDOF, Assets.Scripts.Platform.AbstractPlatformUtil.PlatformSubtypeEnum.Daydream, true, Assets.Scripts.VR.AbstractVRDevice.VRDeviceType.Null, "PC/Daydream")]
-        public void AMaterialOverrideChoosesByControlsPlatformAndHeadset(ControlType controls, Assets.Scripts.Platform.AbstractPlatformUtil.PlatformSubtypeEnum subtype, bool vr, Assets.Scripts.VR.AbstractVRDevice.VRDeviceType device, string expected)
+        [InlineData(ControlType.Gamepad, AbstractPlatformUtil.PlatformSubtypeEnum.NotApplicable, false, AbstractVRDevice.VRDeviceType.Null, "PC/PadFlat")]
+        [InlineData(ControlType.Gamepad, AbstractPlatformUtil.PlatformSubtypeEnum.Oculus, true, AbstractVRDevice.VRDeviceType.Oculus, "PC/PadVR")]
+        [InlineData(ControlType.Mouse, AbstractPlatformUtil.PlatformSubtypeEnum.OSX, false, AbstractVRDevice.VRDeviceType.Null, "PC/MouseOSX")]
+        [InlineData(ControlType.Motion, AbstractPlatformUtil.PlatformSubtypeEnum.SteamVR, true, AbstractVRDevice.VRDeviceType.OpenVR, "SteamVR/Wand")]
+        [InlineData(ControlType.Motion, AbstractPlatformUtil.PlatformSubtypeEnum.OculusQuest, true, AbstractVRDevice.VRDeviceType.Oculus, "PC/Quest")]
+        [InlineData(ControlType.ThreeDOF, AbstractPlatformUtil.PlatformSubtypeEnum.GearVR, true, AbstractVRDevice.VRDeviceType.Oculus, "PC/GearVR")]
+        [InlineData(ControlType.ThreeDOF, AbstractPlatformUtil.PlatformSubtypeEnum.Daydream, true, AbstractVRDevice.VRDeviceType.Null, "PC/Daydream")]
+        public void AMaterialOverrideChoosesByControlsPlatformAndHeadset(ControlType controls, AbstractPlatformUtil.PlatformSubtypeEnum subtype, bool vr, AbstractVRDevice.VRDeviceType device, string expected)
         {
-            MaterialOverride chooser = new GameObject("Chooser").AddComponent<MaterialOverride>();
+            GameObject holder = new GameObject("Chooser");
+            holder.SetActive(false);
+            MaterialOverride chooser = holder.AddComponent<MaterialOverride>();
             chooser.InputBasedOverride = true;
             chooser.PathToGamepadNonVRMaterial = "PadFlat";
             chooser.PathToGamepadMaterial = "PadVR";
@@ -381,9 +386,10 @@ namespace Tests
             GameHarness.NewWorld();
             GameHarness.Boot();
             KTInputManager input = KTInputManager.Instance;
-            Assert.False(Assets.Scripts.Platform.AbstractPlatformUtil.Instance.IsVRMode());
-            Assert.Equal(Assets.Scripts.VR.AbstractVRDevice.VRDeviceType.Null, Assets.Scripts.VR.AbstractVRDevice.GetCurrentDeviceType());
-            Assert.IsType<FixedCameraRig>(Assets.Scripts.Platform.AbstractPlatformUtil.Instance.PlayerController.CameraRig);
+            Assert.False(AbstractPlatformUtil.Instance.IsVRMode());
+            Assert.Equal(AbstractVRDevice.VRDeviceType.Null, AbstractVRDevice.GetCurrentDeviceType());
+            Assert.False(AbstractVRDevice.Instance.IsHMDPresent());
+            Assert.IsType<FixedCameraRig>(AbstractPlatformUtil.Instance.PlayerController.CameraRig);
             Assert.NotNull(input.GamepadControls);
             Assert.NotNull(input.MouseControls);
             Assert.Null(input.GazeControls);
@@ -524,6 +530,20 @@ namespace Tests
                 PressJoystickButtons(4);
                 Assert.Equal("Generic Gamepad", KTInputManager.CurrentDevice.Name);
             }
+        }
+
+        [Fact]
+        public void UnpluggingThePadInUseLeavesTheGameWithoutACurrentDevice()
+        {
+            Assert.True(BootToSetupRoom());
+            GameHarness.Pad pad = new GameHarness.Pad().TakeControl();
+            Assert.Same(pad.Device, KTInputManager.CurrentDevice);
+
+            pad.Dispose();
+            Engine.Step();
+
+            Assert.Same(InControl.InputDevice.Null, KTInputManager.CurrentDevice);
+            Assert.Equal(ControlType.Gamepad, KTInputManager.Instance.CurrentControlType);
         }
 
         private static void PressJoystickButtons(params int[] joysticks)
