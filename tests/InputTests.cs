@@ -347,6 +347,24 @@ namespace Tests
             Assert.True(notOnWindows == null);
         }
 
+        [Fact]
+        public void APrefabOverrideWithNoPrefabAtItsPathLogsAnErrorAndMakesNothing()
+        {
+            GameHarness.NewWorld();
+            GameHarness.Boot();
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                GameObject holder = new GameObject("Holder");
+                holder.SetActive(false);
+                PrefabOverride missing = holder.AddComponent<PrefabOverride>();
+                missing.PathToPrefab = "Prefabs/Nowhere";
+                holder.SetActive(true);
+
+                Assert.Null(missing.PrefabInstance);
+                Assert.Contains(log.Errors, e => e.Contains("no prefab at the path specified") && e.Contains("PC/Prefabs/Nowhere"));
+            }
+        }
+
         [Theory]
         [InlineData(ControlType.Gamepad, AbstractPlatformUtil.PlatformSubtypeEnum.NotApplicable, false, AbstractVRDevice.VRDeviceType.Null, "PC/PadFlat")]
         [InlineData(ControlType.Gamepad, AbstractPlatformUtil.PlatformSubtypeEnum.Oculus, true, AbstractVRDevice.VRDeviceType.Oculus, "PC/PadVR")]
