@@ -1,4 +1,4 @@
-// The developer tools run in their own scenes or from their context menus: demo recording (L34), screenshots (L35, L37), controls mock-ups (L36), lightmap preview (L38), leak detector (L39), ambient-light tuner (L40), FPS counter (L41), follow-camera test (L42), test boot (L44), bake scale (L45), and the test components.
+// The developer tools run in their own scenes or from their context menus: demo recording (L34), screenshots (L35, L37), controls mock-ups (L36), lightmap preview (L38), leak detector (L39), ambient-light tuner (L40), FPS counter (L41), follow-camera test (L42), test boot (L44), bake scale (L45); the tournament tester, the test scene bootstrap and the test components.
 using System.IO;
 using System.Linq;
 using EngineStandIn;
@@ -443,7 +443,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheTestSceneBootstrapReadiesTheGameAndTheTestComponentsActOnTheirScene()
+        public void TheTestSceneBootstrapReadiesTheGameAndTheTestComponentsActOnTheirSceneAndInput()
         {
             GameHarness.NewWorld();
             TestFpsObjects fpsObjects = null;
@@ -468,17 +468,25 @@ namespace Tests
                     skies.SkySphere = new GameObject("SkySphere");
                     skies.SkySphereLite = new GameObject("SkySphereLite");
                     spinner = Scenes.Make<RotateSmoothTest>("Spinner");
+                    Scenes.Make<TestRecenterPose>("TestRecenterPose");
                 });
                 using (GameHarness.HandPad pad = new GameHarness.HandPad())
                 {
                     pad.Tap(InputControlType.RightBumper);
-                    Engine.Run(9);
+                    InputState.SetKey(KeyCode.A, true);
+                    InputState.SetMouseButton(0, true);
+                    Engine.Step();
+                    InputState.SetKey(KeyCode.A, false);
+                    InputState.SetMouseButton(0, false);
+                    Engine.Run(8);
                 }
 
                 Assert.Equal(Assets.Scripts.Platform.AbstractPlatformUtil.Instance.PlayerController.CameraRig.transform, fpsObjects.transform.parent);
                 Assert.Equal(new Vector3(0f, -0.75f, 0f), fpsObjects.transform.localPosition);
                 Assert.Equal(Assets.Scripts.Input.ControlType.Mouse, KTInputManager.Instance.CurrentControlType);
                 Assert.Equal("GameRoomG", music.CurrentPlaylist.playlistName);
+                Assert.Contains("Queue Track 2", log.Lines);
+                Assert.Contains("Tap!", log.Lines);
                 Assert.False(screen.gameObject.activeSelf);
                 Assert.False(skies.SkySphere.activeSelf);
                 Assert.True(skies.SkySphereLite.activeSelf);
