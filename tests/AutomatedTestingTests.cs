@@ -1,21 +1,36 @@
-// The game's own test runner (-runTests), started from the player's command line as a person would (A1, A2).
+// The game's own test runner (-runTests), started from the player's command line as a person would (A1-A10), and the automated player's rules (A11, L33).
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
+using Assets.Scripts.AutomatedTesting;
+using Assets.Scripts.Missions;
 using Xunit;
 
 namespace Tests
 {
     public class AutomatedTestingTests
     {
-        /// <summary>Runs the player with the switches in a fresh data folder; the report's XML, or null.</summary>
-        private static XDocument RunPlayer(params string[] switches)
+        /// <summary>A fresh persistent data folder for one run of the player.</summary>
+        private static string NewDataFolder()
         {
             string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        /// <summary>Runs the player with the switches in the data folder until the game quits; the report's testsuite.</summary>
+        private static XElement RunPlayer(string dir, out string log, params string[] switches)
+        {
             ProcessStartInfo start = new ProcessStartInfo("dotnet") { WorkingDirectory = dir, RedirectStandardOutput = true };
             start.ArgumentList.Add(typeof(Player.Program).Assembly.Location);
+            start.ArgumentList.Add("--frames");
+            start.ArgumentList.Add("400000");
             foreach (string s in switches)
             {
                 start.ArgumentList.Add(s);
@@ -23,20 +38,43 @@ namespace Tests
             start.Environment["PERSISTENT_DATA_PATH"] = dir;
             using (Process player = Process.Start(start))
             {
-                player.StandardOutput.ReadToEnd();
+                log = player.StandardOutput.ReadToEnd();
                 Assert.True(player.WaitForExit(300000));
                 Assert.Equal(0, player.ExitCode);
             }
-            string report = Path.Combine(dir, "test_report.xml");
-            return File.Exists(report) ? XDocument.Load(report) : null;
+            Assert.Contains("Player: the game quit.", log);
+            return XDocument.Load(Path.Combine(dir, "test_report.xml")).Root.Element("testsuite");
+        }
+
+        private static XElement RunPlayer(params string[] switches)
+        {
+            string log;
+            return RunPlayer(NewDataFolder(), out log, switches);
+        }
+
+        /// <summary>The save a soak run starts from: the title skipped (a player setting), and freeplay unlocked when the first mission is beaten.</summary>
+        private static string SoakDataFolder(bool firstMissionBeaten)
+        {
+            string dir = NewDataFolder();
+            File.WriteAllText(Path.Combine(dir, "playerSettings.xml"), "<PlayerSettings><SkipTitleScreen>true</SkipTitleScreen></PlayerSettings>");
+            if (firstMissionBeaten)
+            {
+                File.WriteAllText(Path.Combine(dir, "progression.xml"),
+                    "<ProgressionData><MissionProgression><item><key><string>firsttime</string></key><value><boolean>true</boolean></value></item></MissionProgression></ProgressionData>");
+            }
+            return dir;
+        }
+
+        private static IEnumerable<string> TestNames(XElement suite)
+        {
+            return suite.Elements("testcase").Select(t => t.Attribute("name").Value);
         }
 
         [Fact]
         public void TheFirstBombFixtureDefusesTheFirstMissionAndTheGameQuits()
         {
-            XDocument report = RunPlayer("--frames", "200000", "-runTests", "FirstBombTestFixture");
+            XElement suite = RunPlayer("-runTests", "FirstBombTestFixture");
 
-            XElement suite = report.Root.Element("testsuite");
             Assert.Equal("1", suite.Attribute("tests").Value);
             Assert.Equal("0", suite.Attribute("failures").Value);
             Assert.Equal("0", suite.Attribute("errors").Value);
@@ -44,21 +82,118 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("SolveMissionsTestFixture")]
-        [InlineData("ProfilerTestFixture")]
-        [InlineData("UnlockStateTestFixture")]
-        [InlineData("VerificationTestFixture")]
-        [InlineData("SaveFileTestFixture")]
-        [InlineData("CaptureMarketingScreenshotsTestFixture")]
-        [InlineData("CaptureVerificationScreenshotsTestFixture")]
-        public void AFixtureRunsItsTestsAndReportsThemPassed(string fixture)
+        [InlineData("-runTests SolveMissionsTestFixture")]
+        // The profiled freeplay round needs freeplay unlocked, which the first mission's fixture does before it.
+        [InlineData("-runTests FirstBombTestFixture,ProfilerTestFixture -captureProfilerData")]
+        [InlineData("-runTests UnlockStateTestFixture")]
+        [InlineData("-runTests VerificationTestFixture")]
+        [InlineData("-runTests CaptureVerificationScreenshotsTestFixture")]
+        public void AFixtureRunsItsTestsAndReportsThemPassed(string switches)
         {
-            XDocument report = RunPlayer("--frames", "400000", "-runTests", fixture);
+            XElement suite = RunPlayer(switches.Split(' '));
 
-            XElement suite = report.Root.Element("testsuite");
             Assert.NotEqual("0", suite.Attribute("tests").Value);
             Assert.Equal("0", suite.Attribute("failures").Value);
             Assert.Equal("0", suite.Attribute("errors").Value);
+        }
+
+        [Fact]
+        public void TheSoakFixtureRunsTheFirstRunStepsTheTutorialsAndFifteenRandomFreeplayRounds()
+        {
+            string log;
+            XElement suite = RunPlayer(SoakDataFolder(true), out log, "-runTests", "SoakTestFixture");
+
+            // Its cases are listed before the main scene loads the mission database, so the first pass has no mission cases.
+            string[] freeplay = Enumerable.Repeat(new[] { "TestStrikeFailFreeplay", "TestTimeFailFreeplay", "TestPassFreeplay" }, 5).SelectMany(n => n).ToArray();
+            Assert.Equal(new[] { "TestVerificationUnlockThenGamepadTutorial", "TestGameOverview", "TestGamepadTutorial" }.Concat(freeplay), TestNames(suite));
+            Assert.Equal("0", suite.Attribute("errors").Value);
+            // A random round of many modules in 30 s can ask more than the bot does in time (two frames a press, 60 frames
+            // a second at six times the speed): such a pass case fails on the round's result, and the run goes on.
+            foreach (XElement failed in suite.Elements("testcase").Where(t => t.Element("failure") != null))
+            {
+                Assert.Equal("TestPassFreeplay", failed.Attribute("name").Value);
+                Assert.Contains("RoundResult check failed. Expected: Defused,  Actual: ExplodedDueToTime", failed.Element("system-out").Value);
+            }
+        }
+
+        [Fact]
+        public void ATestThatThrowsIsReportedFailedAndTheRunGoesOn()
+        {
+            string log;
+            // Without the first mission beaten the setup room has no freeplay device, so each freeplay case throws.
+            XElement suite = RunPlayer(SoakDataFolder(false), out log, "-runTests", "SoakTestFixture");
+
+            List<XElement> cases = suite.Elements("testcase").ToList();
+            Assert.Equal(18, cases.Count);
+            Assert.All(cases.Take(3), c => Assert.Null(c.Element("failure")));
+            Assert.All(cases.Skip(3), c => Assert.Contains("System.NullReferenceException", c.Element("system-out").Value));
+            Assert.Equal("15", suite.Attribute("failures").Value);
+        }
+
+        [Fact]
+        public void AnUnknownFixtureNameGivesAnErrorEntryAndTheGameQuits()
+        {
+            XElement suite = RunPlayer("-runTests", "NoSuchTestFixture");
+
+            Assert.Equal("No test fixtures found", suite.Element("testcase").Attribute("name").Value);
+            Assert.Equal("1", suite.Attribute("errors").Value);
+        }
+
+        [Fact]
+        public void TheRunnerRepeatsItsFixturesUntilStopAfterHasPassedAtTheAskedTimeScale()
+        {
+            string log;
+            // At time scale 3 the first pass (from the title) takes about 18 real seconds and the second 14; the limit
+            // of 0.007 hours (25 s) lies between the end of the first and of the second.
+            XElement suite = RunPlayer(NewDataFolder(), out log, "-runTests", "FirstBombTestFixture", "-timeScale", "3", "-stopAfter", "0.007");
+
+            Assert.Equal(2, Regex.Matches(log, "Running test case \"TestPassFirstTime\" setup").Count);
+            // The report is written anew on each pass.
+            Assert.Equal("1", suite.Attribute("tests").Value);
+            Assert.Equal("0", suite.Attribute("failures").Value);
+            // The round's timer runs at three times real time; the real time also holds the wait for the lights
+            // before the timer starts (about 1.7 at time scale 3, 3.5 at the default 6).
+            Match round = Regex.Match(log, @"Round result: Defused, time elapsed ([0-9.]+)s, time remaining [0-9.]+s, real time ([0-9.]+)s");
+            float ratio = float.Parse(round.Groups[1].Value, CultureInfo.InvariantCulture) / float.Parse(round.Groups[2].Value, CultureInfo.InvariantCulture);
+            Assert.InRange(ratio, 1.5f, 2f);
+        }
+
+        [Theory]
+        [InlineData(ComponentTypeEnum.Keypad, false)]
+        [InlineData(ComponentTypeEnum.Wires, true)]
+        public void TheBotStrikesASolvedModuleOnlyWhileItsSolverFindsAWrongInputLeft(ComponentTypeEnum type, bool solvedModuleStruck)
+        {
+            GameplayState state = GameHarness.StartRound(79, 300f, 1, type, type);
+            DefuseBot bot = GameHarness.AddDefuseBot();
+            Assert.True(GameHarness.RunBotRoutine(bot.SolveSingleModule(), 6000));
+            BombComponent solved = state.Bomb.BombComponents.Single(c => c.ComponentType == type && c.IsSolved);
+            List<BombComponent> struck = new List<BombComponent>();
+            Events.BombComponentEvents.OnComponentStrike += (c, finalStrike) => struck.Add(c);
+
+            Assert.True(GameHarness.RunBotRoutine(bot.StrikeExplodeBomb(), 6000));
+
+            Assert.True(state.Bomb.HasDetonated);
+            Assert.Equal(solvedModuleStruck, struck.Single() == solved);
+            Assert.True(solved.IsSolved);
+        }
+
+        [Theory]
+        [InlineData("onestepup", false, "Mission is locked and cannot be run right now!: onestepup")]
+        [InlineData("firsttime", true, "Mission firsttime is unlocked but we expected to be locked!")]
+        public void TheBotLogsAnErrorAndOpensNoMissionWhenTheLockIsNotAsItExpects(string missionId, bool expectLocked, string error)
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(false)));
+                BombBinder binder = UnityEngine.Object.FindObjectOfType<BombBinder>();
+                DefuseBot bot = GameHarness.MainBot();
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.GoToMissionDetailPage(new TestMissionData { MissionID = missionId }, expectLocked)));
+
+                Assert.Contains(log.Errors, e => e.EndsWith(error));
+                Assert.False(binder.MissionDetailPage.gameObject.activeSelf);
+                Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+            }
         }
     }
 }

@@ -9,8 +9,8 @@ namespace Assets.Scripts.AutomatedTesting
 {
     /// <summary>
     /// Collects every message logged through log4net while it lives, so a test's report can carry
-    /// its log. The engine's own log reaches log4net too (LogMan hands it to UnityLogHandler).
-    /// Dispose stops collecting.
+    /// its log, and raises its errors to the engine's log, which the runner watches. The engine's
+    /// own log reaches log4net too (LogMan hands it to UnityLogHandler). Dispose stops collecting.
     /// </summary>
     public class LogChecker : IDisposable
     {
@@ -84,6 +84,13 @@ namespace Assets.Scripts.AutomatedTesting
                     message += "\n" + exception;
                 }
                 owner.Add(message);
+                // An error logged through log4net (a failed check, the bot's own errors) is raised to
+                // the engine's log too, where the runner fails the test. The engine's own errors come
+                // to log4net under "Unity" and are there already.
+                if (loggingEvent.Level >= Level.Error && loggingEvent.LoggerName != "Unity")
+                {
+                    UnityEngine.Debug.LogError(loggingEvent.RenderedMessage);
+                }
             }
         }
     }

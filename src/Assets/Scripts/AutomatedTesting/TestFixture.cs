@@ -108,9 +108,11 @@ namespace Assets.Scripts.AutomatedTesting
             yield return null;
 
             logger.DebugFormat("Test \"{0}\" completed. Result: {1}", report.Name, report.Result);
-            // Passed is set only when the run reaches this point. Fail destroys the object first,
-            // which stops this coroutine.
-            report.Result = TestReport.ResultEnum.Passed;
+            // Passed is set only when the run reaches this point without a recorded Fail.
+            if (report.Result != TestReport.ResultEnum.Failure)
+            {
+                report.Result = TestReport.ResultEnum.Passed;
+            }
 
             //Get some performance stats
             report.Duration = Time.realtimeSinceStartup - realStartTime;
@@ -165,8 +167,8 @@ namespace Assets.Scripts.AutomatedTesting
         }
 
         /// <summary>
-        /// Records the failure in the report and destroys the fixture, which ends RunTest before it
-        /// can mark the test Passed.
+        /// Records the failure in the report and destroys the fixture; RunTest then leaves the test
+        /// failed.
         /// </summary>
         public void Fail(string logMessage, string stackTrace, LogType logType)
         {
