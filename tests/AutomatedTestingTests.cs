@@ -158,6 +158,23 @@ namespace Tests
             Assert.InRange(ratio, 1.5f, 2f);
         }
 
+        [Fact]
+        public void ASecondTestManagerThrowsAndTheFirstStaysTheRunner()
+        {
+            GameHarness.NewWorld();
+            GameHarness.Boot();
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                TestManager first = new UnityEngine.GameObject("TestManager").AddComponent<TestManager>();
+                first.enabled = false;
+
+                new UnityEngine.GameObject("TestManager").AddComponent<TestManager>();
+
+                Assert.Same(first, TestManager.Instance);
+                Assert.Contains(log.Errors, e => e.Contains("Only one TestManager should be instantiated!"));
+            }
+        }
+
         [Theory]
         [InlineData(ComponentTypeEnum.Keypad, false)]
         [InlineData(ComponentTypeEnum.Wires, true)]
@@ -193,6 +210,22 @@ namespace Tests
                 Assert.Contains(log.Errors, e => e.EndsWith(error));
                 Assert.False(binder.MissionDetailPage.gameObject.activeSelf);
                 Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+            }
+        }
+
+        [Fact]
+        public void TheBotLogsAWrongStateAndItsWaitForAScreenThatNeverShowsTimesOut()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                DefuseBot bot = GameHarness.MainBot();
+
+                // The overview's screen shows only in the unlock stage; the bot waits on (the timeout only logs).
+                Assert.False(GameHarness.RunMainBot(bot, bot.HandleGameOverview(), 2400));
+
+                Assert.Contains(log.Errors, e => e.EndsWith("Wrong state! Expected: Unlock Actual: Setup"));
+                Assert.Contains(log.Errors, e => e.Contains("has expired! Time: 30 Realtime: False"));
             }
         }
     }
