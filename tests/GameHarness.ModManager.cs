@@ -60,9 +60,9 @@ namespace Tests
                 return path;
             }
 
-            /// <summary>A Workshop item in the store folder; installed items have a content folder with a modInfo.json.</summary>
+            /// <summary>A Workshop item in the store folder; installed items have a content folder with a modInfo.json (naming the item or not).</summary>
             public void AddItem(ulong id, string title, string[] tags = null, uint votesUp = 0, ulong[] children = null,
-                bool collection = false, bool installed = false, int preview = 0)
+                bool collection = false, bool installed = false, int preview = 0, bool steamInfo = true)
             {
                 string folder = Path.Combine(StoreDir, id.ToString());
                 Directory.CreateDirectory(folder);
@@ -78,13 +78,21 @@ namespace Tests
                 }));
                 if (installed)
                 {
-                    string content = Path.Combine(folder, "content");
+                    string content = InstallFolder(id);
                     Directory.CreateDirectory(content);
-                    File.WriteAllText(Path.Combine(content, "modInfo.json"), JsonConvert.SerializeObject(new Dictionary<string, object>
+                    Dictionary<string, object> info = new Dictionary<string, object> { { "id", "item" + id }, { "title", title } };
+                    if (steamInfo)
                     {
-                        { "id", "item" + id }, { "title", title }, { "steamInfo", new Dictionary<string, object> { { "publishedFileID", id } } },
-                    }));
+                        info["steamInfo"] = new Dictionary<string, object> { { "publishedFileID", id } };
+                    }
+                    File.WriteAllText(Path.Combine(content, "modInfo.json"), JsonConvert.SerializeObject(info));
                 }
+            }
+
+            /// <summary>Where the platform installs an item: a folder named by its ID.</summary>
+            public string InstallFolder(ulong id)
+            {
+                return Path.Combine(StoreDir, "content", id.ToString());
             }
 
             public void Dispose()

@@ -548,7 +548,7 @@ namespace Tests
                 ModManagerManualInstructionScreen.HasShownOnce = true;
                 world.AddItem(1401, "Loaded item", installed: true);
                 Subscribe(world, 1401);
-                string content = Path.Combine(world.StoreDir, "1401", "content");
+                string content = world.InstallFolder(1401);
                 ReturnToGame(EnterHub());
                 Assert.True(ModManager.Instance.IsModEnabled(content));
 

@@ -187,7 +187,7 @@ namespace Steamworks
             return count;
         }
 
-        /// <summary>Subscribed, and installed when the item's content/ folder exists; nothing ever downloads.</summary>
+        /// <summary>Subscribed, and installed when its folder content/<id>/ exists; nothing ever downloads.</summary>
         public static uint GetItemState(PublishedFileId_t nPublishedFileID)
         {
             SteamAPI.TestIfAvailableClient();

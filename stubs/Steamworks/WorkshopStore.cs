@@ -1,4 +1,4 @@
-// Stand-in for the Steam Workshop service: items are folders <id>/ (item.json, content/) under the folder that STEAM_STANDIN_WORKSHOP names; the user's subscriptions, favourites and votes are kept in state.json there.
+// Stand-in for the Steam Workshop service: items are folders <id>/ (item.json) under the folder that STEAM_STANDIN_WORKSHOP names, installed ones have content/<id>/ there; the user's subscriptions, favourites and votes are kept in state.json there.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,7 +10,8 @@ namespace Steamworks
     /// item.json: {"id": 123, "title": "", "description": "", "tags": ["a"], "owner": 76561197960265729,
     /// "votes_up": 0, "votes_down": 0, "preview": "preview.png", "children": [456], "collection": false,
     /// "time_created": 1500000000, "time_updated": 1500000000} (times in Unix seconds; "collection" marks a collection,
-    /// votes are the other users'). An item is installed when its content/ folder exists. No folder: an empty store.
+    /// votes are the other users'). An item is installed when its folder content/<id>/ exists (named by its ID, as the
+    /// platform's install folders are). No folder: an empty store.
     /// </summary>
     internal static class WorkshopStore
     {
@@ -32,7 +33,7 @@ namespace Steamworks
 
             public string ContentFolder
             {
-                get { return Path.Combine(Folder, "content"); }
+                get { return Path.Combine(Root, "content", Id.ToString()); }
             }
 
             public bool IsInstalled

@@ -1,0 +1,134 @@
+// Test helpers for mods' content: mod folders written with a bundle file, the way into the setup room through the mod manager, a mods-only freeplay round.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Assets.Scripts.AutomatedTesting;
+using Assets.Scripts.Missions;
+using Assets.Scripts.Progression;
+using Assets.Scripts.Settings;
+using EngineStandIn;
+using Newtonsoft.Json;
+using UnityEngine;
+
+namespace Tests
+{
+    public static partial class GameHarness
+    {
+        /// <summary>
+        /// A new world whose local mods folder is inside its data folder (the real scenes throughout); Dispose puts
+        /// the process-wide settings back.
+        /// </summary>
+        public sealed class ModContentWorld : IDisposable
+        {
+            private readonly string oldModPath;
+
+            public string Dir { get; private set; }
+
+            public string ModsDir { get; private set; }
+
+            public ModContentWorld()
+            {
+                Dir = NewWorld();
+                oldModPath = ModManager.MOD_PATH;
+                ModsDir = Path.Combine(Dir, "mods");
+                Directory.CreateDirectory(ModsDir);
+                ModManager.MOD_PATH = ModsDir;
+                ModManagerManualInstructionScreen.HasShownOnce = true;
+            }
+
+            /// <summary>A mod folder with its modInfo.json and one bundle file holding the objects given.</summary>
+            public string AddMod(string id, object[] gameObjects = null, object[] scriptableObjects = null, string[] audioClips = null)
+            {
+                string path = Path.Combine(ModsDir, id);
+                Directory.CreateDirectory(path);
+                File.WriteAllText(Path.Combine(path, "modInfo.json"), JsonConvert.SerializeObject(new { id = id, title = "Mod " + id, version = "1.0" }));
+                File.WriteAllText(Path.Combine(path, id + ".bundle"), JsonConvert.SerializeObject(new
+                {
+                    gameObjects = gameObjects ?? new object[0],
+                    scriptableObjects = scriptableObjects ?? new object[0],
+                    audioClips = audioClips ?? new string[0],
+                }));
+                return path;
+            }
+
+            /// <summary>
+            /// Boots a returning player (first mission beaten), accepts the mod warning and returns to the game from the
+            /// mod manager's hub, which loads the mods; runs until the setup room is entered.
+            /// </summary>
+            public bool EnterSetupRoom()
+            {
+                if (!BootToTitle())
+                {
+                    return false;
+                }
+                PressSelectOnTitle();
+                if (!Engine.RunUntil(() => ProgressionManager.Instance.Initialized, 600))
+                {
+                    return false;
+                }
+                RecordUnlockStepsDone(true);
+                ModWarningScreen warning = WaitForScreen<ModWarningScreen>(900);
+                ModManagerMainMenuScreen hub = warning == null ? null : Press<ModManagerMainMenuScreen>(warning.EnableModsButton, 900);
+                if (hub == null)
+                {
+                    return false;
+                }
+                hub.ReturnToGameButton.HandleInteract();
+                return Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.SetupState != null && SceneManager.Instance.CurrentState == SceneManager.State.Setup, 1800);
+            }
+
+            public void Dispose()
+            {
+                ModManager.MOD_PATH = oldModPath;
+                Engine.Reset();
+            }
+        }
+
+        /// <summary>A bundle's GameObject: its name, components (a "type" and field values each) and children.</summary>
+        public static object ModObject(string name, object[] components, params object[] children)
+        {
+            return new { name = name, components = components, children = children };
+        }
+
+        /// <summary>A solvable mod module, selectable on a bomb face, with the mod kit's helpers a module script uses.</summary>
+        public static object ModModule(string moduleType, string displayName)
+        {
+            return ModObject(moduleType, new object[]
+            {
+                new { type = "KMBombModule", ModuleType = moduleType, ModuleDisplayName = displayName },
+                new { type = "KMSelectable" },
+                new { type = "KMBombInfo" },
+                new { type = "KMAudio" },
+            });
+        }
+
+        public static object ModNeedyModule(string moduleType, string displayName, float countdown)
+        {
+            return ModObject(moduleType, new object[]
+            {
+                new { type = "KMNeedyModule", ModuleType = moduleType, ModuleDisplayName = displayName, CountdownTime = countdown },
+                new { type = "KMSelectable" },
+            });
+        }
+
+        /// <summary>From the setup room: a mods-only freeplay round from the briefcase (3 modules at least), run until it has started.</summary>
+        public static GameplayState StartModsOnlyFreeplay(int moduleCount, bool needy, int seed)
+        {
+            DefuseBot bot = MainBot();
+            FreeplayDevice device = UnityEngine.Object.FindObjectOfType<FreeplayDevice>();
+            RunMainBot(bot, bot.PickupHoldable(device.GetComponent<FloatingHoldable>()));
+            RunMainBot(bot, bot.ChangeToAndSelect(device.ModsOnly.GetComponent<Selectable>()));
+            FreeplaySettings settings = new FreeplaySettings { ModuleCount = moduleCount, Time = 300f, HasNeedy = needy, OnlyMods = true };
+            RunMainBot(bot, bot.StartMission(new TestMissionData { MissionID = FreeplayMissionGenerator.FREEPLAY_MISSION_ID, FreeplaySettings = settings, OverrideBombSeed = true, RequestedBombSeed = seed }));
+            Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 3000);
+            return SceneManager.Instance.GameplayState;
+        }
+
+        /// <summary>The bomb's modules of a mod kit type (the copies on the bomb).</summary>
+        public static List<T> OnBomb<T>(Bomb bomb) where T : Component
+        {
+            return bomb.BombComponents.Select(c => c.GetComponent<T>()).Where(c => c != null).ToList();
+        }
+    }
+}
