@@ -8,6 +8,10 @@ using Assets.Scripts.Missions;
 using Assets.Scripts.Progression;
 using Assets.Scripts.Settings;
 using EngineStandIn;
+using log4net;
+using log4net.Appender;
+using log4net.Core;
+using log4net.Repository.Hierarchy;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -81,6 +85,9 @@ namespace Tests
             public void Dispose()
             {
                 ModManager.MOD_PATH = oldModPath;
+                // The binder's place is kept for the process; a mod's table of contents is gone with the mod.
+                SetupState.LastBombBinderTOCIndex = 0;
+                SetupState.LastBombBinderTOCPage = 0;
                 Engine.Reset();
             }
         }
@@ -112,6 +119,65 @@ namespace Tests
             });
         }
 
+        /// <summary>A mod's service object (kept in the scene while the mod is enabled) with the mod kit's helpers.</summary>
+        public static object ModService()
+        {
+            return ModObject("Service", new object[]
+            {
+                new { type = "KMService" },
+                new { type = "KMBombInfo" },
+                new { type = "KMGameCommands" },
+                new { type = "KMGameInfo" },
+                new { type = "KMGamepad" },
+                new { type = "KMAudio" },
+            });
+        }
+
+        /// <summary>The mod kit helper T of the loaded mods' service objects (the copies under the mod manager).</summary>
+        public static T Service<T>() where T : Component
+        {
+            return ModManager.Instance.GetComponentsInChildren<T>().Single();
+        }
+
+        /// <summary>The log's messages of warning level and up (log4net, which the engine's log also reaches) until disposed.</summary>
+        public sealed class LogCapture : IDisposable
+        {
+            private readonly Hierarchy repository;
+            private readonly List<MemoryAppender> memories = new List<MemoryAppender>();
+
+            public LogCapture()
+            {
+                repository = (Hierarchy)LogManager.GetRepository(typeof(Preloader).Assembly);
+                repository.ConfigurationChanged += Attach;
+                Attach(null, null);
+            }
+
+            public List<string> Messages
+            {
+                get { return memories.SelectMany(m => m.GetEvents()).Select(e => e.RenderedMessage).ToList(); }
+            }
+
+            private void Attach(object sender, EventArgs e)
+            {
+                MemoryAppender memory = new MemoryAppender();
+                memory.Threshold = Level.Warn;
+                memories.Add(memory);
+                repository.Root.AddAppender(memory);
+            }
+
+            public void Dispose()
+            {
+                repository.ConfigurationChanged -= Attach;
+                foreach (MemoryAppender memory in memories)
+                {
+                    if (repository.Root.Appenders.Contains(memory))
+                    {
+                        repository.Root.RemoveAppender(memory);
+                    }
+                }
+            }
+        }
+
         /// <summary>From the setup room: a mods-only freeplay round from the briefcase (3 modules at least), run until it has started.</summary>
         public static GameplayState StartModsOnlyFreeplay(int moduleCount, bool needy, int seed)
         {
@@ -123,6 +189,16 @@ namespace Tests
             RunMainBot(bot, bot.StartMission(new TestMissionData { MissionID = FreeplayMissionGenerator.FREEPLAY_MISSION_ID, FreeplaySettings = settings, OverrideBombSeed = true, RequestedBombSeed = seed }));
             Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 3000);
             return SceneManager.Instance.GameplayState;
+        }
+
+        /// <summary>Selects an entry of a page, entering the page first when the page itself is selected.</summary>
+        public static bool SelectOnPage(DefuseBot bot, Selectable entry)
+        {
+            if (KTInputManager.Instance.SelectableManager.GetCurrentSelectable() == entry.Parent && !RunMainBot(bot, bot.Select()))
+            {
+                return false;
+            }
+            return RunMainBot(bot, bot.ChangeToAndSelect(entry));
         }
 
         /// <summary>The bomb's modules of a mod kit type (the copies on the bomb).</summary>

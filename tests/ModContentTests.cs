@@ -1,8 +1,11 @@
-// Tests of mods' content: mod folders with a bundle file, loaded through the mod manager into the setup room and a round (M16, M17, M27-M35, A-D3).
+// Tests of mods' content: mod folders with a bundle file, loaded through the mod manager into the setup room and a round (M16, M27-M35, A-D3).
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Assets.Scripts.Missions;
+using Assets.Scripts.Mods;
+using Assets.Scripts.Records;
 using EngineStandIn;
 using UnityEngine;
 using Xunit;
@@ -11,8 +14,10 @@ namespace Tests
 {
     public class ModContentTests
     {
+        #region Modules (M16)
+
         [Fact]
-        public void AModsModuleIsOnAModsOnlyFreeplayBombAndPassesLikeAModScriptTellsIt()
+        public void AModsModuleIsOnAModsOnlyFreeplayBombAndItsPassAndStrikeReachTheBomb()
         {
             using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
             using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
@@ -25,10 +30,327 @@ namespace Tests
                 List<KMBombModule> modules = GameHarness.OnBomb<KMBombModule>(state.Bomb);
                 Assert.Equal(3, modules.Count);
                 Assert.All(modules, m => Assert.Equal("buttonMod", m.ModuleType));
+                Assert.Equal("ButtonMod", modules[0].GetComponent<ModSource>().ModName);
+                modules[0].HandleStrike();
+                Assert.Equal(1, state.Bomb.NumStrikes);
+                StrikeSource strike = RecordManager.Instance.GetCurrentRecord().Strikes.Single(s => s != null);
+                Assert.Equal(ComponentTypeEnum.Mod, strike.ComponentType);
+                Assert.Equal("Button Mod", strike.ComponentName);
                 modules.ForEach(m => m.HandlePass());
                 Assert.True(Engine.RunUntil(() => state.Bomb.IsSolved(), 300));
                 Assert.Empty(log.Errors);
             }
         }
+
+        [Fact]
+        public void ANeedyModModuleIsToldWhenItsCountdownStartsStopsAndRunsOut()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            {
+                world.AddMod("NeedyMod", new[] { GameHarness.ModModule("buttonMod", "Button Mod"), GameHarness.ModNeedyModule("needyMod", "Needy Mod", 10f) });
+                Assert.True(world.EnterSetupRoom());
+                GameplayState state = GameHarness.StartModsOnlyFreeplay(3, true, 5);
+                KMNeedyModule needy = GameHarness.OnBomb<KMNeedyModule>(state.Bomb).Single();
+                List<string> told = new List<string>();
+                needy.OnNeedyActivation = () => told.Add("start");
+                needy.OnNeedyDeactivation = () => told.Add("stop");
+                needy.OnTimerExpired = () => told.Add("expired");
+
+                Assert.True(Engine.RunUntil(() => told.Contains("start"), 60 * 300));
+                needy.HandlePass();
+                Assert.Equal(new[] { "start", "stop" }, told);
+                Assert.True(Engine.RunUntil(() => told.Count == 3, 60 * 300));
+                Assert.True(Engine.RunUntil(() => told.Contains("expired"), 60 * 20));
+
+                Assert.Equal(new[] { "start", "stop", "start", "expired", "stop" }, told);
+                Assert.Equal(ComponentTypeEnum.NeedyMod, needy.GetComponent<BombComponent>().ComponentType);
+            }
+        }
+
+        [Fact]
+        public void OfTwoModsWithOneModuleTypeOnlyTheFirstLoadedIsKept()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            using (GameHarness.LogCapture log = new GameHarness.LogCapture())
+            {
+                world.AddMod("A", new[] { GameHarness.ModModule("sameType", "First") });
+                world.AddMod("B", new[] { GameHarness.ModModule("sameType", "Second") });
+                Assert.True(world.EnterSetupRoom());
+
+                Assert.Single(ModManager.Instance.GetSolvableBombModules());
+                Assert.Contains(log.Messages, m => m.Contains("Duplicate mod module with ID \"sameType\" found! Skipping."));
+            }
+        }
+
+        #endregion
+
+        #region The mod kit (M27-M31)
+
+        [Fact]
+        public void KMBombInfoAnswersAboutTheBombInPlay()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            {
+                world.AddMod("ButtonMod", new[] { GameHarness.ModModule("buttonMod", "Button Mod") });
+                Assert.True(world.EnterSetupRoom());
+                GameplayState state = GameHarness.StartModsOnlyFreeplay(3, false, 5);
+                List<KMBombModule> modules = GameHarness.OnBomb<KMBombModule>(state.Bomb);
+                KMBombInfo info = modules[0].GetComponent<KMBombInfo>();
+                bool solved = false;
+                info.OnBombSolved = () => solved = true;
+
+                modules[0].HandleStrike();
+                modules[1].HandlePass();
+
+                Assert.True(info.IsBombPresent());
+                Assert.Equal(state.Bomb.GetTimer().TimeRemaining, info.GetTime());
+                Assert.Equal(state.Bomb.GetTimer().GetFormattedTime(info.GetTime(), true), info.GetFormattedTime());
+                Assert.Equal(1, info.GetStrikes());
+                Assert.Equal(new[] { "Button Mod", "Button Mod", "Button Mod" }, info.GetModuleNames());
+                Assert.Equal(3, info.GetSolvableModuleNames().Count);
+                Assert.Equal(new[] { "Button Mod" }, info.GetSolvedModuleNames());
+                List<string> batteries = info.WidgetQueryResponsesHandler(KMBombInfo.QUERYKEY_GET_BATTERIES, null);
+                Assert.Equal(WidgetHelpers.GetTotalBatteries(state.Bomb.WidgetManager), batteries.Sum(b => (int)Newtonsoft.Json.Linq.JObject.Parse(b)["numbatteries"]));
+                modules[0].HandlePass();
+                modules[2].HandlePass();
+                Assert.True(Engine.RunUntil(() => solved, 300));
+            }
+        }
+
+        [Fact]
+        public void WithNoBombKMBombInfoAnswersZeroAndEmpty()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            {
+                world.AddMod("ServiceMod", new[] { GameHarness.ModService() });
+                Assert.True(world.EnterSetupRoom());
+
+                KMBombInfo info = GameHarness.Service<KMBombInfo>();
+
+                Assert.False(info.IsBombPresent());
+                Assert.Equal(0f, info.GetTime());
+                Assert.Equal(string.Empty, info.GetFormattedTime());
+                Assert.Equal(0, info.GetStrikes());
+                Assert.Empty(info.GetModuleNames());
+                Assert.Empty(info.GetSolvedModuleNames());
+                Assert.Empty(info.WidgetQueryResponsesHandler(KMBombInfo.QUERYKEY_GET_BATTERIES, null));
+            }
+        }
+
+        [Fact]
+        public void KMGameCommandsStartAMissionAndCauseAStrike()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            {
+                world.AddMod("ServiceMod", new[] { GameHarness.ModService() });
+                Assert.True(world.EnterSetupRoom());
+                KMGameCommands commands = GameHarness.Service<KMGameCommands>();
+
+                commands.StartMission("firsttime", "7");
+
+                Assert.True(Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 3000));
+                Bomb bomb = SceneManager.Instance.GameplayState.Bomb;
+                Assert.Equal("firsttime", SceneManager.Instance.GameplayState.Mission.name);
+                Assert.Equal(7, bomb.Seed);
+                commands = GameHarness.Service<KMGameCommands>();
+                commands.CauseStrike("Mod rule");
+                Assert.Equal(1, bomb.NumStrikes);
+                StrikeSource strike = RecordManager.Instance.GetCurrentRecord().Strikes.Single(s => s != null);
+                Assert.Equal("Mod rule", strike.ComponentName);
+                Assert.Equal(ComponentTypeEnum.Mod, strike.ComponentType);
+                KMBomb kmBomb = commands.GetBombs().Single();
+                Assert.Same(bomb.gameObject, kmBomb.gameObject);
+            }
+        }
+
+        [Fact]
+        public void OutsideARoundKMGameCommandsMakeNoBombAndASeedMustBeANumber()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            {
+                world.AddMod("ServiceMod", new[] { GameHarness.ModService() });
+                Assert.True(world.EnterSetupRoom());
+                KMGameCommands commands = GameHarness.Service<KMGameCommands>();
+
+                Assert.Null(commands.CreateBomb(null, new KMGeneratorSetting(), commands.gameObject, "1"));
+                Assert.Empty(commands.GetBombs());
+                Assert.False(commands.RemoveSolvedBomb(null));
+                Assert.Throws<FormatException>(() => commands.StartMission("firsttime", "seven"));
+            }
+        }
+
+        [Fact]
+        public void KMGameInfoTellsOfTheRoundAndListsTheModules()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            {
+                world.AddMod("ServiceMod", new[] { GameHarness.ModService(), GameHarness.ModModule("buttonMod", "Button Mod") });
+                Assert.True(world.EnterSetupRoom());
+                KMGameInfo info = GameHarness.Service<KMGameInfo>();
+                List<KMGameInfo.State> states = new List<KMGameInfo.State>();
+                List<bool> lights = new List<bool>();
+                info.OnStateChange = states.Add;
+                info.OnLightsChange = lights.Add;
+
+                GameHarness.StartModsOnlyFreeplay(3, false, 5);
+
+                Assert.Contains(KMGameInfo.State.Gameplay, states);
+                Assert.Contains(true, lights);
+                List<KMGameInfo.KMModuleInfo> modules = info.GetAvailableModuleInfo();
+                KMGameInfo.KMModuleInfo mod = modules.Single(m => m.IsMod);
+                Assert.Equal("buttonMod", mod.ModuleId);
+                Assert.Equal("Button Mod", mod.DisplayName);
+                Assert.Contains(modules, m => !m.IsMod && m.ModuleType == ComponentTypeEnum.Wires && !m.IsNeedy);
+                Assert.Contains(modules, m => !m.IsMod && m.IsNeedy);
+                Assert.Equal(11, info.GetMaximumBombModules());
+                Assert.Equal(5, info.GetMaximumModulesFrontFace());
+            }
+        }
+
+        [Fact]
+        public void KMGamepadReadsThePlayersGamepad()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            {
+                world.AddMod("ServiceMod", new[] { GameHarness.ModService() });
+                Assert.True(world.EnterSetupRoom());
+                KMGamepad gamepad = GameHarness.Service<KMGamepad>();
+                DefuseBot bot = GameHarness.MainBot();
+                GameHarness.RunMainBot(bot, bot.ChangeSelectionLeft());
+                bool down = false;
+                bool up = false;
+                bool otherController = false;
+
+                GameHarness.RunBotRoutineFor(bot.Select(), 1f, () =>
+                {
+                    down |= gamepad.GetButtonDown(KMGamepad.ButtonEnum.A);
+                    up |= gamepad.GetButtonUp(KMGamepad.ButtonEnum.A);
+                    otherController |= gamepad.GetButtonDown(KMGamepad.ButtonEnum.A, 3);
+                });
+
+                Assert.True(down);
+                Assert.True(up);
+                Assert.False(otherController);
+                Assert.Equal(0f, gamepad.GetAxisValue(KMGamepad.AxisEnum.LX, 3));
+            }
+        }
+
+        [Fact]
+        public void KMAudioPlaysTheModsClipsAndTheGamesSounds()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            using (GameHarness.LogCapture log = new GameHarness.LogCapture())
+            {
+                world.AddMod("AudioMod", new[] { GameHarness.ModService() }, audioClips: new[] { "beep" });
+                Assert.True(world.EnterSetupRoom());
+                KMAudio audio = GameHarness.Service<KMAudio>();
+                DarkTonic.MasterAudio.MasterAudioGroup group = DarkTonic.MasterAudio.MasterAudio.GrabGroup("AudioMod_beep");
+                Assert.Equal("beep", group.GetComponentInChildren<AudioSource>().clip.name);
+
+                KMAudio.KMAudioRef looping = audio.PlaySoundAtTransformWithRef("beep", audio.transform, true);
+                audio.PlaySoundAtTransform("beep", audio.transform);
+                KMAudio.KMAudioRef strike = audio.PlayGameSoundAtTransformWithRef(KMSoundOverride.SoundEffect.Strike, audio.transform);
+                audio.PlayGameSoundAtTransform(KMSoundOverride.SoundEffect.CorrectChime, audio.transform);
+                looping.StopSound();
+                strike.StopSound();
+
+                Assert.Contains(group.GetComponentsInChildren<AudioSource>(), s => s.loop);
+                Assert.DoesNotContain(log.Messages, m => m.Contains("Could not locate Sound Group"));
+                Assert.Throws<NullReferenceException>(() => audio.PlaySoundAtTransformWithRef("nosuchclip", audio.transform));
+            }
+        }
+
+        #endregion
+
+        #region Bombs, rooms, holdables and missions (M32-M35, A-D3)
+
+        [Fact]
+        public void AModsMissionIsInItsBindersContentsAndStartsWithItsModule()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            {
+                world.AddMod("MissionMod", new[] { GameHarness.ModModule("buttonMod", "Button Mod") }, new object[]
+                {
+                    new
+                    {
+                        type = "KMMission", name = "MyMission", ID = "m1", DisplayName = "My mission", Description = "Two buttons",
+                        GeneratorSetting = new { TimeLimit = 120, NumStrikes = 2, ComponentPools = new object[] { new { Count = 2, ModTypes = new[] { "buttonMod" } } } },
+                    },
+                    new
+                    {
+                        type = "KMMissionTableOfContents", name = "MyToc", Title = "My missions",
+                        Sections = new object[] { new { Title = "First", MissionIDs = new[] { "m1" } } },
+                    },
+                });
+                Assert.True(world.EnterSetupRoom());
+
+                MissionTableOfContentsPageManager contents = UnityEngine.Object.FindObjectOfType<BombBinder>().MissionTableOfContentsPageManager;
+                int tocIndex;
+                int pageIndex;
+                MissionTableOfContentsMissionEntry entry;
+                Assert.True(contents.FindMissionInBinder("mod_MissionMod_m1", out tocIndex, out pageIndex, out entry));
+                Assert.True(entry.IsUnlocked);
+                Assert.Equal("My mission", Localization.GetLocalizedString("mod/MissionMod_m1_DisplayName"));
+                Assert.Equal("My missions", Localization.GetLocalizedString("mod/MissionMod_ToCName"));
+                DefuseBot bot = GameHarness.MainBot();
+                BombBinder binder = UnityEngine.Object.FindObjectOfType<BombBinder>();
+                Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(binder.GetComponent<FloatingHoldable>())));
+                Assert.True(GameHarness.SelectOnPage(bot, contents.GetToCEntry("mod_toc_MissionMod").Selectable));
+                Assert.True(GameHarness.SelectOnPage(bot, entry.Selectable));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(binder.MissionDetailPage.StartButton)));
+                Assert.True(Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 3000));
+
+                Bomb bomb = SceneManager.Instance.GameplayState.Bomb;
+                Assert.Equal(2, GameHarness.OnBomb<KMBombModule>(bomb).Count);
+                Assert.Equal(120f, bomb.GetTimer().TimeRemaining, 0);
+                Assert.Equal(2, bomb.NumStrikesToLose);
+            }
+        }
+
+        [Fact]
+        public void AModHoldableIsInTheSetupRoomsGrid()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            {
+                world.AddMod("HoldableMod", new[]
+                {
+                    GameHarness.ModObject("Lamp", new object[] { new { type = "KMHoldable", HoldableAvailability = "Setup" }, new { type = "KMSelectable" } }),
+                    GameHarness.ModObject("Clock", new object[] { new { type = "KMHoldable", HoldableAvailability = "Gameplay" }, new { type = "KMSelectable" } }),
+                });
+                Assert.True(world.EnterSetupRoom());
+
+                SetupRoom room = SceneManager.Instance.SetupState.Room.GetComponent<SetupRoom>();
+                ModHoldable lamp = room.GetComponentsInChildren<ModHoldable>().Single();
+                Assert.Equal("Lamp(Clone)", lamp.name);
+                Assert.Contains(lamp.GetComponent<Selectable>(), room.GetComponent<Selectable>().Children);
+                KMHoldable holdable = lamp.GetComponent<KMHoldable>();
+                Assert.Equal(0f, holdable.GetAxisValue(KMHoldable.AxisEnum.X));
+                Assert.False(holdable.GetButton(KMHoldable.ButtonEnum.Grip));
+                Assert.Null(holdable.GetAnchorTransform());
+            }
+        }
+
+        #endregion
+
+        #region The Workshop's installed items (M15)
+
+        [Fact]
+        public void AnInstalledWorkshopItemWithoutItsIdInItsInfoTakesItFromItsFolder()
+        {
+            using (GameHarness.ModWorld world = new GameHarness.ModWorld(steam: true))
+            {
+                world.AddItem(1701, "No id inside", installed: true, steamInfo: false);
+                File.WriteAllText(Path.Combine(world.StoreDir, "state.json"), "{\"subscribed\": [1701]}");
+                Assert.NotNull(GameHarness.EnterModManager<ModWarningScreen>());
+
+                ModManager.Instance.ReloadModMetaData();
+
+                ModInfo info = ModManager.Instance.InstalledModInfos[world.InstallFolder(1701)];
+                Assert.Equal(ModInfo.ModSourceEnum.SteamWorkshop, info.ModSource);
+                Assert.Equal(1701UL, info.SteamInfo.PublishedFileID);
+            }
+        }
+
+        #endregion
     }
 }

@@ -52,6 +52,7 @@ namespace Player
             layout.Bombs = MainSpawnPoint("Bombs", layout.gameObject, 2, 1);
             layout.Mods = MainSpawnPoint("Mods", layout.gameObject, 3, 1);
             layout.Manual = MainSpawnPoint("Manual", layout.gameObject, 4, 1);
+            layout.AdditionalSpawnPoints.Add(MainSpawnPoint("ModHoldable", layout.gameObject, 0, 2));
             room.LegacySpawnPoints = layout;
             room.ManualBombsMenu = layout;
             room.ManualFreeplayBombsMenu = layout;

@@ -16,7 +16,18 @@ namespace Player
         public static void RegisterModManager()
         {
             Engine.RegisterScene("modManagerScene", BuildModManagerScene);
-            Engine.RegisterPrefab("PC/Prefabs/Mods/ModDefaultPrefabs", () => Make<ModDefaultPrefabs>("ModDefaultPrefabs").gameObject);
+            Engine.RegisterPrefab("PC/Prefabs/Mods/ModDefaultPrefabs", BuildModDefaultPrefabs);
+        }
+
+        /// <summary>The setup room's props, which mod rooms spawn in place of their own.</summary>
+        private static GameObject BuildModDefaultPrefabs()
+        {
+            ModDefaultPrefabs defaults = Make<ModDefaultPrefabs>("ModDefaultPrefabs");
+            defaults.DossierPrefab = BuildMainDossier();
+            defaults.BombBinderPrefab = BuildMainBombBinder();
+            defaults.FreeplayDevicePrefab = BuildMainFreeplayDevice();
+            defaults.ModManagerHoldablePrefab = BuildMainModManagerHoldable();
+            return defaults.gameObject;
         }
 
         /// <summary>A SceneManager with the mod manager stage only, and the Workshop's request manager.</summary>
