@@ -88,6 +88,7 @@ namespace Tests
                 // The binder's place is kept for the process; a mod's table of contents is gone with the mod.
                 SetupState.LastBombBinderTOCIndex = 0;
                 SetupState.LastBombBinderTOCPage = 0;
+                GameplayState.GameplayRoomPrefabOverride = null;
                 Engine.Reset();
             }
         }
@@ -117,6 +118,40 @@ namespace Tests
                 new { type = "KMNeedyModule", ModuleType = moduleType, ModuleDisplayName = displayName, CountdownTime = countdown },
                 new { type = "KMSelectable" },
             });
+        }
+
+        /// <summary>
+        /// A mod bomb casing: a front and a rear face of the anchors given (the first of each for the timer), a
+        /// widget area, and a selectable on the casing and each face.
+        /// </summary>
+        public static object ModCasing(string name, int anchorsPerFace)
+        {
+            List<object> faces = new List<object>();
+            foreach (string face in new[] { "Front", "Rear" })
+            {
+                string[] anchors = Enumerable.Range(0, anchorsPerFace).Select(i => name + "/" + face + "/Anchor" + i).ToArray();
+                object[] anchorObjects = Enumerable.Range(0, anchorsPerFace).Select(i => ModObject("Anchor" + i, new object[0])).ToArray();
+                faces.Add(ModObject(face, new object[]
+                {
+                    new { type = "KMBombFace", Anchors = anchors, TimerAnchors = new[] { anchors[0] } },
+                    new { type = "KMSelectable", Parent = name },
+                }, anchorObjects));
+            }
+            faces.Add(ModObject("Side", new object[0]));
+            return ModObject(name, new object[]
+            {
+                new { type = "KMBomb", Faces = new[] { name + "/Front", name + "/Rear" }, WidgetAreas = new[] { name + "/Side" }, visualTransform = name },
+                new { type = "KMSelectable", Children = new[] { name + "/Front", name + "/Rear" } },
+            }, faces.ToArray());
+        }
+
+        /// <summary>A mod gameplay room: the player's, the bomb's and the dossier's places.</summary>
+        public static object ModGameplayRoom(string name)
+        {
+            return ModObject(name, new object[]
+            {
+                new { type = "KMGameplayRoom", PlayerSpawnPosition = name + "/Player", BombSpawnPosition = name + "/Bomb", DossierSpawn = name + "/Dossier" },
+            }, ModObject("Player", new object[0]), ModObject("Bomb", new object[0]), ModObject("Dossier", new object[0]));
         }
 
         /// <summary>A mod's service object (kept in the scene while the mod is enabled) with the mod kit's helpers.</summary>

@@ -308,6 +308,67 @@ namespace Tests
         }
 
         [Fact]
+        public void AModsCasingSetByAModsRoomHoldsTheRoundsBomb()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                world.AddMod("CasingMod", new[] { GameHarness.ModModule("buttonMod", "Button Mod"), GameHarness.ModCasing("BigCasing", 8), GameHarness.ModGameplayRoom("Hangar") });
+                Assert.True(world.EnterSetupRoom());
+                Assert.Equal(15, ModManager.Instance.GetMaximumModules());
+                Assert.Equal(7, ModManager.Instance.GetMaximumModulesFrontFace());
+
+                // What the mod's own script does: its room, holding its casing, for the next rounds.
+                ModGameplayRoom room = (ModGameplayRoom)ModManager.Instance.GetGameplayRooms().Single();
+                room.BombPrefabOverride = ModManager.Instance.GetBombs().Single().gameObject;
+                GameplayState.GameplayRoomPrefabOverride = room.gameObject;
+                GameplayState state = GameHarness.StartModsOnlyFreeplay(13, false, 9);
+
+                Assert.IsType<ModBomb>(state.Bomb);
+                Assert.Equal("BigCasing(Clone)", state.Bomb.name);
+                Assert.Equal(13, GameHarness.OnBomb<KMBombModule>(state.Bomb).Count);
+                Assert.Equal(2, state.Bomb.Faces.Count);
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void AModsSetupRoomSpawnsTheSetupPropsAtItsPlacesInTheModQuality()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            {
+                string[] places = { "Player", "Binder", "Dossier", "Freeplay", "Brochure", "Extra" };
+                world.AddMod("RoomMod", new[]
+                {
+                    GameHarness.ModObject("Lounge", new object[]
+                    {
+                        new
+                        {
+                            type = "KMSetupRoom", PlayerSpawnPosition = "Lounge/Player", BombBinderSpawn = "Lounge/Binder", DossierSpawn = "Lounge/Dossier",
+                            FreeplayDeviceSpawn = "Lounge/Freeplay", ModManagerHoldableSpawn = "Lounge/Brochure", HoldableSpawnPoints = new[] { "Lounge/Extra" },
+                            UseModQualitySettings = true,
+                        },
+                    }, places.Select(p => GameHarness.ModObject(p, p == "Extra" ? new object[] { new { type = "HoldableSpawnPoint", SelectableIndexX = 4, SelectableIndexY = 3 } } : new object[0])).ToArray()),
+                });
+                Assert.True(world.EnterSetupRoom());
+
+                ModSetupRoom room = (ModSetupRoom)ModManager.Instance.GetSetupRooms().Single();
+                Assert.Same(ModManager.Instance.ModDefaultPrefabs.BombBinderPrefab, room.BombBinderPrefab);
+                Assert.Equal(20, room.GetComponent<Selectable>().Children.Length);
+                HoldableSpawnPoint extra = room.LegacySpawnPoints.AdditionalSpawnPoints.Single();
+                Assert.Equal(4, extra.SelectableIndexX);
+                Assert.Equal(3, extra.SelectableIndexY);
+                SetupRoom lounge = UnityEngine.Object.Instantiate(room);
+
+                Assert.Equal("Binder", lounge.BombBinder.GetComponent<FloatingHoldable>().HoldableTarget.transform.parent.name);
+                Assert.Equal("Brochure", lounge.ModManagerHoldable.GetComponent<FloatingHoldable>().HoldableTarget.transform.parent.name);
+                Assert.NotNull(lounge.FreeplayDevice);
+                Assert.NotNull(lounge.MainMenu);
+                Assert.Equal(ModManager.MOD_QUALITY_INDEX, QualitySettings.GetQualityLevel());
+            }
+        }
+
+        [Fact]
         public void AModHoldableIsInTheSetupRoomsGrid()
         {
             using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())

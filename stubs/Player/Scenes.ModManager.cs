@@ -17,6 +17,7 @@ namespace Player
         {
             Engine.RegisterScene("modManagerScene", BuildModManagerScene);
             Engine.RegisterPrefab("PC/Prefabs/Mods/ModDefaultPrefabs", BuildModDefaultPrefabs);
+            Engine.RegisterPrefab("All/Prefabs/ModBombTexturePacker", () => Make<TexturePacker>("ModBombTexturePacker").gameObject);
         }
 
         /// <summary>The setup room's props, which mod rooms spawn in place of their own.</summary>
