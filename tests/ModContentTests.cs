@@ -82,6 +82,50 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void AModsSettingsAreCopiedForThePlayerOnceAndReadFromTheCopy()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            {
+                object[] settingsObject = { GameHarness.ModObject("Settings", new object[] { new { type = "KMService" }, new { type = "KMModSettings" } }) };
+                File.WriteAllText(Path.Combine(world.AddMod("Fresh", settingsObject), "modSettings.json"), "{\"speed\": 1}");
+                File.WriteAllText(Path.Combine(world.AddMod("Kept", settingsObject), "modSettings.json"), "{\"speed\": 1}");
+                string userFolder = Path.Combine(world.Dir, "Modsettings");
+                Directory.CreateDirectory(userFolder);
+                File.WriteAllText(Path.Combine(userFolder, "Kept-settings.txt"), "{\"speed\": 9}");
+                Assert.True(world.EnterSetupRoom());
+
+                KMModSettings[] settings = ModManager.Instance.GetComponentsInChildren<KMModSettings>();
+                KMModSettings fresh = settings.Single(k => k.GetComponent<ModSource>().ModName == "Fresh");
+                KMModSettings kept = settings.Single(k => k.GetComponent<ModSource>().ModName == "Kept");
+                Assert.Equal("{\"speed\": 1}", File.ReadAllText(Path.Combine(userFolder, "Fresh-settings.txt")));
+                Assert.Equal("{\"speed\": 1}", fresh.Settings);
+                Assert.Equal("{\"speed\": 9}", kept.Settings);
+                File.WriteAllText(fresh.SettingsPath, "{\"speed\": 2}");
+                fresh.RefreshSettings();
+                Assert.Equal("{\"speed\": 2}", fresh.Settings);
+            }
+        }
+
+        [Fact]
+        public void AModWithAnUnloadableAssemblyOrNoInfoFileStillBringsItsBundle()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                File.WriteAllText(Path.Combine(world.AddMod("Broken", new[] { GameHarness.ModModule("brokenModule", "Broken") }), "Broken.dll"), "not an assembly");
+                string nameless = Path.Combine(world.ModsDir, "Nameless");
+                Directory.CreateDirectory(nameless);
+                File.WriteAllText(Path.Combine(nameless, "content.bundle"), Newtonsoft.Json.JsonConvert.SerializeObject(new { gameObjects = new[] { GameHarness.ModModule("namelessModule", "Nameless") } }));
+                Assert.True(world.EnterSetupRoom());
+
+                Assert.Contains(log.Errors, e => e.Contains("Load of settings and assemblies for mod"));
+                List<BombComponent> modules = ModManager.Instance.GetSolvableBombModules();
+                Assert.Equal(new[] { "Broken", "Nameless" }, modules.Select(m => m.GetComponent<ModSource>().ModName).OrderBy(n => n).ToArray());
+                Assert.Equal("Error parsing modInfo.json", ModManager.Instance.InstalledModInfos[nameless].Author);
+            }
+        }
+
         #endregion
 
         #region The mod kit (M27-M31)
