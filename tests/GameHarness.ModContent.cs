@@ -57,6 +57,21 @@ namespace Tests
             }
 
             /// <summary>
+            /// The mod's own assembly in its folder: one script type (a MonoBehaviour with a public float field), as
+            /// a mod's compiler would write it.
+            /// </summary>
+            public void AddModAssembly(string modPath, string assemblyName, string typeName, string fieldName)
+            {
+                System.Reflection.Emit.PersistedAssemblyBuilder assembly = new System.Reflection.Emit.PersistedAssemblyBuilder(new System.Reflection.AssemblyName(assemblyName), typeof(object).Assembly);
+                System.Reflection.Emit.ModuleBuilder module = assembly.DefineDynamicModule(assemblyName);
+                System.Reflection.Emit.TypeBuilder type = module.DefineType(typeName, System.Reflection.TypeAttributes.Public | System.Reflection.TypeAttributes.Class, typeof(MonoBehaviour));
+                type.DefineField(fieldName, typeof(float), System.Reflection.FieldAttributes.Public);
+                type.DefineDefaultConstructor(System.Reflection.MethodAttributes.Public);
+                type.CreateType();
+                assembly.Save(Path.Combine(modPath, assemblyName + ".dll"));
+            }
+
+            /// <summary>
             /// Boots a returning player (first mission beaten), accepts the mod warning and returns to the game from the
             /// mod manager's hub, which loads the mods; runs until the setup room is entered.
             /// </summary>

@@ -43,6 +43,31 @@ namespace Tests
         }
 
         [Fact]
+        public void AModulesScriptFromTheModsOwnAssemblyKeepsItsValuesOnTheBomb()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            {
+                string path = world.AddMod("SpinMod", new[]
+                {
+                    GameHarness.ModObject("spinner", new object[]
+                    {
+                        new { type = "KMBombModule", ModuleType = "spinner", ModuleDisplayName = "Spinner" },
+                        new { type = "KMSelectable" },
+                        new { type = "SpinMod.Spinner", Speed = 2.5f },
+                    }),
+                });
+                world.AddModAssembly(path, "SpinMod", "SpinMod.Spinner", "Speed");
+                Assert.True(world.EnterSetupRoom());
+
+                GameplayState state = GameHarness.StartModsOnlyFreeplay(3, false, 5);
+
+                Component script = GameHarness.OnBomb<KMBombModule>(state.Bomb)[0].GetComponents<MonoBehaviour>().Single(c => c.GetType().FullName == "SpinMod.Spinner");
+                Assert.Equal("SpinMod", script.GetType().Assembly.GetName().Name);
+                Assert.Equal(2.5f, script.GetType().GetField("Speed").GetValue(script));
+            }
+        }
+
+        [Fact]
         public void ANeedyModModuleIsToldWhenItsCountdownStartsStopsAndRunsOut()
         {
             using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
