@@ -233,6 +233,29 @@ namespace Tests
         }
 
         [Fact]
+        public void KMGameCommandsStartAMissionTheModMakes()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            {
+                world.AddMod("ServiceMod", new[] { GameHarness.ModService(), GameHarness.ModModule("buttonMod", "Button Mod") });
+                Assert.True(world.EnterSetupRoom());
+                KMMission mission = ScriptableObject.CreateInstance<KMMission>();
+                mission.ID = "made";
+                mission.GeneratorSetting.TimeLimit = 90;
+                mission.GeneratorSetting.ComponentPools.Add(new KMComponentPool { Count = 3, ModTypes = new List<string> { "buttonMod" } });
+
+                GameHarness.Service<KMGameCommands>().StartMission(mission, "11");
+
+                Assert.True(Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 3000));
+                GameplayState state = SceneManager.Instance.GameplayState;
+                Assert.Equal(ModMission.CUSTOM_MISSION_ID, state.Mission.name);
+                Assert.Equal(11, state.Bomb.Seed);
+                Assert.Equal(3, GameHarness.OnBomb<KMBombModule>(state.Bomb).Count);
+                Assert.Equal(90f, state.Bomb.GetTimer().TimeRemaining, 0);
+            }
+        }
+
+        [Fact]
         public void OutsideARoundKMGameCommandsMakeNoBombAndASeedMustBeANumber()
         {
             using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
@@ -343,7 +366,15 @@ namespace Tests
                     new
                     {
                         type = "KMMission", name = "MyMission", ID = "m1", DisplayName = "My mission", Description = "Two buttons",
-                        GeneratorSetting = new { TimeLimit = 120, NumStrikes = 2, ComponentPools = new object[] { new { Count = 2, ModTypes = new[] { "buttonMod" } } } },
+                        GeneratorSetting = new
+                        {
+                            TimeLimit = 120, NumStrikes = 2,
+                            ComponentPools = new object[]
+                            {
+                                new { Count = 2, ModTypes = new[] { "buttonMod" } },
+                                new { Count = 1, SpecialComponentType = "ALL_SOLVABLE", AllowedSources = "Mods", ComponentTypes = (string[])null, ModTypes = (string[])null },
+                            },
+                        },
                     },
                     new
                     {
@@ -370,7 +401,7 @@ namespace Tests
                 Assert.True(Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 3000));
 
                 Bomb bomb = SceneManager.Instance.GameplayState.Bomb;
-                Assert.Equal(2, GameHarness.OnBomb<KMBombModule>(bomb).Count);
+                Assert.Equal(3, GameHarness.OnBomb<KMBombModule>(bomb).Count);
                 Assert.Equal(120f, bomb.GetTimer().TimeRemaining, 0);
                 Assert.Equal(2, bomb.NumStrikesToLose);
             }
@@ -382,10 +413,10 @@ namespace Tests
             using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
             using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
             {
-                world.AddMod("CasingMod", new[] { GameHarness.ModModule("buttonMod", "Button Mod"), GameHarness.ModCasing("BigCasing", 8), GameHarness.ModGameplayRoom("Hangar") });
+                world.AddMod("CasingMod", new[] { GameHarness.ModModule("buttonMod", "Button Mod"), GameHarness.ModCasing("BigCasing", 8), GameHarness.ModGameplayRoom("Hangar"), GameHarness.ModService() });
                 Assert.True(world.EnterSetupRoom());
-                Assert.Equal(15, ModManager.Instance.GetMaximumModules());
-                Assert.Equal(7, ModManager.Instance.GetMaximumModulesFrontFace());
+                Assert.Equal(15, GameHarness.Service<KMGameInfo>().GetMaximumBombModules());
+                Assert.Equal(7, GameHarness.Service<KMGameInfo>().GetMaximumModulesFrontFace());
 
                 // What the mod's own script does: its room, holding its casing, for the next rounds.
                 ModGameplayRoom room = (ModGameplayRoom)ModManager.Instance.GetGameplayRooms().Single();
@@ -446,6 +477,7 @@ namespace Tests
                 {
                     GameHarness.ModObject("Lamp", new object[] { new { type = "KMHoldable", HoldableAvailability = "Setup" }, new { type = "KMSelectable" } }),
                     GameHarness.ModObject("Clock", new object[] { new { type = "KMHoldable", HoldableAvailability = "Gameplay" }, new { type = "KMSelectable" } }),
+                    GameHarness.ModObject("Fan", new object[] { new { type = "KMHoldable", HoldableAvailability = "Both" }, new { type = "KMSelectable" } }),
                 });
                 Assert.True(world.EnterSetupRoom());
 
