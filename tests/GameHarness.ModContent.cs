@@ -251,6 +251,25 @@ namespace Tests
             return RunMainBot(bot, bot.ChangeToAndSelect(entry));
         }
 
+        /// <summary>A one-page PDF of the given width (points), which marks its page in a merged manual.</summary>
+        public static void WritePdfPage(string file, double width)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            using (PdfSharp.Pdf.PdfDocument pdf = new PdfSharp.Pdf.PdfDocument())
+            {
+                pdf.AddPage().Width = PdfSharp.Drawing.XUnit.FromPoint(width);
+                pdf.Save(file);
+            }
+        }
+
+        public static double[] PageWidths(string file)
+        {
+            using (PdfSharp.Pdf.PdfDocument pdf = PdfSharp.Pdf.IO.PdfReader.Open(file, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import))
+            {
+                return pdf.Pages.Cast<PdfSharp.Pdf.PdfPage>().Select(p => Math.Round(p.Width.Point)).ToArray();
+            }
+        }
+
         /// <summary>The bomb's modules of a mod kit type (the copies on the bomb).</summary>
         public static List<T> OnBomb<T>(Bomb bomb) where T : Component
         {

@@ -1,4 +1,4 @@
-// Tests of mods' content: mod folders with a bundle file, loaded through the mod manager into the setup room and a round (M16, M27-M35, A-D3).
+// Tests of mods' content: mod folders with a bundle file, loaded through the mod manager into the setup room and a round (M15-M17, M27-M35, A-D3).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -148,6 +148,25 @@ namespace Tests
                 List<BombComponent> modules = ModManager.Instance.GetSolvableBombModules();
                 Assert.Equal(new[] { "Broken", "Nameless" }, modules.Select(m => m.GetComponent<ModSource>().ModName).OrderBy(n => n).ToArray());
                 Assert.Equal("Error parsing modInfo.json", ModManager.Instance.InstalledModInfos[nameless].Author);
+            }
+        }
+
+        [Fact]
+        public void TheManualTakesTheModsModulePagesBeforeTheTrioItsNeedyPagesBeforeTheNeedyModulesAndItsAppendixLast()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            {
+                string mod = world.AddMod("ManualMod", new[] { GameHarness.ModModule("buttonMod", "Button Mod") });
+                GameHarness.WritePdfPage(Path.Combine(mod, "Manual", "Modules", "Button Mod.pdf"), 101);
+                GameHarness.WritePdfPage(Path.Combine(mod, "Manual", "NeedyModules", "Needy.pdf"), 102);
+                GameHarness.WritePdfPage(Path.Combine(mod, "Manual", "Appendix", "Appendix.pdf"), 103);
+                Assert.True(world.EnterSetupRoom());
+
+                double[] manual = GameHarness.PageWidths(Path.Combine(world.Dir, "Manual", "Manual.pdf"));
+                Assert.Equal(26, manual.Length);
+                Assert.Equal(new[] { 16, 21, 25 }, Enumerable.Range(0, manual.Length).Where(i => manual[i] > 100 && manual[i] < 104).ToArray());
+                Assert.Equal(new[] { 101.0, 102.0, 103.0 }, manual.Where(w => w > 100 && w < 104).ToArray());
+                Assert.Equal(new[] { 101.0, 102.0, 103.0 }, GameHarness.PageWidths(Path.Combine(world.Dir, "Manual", "ModsOnlyManual.pdf")));
             }
         }
 
