@@ -160,13 +160,19 @@ namespace Tests
             }, faces.ToArray());
         }
 
-        /// <summary>A mod gameplay room: the player's, the bomb's and the dossier's places.</summary>
+        /// <summary>A mod gameplay room: the player's, the bomb's and the dossier's places, and a shelf for a mod holdable.</summary>
         public static object ModGameplayRoom(string name)
         {
             return ModObject(name, new object[]
             {
-                new { type = "KMGameplayRoom", PlayerSpawnPosition = name + "/Player", BombSpawnPosition = name + "/Bomb", DossierSpawn = name + "/Dossier" },
-            }, ModObject("Player", new object[0]), ModObject("Bomb", new object[0]), ModObject("Dossier", new object[0]));
+                new
+                {
+                    type = "KMGameplayRoom", PlayerSpawnPosition = name + "/Player", BombSpawnPosition = name + "/Bomb", DossierSpawn = name + "/Dossier",
+                    HoldableSpawnPoints = new[] { name + "/Shelf" },
+                },
+            }, ModObject("Player", new object[0]), ModObject("Bomb", new object[0]), ModObject("Dossier", new object[0]),
+                ModObject("Shelf", new object[] { new { type = "HoldableSpawnPoint", HoldableTarget = name + "/Shelf/Target", SelectableIndexX = 0, SelectableIndexY = 3 } },
+                    ModObject("Target", new object[] { new { type = "HoldableTarget" } })));
         }
 
         /// <summary>A mod's service object (kept in the scene while the mod is enabled) with the mod kit's helpers.</summary>

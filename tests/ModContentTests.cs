@@ -511,6 +511,34 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void AModHoldableForGameplayIsOnTheShelfOfAModsRoom()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                world.AddMod("RoomMod", new[]
+                {
+                    GameHarness.ModModule("buttonMod", "Button Mod"),
+                    GameHarness.ModGameplayRoom("Hangar"),
+                    GameHarness.ModObject("Clock", new object[] { new { type = "KMHoldable", HoldableAvailability = "Gameplay" }, new { type = "KMSelectable" } }),
+                });
+                Assert.True(world.EnterSetupRoom());
+                Assert.Empty(SceneManager.Instance.SetupState.Room.GetComponentsInChildren<ModHoldable>());
+
+                // What the mod's own script does: its room for the next rounds.
+                GameplayState.GameplayRoomPrefabOverride = ModManager.Instance.GetGameplayRooms().Single().gameObject;
+                GameplayState state = GameHarness.StartModsOnlyFreeplay(3, false, 4);
+
+                Assert.Equal("Hangar(Clone)", state.Room.name);
+                ModHoldable clock = state.Room.GetComponentsInChildren<ModHoldable>().Single();
+                Assert.Equal("Clock(Clone)", clock.name);
+                Selectable grid = state.Room.GetComponent<Selectable>();
+                Assert.Same(clock.GetComponent<Selectable>(), grid.Children[grid.ChildRowLength * 3]);
+                Assert.Empty(log.Errors);
+            }
+        }
+
         #endregion
 
         #region The Workshop's installed items (M15)
