@@ -108,6 +108,25 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// From the setup room through the mods brochure to the mod manager, where the mod of that title is switched
+        /// on or off, and back to the game (the mods are loaded or unloaded on the way); runs until the setup room.
+        /// </summary>
+        public static bool ToggleModFromSetupRoom(string title)
+        {
+            SceneManager.Instance.SetupState.Room.GetComponent<SetupRoom>().ModManagerHoldable.GetComponent<Selectable>().HandleInteract();
+            ModManagerMainMenuScreen hub = WaitForScreen<ModManagerMainMenuScreen>(900);
+            ManageModsScreen list = hub == null ? null : Press<ManageModsScreen>(hub.ManageModsButton);
+            if (list == null)
+            {
+                return false;
+            }
+            list.GetComponentsInChildren<ManageModEntry>().Single(e => e.Title.text == title).ToggleButton.HandleInteract();
+            Press<ModManagerMainMenuScreen>(list.BackButton).ReturnToGameButton.HandleInteract();
+            Engine.Run(2);
+            return Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.SetupState != null && SceneManager.Instance.CurrentState == SceneManager.State.Setup, 1800);
+        }
+
         /// <summary>A bundle's GameObject: its name, components (a "type" and field values each) and children.</summary>
         public static object ModObject(string name, object[] components, params object[] children)
         {

@@ -14,7 +14,7 @@ namespace Tests
 {
     public class ModContentTests
     {
-        #region Modules (M16)
+        #region Loading mods (M16, M17)
 
         [Fact]
         public void AModsModuleIsOnAModsOnlyFreeplayBombAndItsPassAndStrikeReachTheBomb()
@@ -89,6 +89,26 @@ namespace Tests
 
                 Assert.Equal(new[] { "start", "stop", "start", "expired", "stop" }, told);
                 Assert.Equal(ComponentTypeEnum.NeedyMod, needy.GetComponent<BombComponent>().ComponentType);
+            }
+        }
+
+        [Fact]
+        public void ADisabledModsContentLeavesTheGameAndComesBackWhenItIsEnabledAgain()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            {
+                world.AddMod("ButtonMod", new[] { GameHarness.ModModule("buttonMod", "Button Mod") }, new object[] { new { type = "KMMission", name = "MyMission", ID = "m1" } });
+                Assert.True(world.EnterSetupRoom());
+                BombComponent module = ModManager.Instance.GetSolvableBombModules().Single();
+
+                Assert.True(GameHarness.ToggleModFromSetupRoom("Mod ButtonMod"));
+
+                Assert.Empty(ModManager.Instance.GetSolvableBombModules());
+                Assert.Empty(ModManager.Instance.ModMissions);
+                Assert.True(GameHarness.ToggleModFromSetupRoom("Mod ButtonMod"));
+                // Enabled again, the mod's content comes back as it was loaded, not read again.
+                Assert.Same(module, ModManager.Instance.GetSolvableBombModules().Single());
+                Assert.Single(ModManager.Instance.ModMissions);
             }
         }
 
