@@ -43,6 +43,39 @@ namespace Tests
         }
 
         [Fact]
+        public void APressOnAModModulesButtonReachesTheModsScript()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            {
+                world.AddMod("ButtonMod", new[]
+                {
+                    GameHarness.ModObject("pressMe", new object[]
+                    {
+                        new { type = "KMBombModule", ModuleType = "pressMe", ModuleDisplayName = "Press Me" },
+                        new { type = "KMSelectable", Children = new[] { "pressMe/Button" } },
+                    }, GameHarness.ModObject("Button", new object[] { new { type = "KMSelectable", Parent = "pressMe" } })),
+                });
+                Assert.True(world.EnterSetupRoom());
+                GameplayState state = GameHarness.StartModsOnlyFreeplay(3, false, 5);
+                KMBombModule module = GameHarness.OnBomb<KMBombModule>(state.Bomb)[0];
+                KMSelectable button = module.GetComponent<KMSelectable>().Children.Single();
+                // The mod's script: the button solves its module.
+                button.OnInteract = () =>
+                {
+                    module.HandlePass();
+                    return false;
+                };
+
+                Selectable pressed = button.GetComponent<Selectable>();
+                Assert.Same(module.GetComponent<Selectable>(), pressed.Parent);
+                pressed.HandleInteract();
+
+                Assert.True(module.GetComponent<BombComponent>().IsSolved);
+                Assert.Equal(1, state.Bomb.GetSolvedComponentCount());
+            }
+        }
+
+        [Fact]
         public void AModulesScriptFromTheModsOwnAssemblyKeepsItsValuesOnTheBomb()
         {
             using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
