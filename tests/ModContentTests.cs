@@ -259,6 +259,28 @@ namespace Tests
         }
 
         [Fact]
+        public void AModWidgetOnTheBombAnswersTheEdgeworkQueriesOfItsMod()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            {
+                world.AddMod("WidgetMod", new[] { GameHarness.ModModule("buttonMod", "Button Mod"), GameHarness.ModObject("Sticker", new object[] { new { type = "KMWidget" } }) });
+                Assert.True(world.EnterSetupRoom());
+                GameplayState state = GameHarness.StartModsOnlyFreeplay(3, false, 5);
+                ModWidget[] stickers = state.Bomb.GetComponentsInChildren<ModWidget>();
+                Assert.NotEmpty(stickers);
+                // The mod's script: each sticker answers its own query.
+                foreach (ModWidget sticker in stickers)
+                {
+                    sticker.GetComponent<KMWidget>().OnQueryRequest = (key, info) => key == "sticker" ? "{\"colour\":\"red\"}" : null;
+                }
+
+                KMBombInfo info = GameHarness.OnBomb<KMBombInfo>(state.Bomb)[0];
+
+                Assert.Equal(Enumerable.Repeat("{\"colour\":\"red\"}", stickers.Length), info.WidgetQueryResponsesHandler("sticker", null));
+            }
+        }
+
+        [Fact]
         public void WithNoBombKMBombInfoAnswersZeroAndEmpty()
         {
             using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
