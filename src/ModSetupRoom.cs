@@ -32,8 +32,6 @@ public class ModSetupRoom : SetupRoom
         GameObject spawnObject = new GameObject("LegacySpawnPoints");
         spawnObject.transform.parent = GameRoom.gameObject.transform;
         LegacySpawnPoints = spawnObject.AddComponent<SetupSpawnPoints>();
-        // The room has this one layout, which SetupRoom reads on every platform.
-        ManualBombsMenu = ManualFreeplayBombsMenu = LegacySpawnPoints;
 
         // The last three arguments appear to be a value followed by a grid column and row, so each
         // holdable sits in its own cell of the 5x4 grid.

@@ -252,9 +252,12 @@ namespace Assets.Scripts.Platform
             return false;
         }
 
+        /// <summary>
+        /// The legacy layout is the one every setup room has, a mod's room (ModSetupRoom) included.
+        /// </summary>
         public virtual bool UseLegacySeupSpawnPoints()
         {
-            return false;
+            return true;
         }
 
         public virtual bool DelayInitialVRFadeIn()
