@@ -3,6 +3,7 @@ using UnityEngine;
 
 namespace DarkTonic.MasterAudio
 {
+    [RequireComponent(typeof(AudioSource))]
     public class SoundGroupVariation : MonoBehaviour
     {
         internal bool IsPlaying { get; private set; }
