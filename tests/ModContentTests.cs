@@ -146,6 +146,25 @@ namespace Tests
         }
 
         [Fact]
+        public void AModsSoundOverrideReplacesTheGamesSoundUntilTheModIsDisabled()
+        {
+            using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
+            {
+                world.AddMod("SoundMod", new[]
+                {
+                    GameHarness.ModObject("Override", new object[] { new { type = "KMSoundOverride", OverrideEffect = "Strike", AudioClip = "boom", AdditionalVariants = new[] { "bang" } } }),
+                }, audioClips: new[] { "boom", "bang" });
+                Func<string[]> strikeClips = () => DarkTonic.MasterAudio.MasterAudio.GrabGroup("strike").groupVariations.Select(v => v.VarAudio.clip == null ? null : v.VarAudio.clip.name).ToArray();
+                Assert.True(world.EnterSetupRoom());
+
+                Assert.Equal(new[] { "boom", "bang" }, strikeClips().Distinct());
+                Assert.True(GameHarness.ToggleModFromSetupRoom("Mod SoundMod"));
+                // The player's own group again: its clip blank (each clip rebuilt as a variation of weight 10).
+                Assert.Equal(new string[] { null }, strikeClips().Distinct());
+            }
+        }
+
+        [Fact]
         public void OfTwoModsWithOneModuleTypeOnlyTheFirstLoadedIsKept()
         {
             using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
