@@ -127,6 +127,10 @@ namespace Player
                 accessibility.Vetos[i] = MainPlusMinusEntry("Veto" + i, accessibility.gameObject);
             }
             menu.AccessibilityMenuPagePrefab = accessibility;
+
+            DossierGameVersion version = Make<DossierGameVersion>("GameVersion", menu.gameObject);
+            version.GameVersionText = Make<TextMeshPro>("GameVersionText", version.gameObject);
+            menu.ObjectsToDisableOnClose = new GameObject[] { version.gameObject };
             return menu;
         }
 

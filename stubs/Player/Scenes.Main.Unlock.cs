@@ -33,7 +33,22 @@ namespace Player
             menus.ControlsTutorialCompletePrefab = BuildMainControlsTutorialComplete();
             menus.LanguageScreenPrefab = LanguageScreenAsset();
             menus.LanguageConfirmScreenPrefab = LanguageConfirmScreenAsset();
+            menus.DossierTitleMenuScreenPrefab = BuildMainDossierTitleMenuScreen();
             return room.gameObject;
+        }
+
+        /// <summary>The dossier held on a menu screen: its spawn point, the base it sits on, its light and the controls tutorial's placement.</summary>
+        private static DossierTitleMenuScreen BuildMainDossierTitleMenuScreen()
+        {
+            DossierTitleMenuScreen screen = Make<DossierTitleMenuScreen>("DossierTitleMenuScreen");
+            screen.gameObject.AddComponent<Selectable>();
+            screen.BaseTrans = Child("Base", screen.gameObject).transform;
+            screen.DossierSpawn = Make<HoldableSpawnPoint>("DossierSpawn", screen.BaseTrans.gameObject);
+            screen.DossierSpawn.HoldableTarget = Make<HoldableTarget>("HoldableTarget", screen.DossierSpawn.gameObject);
+            screen.ControlsScreenTransform = Child("ControlsScreenPlacement", screen.gameObject).transform;
+            screen.Light = Child("Light", screen.gameObject);
+            screen.DossierMenuPrefab = BuildMainDossier();
+            return screen;
         }
 
         /// <summary>The game overview walkthrough: three panels, Previous and Next (the screen's grid is [Previous, Next]).</summary>

@@ -14,6 +14,7 @@ namespace Player
             Engine.RegisterScene("mainScene", BuildMainScene);
             PostGameStateBuilder = BuildMainPostGameState;
             RegisterMainControlsTutorial();
+            RegisterManual();
         }
 
         /// <summary>The main scene: a SceneManager with the unlock and setup stages (the round and its result are the gameplay scene's).</summary>
@@ -34,6 +35,7 @@ namespace Player
             SetupState state = Make<SetupState>("SetupState");
             state.RoomPrefabPool = new ObjectPool();
             state.RoomPrefabPool.Objects.Add(BuildMainSetupRoom());
+            state.InGameManualPrefab = BuildInGameManual();
             return state.gameObject;
         }
 
@@ -59,6 +61,9 @@ namespace Player
             room.BombBinderPrefab = BuildMainBombBinder();
             room.DossierMenuPrefab = BuildMainDossier();
             room.ModManagerHoldablePrefab = BuildMainModManagerHoldable();
+            room.ManualHoldablePrefab = BuildManualHoldable();
+            ControlsPosterParent poster = Make<ControlsPosterParent>("ControlsPosterParent", room.gameObject);
+            poster.ControlsPosterPrefab = BuildMainControlsPoster();
             AddRoundTournamentWhiteboard(room);
             return room.gameObject;
         }
@@ -126,6 +131,15 @@ namespace Player
                 text.gameObject.AddComponent<TextMeshPro>();
             }
             return text;
+        }
+
+        /// <summary>The controls poster on the wall, with the manual's website line and the line without it.</summary>
+        private static GameObject BuildMainControlsPoster()
+        {
+            ControlsPoster poster = Make<ControlsPoster>("ControlsPoster");
+            poster.ManualText = Make<TextMeshPro>("ManualText", poster.gameObject);
+            poster.ManualTextNoURL = Make<TextMeshPro>("ManualTextNoURL", poster.gameObject);
+            return poster.gameObject;
         }
 
         private static ModManagerHoldable BuildMainModManagerHoldable()
