@@ -1,9 +1,15 @@
 // Test helpers for the menus and the manual: a bot whose pad also has the menu button, bumpers, triggers and the fourth face button.
+using System;
 using System.Collections;
+using System.IO;
 using Assets.Scripts.AutomatedTesting;
 using Assets.Scripts.Input;
+using Assets.Scripts.Leaderboards;
+using Assets.Scripts.Services;
+using EngineStandIn;
 using InControl;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace Tests
 {
@@ -21,6 +27,32 @@ namespace Tests
             MenuBot bot = go.AddComponent<MenuBot>();
             bot.UsePad();
             return bot;
+        }
+
+        /// <summary>Runs the test with the Steam client running over a fresh store.</summary>
+        public static void WithSteamRunning(Action test)
+        {
+            Environment.SetEnvironmentVariable("STEAM_STANDIN_RUNNING", "1");
+            Environment.SetEnvironmentVariable("STEAM_STANDIN_WORKSHOP", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+            try
+            {
+                test();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("STEAM_STANDIN_RUNNING", null);
+                Environment.SetEnvironmentVariable("STEAM_STANDIN_WORKSHOP", null);
+            }
+        }
+
+        /// <summary>The player's score (milliseconds) sent to the mission's leaderboard through the services.</summary>
+        public static void SubmitLeaderboardScore(string missionID, int score)
+        {
+            bool submitted = false;
+            LeaderboardSubmitRequest submit = new LeaderboardSubmitRequest(missionID, missionID, score, false);
+            submit.OnSubmitComplete += () => submitted = true;
+            AbstractServices.Instance.LeaderboardMediator.MakeRequest(submit);
+            Engine.RunUntil(() => submitted, 300);
         }
 
         /// <summary>The virtual gamepad with the menu button, the bumpers, the triggers and the fourth face button added.</summary>

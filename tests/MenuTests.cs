@@ -3,6 +3,8 @@
 // L12 the freeplay briefcase's limits).
 using System.IO;
 using Assets.Scripts.AutomatedTesting;
+using Assets.Scripts;
+using Assets.Scripts.Missions;
 using Assets.Scripts.DossierMenu;
 using Assets.Scripts.Progression;
 using Assets.Scripts.Settings;
@@ -115,6 +117,236 @@ namespace Tests
             Assert.True(string.IsNullOrEmpty(version.GameVersionText.text));
             I2.Loc.LocalizationParamsManager parameters = version.GameVersionText.GetComponent<I2.Loc.LocalizationParamsManager>();
             Assert.Equal("Dossier/label_notAvailable", parameters.GetParameterValue("GAME_VERSION"));
+        }
+        [Fact]
+        public void TheMenuHotkeyInTheControlsTutorialHandsOverTheDossierUntilItIsPutDown()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                GameHarness.MenuBot bot = GameHarness.NewMenuBot();
+                Assert.True(GameHarness.RunMainBot(bot, bot.StartMission(new TestMissionData { MissionID = Assets.Scripts.Missions.MissionManager.CONTROLS_TUTORIAL_MISSION_ID })));
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForScreen<ControlsTutorialIntro>()));
+                Assert.True(GameHarness.RunMainBot(bot, bot.Select()));
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForScreen<ControlsTutorialScreen>()));
+                ControlsTutorialScreen tutorial = (ControlsTutorialScreen)MenuManager.Instance.CurrentScreen;
+                Assert.True(Engine.RunUntil(() => tutorial.CurrentState == ControlsTutorialScreen.State.SelectBomb, 300));
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.Menu()));
+                DossierTitleMenuScreen screen = null;
+                Assert.True(Engine.RunUntil(() => (screen = Object.FindObjectOfType<DossierTitleMenuScreen>()) != null
+                    && KTInputManager.Instance.SelectableManager.GetCurrentFloatingHoldable() == screen.MainMenu.FloatingHoldable, 300));
+                Assert.Equal(DossierTitleMenuScreen.DossierMode.ControlsTutorialScreen, screen.Mode);
+                Assert.Same(tutorial, MenuManager.Instance.CurrentScreen);
+
+                // Back out of the setup page, then put the dossier down.
+                Assert.True(GameHarness.RunMainBot(bot, bot.Back()));
+                Assert.True(GameHarness.RunMainBot(bot, bot.Back()));
+                Assert.True(Engine.RunUntil(() => screen == null, 600));
+                Assert.Same(tutorial.Bomb1.GetComponent<Selectable>(), KTInputManager.Instance.SelectableManager.GetCurrentSelectable());
+                Assert.Equal(ControlsTutorialScreen.State.SelectBomb, tutorial.CurrentState);
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void LearnMoreOnTheKeypadPushesTheWalkthroughOverItAndPopsBack()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene());
+                DefuseBot bot = GameHarness.MainBot();
+                Assert.True(GameHarness.RunMainBot(bot, bot.HandleGameOverview()));
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForScreen<VerificationScreen>()));
+                VerificationScreen keypad = (VerificationScreen)MenuManager.Instance.CurrentScreen;
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(keypad.LearnMoreButton)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForScreen<LearnMoreScreen>()));
+                Engine.Run(60);
+                Assert.Equal(1, keypad.DepthLevel);
+                Assert.True(keypad.gameObject.activeSelf);
+                Assert.Equal(MenuManager.Instance.StackLocalPositionSteps[1], keypad.transform.localPosition);
+                Assert.Equal(0, MenuManager.Instance.CurrentScreen.DepthLevel);
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.HandleGameOverview()));
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForScreen<VerificationScreen>()));
+                Assert.Same(keypad, MenuManager.Instance.CurrentScreen);
+                Engine.Run(60);
+                Assert.Equal(0, keypad.DepthLevel);
+                Assert.Equal(Vector3.zero, keypad.transform.localPosition);
+                Assert.Same(keypad.GetComponent<Selectable>(), KTInputManager.Instance.SelectableManager.GetCurrentSelectable().Parent);
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheSetupPageListsOptionsLanguageAndQuitAndQuitEndsTheGame()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            MainMenu dossier = Room.MainMenu;
+            DefuseBot bot = GameHarness.MainBot();
+
+            Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
+            string[] entries = System.Array.ConvertAll(dossier.SetupMenuPage.GetComponent<Selectable>().Children, c => c.name);
+            Assert.Equal(new[] { "Options", "Language", "QuitGame" }, entries);
+
+            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "QuitGame"))));
+            Assert.Equal(SceneManager.State.Transitioning, SceneManager.Instance.CurrentState);
+            Assert.True(Engine.RunUntil(() => Engine.QuitRequested, 600));
+            Assert.Equal(SceneManager.State.Quitting, SceneManager.Instance.CurrentState);
+        }
+
+        [Fact]
+        public void TheOptionsPageTogglesVibrationAndSavesOnLeaving()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                MainMenu dossier = Room.MainMenu;
+                string settingsFile = Path.Combine(Application.persistentDataPath, "playerSettings.xml");
+                DefuseBot bot = GameHarness.MainBot();
+                Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "Options"))));
+                Assert.Null(GameHarness.Entry(dossier.OptionsMenuPage, "ShowLeaderboards"));
+                MenuEntry vibration = GameHarness.Entry(dossier.OptionsMenuPage, "Vibration").GetComponent<MenuEntry>();
+                Assert.Equal("Dossier/vibration_yes", Localization.GetTerm(vibration.EntryText.gameObject));
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(vibration.GetComponent<Selectable>())));
+                Assert.False(PlayerSettingsManager.Instance.PlayerSettings.RumbleEnabled);
+                Assert.Equal("Dossier/vibration_no", Localization.GetTerm(vibration.EntryText.gameObject));
+                Assert.DoesNotContain("<RumbleEnabled>false</RumbleEnabled>", File.ReadAllText(settingsFile));
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "Back"))));
+                Assert.True(dossier.SetupMenuPage.gameObject.activeSelf);
+                Assert.Contains("<RumbleEnabled>false</RumbleEnabled>", File.ReadAllText(settingsFile));
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void WithLeaderboardsTheOptionsPageTurnsThemOffAndTheBinderHidesThem()
+        {
+            GameHarness.WithSteamRunning(() =>
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                MainMenu dossier = Room.MainMenu;
+                DefuseBot bot = GameHarness.MainBot();
+                Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "Options"))));
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "ShowLeaderboards"))));
+                Assert.False(PlayerSettingsManager.Instance.PlayerSettings.ShowLeaderBoards);
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "Back"))));
+                Assert.Contains("<ShowLeaderBoards>false</ShowLeaderBoards>", File.ReadAllText(Path.Combine(Application.persistentDataPath, "playerSettings.xml")));
+
+                GameHarness.SubmitLeaderboardScore("firsttime", 125432);
+                Assert.True(GameHarness.RunMainBot(bot, bot.GoToMissionDetailPage(new TestMissionData { MissionID = "firsttime" }, false)));
+                Engine.Run(120);
+                Assert.False(Room.BombBinder.LeaderboardPage.gameObject.activeSelf);
+            });
+        }
+
+        [Fact]
+        public void TheMissionDetailPageShowsTheMissionsLeaderboard()
+        {
+            GameHarness.WithSteamRunning(() =>
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                GameHarness.SubmitLeaderboardScore("firsttime", 125432);
+                DefuseBot bot = GameHarness.MainBot();
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.GoToMissionDetailPage(new TestMissionData { MissionID = "firsttime" }, false)));
+
+                LeaderboardPage page = Room.BombBinder.LeaderboardPage;
+                Assert.True(Engine.RunUntil(() => page.gameObject.activeSelf && page.DisplayEntries[0].gameObject.activeSelf, 300));
+                Assert.True(Room.BombBinder.BackPage.activeSelf);
+                Assert.True(page.ListObjects.activeSelf);
+                Assert.False(page.ErrorObjects.activeSelf);
+                Assert.Equal("1", page.DisplayEntries[0].Rank.text);
+                Assert.Equal("2:05.43", page.DisplayEntries[0].Time.text);
+                Assert.False(page.DisplayEntries[1].gameObject.activeSelf);
+            });
+        }
+
+        [Fact]
+        public void TheCreditsScrollWithoutOtherPlatformsTextAndToggleToTheLicences()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                MainMenu dossier = Room.MainMenu;
+                CreditsMenuPage credits = dossier.CreditsMenuPage;
+                DefuseBot bot = GameHarness.MainBot();
+                Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "Options"))));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "Credits"))));
+
+                Assert.True(credits.gameObject.activeSelf);
+                string text = credits.CreditsText.text;
+                Assert.StartsWith(Localization.GetLocalizedString("Dossier/title_credits"), text);
+                Assert.Contains("PC", text);
+                Assert.DoesNotContain("<pc>", text);
+                Assert.DoesNotContain("Console", text);
+                float offset = credits.CreditsText.fontMaterial.GetFloat("_VertexOffsetY");
+                Engine.Run(120);
+                Assert.True(credits.CreditsText.fontMaterial.GetFloat("_VertexOffsetY") > offset);
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(credits.ToggleEntry.GetComponent<Selectable>())));
+                Assert.True(credits.LicenseText.gameObject.activeSelf);
+                Assert.False(credits.CreditsText.gameObject.activeSelf);
+                Assert.Same(credits.LicenseText, credits.TextScroller.Text);
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheDemoOptionsPageTogglesTheAlarmClockAndSavesTheDemoSettingsOnLeaving()
+        {
+            string dir = GameHarness.NewWorld();
+            DemoSettings settings = new DemoSettings { Mode = DemoSettings.DemoModeEnum.FromFile, ShowDemoSettingsMenu = true, ShouldSaveDemoSettings = true };
+            using (FileStream file = File.Create(Path.Combine(dir, "demoSettings.xml")))
+            {
+                new System.Xml.Serialization.XmlSerializer(typeof(DemoSettings)).Serialize(file, settings);
+            }
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true), dir));
+            MainMenu dossier = Room.MainMenu;
+            DefuseBot bot = GameHarness.MainBot();
+            Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
+
+            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "DemoOptions"))));
+            Assert.True(dossier.DemoMenuPage.gameObject.activeSelf);
+            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.DemoMenuPage, "DisableAlarmClock"))));
+            Assert.True(DemoManager.Instance.Settings.DisableAlarmClockSound);
+            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.DemoMenuPage, "Back"))));
+
+            Assert.True(dossier.SetupMenuPage.gameObject.activeSelf);
+            Assert.Contains("<DisableAlarmClockSound>true</DisableAlarmClockSound>", File.ReadAllText(Path.Combine(dir, "demoSettings.xml")));
+        }
+
+        [Fact]
+        public void TheBriefcasesTimeStopsAtItsLimitAndTheRoundStartsWithIt()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                GameHarness.MarkScenes("gameplayLoadingScene", "gameplayScene");
+                FreeplayDevice device = Room.FreeplayDevice;
+                DefuseBot bot = GameHarness.MainBot();
+                Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(device.GetComponent<FloatingHoldable>())));
+
+                for (int i = 0; i < 24; i++)
+                {
+                    Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(device.TimeIncrement.GetComponent<Selectable>())));
+                }
+                Assert.Equal(FreeplayDevice.MAX_SECONDS_TO_SOLVE, device.CurrentSettings.Time);
+                Assert.Equal("10:00", device.TimeText.text);
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(device.StartButton.GetComponent<Selectable>())));
+
+                Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("gameplayLoadingScene"), 600));
+                Assert.Equal(FreeplayMissionGenerator.FREEPLAY_MISSION_ID, GameplayState.MissionToLoad);
+                Assert.Equal(FreeplayDevice.MAX_SECONDS_TO_SOLVE, GameplayState.FreeplaySettings.Time);
+                Assert.Empty(log.Errors);
+            }
         }
     }
 }

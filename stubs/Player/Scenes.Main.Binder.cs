@@ -157,6 +157,7 @@ namespace Player
             {
                 BombBinderLeaderboardEntry entry = Make<BombBinderLeaderboardEntry>("Entry" + i, page.ListObjects);
                 entry.Rank = Make<TextMeshPro>("Rank", entry.gameObject);
+                entry.Rank.gameObject.AddComponent<I2.Loc.Localize>();
                 entry.Name = Make<TextMeshPro>("Name", entry.gameObject);
                 entry.Time = Make<TextMeshPro>("Time", entry.gameObject);
                 entry.Selectable = MainSelectable(entry.gameObject);

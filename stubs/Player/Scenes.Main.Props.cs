@@ -108,6 +108,10 @@ namespace Player
             credits.CreditsText = Make<TextMeshPro>("Credits", credits.TextScroller.gameObject);
             credits.LicenseText = Make<TextMeshPro>("Licenses", credits.TextScroller.gameObject);
             credits.TextScroller.Text = credits.CreditsText;
+            credits.UnlocalizedCreditsText = "[Dossier/title_credits]\nThe team\n<pc>PC edition</pc>\n<ps4>Console edition</ps4>\n";
+            credits.LicenseText.text = "Third-party licences\n";
+            MainFontMaterial(credits.CreditsText);
+            MainFontMaterial(credits.LicenseText);
             menu.CreditsMenuPagePrefab = credits;
 
             SoundMenuPage sound = Make<SoundMenuPage>("SoundMenuPage");
@@ -134,6 +138,12 @@ namespace Player
             return menu;
         }
 
+        /// <summary>A text's font material, set in the asset (the scroller moves the text through it).</summary>
+        private static void MainFontMaterial(TextMeshPro text)
+        {
+            typeof(TMP_Text).GetField("m_sharedMaterial", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(text, Blank());
+        }
+
         /// <summary>A dossier row with a label, a value and minus and plus entries.</summary>
         private static MenuEntryPlusMinus MainPlusMinusEntry(string name, GameObject parent)
         {
@@ -151,6 +161,7 @@ namespace Player
             T entry = Make<T>(name, parent);
             entry.gameObject.AddComponent<AudioSource>();
             entry.EntryText = Make<TextMeshPro>("Text", entry.gameObject);
+            entry.EntryText.gameObject.AddComponent<I2.Loc.Localize>();
             return entry;
         }
 
