@@ -55,6 +55,71 @@ namespace Tests
             Engine.RunUntil(() => submitted, 300);
         }
 
+        /// <summary>The setup room's in-game manual, opened from its holdable by the bot; null when it does not open.</summary>
+        public static InGameManual OpenInGameManual(DefuseBot bot)
+        {
+            ManualHoldable holdable = Object.FindObjectOfType<ManualHoldable>();
+            if (!RunMainBot(bot, bot.PickupHoldable(holdable.GetComponent<FloatingHoldable>()))
+                || !Engine.RunUntil(() => !ScreenFaderUtil.StateChangeFader.IsFading, 120)
+                || !RunMainBot(bot, bot.ChangeToAndSelect(holdable.ContinueButton)))
+            {
+                return null;
+            }
+            InGameManual manual = null;
+            Engine.RunUntil(() => (manual = Object.FindObjectOfType<InGameManual>()) != null && !ScreenFaderUtil.StateChangeFader.IsFading, 120);
+            return manual;
+        }
+
+        /// <summary>A second pad, attached as a player plugs one in (no bot makes it its own).</summary>
+        public static KTVirtualGamepadDevice PlugInSecondPad()
+        {
+            KTVirtualGamepadDevice pad = new KTVirtualGamepadDevice();
+            InputManager.AttachDevice(pad);
+            return pad;
+        }
+
+        /// <summary>Taps a button of the pad: each action's first binding names the button.</summary>
+        public static void Tap(KTVirtualGamepadDevice pad, InputControlType button)
+        {
+            InteractiveManualActions actions = new InteractiveManualActions();
+            PlayerAction action = actions.Select;
+            action.AddDefaultBinding(button);
+            pad.DoAction(action, false);
+        }
+
+        /// <summary>
+        /// A new world booted with the working folder holding a language pack (its Localization.csv and blank PNG
+        /// textures), as the title's localization manager reads the `language` folder beside the game.
+        /// </summary>
+        public static void BootWithLanguagePack(string code, string csv, params string[] textures)
+        {
+            string dir = NewWorld();
+            string folder = Path.Combine(dir, "language", code);
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "Localization.csv"), csv);
+            foreach (string texture in textures)
+            {
+                File.WriteAllBytes(Path.Combine(folder, texture + ".png"), new Texture2D(4, 4).EncodeToPNG());
+            }
+            string working = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(dir);
+            try
+            {
+                BootToTitle();
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(working);
+            }
+        }
+
+        /// <summary>The plug-in keeps its sources and language for the process: back to the base source in English.</summary>
+        public static void ResetLanguages()
+        {
+            I2.Loc.LocalizationManager.Sources.RemoveRange(1, I2.Loc.LocalizationManager.Sources.Count - 1);
+            I2.Loc.LocalizationManager.SetLanguageAndCode("English", "en", false, true);
+        }
+
         /// <summary>The virtual gamepad with the menu button, the bumpers, the triggers and the fourth face button added.</summary>
         public class MenuPad : KTVirtualGamepadDevice
         {

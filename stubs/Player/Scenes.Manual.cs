@@ -67,6 +67,7 @@ namespace Player
             grid.gameObject.AddComponent<Selectable>();
             grid.ThumbnailsParent = Child("Thumbnails", grid.gameObject);
             grid.PageNameLabel = Make<TextMeshPro>("PageName", grid.gameObject);
+            grid.PageNameLabel.gameObject.AddComponent<I2.Loc.Localize>();
             grid.ModManualWarning = Child("ModManualWarning", grid.gameObject);
             grid.ModManualButton = Make<Selectable>("ModManualButton", grid.gameObject);
             for (int i = 0; i < ManualPageCount; i++)
@@ -149,14 +150,19 @@ namespace Player
 
         #region Stand-alone manual scene
 
-        /// <summary>The stand-alone manual: the bootstrap wiring a selectable manager and manual controls to a manual.</summary>
+        /// <summary>
+        /// The stand-alone manual (loaded over the running game's managers): the bootstrap wiring a selectable manager
+        /// and manual controls to a manual.
+        /// </summary>
         private static void BuildManualTestScene()
         {
+            // The controls read a press before the bootstrap's hand-over clears the input state in the same frame.
+            InteractiveManualControls controls = Make<InteractiveManualControls>("InteractiveManualControls");
             InteractiveManualTestBootstrap bootstrap = Make<InteractiveManualTestBootstrap>("InteractiveManualTestBootstrap");
             bootstrap.SelectableManager = Make<SelectableManager>("SelectableManager", bootstrap.gameObject);
-            bootstrap.InteractiveManualControls = Make<InteractiveManualControls>("InteractiveManualControls", bootstrap.gameObject);
-            bootstrap.InteractiveManual = BuildInteractiveManual();
-            bootstrap.InteractiveManual.transform.SetParent(bootstrap.transform, false);
+            bootstrap.InteractiveManualControls = controls;
+            GameObject manual = Engine.BuildAsset(() => BuildInteractiveManual().gameObject);
+            bootstrap.InteractiveManual = Object.Instantiate(manual).GetComponent<InteractiveManual>();
         }
 
         #endregion

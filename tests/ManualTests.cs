@@ -1,0 +1,120 @@
+// The bomb manual on screen: the in-game interactive manual (L32), the second-screen manual (M60) and the stand-alone manual scene (L43).
+using System.Collections.Generic;
+using Assets.Scripts.AutomatedTesting;
+using Assets.Scripts.Input;
+using EngineStandIn;
+using InControl;
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class ManualTests
+    {
+        [Fact]
+        public void TheInGameManualBrowsesThumbnailsOpensAPageTurnsZoomsAndShowsTwoPages()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() =>
+                {
+                    GameHarness.RecordUnlockStepsDone(true);
+                    Cheats.Instance.EnableCheat(Cheats.CheatEnum.AllowInGameManual);
+                }));
+                GameHarness.MenuBot bot = GameHarness.NewMenuBot();
+                InteractiveManual manual = GameHarness.OpenInGameManual(bot).InteractiveManual;
+                InteractiveManualGridView grid = manual.GridView;
+                InteractiveManualLargePageView large = manual.LargePageView;
+                Assert.Equal(Scenes.ManualPageCount, grid.ThumbnailsParent.GetComponentsInChildren<ManualPageThumbnail>().Length);
+                Assert.Equal(6, grid.GetComponent<Selectable>().ChildRowLength);
+
+                // Right, then down a row of six: the seventh page after the first.
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeSelectionRight()));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeSelectionDown()));
+                Assert.Equal(7, grid.CurrentPageIndex);
+                Assert.Equal("Manual/page8", Localization.GetTerm(grid.PageNameLabel.gameObject));
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.Select()));
+                Assert.Equal(InteractiveManual.ViewEnum.LargePages, manual.CurrentView);
+                Assert.False(grid.gameObject.activeSelf);
+                Assert.Same(manual.ManualPageMaterials[7], large.PageSingle.sharedMaterial);
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeSelectionRight()));
+                Assert.True(GameHarness.RunMainBot(bot, bot.RightBumper()));
+                Assert.Same(manual.ManualPageMaterials[9], large.PageSingle.sharedMaterial);
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.HoldRightTrigger(20)));
+                Assert.True(large.PageSingleScalePivot.transform.localScale.y > large.DefaultSinglePageZoom);
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.FourthButton()));
+                Assert.True(large.SideBySidePanning.activeSelf);
+                Assert.False(large.PageSingle.gameObject.activeSelf);
+                Assert.Same(manual.ManualPageMaterials[8], large.PageLeft.sharedMaterial);
+                Assert.Same(manual.ManualPageMaterials[9], large.PageRight.sharedMaterial);
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.Menu()));
+                Assert.True(manual.IsHelpOverlayEnabled());
+                Assert.True(GameHarness.RunMainBot(bot, bot.Menu()));
+                Assert.True(Engine.RunUntil(() => !manual.IsHelpOverlayEnabled(), 120));
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.Back()));
+                Assert.Equal(InteractiveManual.ViewEnum.GridView, manual.CurrentView);
+                Assert.Equal(8, grid.CurrentPageIndex);
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheSecondScreenManualWaitsForThePlayerThenForASecondPadThatDrivesIt()
+        {
+            GameHarness.NewWorld();
+            GameHarness.Boot();
+            // Made by the title where the platform has a second screen (a headset's monitor).
+            Object.Instantiate(Resources.Load<GameObject>("PC/Prefabs/SecondScreenManager"));
+            Assert.True(Engine.RunUntil(() => GameHarness.Title != null && GameHarness.Title.IsListeningForContinue, 900));
+            SecondScreenInteractiveManual screen = SecondScreenManager.Instance.InteractiveManualSecondScreen;
+            Assert.True(Engine.RunUntil(() => screen.WaitingForVRInstructions.activeSelf, 120));
+            Assert.False(screen.InteractiveManual.gameObject.activeSelf);
+            Assert.True(screen.Logo.activeSelf);
+
+            GameHarness.PressSelectOnTitle();
+            Assert.True(Engine.RunUntil(() => screen.VRReadyInstructions.activeSelf, 900));
+            KTVirtualGamepadDevice pad = GameHarness.PlugInSecondPad();
+            GameHarness.Tap(pad, InputControlType.Action1);
+
+            Assert.True(Engine.RunUntil(() => screen.InteractiveManual.gameObject.activeSelf, 60));
+            Assert.False(screen.Logo.activeSelf);
+            Assert.Equal(new List<InputDevice> { pad }, KTInputManager.CurrentSecondScreenDevices);
+            Assert.NotSame(pad, KTInputManager.CurrentDevice);
+            // The manual takes no input while the loading overlay is up (the main scene is still loading).
+            Assert.True(LoadingOverlay.Instance.IsVisible);
+            GameHarness.Tap(pad, InputControlType.DPadRight);
+            Engine.Run(5);
+            Assert.Equal(0, screen.InteractiveManual.GridView.CurrentPageIndex);
+            Assert.True(Engine.RunUntil(() => !LoadingOverlay.Instance.IsVisible, 900));
+            GameHarness.Tap(pad, InputControlType.DPadRight);
+            Assert.True(Engine.RunUntil(() => screen.InteractiveManual.GridView.CurrentPageIndex == 1, 60));
+        }
+
+        [Fact]
+        public void TheStandAloneManualTakesThePadThatPressesAButton()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.ManualTestScene);
+            InteractiveManual manual = null;
+            Assert.True(Engine.RunUntil(() => (manual = Object.FindObjectOfType<InteractiveManual>()) != null, 60));
+            Engine.Run(5);
+            KTVirtualGamepadDevice pad = GameHarness.PlugInSecondPad();
+
+            // The first button press hands the pad to the manual (and opens nothing); then it moves through it.
+            GameHarness.Tap(pad, InputControlType.Action1);
+            Engine.Run(5);
+            Assert.Equal(InteractiveManual.ViewEnum.GridView, manual.CurrentView);
+            GameHarness.Tap(pad, InputControlType.DPadRight);
+            Assert.True(Engine.RunUntil(() => manual.GridView.CurrentPageIndex == 1, 30));
+            GameHarness.Tap(pad, InputControlType.Action1);
+            Assert.True(Engine.RunUntil(() => manual.CurrentView == InteractiveManual.ViewEnum.LargePages, 30));
+            Assert.Same(manual.ManualPageMaterials[1], manual.LargePageView.PageSingle.sharedMaterial);
+        }
+    }
+}
