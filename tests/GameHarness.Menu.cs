@@ -113,6 +113,21 @@ namespace Tests
             }
         }
 
+        /// <summary>From the title on into the main scene, then the stand-alone manual scene over the game's managers.</summary>
+        public static InteractiveManual LoadManualTestSceneFromTitle()
+        {
+            PressSelectOnTitle();
+            if (!Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.CurrentState != SceneManager.State.Transitioning, 900))
+            {
+                return null;
+            }
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Player.Scenes.ManualTestScene);
+            InteractiveManual manual = null;
+            Engine.RunUntil(() => (manual = Object.FindObjectOfType<InteractiveManual>()) != null, 60);
+            Engine.Run(5);
+            return manual;
+        }
+
         /// <summary>The plug-in keeps its sources and language for the process: back to the base source in English.</summary>
         public static void ResetLanguages()
         {

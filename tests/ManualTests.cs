@@ -99,11 +99,9 @@ namespace Tests
         [Fact]
         public void TheStandAloneManualTakesThePadThatPressesAButton()
         {
-            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
-            UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.ManualTestScene);
-            InteractiveManual manual = null;
-            Assert.True(Engine.RunUntil(() => (manual = Object.FindObjectOfType<InteractiveManual>()) != null, 60));
-            Engine.Run(5);
+            GameHarness.NewWorld();
+            Assert.True(GameHarness.BootToTitle());
+            InteractiveManual manual = GameHarness.LoadManualTestSceneFromTitle();
             KTVirtualGamepadDevice pad = GameHarness.PlugInSecondPad();
 
             // The first button press hands the pad to the manual (and opens nothing); then it moves through it.

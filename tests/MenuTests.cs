@@ -15,8 +15,13 @@ using Xunit;
 
 namespace Tests
 {
-    public class MenuTests
+    public class MenuTests : System.IDisposable
     {
+        public void Dispose()
+        {
+            GameHarness.ResetLanguages();
+        }
+
         private static SetupRoom Room
         {
             get { return SceneManager.Instance.SetupState.Room.GetComponent<SetupRoom>(); }
@@ -347,6 +352,67 @@ namespace Tests
                 Assert.Equal(FreeplayDevice.MAX_SECONDS_TO_SOLVE, GameplayState.FreeplaySettings.Time);
                 Assert.Empty(log.Errors);
             }
+        }
+        [Fact]
+        public void ChangingTheLanguageByCodeSavesItWhileCyclingDoesNot()
+        {
+            GameHarness.NewWorld();
+            Assert.True(GameHarness.BootToTitle());
+            string file = Path.Combine(Application.persistentDataPath, "playerSettings.xml");
+            int localized = 0;
+            Localization.OnLocalizeEvent += () => localized++;
+
+            Localization.NextLanguage();
+            Engine.Run(1);
+            Assert.Equal("fr", Localization.GetCurrentLanguageCode());
+            Assert.True(localized > 0);
+            Assert.DoesNotContain("<LanguageCode>fr</LanguageCode>", File.ReadAllText(file));
+            Localization.NextLanguage();
+            Assert.Equal("en", Localization.GetCurrentLanguageCode());
+
+            Localization.ChangeLanguageByLanguageCode("fr");
+            Assert.Equal("fr", Localization.GetCurrentLanguageCode());
+            Assert.Equal("fr", PlayerSettingsManager.Instance.PlayerSettings.LanguageCode);
+            Assert.Contains("<LanguageCode>fr</LanguageCode>", File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void AModTermIsNeverReplacedAnEmptyTermShowsTheEmptyTermAndAnUnknownLanguageCyclesFromTheEnds()
+        {
+            GameHarness.NewWorld();
+            Assert.True(GameHarness.BootToTitle());
+            TMPro.TextMeshPro text = GameHarness.Title.ManualVersion_RequiredText;
+
+            Localization.AddModTermData("MenuTests/modTerm", "First");
+            Localization.AddModTermData("MenuTests/modTerm", "Second");
+            Assert.Equal("First", Localization.GetLocalizedString("MenuTests/modTerm"));
+
+            Localization.SetTerm(string.Empty, text.gameObject);
+            Assert.Equal("General/EMPTY", Localization.GetTerm(text.gameObject));
+
+            I2.Loc.LocalizationManager.SetLanguageAndCode("Unknown", "xx", false, false);
+            Localization.NextLanguage();
+            Assert.Equal("en", Localization.GetCurrentLanguageCode());
+            I2.Loc.LocalizationManager.SetLanguageAndCode("Unknown", "xx", false, false);
+            Localization.PreviousLanguage();
+            Assert.Equal("fr", Localization.GetCurrentLanguageCode());
+        }
+
+        [Fact]
+        public void ALanguagePackSwapsAManualPagesTextureAndTextsShowTheManualVersion()
+        {
+            GameHarness.BootWithLanguagePack("de", "Key,Type,Desc,German [de]\nManualPage01,Texture,,ManualPage01\n", "ManualPage01");
+            InteractiveManual manual = GameHarness.LoadManualTestSceneFromTitle();
+            Assert.Equal("ManualPage01", manual.ManualPageMaterials[0].mainTexture.name);
+
+            Localization.AddModTermData("MenuTests/manualVersion", "Manual {[MANUAL_VERSION]}");
+            Localization.SetTerm("MenuTests/manualVersion", manual.GridView.PageNameLabel.gameObject);
+            Assert.Equal("Manual " + Assets.Scripts.Rules.RuleManager.Instance.GetManualVersion(), manual.GridView.PageNameLabel.text);
+
+            Localization.ChangeLanguageByLanguageCode("de");
+            Engine.Run(1);
+            Assert.Equal("ManualPage01_language/de", manual.ManualPageMaterials[0].mainTexture.name);
+            Assert.Equal("ManualPage02", manual.ManualPageMaterials[1].mainTexture.name);
         }
     }
 }

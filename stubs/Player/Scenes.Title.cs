@@ -40,7 +40,9 @@ namespace Player
             loading.ContinueText = Make<PulseChildOpacity>("ContinueText", title);
             Text("PressToContinue", loading.ContinueText.gameObject);
             loading.ManualVersion_RequiredText = Text("ManualVersionRequired", title);
+            loading.ManualVersion_RequiredText.gameObject.AddComponent<I2.Loc.Localize>();
             loading.ManualVersion_NoRequiredText = Text("ManualVersionNotRequired", title);
+            loading.ManualVersion_NoRequiredText.gameObject.AddComponent<I2.Loc.Localize>();
             loading.ManualWebsiteText = Text("ManualWebsite", title);
             loading.MenuObjects = Make<MenuAnimateInFadeChildren>("MenuObjects", title);
             Text("Title", loading.MenuObjects.gameObject);
