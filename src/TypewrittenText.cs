@@ -7,6 +7,7 @@ using UnityEngine;
 /// whatever the text holds when TypeText is called (for example after Localization.SetTerm), or
 /// FullText when that was set.
 /// </summary>
+[RequireComponent(typeof(TextMeshPro))]
 public class TypewrittenText : MonoBehaviour
 {
 	/// <summary>

@@ -60,6 +60,10 @@ namespace Tests
                 Assert.True(GameHarness.RunMainBot(bot, bot.Back()));
                 Assert.Equal(InteractiveManual.ViewEnum.GridView, manual.CurrentView);
                 Assert.Equal(8, grid.CurrentPageIndex);
+
+                // Closed again, the input leaves the manual's mode.
+                Assert.True(GameHarness.RunMainBot(bot, bot.Back()));
+                Assert.True(Engine.RunUntil(() => !manual.gameObject.activeInHierarchy && !ScreenFaderUtil.StateChangeFader.IsFading, 120));
                 Assert.Empty(log.Errors);
             }
         }

@@ -202,6 +202,29 @@ namespace Tests
         }
 
         [Fact]
+        public void DuringARoundTheDossierOffersTheWayBackToTheSetupRoom()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(false)));
+                GameHarness.MenuBot bot = GameHarness.NewMenuBot();
+                Assert.True(GameHarness.RunMainBot(bot, bot.StartMission(new TestMissionData { MissionID = "firsttime" })));
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForState(SceneManager.State.Gameplay), 3000));
+                MainMenu dossier = Object.FindObjectOfType<MainMenu>();
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.Menu()));
+                Assert.True(Engine.RunUntil(() => dossier.GameplayMenuPage.gameObject.activeSelf, 120));
+                string[] entries = System.Array.ConvertAll(dossier.GameplayMenuPage.GetComponent<Selectable>().Children, c => c.name);
+                Assert.Equal(new[] { "Options", "ReturnToSetupRoom" }, entries);
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.GameplayMenuPage, "ReturnToSetupRoom"))));
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForState(SceneManager.State.Setup), 3000));
+                Assert.False(ProgressionManager.Instance.HasBeatenMission("firsttime"));
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
         public void TheOptionsPageTogglesVibrationAndSavesOnLeaving()
         {
             using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
