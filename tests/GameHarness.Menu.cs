@@ -78,13 +78,22 @@ namespace Tests
             return pad;
         }
 
-        /// <summary>Taps a button of the pad: each action's first binding names the button.</summary>
-        public static void Tap(KTVirtualGamepadDevice pad, InputControlType button)
+        /// <summary>Taps a button of the pad (or holds it until Release): an action whose first binding names the button.</summary>
+        public static void Tap(KTVirtualGamepadDevice pad, InputControlType button, bool hold = false)
         {
-            InteractiveManualActions actions = new InteractiveManualActions();
-            PlayerAction action = actions.Select;
+            pad.DoAction(PadButton(button), hold);
+        }
+
+        public static void Release(KTVirtualGamepadDevice pad, InputControlType button)
+        {
+            pad.ClearAction(PadButton(button));
+        }
+
+        private static PlayerAction PadButton(InputControlType button)
+        {
+            PlayerAction action = new InteractiveManualActions().Select;
             action.AddDefaultBinding(button);
-            pad.DoAction(action, false);
+            return action;
         }
 
         /// <summary>

@@ -118,5 +118,44 @@ namespace Tests
             Assert.True(Engine.RunUntil(() => manual.CurrentView == InteractiveManual.ViewEnum.LargePages, 30));
             Assert.Same(manual.ManualPageMaterials[1], manual.LargePageView.PageSingle.sharedMaterial);
         }
+        [Fact]
+        public void PagesAndZoomStayInRangeTheSpreadPastTheLastPageIsBlankAndANarrowScreenHasNoSpreads()
+        {
+            GameHarness.NewWorld();
+            Assert.True(GameHarness.BootToTitle());
+            InteractiveManual manual = GameHarness.LoadManualTestSceneFromTitle();
+            InteractiveManualLargePageView large = manual.LargePageView;
+            GameHarness.MenuPad pad = new GameHarness.MenuPad();
+            InputManager.AttachDevice(pad);
+            GameHarness.Tap(pad, InputControlType.Action1);
+            Engine.Run(5);
+            GameHarness.Tap(pad, InputControlType.Action1);
+            Assert.True(Engine.RunUntil(() => manual.CurrentView == InteractiveManual.ViewEnum.LargePages, 30));
+
+            large.ShowPage(Scenes.ManualPageCount + 5);
+            GameHarness.Tap(pad, InputControlType.RightBumper);
+            Engine.Run(5);
+            Assert.Same(manual.ManualPageMaterials[Scenes.ManualPageCount - 1], large.PageSingle.sharedMaterial);
+            GameHarness.Tap(pad, InputControlType.LeftTrigger, true);
+            Engine.Run(60);
+            GameHarness.Release(pad, InputControlType.LeftTrigger);
+            Engine.Run(5);
+            Assert.Equal(1f, large.PageSingleScalePivot.transform.localScale.y);
+
+            // The last page (23rd) is a spread's left page; its right page does not exist.
+            GameHarness.Tap(pad, InputControlType.Action4);
+            Engine.Run(5);
+            Assert.True(large.SideBySidePanning.activeSelf);
+            Assert.Same(manual.ManualPageMaterials[Scenes.ManualPageCount - 1], large.PageLeft.sharedMaterial);
+            Assert.False(large.PageRight.enabled);
+            GameHarness.Tap(pad, InputControlType.Action4);
+            Engine.Run(5);
+
+            Assert.False(large.UpdateIsSideBySideViewSupported(1280, 1024));
+            GameHarness.Tap(pad, InputControlType.Action4);
+            Engine.Run(5);
+            Assert.False(large.SideBySidePanning.activeSelf);
+            Assert.True(large.PageSingle.gameObject.activeSelf);
+        }
     }
 }

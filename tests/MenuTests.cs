@@ -377,6 +377,49 @@ namespace Tests
             }
         }
         [Fact]
+        public void TheBriefcaseKeepsTimeAndModulesAboveTheirMinimaAndHidesModsOnlyWithoutModModules()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            FreeplayDevice device = Room.FreeplayDevice;
+            DefuseBot bot = GameHarness.MainBot();
+            Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(device.GetComponent<FloatingHoldable>())));
+
+            for (int i = 0; i < 12; i++)
+            {
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(device.TimeDecrement.GetComponent<Selectable>())));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(device.ModuleCountDecrement.GetComponent<Selectable>())));
+            }
+
+            Assert.Equal(FreeplayDevice.MIN_SECONDS_TO_SOLVE, device.CurrentSettings.Time);
+            Assert.Equal("0:30", device.TimeText.text);
+            Assert.Equal(FreeplayDevice.MIN_MODULE_COUNT, device.CurrentSettings.ModuleCount);
+            Assert.Equal(FreeplayDevice.MIN_MODULE_COUNT.ToString(), device.ModuleCountText.text);
+            Assert.False(device.ModsOnly.GetComponent<Selectable>().enabled);
+            Assert.False(device.ModsOnlyLabel.GetComponent<Renderer>().enabled);
+        }
+
+        [Fact]
+        public void TheScreenStackLoadsNothingForNoneAndUsesEachLoadedScreenOnce()
+        {
+            GameHarness.NewWorld();
+            GameHarness.MarkMainSceneWithLanguageScreens();
+            Assert.True(GameHarness.BootToTitle());
+            GameHarness.PressSelectOnTitle();
+            Assert.True(Engine.RunUntil(() => MenuManager.Instance != null, 300));
+
+            Assert.Null(MenuManager.Instance.LoadScreen(MenuManager.ScreenType.None));
+            MenuScreen loaded = MenuManager.Instance.LoadScreen(MenuManager.ScreenType.LanguageScreen);
+            Assert.Same(loaded, MenuManager.Instance.LoadScreen(MenuManager.ScreenType.LanguageScreen));
+            Assert.False(loaded.gameObject.activeSelf);
+
+            LanguageScreen.CurrentState = LanguageScreen.State.FromTitleMenu;
+            MenuManager.Instance.TransitionToScreen(MenuManager.ScreenType.LanguageScreen, MenuManager.TransitionType.Swap);
+            Assert.Same(loaded, GameHarness.WaitForScreen<LanguageScreen>());
+            Assert.Same(MenuManager.Instance.transform, loaded.transform.parent);
+            Assert.NotSame(loaded, MenuManager.Instance.LoadScreen(MenuManager.ScreenType.LanguageScreen));
+        }
+
+        [Fact]
         public void ChangingTheLanguageByCodeSavesItWhileCyclingDoesNot()
         {
             GameHarness.NewWorld();
