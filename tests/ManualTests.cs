@@ -83,13 +83,18 @@ namespace Tests
 
             GameHarness.PressSelectOnTitle();
             Assert.True(Engine.RunUntil(() => screen.VRReadyInstructions.activeSelf, 900));
+            // A press on the player's own pad does not take the second screen.
+            GameHarness.MenuBot player = GameHarness.NewMenuBot();
+            Assert.True(GameHarness.RunMainBot(player, player.Back()));
+            Engine.Run(5);
+            Assert.False(screen.InteractiveManual.gameObject.activeSelf);
             KTVirtualGamepadDevice pad = GameHarness.PlugInSecondPad();
             GameHarness.Tap(pad, InputControlType.Action1);
 
             Assert.True(Engine.RunUntil(() => screen.InteractiveManual.gameObject.activeSelf, 60));
             Assert.False(screen.Logo.activeSelf);
             Assert.Equal(new List<InputDevice> { pad }, KTInputManager.CurrentSecondScreenDevices);
-            Assert.NotSame(pad, KTInputManager.CurrentDevice);
+            Assert.Same(player.Pad, KTInputManager.CurrentDevice);
             // The manual takes no input while the loading overlay is up (the main scene is still loading).
             Assert.True(LoadingOverlay.Instance.IsVisible);
             GameHarness.Tap(pad, InputControlType.DPadRight);

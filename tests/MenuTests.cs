@@ -293,6 +293,30 @@ namespace Tests
                 Assert.Equal("1", page.DisplayEntries[0].Rank.text);
                 Assert.Equal("2:05.43", page.DisplayEntries[0].Time.text);
                 Assert.False(page.DisplayEntries[1].gameObject.activeSelf);
+                Assert.Equal("BombBinder/leaderboard_allplayers", Localization.GetTerm(page.Subtitle.gameObject));
+                Assert.Equal("BombBinder/leaderboard_viewfriends", Localization.GetTerm(page.ButtonLabel.gameObject));
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(page.Button)));
+                Assert.True(Assets.Scripts.Services.AbstractServices.Instance.LeaderboardsShowFriends);
+                Assert.Equal("BombBinder/leaderboard_friendsonly", Localization.GetTerm(page.Subtitle.gameObject));
+                Assert.Equal("BombBinder/leaderboard_viewall", Localization.GetTerm(page.ButtonLabel.gameObject));
+            });
+        }
+
+        [Fact]
+        public void WithoutScoresTheDetailPageShowsNoLeaderboard()
+        {
+            GameHarness.WithSteamRunning(() =>
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                DefuseBot bot = GameHarness.MainBot();
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.GoToMissionDetailPage(new TestMissionData { MissionID = "firsttime" }, false)));
+                Engine.Run(120);
+
+                Assert.True(Room.BombBinder.MissionDetailPage.gameObject.activeSelf);
+                Assert.False(Room.BombBinder.LeaderboardPage.gameObject.activeSelf);
+                Assert.Equal(2, Room.BombBinder.MissionDetailPage.GetComponent<Selectable>().Children.Length);
             });
         }
 

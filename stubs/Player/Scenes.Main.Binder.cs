@@ -147,11 +147,13 @@ namespace Player
             LeaderboardPage page = Make<LeaderboardPage>("LeaderboardPage", backPage);
             page.AnimationRoot = Child("AnimationRoot", page.gameObject);
             page.Subtitle = Make<TextMeshPro>("Subtitle", page.AnimationRoot);
+            page.Subtitle.gameObject.AddComponent<I2.Loc.Localize>();
             page.ListObjects = Child("List", page.AnimationRoot);
             page.ErrorObjects = Child("Error", page.AnimationRoot);
             page.ErrorText = Make<TextMeshPro>("ErrorText", page.ErrorObjects);
             page.Button = MainSelectable(Child("Button", page.AnimationRoot));
             page.ButtonLabel = Make<TextMeshPro>("ButtonLabel", page.Button.gameObject);
+            page.ButtonLabel.gameObject.AddComponent<I2.Loc.Localize>();
             page.DisplayEntries = new BombBinderLeaderboardEntry[5];
             for (int i = 0; i < page.DisplayEntries.Length; i++)
             {
