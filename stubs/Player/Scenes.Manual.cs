@@ -44,6 +44,8 @@ namespace Player
         {
             InGameManual manual = Make<InGameManual>("InGameManual");
             manual.InteractiveManualPrefab = BuildInteractiveManual().gameObject;
+            // The camera that draws the manual (the marketing screenshots find it by name).
+            Make<Camera>("SecondScreenOrthoCamera", manual.gameObject).orthographic = true;
             return manual;
         }
 
