@@ -55,6 +55,19 @@ namespace Tests
             Engine.RunUntil(() => submitted, 300);
         }
 
+        /// <summary>
+        /// A returning player's setup room with the in-game manual, which the PC platform leaves out unless its cheat is
+        /// on (as the marketing screenshot fixture turns it on before the room is reached).
+        /// </summary>
+        public static bool BootToSetupRoomWithManual()
+        {
+            return BootToMainScene(() =>
+            {
+                RecordUnlockStepsDone(true);
+                Cheats.Instance.EnableCheat(Cheats.CheatEnum.AllowInGameManual);
+            });
+        }
+
         /// <summary>The setup room's in-game manual, opened from its holdable by the bot; null when it does not open.</summary>
         public static InGameManual OpenInGameManual(DefuseBot bot)
         {

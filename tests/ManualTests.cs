@@ -17,11 +17,7 @@ namespace Tests
         {
             using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
             {
-                Assert.True(GameHarness.BootToMainScene(() =>
-                {
-                    GameHarness.RecordUnlockStepsDone(true);
-                    Cheats.Instance.EnableCheat(Cheats.CheatEnum.AllowInGameManual);
-                }));
+                Assert.True(GameHarness.BootToSetupRoomWithManual());
                 GameHarness.MenuBot bot = GameHarness.NewMenuBot();
                 InteractiveManual manual = GameHarness.OpenInGameManual(bot).InteractiveManual;
                 InteractiveManualGridView grid = manual.GridView;
@@ -52,8 +48,10 @@ namespace Tests
                 Assert.Same(manual.ManualPageMaterials[8], large.PageLeft.sharedMaterial);
                 Assert.Same(manual.ManualPageMaterials[9], large.PageRight.sharedMaterial);
 
+                // Start opens the manual's help; the room's menu hotkey stays off while the manual has the input.
                 Assert.True(GameHarness.RunMainBot(bot, bot.Menu()));
                 Assert.True(manual.IsHelpOverlayEnabled());
+                Assert.NotSame(Object.FindObjectOfType<MainMenu>().FloatingHoldable, KTInputManager.Instance.SelectableManager.GetCurrentFloatingHoldable());
                 Assert.True(GameHarness.RunMainBot(bot, bot.Menu()));
                 Assert.True(Engine.RunUntil(() => !manual.IsHelpOverlayEnabled(), 120));
 

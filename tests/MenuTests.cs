@@ -2,10 +2,10 @@
 // L14 the version label, G1/G2/G6/G7 dossier pages, L11 leaderboards in the binder, L6/L8 localization, M9 the screen stack,
 // L12 the freeplay briefcase's limits).
 using System.IO;
-using Assets.Scripts.AutomatedTesting;
 using Assets.Scripts;
-using Assets.Scripts.Missions;
+using Assets.Scripts.AutomatedTesting;
 using Assets.Scripts.DossierMenu;
+using Assets.Scripts.Missions;
 using Assets.Scripts.Progression;
 using Assets.Scripts.Settings;
 using EngineStandIn;
@@ -27,23 +27,13 @@ namespace Tests
             get { return SceneManager.Instance.SetupState.Room.GetComponent<SetupRoom>(); }
         }
 
-        /// <summary>The setup room with the in-game manual, which the PC platform leaves out unless its cheat is on (as the marketing screenshot fixture turns it on).</summary>
-        private static void BootToSetupRoomWithManual()
-        {
-            Assert.True(GameHarness.BootToMainScene(() =>
-            {
-                GameHarness.RecordUnlockStepsDone(true);
-                Cheats.Instance.EnableCheat(Cheats.CheatEnum.AllowInGameManual);
-            }));
-            Assert.NotNull(Room.ManualHoldable);
-        }
-
         [Fact]
         public void TheManualHoldableOpensTheInGameManualAndBackClosesIt()
         {
             using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
             {
-                BootToSetupRoomWithManual();
+                Assert.True(GameHarness.BootToSetupRoomWithManual());
+                Assert.NotNull(Room.ManualHoldable);
                 GameHarness.MenuBot bot = GameHarness.NewMenuBot();
                 bool? viewed = null;
                 GameEvents.OnViewManual += on => viewed = on;
