@@ -1,0 +1,498 @@
+// The setup room's menus (M6 the in-game manual, M7 the dossier hotkey, L13 the dossier title menu, L17 the controls poster,
+// L14 the version label, G1/G2/G6/G7 dossier pages, L11 leaderboards in the binder, L6/L8 localization, M9 the screen stack,
+// L12 the freeplay briefcase's limits).
+using System.IO;
+using Assets.Scripts;
+using Assets.Scripts.AutomatedTesting;
+using Assets.Scripts.DossierMenu;
+using Assets.Scripts.Missions;
+using Assets.Scripts.Progression;
+using Assets.Scripts.Settings;
+using EngineStandIn;
+using Events;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class MenuTests : System.IDisposable
+    {
+        public void Dispose()
+        {
+            GameHarness.ResetLanguages();
+        }
+
+        private static SetupRoom Room
+        {
+            get { return SceneManager.Instance.SetupState.Room.GetComponent<SetupRoom>(); }
+        }
+
+        [Fact]
+        public void TheManualHoldableOpensTheInGameManualAndBackClosesIt()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToSetupRoomWithManual());
+                Assert.NotNull(Room.ManualHoldable);
+                GameHarness.MenuBot bot = GameHarness.NewMenuBot();
+                bool? viewed = null;
+                GameEvents.OnViewManual += on => viewed = on;
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(Room.ManualHoldable.GetComponent<FloatingHoldable>())));
+                Assert.True(Room.ManualHoldable.GetComponent<Animator>().GetBool("IsOpen"));
+                Assert.True(Engine.RunUntil(() => !ScreenFaderUtil.StateChangeFader.IsFading, 120));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(Room.ManualHoldable.ContinueButton)));
+                InGameManual manual = null;
+                Assert.True(Engine.RunUntil(() => (manual = Object.FindObjectOfType<InGameManual>()) != null && !ScreenFaderUtil.StateChangeFader.IsFading, 120));
+                Assert.True(manual.gameObject.activeSelf);
+                Assert.True(viewed);
+                Assert.False(SceneManager.Instance.PlayerController.CameraRig.gameObject.activeSelf);
+                Assert.Equal(InteractiveManual.ViewEnum.GridView, manual.InteractiveManual.CurrentView);
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.Back()));
+                Assert.True(Engine.RunUntil(() => !manual.gameObject.activeSelf && !ScreenFaderUtil.StateChangeFader.IsFading, 120));
+                Assert.False(viewed);
+                Assert.True(SceneManager.Instance.PlayerController.CameraRig.gameObject.activeSelf);
+                Assert.Same(Room.ManualHoldable.ContinueButton, KTInputManager.Instance.SelectableManager.GetCurrentSelectable());
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void WithoutTheCheatThePCRoomHasNoManualAndAToggleDuringAFadeIsRefused()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            Assert.Null(Room.ManualHoldable);
+            Assert.Null(Object.FindObjectOfType<ManualHoldable>());
+
+            ScreenFaderUtil.StateChangeFader.FadeToBlack(1f, false, null);
+            Assert.False(SceneManager.Instance.SetupState.ToggleInGameManual());
+            Engine.Run(90);
+            Assert.Null(Object.FindObjectOfType<InGameManual>());
+        }
+
+        [Fact]
+        public void TheMenuHotkeyPicksUpTheDossierAndPutsItDown()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            MainMenu dossier = Room.MainMenu;
+            GameHarness.MenuBot bot = GameHarness.NewMenuBot();
+
+            Assert.True(GameHarness.RunMainBot(bot, bot.Menu()));
+            Assert.True(Engine.RunUntil(() => KTInputManager.Instance.SelectableManager.GetCurrentFloatingHoldable() == dossier.FloatingHoldable, 120));
+            Assert.True(Engine.RunUntil(() => dossier.SetupMenuPage.gameObject.activeSelf, 120));
+
+            Assert.True(GameHarness.RunMainBot(bot, bot.Menu()));
+            Assert.True(Engine.RunUntil(() => KTInputManager.Instance.SelectableManager.GetCurrentFloatingHoldable() == null, 120));
+        }
+
+        [Fact]
+        public void TheControlsPosterShowsTheManualWebsite()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            ControlsPoster poster = Room.GetComponentInChildren<ControlsPoster>(true);
+
+            Assert.Same(Room.transform, poster.transform.parent.parent);
+            Assert.True(poster.ManualText.gameObject.activeSelf);
+            Assert.False(poster.ManualTextNoURL.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheDossierShowsTheNotAvailableVersionWithoutBuildInfo()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            DossierGameVersion version = Room.MainMenu.GetComponentInChildren<DossierGameVersion>(true);
+            Assert.False(version.gameObject.activeSelf);
+            DefuseBot bot = GameHarness.MainBot();
+
+            Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(Room.MainMenu.FloatingHoldable)));
+            Engine.Run(2);
+
+            Assert.True(version.GameVersionText.gameObject.activeInHierarchy);
+            Assert.True(string.IsNullOrEmpty(version.GameVersionText.text));
+            I2.Loc.LocalizationParamsManager parameters = version.GameVersionText.GetComponent<I2.Loc.LocalizationParamsManager>();
+            Assert.Equal("Dossier/label_notAvailable", parameters.GetParameterValue("GAME_VERSION"));
+        }
+        [Fact]
+        public void TheMenuHotkeyInTheControlsTutorialHandsOverTheDossierUntilItIsPutDown()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                GameHarness.MenuBot bot = GameHarness.NewMenuBot();
+                Assert.True(GameHarness.RunMainBot(bot, bot.StartMission(new TestMissionData { MissionID = Assets.Scripts.Missions.MissionManager.CONTROLS_TUTORIAL_MISSION_ID })));
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForScreen<ControlsTutorialIntro>()));
+                Assert.True(GameHarness.RunMainBot(bot, bot.Select()));
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForScreen<ControlsTutorialScreen>()));
+                ControlsTutorialScreen tutorial = (ControlsTutorialScreen)MenuManager.Instance.CurrentScreen;
+                Assert.True(Engine.RunUntil(() => tutorial.CurrentState == ControlsTutorialScreen.State.SelectBomb, 300));
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.Menu()));
+                DossierTitleMenuScreen screen = null;
+                Assert.True(Engine.RunUntil(() => (screen = Object.FindObjectOfType<DossierTitleMenuScreen>()) != null
+                    && KTInputManager.Instance.SelectableManager.GetCurrentFloatingHoldable() == screen.MainMenu.FloatingHoldable, 300));
+                Assert.Equal(DossierTitleMenuScreen.DossierMode.ControlsTutorialScreen, screen.Mode);
+                Assert.Same(tutorial, MenuManager.Instance.CurrentScreen);
+
+                // Back out of the setup page, then put the dossier down.
+                Assert.True(GameHarness.RunMainBot(bot, bot.Back()));
+                Assert.True(GameHarness.RunMainBot(bot, bot.Back()));
+                Assert.True(Engine.RunUntil(() => screen == null, 600));
+                Assert.Same(tutorial.Bomb1.GetComponent<Selectable>(), KTInputManager.Instance.SelectableManager.GetCurrentSelectable());
+                Assert.Equal(ControlsTutorialScreen.State.SelectBomb, tutorial.CurrentState);
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void LearnMoreOnTheKeypadPushesTheWalkthroughOverItAndPopsBack()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene());
+                DefuseBot bot = GameHarness.MainBot();
+                Assert.True(GameHarness.RunMainBot(bot, bot.HandleGameOverview()));
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForScreen<VerificationScreen>()));
+                VerificationScreen keypad = (VerificationScreen)MenuManager.Instance.CurrentScreen;
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(keypad.LearnMoreButton)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForScreen<LearnMoreScreen>()));
+                Engine.Run(60);
+                Assert.Equal(1, keypad.DepthLevel);
+                Assert.True(keypad.gameObject.activeSelf);
+                Assert.Equal(MenuManager.Instance.StackLocalPositionSteps[1], keypad.transform.localPosition);
+                Assert.Equal(0, MenuManager.Instance.CurrentScreen.DepthLevel);
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.HandleGameOverview()));
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForScreen<VerificationScreen>()));
+                Assert.Same(keypad, MenuManager.Instance.CurrentScreen);
+                Engine.Run(60);
+                Assert.Equal(0, keypad.DepthLevel);
+                Assert.Equal(Vector3.zero, keypad.transform.localPosition);
+                Assert.Same(keypad.GetComponent<Selectable>(), KTInputManager.Instance.SelectableManager.GetCurrentSelectable().Parent);
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheSetupPageListsOptionsLanguageAndQuitAndQuitEndsTheGame()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            MainMenu dossier = Room.MainMenu;
+            DefuseBot bot = GameHarness.MainBot();
+
+            Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
+            string[] entries = System.Array.ConvertAll(dossier.SetupMenuPage.GetComponent<Selectable>().Children, c => c.name);
+            Assert.Equal(new[] { "Options", "Language", "QuitGame" }, entries);
+
+            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "QuitGame"))));
+            Assert.Equal(SceneManager.State.Transitioning, SceneManager.Instance.CurrentState);
+            Assert.True(Engine.RunUntil(() => Engine.QuitRequested, 600));
+            Assert.Equal(SceneManager.State.Quitting, SceneManager.Instance.CurrentState);
+        }
+
+        [Fact]
+        public void DuringARoundTheDossierOffersTheWayBackToTheSetupRoom()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(false)));
+                GameHarness.MenuBot bot = GameHarness.NewMenuBot();
+                Assert.True(GameHarness.RunMainBot(bot, bot.StartMission(new TestMissionData { MissionID = "firsttime" })));
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForState(SceneManager.State.Gameplay), 3000));
+                MainMenu dossier = Object.FindObjectOfType<MainMenu>();
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.Menu()));
+                Assert.True(Engine.RunUntil(() => dossier.GameplayMenuPage.gameObject.activeSelf, 120));
+                string[] entries = System.Array.ConvertAll(dossier.GameplayMenuPage.GetComponent<Selectable>().Children, c => c.name);
+                Assert.Equal(new[] { "Options", "ReturnToSetupRoom" }, entries);
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.GameplayMenuPage, "ReturnToSetupRoom"))));
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.WaitForState(SceneManager.State.Setup), 3000));
+                Assert.False(ProgressionManager.Instance.HasBeatenMission("firsttime"));
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheOptionsPageTogglesVibrationAndSavesOnLeaving()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                MainMenu dossier = Room.MainMenu;
+                string settingsFile = Path.Combine(Application.persistentDataPath, "playerSettings.xml");
+                DefuseBot bot = GameHarness.MainBot();
+                Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "Options"))));
+                Assert.Null(GameHarness.Entry(dossier.OptionsMenuPage, "ShowLeaderboards"));
+                MenuEntry vibration = GameHarness.Entry(dossier.OptionsMenuPage, "Vibration").GetComponent<MenuEntry>();
+                Assert.Equal("Dossier/vibration_yes", Localization.GetTerm(vibration.EntryText.gameObject));
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(vibration.GetComponent<Selectable>())));
+                Assert.False(PlayerSettingsManager.Instance.PlayerSettings.RumbleEnabled);
+                Assert.Equal("Dossier/vibration_no", Localization.GetTerm(vibration.EntryText.gameObject));
+                Assert.DoesNotContain("<RumbleEnabled>false</RumbleEnabled>", File.ReadAllText(settingsFile));
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "Back"))));
+                Assert.True(dossier.SetupMenuPage.gameObject.activeSelf);
+                Assert.Contains("<RumbleEnabled>false</RumbleEnabled>", File.ReadAllText(settingsFile));
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void WithLeaderboardsTheOptionsPageTurnsThemOffAndTheBinderHidesThem()
+        {
+            GameHarness.WithSteamRunning(() =>
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                MainMenu dossier = Room.MainMenu;
+                DefuseBot bot = GameHarness.MainBot();
+                Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "Options"))));
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "ShowLeaderboards"))));
+                Assert.False(PlayerSettingsManager.Instance.PlayerSettings.ShowLeaderBoards);
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "Back"))));
+                Assert.Contains("<ShowLeaderBoards>false</ShowLeaderBoards>", File.ReadAllText(Path.Combine(Application.persistentDataPath, "playerSettings.xml")));
+
+                GameHarness.SubmitLeaderboardScore("firsttime", 125432);
+                Assert.True(GameHarness.RunMainBot(bot, bot.GoToMissionDetailPage(new TestMissionData { MissionID = "firsttime" }, false)));
+                Engine.Run(120);
+                Assert.False(Room.BombBinder.LeaderboardPage.gameObject.activeSelf);
+            });
+        }
+
+        [Fact]
+        public void TheMissionDetailPageShowsTheMissionsLeaderboard()
+        {
+            GameHarness.WithSteamRunning(() =>
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                GameHarness.SubmitLeaderboardScore("firsttime", 125432);
+                DefuseBot bot = GameHarness.MainBot();
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.GoToMissionDetailPage(new TestMissionData { MissionID = "firsttime" }, false)));
+
+                LeaderboardPage page = Room.BombBinder.LeaderboardPage;
+                Assert.True(Engine.RunUntil(() => page.gameObject.activeSelf && page.DisplayEntries[0].gameObject.activeSelf, 300));
+                Assert.True(Room.BombBinder.BackPage.activeSelf);
+                Assert.True(page.ListObjects.activeSelf);
+                Assert.False(page.ErrorObjects.activeSelf);
+                Assert.Equal("1", page.DisplayEntries[0].Rank.text);
+                Assert.Equal("2:05.43", page.DisplayEntries[0].Time.text);
+                Assert.False(page.DisplayEntries[1].gameObject.activeSelf);
+                Assert.Equal("BombBinder/leaderboard_allplayers", Localization.GetTerm(page.Subtitle.gameObject));
+                Assert.Equal("BombBinder/leaderboard_viewfriends", Localization.GetTerm(page.ButtonLabel.gameObject));
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(page.Button)));
+                Assert.True(Assets.Scripts.Services.AbstractServices.Instance.LeaderboardsShowFriends);
+                Assert.Equal("BombBinder/leaderboard_friendsonly", Localization.GetTerm(page.Subtitle.gameObject));
+                Assert.Equal("BombBinder/leaderboard_viewall", Localization.GetTerm(page.ButtonLabel.gameObject));
+            });
+        }
+
+        [Fact]
+        public void WithoutScoresTheDetailPageShowsNoLeaderboard()
+        {
+            GameHarness.WithSteamRunning(() =>
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                DefuseBot bot = GameHarness.MainBot();
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.GoToMissionDetailPage(new TestMissionData { MissionID = "firsttime" }, false)));
+                Engine.Run(120);
+
+                Assert.True(Room.BombBinder.MissionDetailPage.gameObject.activeSelf);
+                Assert.False(Room.BombBinder.LeaderboardPage.gameObject.activeSelf);
+                Assert.Equal(2, Room.BombBinder.MissionDetailPage.GetComponent<Selectable>().Children.Length);
+            });
+        }
+
+        [Fact]
+        public void TheCreditsScrollWithoutOtherPlatformsTextAndToggleToTheLicences()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                MainMenu dossier = Room.MainMenu;
+                CreditsMenuPage credits = dossier.CreditsMenuPage;
+                DefuseBot bot = GameHarness.MainBot();
+                Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "Options"))));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "Credits"))));
+
+                Assert.True(credits.gameObject.activeSelf);
+                string text = credits.CreditsText.text;
+                Assert.StartsWith(Localization.GetLocalizedString("Dossier/title_credits"), text);
+                Assert.Contains("PC", text);
+                Assert.DoesNotContain("<pc>", text);
+                Assert.DoesNotContain("Console", text);
+                float offset = credits.CreditsText.fontMaterial.GetFloat("_VertexOffsetY");
+                Engine.Run(120);
+                Assert.True(credits.CreditsText.fontMaterial.GetFloat("_VertexOffsetY") > offset);
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(credits.ToggleEntry.GetComponent<Selectable>())));
+                Assert.True(credits.LicenseText.gameObject.activeSelf);
+                Assert.False(credits.CreditsText.gameObject.activeSelf);
+                Assert.Same(credits.LicenseText, credits.TextScroller.Text);
+                Assert.Empty(log.Errors);
+            }
+        }
+
+        [Fact]
+        public void TheDemoOptionsPageTogglesTheAlarmClockAndSavesTheDemoSettingsOnLeaving()
+        {
+            string dir = GameHarness.NewWorld();
+            DemoSettings settings = new DemoSettings { Mode = DemoSettings.DemoModeEnum.FromFile, ShowDemoSettingsMenu = true, ShouldSaveDemoSettings = true };
+            using (FileStream file = File.Create(Path.Combine(dir, "demoSettings.xml")))
+            {
+                new System.Xml.Serialization.XmlSerializer(typeof(DemoSettings)).Serialize(file, settings);
+            }
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true), dir));
+            MainMenu dossier = Room.MainMenu;
+            DefuseBot bot = GameHarness.MainBot();
+            Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
+
+            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "DemoOptions"))));
+            Assert.True(dossier.DemoMenuPage.gameObject.activeSelf);
+            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.DemoMenuPage, "DisableAlarmClock"))));
+            Assert.True(DemoManager.Instance.Settings.DisableAlarmClockSound);
+            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.DemoMenuPage, "Back"))));
+
+            Assert.True(dossier.SetupMenuPage.gameObject.activeSelf);
+            Assert.Contains("<DisableAlarmClockSound>true</DisableAlarmClockSound>", File.ReadAllText(Path.Combine(dir, "demoSettings.xml")));
+        }
+
+        [Fact]
+        public void TheBriefcasesTimeStopsAtItsLimitAndTheRoundStartsWithIt()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+                GameHarness.MarkScenes("gameplayLoadingScene", "gameplayScene");
+                FreeplayDevice device = Room.FreeplayDevice;
+                DefuseBot bot = GameHarness.MainBot();
+                Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(device.GetComponent<FloatingHoldable>())));
+
+                for (int i = 0; i < 24; i++)
+                {
+                    Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(device.TimeIncrement.GetComponent<Selectable>())));
+                }
+                Assert.Equal(FreeplayDevice.MAX_SECONDS_TO_SOLVE, device.CurrentSettings.Time);
+                Assert.Equal("10:00", device.TimeText.text);
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(device.StartButton.GetComponent<Selectable>())));
+
+                Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("gameplayLoadingScene"), 600));
+                Assert.Equal(FreeplayMissionGenerator.FREEPLAY_MISSION_ID, GameplayState.MissionToLoad);
+                Assert.Equal(FreeplayDevice.MAX_SECONDS_TO_SOLVE, GameplayState.FreeplaySettings.Time);
+                Assert.Empty(log.Errors);
+            }
+        }
+        [Fact]
+        public void TheBriefcaseKeepsTimeAndModulesAboveTheirMinimaAndHidesModsOnlyWithoutModModules()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            FreeplayDevice device = Room.FreeplayDevice;
+            DefuseBot bot = GameHarness.MainBot();
+            Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(device.GetComponent<FloatingHoldable>())));
+
+            for (int i = 0; i < 12; i++)
+            {
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(device.TimeDecrement.GetComponent<Selectable>())));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(device.ModuleCountDecrement.GetComponent<Selectable>())));
+            }
+
+            Assert.Equal(FreeplayDevice.MIN_SECONDS_TO_SOLVE, device.CurrentSettings.Time);
+            Assert.Equal("0:30", device.TimeText.text);
+            Assert.Equal(FreeplayDevice.MIN_MODULE_COUNT, device.CurrentSettings.ModuleCount);
+            Assert.Equal(FreeplayDevice.MIN_MODULE_COUNT.ToString(), device.ModuleCountText.text);
+            Assert.False(device.ModsOnly.GetComponent<Selectable>().enabled);
+            Assert.False(device.ModsOnlyLabel.GetComponent<Renderer>().enabled);
+        }
+
+        [Fact]
+        public void TheScreenStackLoadsNothingForNoneAndUsesEachLoadedScreenOnce()
+        {
+            GameHarness.NewWorld();
+            GameHarness.MarkMainSceneWithLanguageScreens();
+            Assert.True(GameHarness.BootToTitle());
+            GameHarness.PressSelectOnTitle();
+            Assert.True(Engine.RunUntil(() => MenuManager.Instance != null, 300));
+
+            Assert.Null(MenuManager.Instance.LoadScreen(MenuManager.ScreenType.None));
+            MenuScreen loaded = MenuManager.Instance.LoadScreen(MenuManager.ScreenType.LanguageScreen);
+            Assert.Same(loaded, MenuManager.Instance.LoadScreen(MenuManager.ScreenType.LanguageScreen));
+            Assert.False(loaded.gameObject.activeSelf);
+
+            LanguageScreen.CurrentState = LanguageScreen.State.FromTitleMenu;
+            MenuManager.Instance.TransitionToScreen(MenuManager.ScreenType.LanguageScreen, MenuManager.TransitionType.Swap);
+            Assert.Same(loaded, GameHarness.WaitForScreen<LanguageScreen>());
+            Assert.Same(MenuManager.Instance.transform, loaded.transform.parent);
+            Assert.NotSame(loaded, MenuManager.Instance.LoadScreen(MenuManager.ScreenType.LanguageScreen));
+        }
+
+        [Fact]
+        public void ChangingTheLanguageByCodeSavesItWhileCyclingDoesNot()
+        {
+            GameHarness.NewWorld();
+            Assert.True(GameHarness.BootToTitle());
+            string file = Path.Combine(Application.persistentDataPath, "playerSettings.xml");
+            int localized = 0;
+            Localization.OnLocalizeEvent += () => localized++;
+
+            Localization.NextLanguage();
+            Engine.Run(1);
+            Assert.Equal("fr", Localization.GetCurrentLanguageCode());
+            Assert.True(localized > 0);
+            Assert.DoesNotContain("<LanguageCode>fr</LanguageCode>", File.ReadAllText(file));
+            Localization.NextLanguage();
+            Assert.Equal("en", Localization.GetCurrentLanguageCode());
+
+            Localization.ChangeLanguageByLanguageCode("fr");
+            Assert.Equal("fr", Localization.GetCurrentLanguageCode());
+            Assert.Equal("fr", PlayerSettingsManager.Instance.PlayerSettings.LanguageCode);
+            Assert.Contains("<LanguageCode>fr</LanguageCode>", File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void AModTermIsNeverReplacedAnEmptyTermShowsTheEmptyTermAndAnUnknownLanguageCyclesFromTheEnds()
+        {
+            GameHarness.NewWorld();
+            Assert.True(GameHarness.BootToTitle());
+            TMPro.TextMeshPro text = GameHarness.Title.ManualVersion_RequiredText;
+
+            Localization.AddModTermData("MenuTests/modTerm", "First");
+            Localization.AddModTermData("MenuTests/modTerm", "Second");
+            Assert.Equal("First", Localization.GetLocalizedString("MenuTests/modTerm"));
+
+            Localization.SetTerm(string.Empty, text.gameObject);
+            Assert.Equal("General/EMPTY", Localization.GetTerm(text.gameObject));
+
+            I2.Loc.LocalizationManager.SetLanguageAndCode("Unknown", "xx", false, false);
+            Localization.NextLanguage();
+            Assert.Equal("en", Localization.GetCurrentLanguageCode());
+            I2.Loc.LocalizationManager.SetLanguageAndCode("Unknown", "xx", false, false);
+            Localization.PreviousLanguage();
+            Assert.Equal("fr", Localization.GetCurrentLanguageCode());
+        }
+
+        [Fact]
+        public void ALanguagePackSwapsAManualPagesTextureAndTextsShowTheManualVersion()
+        {
+            GameHarness.BootWithLanguagePack("de", "Key,Type,Desc,German [de]\nManualPage01,Texture,,ManualPage01\n", "ManualPage01");
+            InteractiveManual manual = GameHarness.LoadManualTestSceneFromTitle();
+            Assert.Equal("ManualPage01", manual.ManualPageMaterials[0].mainTexture.name);
+
+            Localization.AddModTermData("MenuTests/manualVersion", "Manual {[MANUAL_VERSION]}");
+            Localization.SetTerm("MenuTests/manualVersion", manual.GridView.PageNameLabel.gameObject);
+            Assert.Equal("Manual " + Assets.Scripts.Rules.RuleManager.Instance.GetManualVersion(), manual.GridView.PageNameLabel.text);
+
+            Localization.ChangeLanguageByLanguageCode("de");
+            Engine.Run(1);
+            Assert.Equal("ManualPage01_language/de", manual.ManualPageMaterials[0].mainTexture.name);
+            Assert.Equal("ManualPage02", manual.ManualPageMaterials[1].mainTexture.name);
+        }
+    }
+}
