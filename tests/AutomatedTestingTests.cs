@@ -59,10 +59,16 @@ namespace Tests
             File.WriteAllText(Path.Combine(dir, "playerSettings.xml"), "<PlayerSettings><SkipTitleScreen>true</SkipTitleScreen></PlayerSettings>");
             if (firstMissionBeaten)
             {
-                File.WriteAllText(Path.Combine(dir, "progression.xml"),
-                    "<ProgressionData><MissionProgression><item><key><string>firsttime</string></key><value><boolean>true</boolean></value></item></MissionProgression></ProgressionData>");
+                WriteBeaten(dir, "firsttime");
             }
             return dir;
+        }
+
+        /// <summary>A progression save in which the missions are beaten.</summary>
+        private static void WriteBeaten(string dir, params string[] missions)
+        {
+            string items = string.Concat(missions.Select(m => "<item><key><string>" + m + "</string></key><value><boolean>true</boolean></value></item>"));
+            File.WriteAllText(Path.Combine(dir, "progression.xml"), "<ProgressionData><MissionProgression>" + items + "</MissionProgression></ProgressionData>");
         }
 
         private static IEnumerable<string> TestNames(XElement suite)
@@ -88,11 +94,25 @@ namespace Tests
         [InlineData("-runTests UnlockStateTestFixture")]
         [InlineData("-runTests VerificationTestFixture")]
         [InlineData("-runTests CaptureVerificationScreenshotsTestFixture")]
+        [InlineData("-runTests CaptureMarketingScreenshotsTestFixture")]
         public void AFixtureRunsItsTestsAndReportsThemPassed(string switches)
         {
             XElement suite = RunPlayer(switches.Split(' '));
 
             Assert.NotEqual("0", suite.Attribute("tests").Value);
+            Assert.Equal("0", suite.Attribute("failures").Value);
+            Assert.Equal("0", suite.Attribute("errors").Value);
+        }
+
+        [Fact]
+        public void TheSaveFileFixtureFindsThePreparedSavesMissionsLockedAndUnlocked()
+        {
+            string dir = NewDataFolder();
+            WriteBeaten(dir, "firsttime", "somethingoldsomethingnew");
+            string log;
+            XElement suite = RunPlayer(dir, out log, "-runTests", "SaveFileTestFixture");
+
+            Assert.Equal("4", suite.Attribute("tests").Value);
             Assert.Equal("0", suite.Attribute("failures").Value);
             Assert.Equal("0", suite.Attribute("errors").Value);
         }

@@ -62,6 +62,18 @@ namespace Tests
             }
             typeof(Preloader).GetField("hasDoneFirstLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
             typeof(LoadingManager).GetField("hasDoneFirstLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            // InControl keeps its devices, action sets and listeners (an old input manager's among them) for the process.
+            foreach (FieldInfo f in typeof(InControl.InputManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            {
+                if (f.GetValue(null) is System.Collections.IList list && !(list is System.Collections.ObjectModel.ReadOnlyCollection<InControl.InputDevice>) && f.Name != "joystickProfiles")
+                {
+                    list.Clear();
+                }
+                else if (f.Name == "activeDevice" || typeof(Delegate).IsAssignableFrom(f.FieldType))
+                {
+                    f.SetValue(null, null);
+                }
+            }
         }
 
         /// <summary>Runs the class's static initializer once more (reflection will not run it twice).</summary>

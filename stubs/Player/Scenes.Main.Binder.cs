@@ -31,6 +31,7 @@ namespace Player
             binder.MissionDetailPage.TextTime = Make<TextMeshPro>("Time", binder.MissionDetailPage.gameObject);
             binder.MissionDetailPage.TextModuleCount = Make<TextMeshPro>("ModuleCount", binder.MissionDetailPage.gameObject);
             binder.MissionDetailPage.TextStrikes = Make<TextMeshPro>("Strikes", binder.MissionDetailPage.gameObject);
+            Make<TextMeshPro>("txtBestTimeRemaining", binder.MissionDetailPage.gameObject);
             binder.TutorialDetailPage = MainDetailPage<TutorialDetailPage>("TutorialDetailPage", binder);
             binder.TutorialDetailPage.Photo = Make<MeshRenderer>("Photo", binder.TutorialDetailPage.gameObject).gameObject;
             binder.TutorialDetailPage.DefaultPhotoMaterial = new Material(Shader.Find("Standard"));
