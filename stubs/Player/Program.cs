@@ -22,7 +22,8 @@ namespace Player
                 Console.WriteLine("Player: no first scene is registered yet; nothing to run.");
                 return 0;
             }
-            Engine.Boot(Scenes.FirstScene, Scenes.GameAssembly, typeof(Engine).Assembly);
+            int scene = Array.IndexOf(args, "--scene");
+            Engine.Boot(scene >= 0 && scene + 1 < args.Length ? args[scene + 1] : Scenes.FirstScene, Scenes.GameAssembly, typeof(Engine).Assembly);
             bool quit = Engine.Run(maxFrames);
             Console.WriteLine(quit ? "Player: the game quit." : "Player: stopped after " + maxFrames + " frames.");
             return 0;
