@@ -65,9 +65,12 @@ namespace Tests
         {
             private readonly Hierarchy repository;
             private readonly List<MemoryAppender> memories = new List<MemoryAppender>();
+            private readonly Level threshold;
 
-            public MainErrorLog()
+            /// <param name="threshold">The lowest level kept: errors unless another is given.</param>
+            public MainErrorLog(Level threshold = null)
             {
+                this.threshold = threshold ?? Level.Error;
                 repository = (Hierarchy)LogManager.GetRepository(typeof(Preloader).Assembly);
                 repository.ConfigurationChanged += Attach;
                 Attach(null, null);
@@ -78,10 +81,15 @@ namespace Tests
                 get { return memories.SelectMany(m => m.GetEvents()).Select(e => e.LoggerName + ": " + e.RenderedMessage).ToList(); }
             }
 
+            public List<string> Messages
+            {
+                get { return memories.SelectMany(m => m.GetEvents()).Select(e => e.RenderedMessage).ToList(); }
+            }
+
             private void Attach(object sender, EventArgs e)
             {
                 MemoryAppender memory = new MemoryAppender();
-                memory.Threshold = Level.Error;
+                memory.Threshold = threshold;
                 memories.Add(memory);
                 repository.Root.AddAppender(memory);
             }

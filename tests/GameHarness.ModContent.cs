@@ -8,10 +8,6 @@ using Assets.Scripts.Missions;
 using Assets.Scripts.Progression;
 using Assets.Scripts.Settings;
 using EngineStandIn;
-using log4net;
-using log4net.Appender;
-using log4net.Core;
-using log4net.Repository.Hierarchy;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -212,45 +208,6 @@ namespace Tests
         public static T Service<T>() where T : Component
         {
             return ModManager.Instance.GetComponentsInChildren<T>().Single();
-        }
-
-        /// <summary>The log's messages of warning level and up (log4net, which the engine's log also reaches) until disposed.</summary>
-        public sealed class LogCapture : IDisposable
-        {
-            private readonly Hierarchy repository;
-            private readonly List<MemoryAppender> memories = new List<MemoryAppender>();
-
-            public LogCapture()
-            {
-                repository = (Hierarchy)LogManager.GetRepository(typeof(Preloader).Assembly);
-                repository.ConfigurationChanged += Attach;
-                Attach(null, null);
-            }
-
-            public List<string> Messages
-            {
-                get { return memories.SelectMany(m => m.GetEvents()).Select(e => e.RenderedMessage).ToList(); }
-            }
-
-            private void Attach(object sender, EventArgs e)
-            {
-                MemoryAppender memory = new MemoryAppender();
-                memory.Threshold = Level.Warn;
-                memories.Add(memory);
-                repository.Root.AddAppender(memory);
-            }
-
-            public void Dispose()
-            {
-                repository.ConfigurationChanged -= Attach;
-                foreach (MemoryAppender memory in memories)
-                {
-                    if (repository.Root.Appenders.Contains(memory))
-                    {
-                        repository.Root.RemoveAppender(memory);
-                    }
-                }
-            }
         }
 
         /// <summary>From the setup room: a mods-only freeplay round from the briefcase (3 modules at least), run until it has started.</summary>

@@ -15,22 +15,6 @@ namespace Tests
 {
     public class LeaderboardTests
     {
-        /// <summary>Runs the test with the Steam client running over a fresh store.</summary>
-        private static void WithSteam(Action test)
-        {
-            Environment.SetEnvironmentVariable("STEAM_STANDIN_RUNNING", "1");
-            Environment.SetEnvironmentVariable("STEAM_STANDIN_WORKSHOP", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
-            try
-            {
-                test();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("STEAM_STANDIN_RUNNING", null);
-                Environment.SetEnvironmentVariable("STEAM_STANDIN_WORKSHOP", null);
-            }
-        }
-
         private static List<LeaderboardEntry> List(object caller, string missionID)
         {
             List<LeaderboardEntry> listed = null;
@@ -44,7 +28,7 @@ namespace Tests
         [Fact]
         public void ASubmittedScoreIsListedForThePlayer()
         {
-            WithSteam(() =>
+            GameHarness.WithSteamRunning(() =>
             {
                 Assert.True(GameHarness.BootToMainScene());
                 bool submitted = false;
@@ -78,7 +62,7 @@ namespace Tests
         [Fact]
         public void AnUnreportedBestScoreIsSubmittedWhenTheMainSceneLoads()
         {
-            WithSteam(() =>
+            GameHarness.WithSteamRunning(() =>
             {
                 string dir = GameHarness.NewWorld();
                 GameHarness.Boot();

@@ -168,7 +168,7 @@ namespace Tests
         public void OfTwoModsWithOneModuleTypeOnlyTheFirstLoadedIsKept()
         {
             using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
-            using (GameHarness.LogCapture log = new GameHarness.LogCapture())
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog(log4net.Core.Level.Warn))
             {
                 world.AddMod("A", new[] { GameHarness.ModModule("sameType", "First") });
                 world.AddMod("B", new[] { GameHarness.ModModule("sameType", "Second") });
@@ -444,7 +444,7 @@ namespace Tests
         public void KMAudioPlaysTheModsClipsAndTheGamesSounds()
         {
             using (GameHarness.ModContentWorld world = new GameHarness.ModContentWorld())
-            using (GameHarness.LogCapture log = new GameHarness.LogCapture())
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog(log4net.Core.Level.Warn))
             {
                 world.AddMod("AudioMod", new[] { GameHarness.ModService() }, audioClips: new[] { "beep" });
                 Assert.True(world.EnterSetupRoom());
