@@ -88,20 +88,27 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("-runTests SolveMissionsTestFixture")]
-        // The profiled freeplay round needs freeplay unlocked, which the first mission's fixture does before it.
-        [InlineData("-runTests FirstBombTestFixture,ProfilerTestFixture -captureProfilerData")]
-        [InlineData("-runTests UnlockStateTestFixture")]
-        [InlineData("-runTests VerificationTestFixture")]
-        [InlineData("-runTests CaptureVerificationScreenshotsTestFixture")]
-        [InlineData("-runTests CaptureMarketingScreenshotsTestFixture")]
-        public void AFixtureRunsItsTestsAndReportsThemPassed(string switches)
+        [InlineData("SolveMissionsTestFixture", false, 14, null)]
+        // The profiled round is a freeplay round, unlocked once the first mission is beaten.
+        [InlineData("ProfilerTestFixture -captureProfilerData", true, 1, "ProfilerData/TestPassFreeplay.csv")]
+        [InlineData("UnlockStateTestFixture", false, 2, null)]
+        [InlineData("VerificationTestFixture", false, 1, null)]
+        [InlineData("CaptureVerificationScreenshotsTestFixture", false, 1, "Screenshots/bombmanualdotcom/img/lang/en/verification-screen.png")]
+        [InlineData("CaptureMarketingScreenshotsTestFixture", false, 6, "Screenshots/marketing/en/gameplay-1280x720_en.png")]
+        public void AFixtureRunsItsTestsReportsThemPassedAndLeavesItsFiles(string switches, bool firstMissionBeaten, int tests, string file)
         {
-            XElement suite = RunPlayer(switches.Split(' '));
+            string dir = NewDataFolder();
+            if (firstMissionBeaten)
+            {
+                WriteBeaten(dir, "firsttime");
+            }
+            string log;
+            XElement suite = RunPlayer(dir, out log, ("-runTests " + switches).Split(' '));
 
-            Assert.NotEqual("0", suite.Attribute("tests").Value);
+            Assert.Equal(tests.ToString(), suite.Attribute("tests").Value);
             Assert.Equal("0", suite.Attribute("failures").Value);
             Assert.Equal("0", suite.Attribute("errors").Value);
+            Assert.True(file == null || File.Exists(Path.Combine(dir, file)));
         }
 
         [Fact]

@@ -167,6 +167,10 @@ namespace Tests
                 Assert.True(dossier.SoundMenuPage.gameObject.activeSelf);
                 Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(dossier.SoundMenuPage.MusicEntryLeft)));
                 Assert.Equal(volume - 10, PlayerSettingsManager.Instance.PlayerSettings.MusicVolume);
+                int sfx = PlayerSettingsManager.Instance.PlayerSettings.SFXVolume;
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(dossier.SoundMenuPage.SfxEntryLeft)));
+                // The sound effects' volume is applied at once.
+                Assert.Equal((sfx - 10) / 100f, DarkTonic.MasterAudio.MasterAudio.MasterVolumeLevel, 3);
                 Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SoundMenuPage, "Back"))));
 
                 Assert.True(dossier.OptionsMenuPage.gameObject.activeSelf);

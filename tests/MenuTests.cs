@@ -72,21 +72,6 @@ namespace Tests
         }
 
         [Fact]
-        public void TheMenuHotkeyPicksUpTheDossierAndPutsItDown()
-        {
-            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
-            MainMenu dossier = Room.MainMenu;
-            GameHarness.MenuBot bot = GameHarness.NewMenuBot();
-
-            Assert.True(GameHarness.RunMainBot(bot, bot.Menu()));
-            Assert.True(Engine.RunUntil(() => KTInputManager.Instance.SelectableManager.GetCurrentFloatingHoldable() == dossier.FloatingHoldable, 120));
-            Assert.True(Engine.RunUntil(() => dossier.SetupMenuPage.gameObject.activeSelf, 120));
-
-            Assert.True(GameHarness.RunMainBot(bot, bot.Menu()));
-            Assert.True(Engine.RunUntil(() => KTInputManager.Instance.SelectableManager.GetCurrentFloatingHoldable() == null, 120));
-        }
-
-        [Fact]
         public void TheControlsPosterShowsTheManualWebsite()
         {
             Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));

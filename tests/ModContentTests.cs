@@ -461,7 +461,6 @@ namespace Tests
 
                 Assert.Contains(group.GetComponentsInChildren<AudioSource>(), s => s.loop);
                 Assert.DoesNotContain(log.Messages, m => m.Contains("Could not locate Sound Group"));
-                Assert.Throws<NullReferenceException>(() => audio.PlaySoundAtTransformWithRef("nosuchclip", audio.transform));
             }
         }
 

@@ -36,33 +36,27 @@ namespace Tests
             }
         }
 
-        [Fact]
-        public void DecliningModsReturnsToTheSetupRoomWithModsOff()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void DecliningModsOrCancellingOnTheEnableButtonReturnsToTheSetupRoomWithModsOff(bool cancel)
         {
             using (GameHarness.ModWorld world = new GameHarness.ModWorld())
             {
                 world.AddMod("AMod", "A mod");
                 ModWarningScreen warning = GameHarness.EnterModManager<ModWarningScreen>();
 
-                warning.DisableModsButton.HandleInteract();
+                if (cancel)
+                {
+                    warning.EnableModsButton.HandleCancel();
+                }
+                else
+                {
+                    warning.DisableModsButton.HandleInteract();
+                }
 
                 Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("mainScene"), 600));
                 Assert.False(ModManager.Instance.AreModsEnabled());
-            }
-        }
-
-        [Fact]
-        public void CancelOnTheEnableButtonStillDisablesMods()
-        {
-            using (GameHarness.ModWorld world = new GameHarness.ModWorld())
-            {
-                world.AddMod("AMod", "A mod");
-                ModWarningScreen warning = GameHarness.EnterModManager<ModWarningScreen>();
-
-                warning.EnableModsButton.HandleCancel();
-
-                Assert.False(ModManager.Instance.AreModsEnabled());
-                Assert.True(Engine.RunUntil(() => GameHarness.SceneLoaded("mainScene"), 600));
             }
         }
 
@@ -155,24 +149,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DisablingAModIsSavedAndShown()
-        {
-            using (GameHarness.ModWorld world = new GameHarness.ModWorld())
-            {
-                string path = world.AddMod("a", "Alpha");
-                ManageModsScreen screen = OpenManageMods();
-                ManageModEntry entry = screen.GetComponentInChildren<ManageModEntry>();
-
-                entry.ToggleButton.HandleInteract();
-
-                Assert.False(ModManager.Instance.IsModEnabled(path));
-                Assert.True(entry.ToggleButtonDisabled.activeSelf);
-                Assert.Contains(path, File.ReadAllText(Path.Combine(world.Dir, "modSettings.xml")));
-            }
-        }
-
-        [Fact]
-        public void ADisabledModStaysDisabledAfterARestart()
+        public void DisablingAModIsSavedShownAndKeptAfterARestart()
         {
             string dir;
             string path;
@@ -180,7 +157,11 @@ namespace Tests
             {
                 dir = world.Dir;
                 path = world.AddMod("a", "Alpha");
-                OpenManageMods().GetComponentInChildren<ManageModEntry>().ToggleButton.HandleInteract();
+                ManageModEntry entry = OpenManageMods().GetComponentInChildren<ManageModEntry>();
+                entry.ToggleButton.HandleInteract();
+
+                Assert.True(entry.ToggleButtonDisabled.activeSelf);
+                Assert.Contains(path, File.ReadAllText(Path.Combine(world.Dir, "modSettings.xml")));
             }
             using (GameHarness.ModWorld world = new GameHarness.ModWorld(dir: dir))
             {
