@@ -45,9 +45,9 @@ namespace Tests
         {
             BootWithLanguagePacks(new[] { "de", "Key,Type,Desc,German [de]\nMissions/freeplay_Description,Text,,Eine Bombe nach deinen Einstellungen.\n" });
 
-            Assert.Contains("de", I2.Loc.LocalizationManager.GetAllLanguagesCode(true, true));
-            I2.Loc.LocalizationManager.SetLanguageAndCode("German", "de", false, true);
-            Assert.Equal("Eine Bombe nach deinen Einstellungen.", I2.Loc.LocalizationManager.GetTranslation("Missions/freeplay_Description"));
+            Assert.Contains(Localization.GetAllLanguageChoices(), c => c.Code == "de");
+            Localization.ChangeLanguageByLanguageCode("de");
+            Assert.Equal("Eine Bombe nach deinen Einstellungen.", Localization.GetLocalizedString("Missions/freeplay_Description"));
         }
 
         [Fact]
@@ -55,7 +55,7 @@ namespace Tests
         {
             BootWithLanguagePacks(new[] { "xx", "just some text\n" });
 
-            Assert.Equal(new[] { "en", "fr" }, I2.Loc.LocalizationManager.GetAllLanguagesCode(true, true));
+            Assert.Equal(new[] { "en", "fr" }, Localization.GetAllLanguageCodes());
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<LoadingManager>());
         }
     }
