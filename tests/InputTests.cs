@@ -564,6 +564,115 @@ namespace Tests
             Assert.Equal(ControlType.Gamepad, KTInputManager.Instance.CurrentControlType);
         }
 
+        [Fact]
+        public void GlancingTurnsTheWorldCursorIntoAnArrowPointingThatWayAndBackIntoTheCursorAtTheCentre()
+        {
+            Assert.True(BootToSetupRoom());
+            KTMouseCursor cursor = KTInputManager.Instance.MouseControls.Cursor;
+            cursor.UseHardwareCursor = false;
+            cursor.ArrowMaterial = Player.Scenes.Blank();
+            cursor.CursorMaterial = Player.Scenes.Blank();
+            using (GameHarness.Mouse mouse = new GameHarness.Mouse())
+            {
+                mouse.Click(0);
+                mouse.MoveTo(2f, Screen.height / 2f);
+                GameHarness.RunGameSeconds(0.5f);
+                Assert.Same(cursor.ArrowMaterial, cursor.GetComponent<Renderer>().sharedMaterial);
+                Assert.Equal(90f, cursor.transform.localEulerAngles.z, 1);
+
+                mouse.MoveTo(Screen.width / 2f, Screen.height / 2f);
+                GameHarness.RunGameSeconds(0.5f);
+                Assert.Same(cursor.CursorMaterial, cursor.GetComponent<Renderer>().sharedMaterial);
+                Assert.Equal(0f, cursor.transform.localEulerAngles.z, 1);
+            }
+        }
+
+        [Fact]
+        public void AnArrowCursorTurnedBelowMinus202DegreesStillFindsAnArrowImage()
+        {
+            GameHarness.NewWorld();
+            GameHarness.Boot();
+            KTMouseCursor cursor = KTInputManager.Instance.MouseControls.Cursor;
+
+            Assert.Null(Record.Exception(() => cursor.SetCursor(KTMouseCursor.CursorModeEnum.Arrow, -300f)));
+        }
+
+        [Theory]
+        [InlineData(false, 95f)]
+        [InlineData(true, -95f)]
+        public void TheRightStickPushedUpTiltsTheHeldBombToTheLimitTheWayTheSettingsSay(bool invert, float expectedTilt)
+        {
+            GameHarness.StartRound(3, 300f, 3, ComponentTypeEnum.BigButton);
+            PlayerSettingsManager.Instance.PlayerSettings.InvertTiltControls = invert;
+            using (GameHarness.Pad pad = new GameHarness.Pad().TakeControl())
+            {
+                pad.Tap(pad.Actions.Select);
+                TiltPad stick = new TiltPad();
+                InControl.InputManager.AttachDevice(stick);
+                KTInputManager.Instance.SetCurrentDevice(stick);
+
+                GameHarness.RunGameSeconds(1f);
+
+                Assert.Equal(expectedTilt, Selection.GetHeldObjectTiltEulerAngles().x, 1);
+                InControl.InputManager.DetachDevice(stick);
+            }
+        }
+
+        [Fact]
+        public void ALockedSelectionIgnoresMovesAndBackingOutOfItUntilUnlocked()
+        {
+            GameHarness.StartRound(3, 300f, 3, ComponentTypeEnum.BigButton);
+            ButtonComponent module = Object.FindObjectOfType<ButtonComponent>();
+            using (GameHarness.Pad pad = new GameHarness.Pad().TakeControl())
+            {
+                pad.Tap(pad.Actions.Select);
+                KTInputManager.Instance.LockSelection(module.GetComponent<Selectable>());
+                pad.Tap(pad.Actions.ChangeSelectionRight);
+                Assert.Same(module.GetComponent<Selectable>(), GameHarness.Current);
+
+                pad.Tap(pad.Actions.Select);
+                pad.Tap(pad.Actions.Deselect);
+                Assert.Same(module.Button.GetComponent<Selectable>(), GameHarness.Current);
+
+                KTInputManager.Instance.UnlockSelection();
+                pad.Tap(pad.Actions.Deselect);
+                Assert.Same(module.GetComponent<Selectable>(), GameHarness.Current);
+            }
+        }
+
+        [Fact]
+        public void SelectingNothingOrTheCurrentSelectableAgainFiresNothing()
+        {
+            Assert.True(BootToSetupRoom());
+            Selectable current = GameHarness.Current;
+            int calls = 0;
+            current.OnSelect += () => calls++;
+            current.OnDeselect += s => calls++;
+
+            Selection.Select(null, true);
+            Selection.Select(current, true);
+
+            Assert.Same(current, GameHarness.Current);
+            Assert.Equal(0, calls);
+        }
+
+        /// <summary>A pad whose right stick is held full up.</summary>
+        private sealed class TiltPad : InControl.InputDevice
+        {
+            public TiltPad()
+                : base("Tilt Pad")
+            {
+                AddControl(InControl.InputControlType.RightStickUp, "RightStick Up");
+                AddControl(InControl.InputControlType.RightStickDown, "RightStick Down");
+            }
+
+            public override void Update(ulong updateTick, float deltaTime)
+            {
+                UpdateRightStickWithValue(new Vector2(0f, 1f), updateTick, deltaTime);
+                Commit(updateTick, deltaTime);
+            }
+        }
+
         private static void PressJoystickButtons(params int[] joysticks)
         {
             foreach (int joystick in joysticks)
