@@ -7,6 +7,7 @@ using Assets.Scripts.AutomatedTesting;
 using Assets.Scripts.DossierMenu;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Progression;
+using Assets.Scripts.Records;
 using Assets.Scripts.Settings;
 using EngineStandIn;
 using Events;
@@ -479,5 +480,206 @@ namespace Tests
             Assert.Equal("ManualPage01_language/de", manual.ManualPageMaterials[0].mainTexture.name);
             Assert.Equal("ManualPage02", manual.ManualPageMaterials[1].mainTexture.name);
         }
+
+        #region Rules
+
+        [Fact]
+        public void TheSoundPageKeepsTheVolumesWithin0And100()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            MainMenu dossier = Room.MainMenu;
+            PlayerSettingsManager.Instance.PlayerSettings.MusicVolume = 95;
+            PlayerSettingsManager.Instance.PlayerSettings.SFXVolume = 5;
+            DefuseBot bot = GameHarness.MainBot();
+            Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
+            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "Options"))));
+            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "Sound"))));
+
+            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(dossier.SoundMenuPage.MusicEntryRight)));
+            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(dossier.SoundMenuPage.SfxEntryLeft)));
+
+            Assert.Equal(100, PlayerSettingsManager.Instance.PlayerSettings.MusicVolume);
+            Assert.Equal("100%", dossier.SoundMenuPage.MusicValue.text);
+            Assert.Equal(0, PlayerSettingsManager.Instance.PlayerSettings.SFXVolume);
+            Assert.Equal("0%", dossier.SoundMenuPage.SfxValue.text);
+        }
+
+        [Fact]
+        public void TheGraphicsPageStopsItsSteppersAtBothEndsAndApplySetsTheScreen()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            MainMenu dossier = Room.MainMenu;
+            GraphicsMenuPage page = dossier.GraphicsMenuPage;
+            DefuseBot bot = GameHarness.MainBot();
+            Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
+            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "Options"))));
+            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "Graphics"))));
+            MenuEntryPlusMinus mode = GameHarness.Entry(page, "GraphicsMode").GetComponent<MenuEntryPlusMinus>();
+            MenuEntryPlusMinus resolution = GameHarness.Entry(page, "Resolution").GetComponent<MenuEntryPlusMinus>();
+            I2.Loc.LocalizationParamsManager size = resolution.Value.GetComponent<I2.Loc.LocalizationParamsManager>();
+
+            try
+            {
+                // The screen starts full screen at the largest of its four sizes.
+                for (int i = 0; i < 5; i++)
+                {
+                    Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(resolution.MinusEntry)));
+                }
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(mode.MinusEntry)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(mode.MinusEntry)));
+                Assert.Equal("1280", size.GetParameterValue("X"));
+                Assert.Equal("Dossier/graphicsmode_windowed", Localization.GetTerm(mode.Value.gameObject));
+                Assert.Equal(1920, Screen.width);
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(page, "Apply"))));
+                Assert.Equal(1280, Screen.width);
+                Assert.Equal(720, Screen.height);
+                Assert.False(Screen.fullScreen);
+                Assert.Equal("Dossier/label_resolution", Localization.GetTerm(resolution.Label.gameObject));
+
+                for (int i = 0; i < 4; i++)
+                {
+                    Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(resolution.PlusEntry)));
+                }
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(mode.PlusEntry)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(mode.PlusEntry)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(page, "Apply"))));
+                Assert.Equal(1920, Screen.width);
+                Assert.True(Screen.fullScreen);
+                Assert.Equal("Dossier/label_renderQuality", Localization.GetTerm(resolution.Label.gameObject));
+            }
+            finally
+            {
+                Screen.SetResolution(1920, 1080, true);
+            }
+        }
+
+        [Fact]
+        public void MoreLanguagesThanTheScreenHoldsAreCutWithAnError()
+        {
+            string header = "Key,Type,Desc";
+            for (int i = 0; i < 15; i++)
+            {
+                header += ",Language " + i + " [l" + (char)('a' + i) + "]";
+            }
+            GameHarness.BootWithLanguagePack("many", header + "\n");
+            GameHarness.MarkMainSceneWithLanguageScreens();
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                GameHarness.PressSelectOnTitle();
+                Assert.True(Engine.RunUntil(() => MenuManager.Instance != null, 300));
+                LanguageScreen.CurrentState = LanguageScreen.State.FromTitleMenu;
+                MenuManager.Instance.TransitionToScreen(MenuManager.ScreenType.LanguageScreen, MenuManager.TransitionType.Swap);
+                LanguageScreen screen = GameHarness.WaitForScreen<LanguageScreen>();
+
+                Assert.Equal(17, Localization.GetAllLanguageChoices().Count);
+                Assert.Equal(screen.MaxItems, screen.GetComponentsInChildren<LanguageSelectButton>().Length);
+                Assert.Contains("Trying to list more than " + screen.MaxItems + " languages! (there's not enough room for this many", log.Messages);
+            }
+        }
+
+        [Theory]
+        [InlineData(false, ComponentTypeEnum.Wires, "ModuleName/Wires")]
+        [InlineData(true, ComponentTypeEnum.NeedyMod, "NeedyMod")]
+        public void AStrikeOutNamesTheLastStrikesModuleAndAModuleWithoutATermByItsType(bool freeplay, ComponentTypeEnum module, string cause)
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
+            {
+                PostGameState postGame = ShowStrikeOut(freeplay, module);
+                BombBinder binder = postGame.Room.BombBinder;
+                ResultPage page = freeplay ? (ResultPage)binder.ResultFreeplayExplodedPage : binder.ResultExplodedPage;
+                GameObject causeText = freeplay ? binder.ResultFreeplayExplodedPage.CauseOfExplosion.gameObject : binder.ResultExplodedPage.CauseOfExplosion.gameObject;
+                Assert.True(page.gameObject.activeSelf);
+
+                Assert.Equal(cause, Localization.GetTerm(causeText));
+                if (freeplay)
+                {
+                    Assert.Equal(new[] { "ResultFreeplayExplodedPage: Trying to write cause of explosion for NeedyMod but there is no value for this key in the ModuleNameMapping." }, log.Errors);
+                }
+                else
+                {
+                    Assert.Empty(log.Errors);
+                    I2.Loc.LocalizationParamsManager strikes = binder.ResultExplodedPage.NumStrikes.GetComponent<I2.Loc.LocalizationParamsManager>();
+                    Assert.Equal(MissionManager.Instance.GetMission("firsttime").GeneratorSetting.NumStrikes.ToString(), strikes.GetParameterValue("STRIKE_COUNT"));
+                }
+            }
+        }
+
+        /// <summary>The result of a round whose every strike came from the given module, as GameHarness.ShowResultAfterRound shows it.</summary>
+        private static PostGameState ShowStrikeOut(bool freeplay, ComponentTypeEnum module)
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            PostGameState postGame = Object.Instantiate(Engine.BuildAsset(Player.Scenes.BuildMainPostGameState)).GetComponent<PostGameState>();
+            postGame.transform.parent = SceneManager.Instance.transform;
+            SceneManager.Instance.SetupState.ExitState();
+            FreeplaySettings settings = freeplay ? new FreeplaySettings { Time = 125f, ModuleCount = 4 } : null;
+            Mission mission = freeplay ? FreeplayMissionGenerator.Generate(settings) : MissionManager.Instance.GetMission("firsttime");
+            RecordManager.Instance.StartNewRound(mission, null, settings);
+            for (int i = 0; i < mission.GeneratorSetting.NumStrikes; i++)
+            {
+                RecordManager.Instance.RecordStrike(new StrikeSource { ComponentType = module });
+            }
+            RecordManager.Instance.SetResult(GameResultEnum.ExplodedDueToStrikes, 30f, 30f);
+            typeof(SceneManager).GetProperty("CurrentState").SetValue(SceneManager.Instance, SceneManager.State.PostGame);
+            postGame.EnterState(false);
+            return postGame;
+        }
+
+        [Fact]
+        public void OnlyTheFirstDismissalOfAResultPageActs()
+        {
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog(log4net.Core.Level.Info))
+            {
+                PostGameState postGame = GameHarness.ShowResultAfterRound("firsttime", null, GameResultEnum.ExplodedDueToTime);
+                ResultExplodedPage page = postGame.Room.BombBinder.ResultExplodedPage;
+                Assert.True(Engine.RunUntil(() => page.IsInteractionAllowed, 600));
+                DefuseBot bot = GameHarness.MainBot();
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(page.ContinueButton)));
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(page.RetryButton)));
+
+                Assert.Single(log.Messages, m => m.StartsWith("Result page dismissed"));
+                Assert.DoesNotContain("Results screen bomb binder dismissed (retry). Retrying same mission...", log.Messages);
+                Assert.True(Engine.RunUntil(() => SceneManager.Instance.CurrentState == SceneManager.State.Setup, 1200));
+            }
+        }
+
+        [Theory]
+        [InlineData("nosuchmission", "Mission is null, cannot start!")]
+        [InlineData("firsttime", "Tried to launch a non-tutorial from the tutorial page. Use the mission detail page instead.")]
+        public void TheTutorialPageStartsNothingWithoutATutorial(string missionID, string warning)
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            BombBinder binder = Room.BombBinder;
+            DefuseBot bot = GameHarness.MainBot();
+            Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(binder.GetComponent<FloatingHoldable>())));
+            using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog(log4net.Core.Level.Warn))
+            {
+                binder.ShowTutorialDetail(missionID, KTInputManager.Instance.SelectableManager.GetCurrentSelectable().Parent);
+                Assert.Equal("BombBinder/error_tutorialNotFound", binder.TutorialDetailPage.TextTitle.Term);
+
+                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(binder.TutorialDetailPage.StartButton)));
+                Engine.Run(60);
+
+                Assert.Contains(warning, log.Messages);
+                Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+            }
+        }
+
+        [Fact]
+        public void TheDossiersCoverOpensWhenPickedUpAndClosesWhenLetGo()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            MainMenu dossier = Room.MainMenu;
+            GameHarness.MenuBot bot = GameHarness.NewMenuBot();
+            Assert.True(Quaternion.Angle(Quaternion.Euler(dossier.ClosedRotation), dossier.Cover.transform.localRotation) < 0.5f);
+
+            Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
+            Assert.True(Engine.RunUntil(() => Quaternion.Angle(Quaternion.Euler(dossier.OpenRotation), dossier.Cover.transform.localRotation) < 0.5f, 120));
+
+            Assert.True(GameHarness.RunMainBot(bot, bot.Back()));
+            Assert.True(Engine.RunUntil(() => Quaternion.Angle(Quaternion.Euler(dossier.ClosedRotation), dossier.Cover.transform.localRotation) < 0.5f, 120));
+        }
+
+        #endregion
     }
 }

@@ -47,6 +47,7 @@ namespace Player
             exploded.RemainingTime = MainText<TypewrittenText>("RemainingTime", exploded.gameObject);
             exploded.CauseOfExplosionTitle = MainText<TypewrittenText>("CauseTitle", exploded.gameObject);
             exploded.CauseOfExplosion = MainText<TypewrittenText>("Cause", exploded.gameObject);
+            exploded.CauseOfExplosion.gameObject.AddComponent<I2.Loc.Localize>();
             binder.ResultExplodedPage = exploded;
 
             binder.ResultFreeplayDefusedPage = MainResultPage<ResultFreeplayDefusedPage>("ResultFreeplayDefusedPage", binder);
@@ -60,6 +61,7 @@ namespace Player
             freeplayExploded.RemainingTime = MainText<TypewrittenText>("RemainingTime", freeplayExploded.gameObject);
             freeplayExploded.CauseOfExplosionTitle = MainText<TypewrittenText>("CauseTitle", freeplayExploded.gameObject);
             freeplayExploded.CauseOfExplosion = MainText<TypewrittenText>("Cause", freeplayExploded.gameObject);
+            freeplayExploded.CauseOfExplosion.gameObject.AddComponent<I2.Loc.Localize>();
             binder.ResultFreeplayExplodedPage = freeplayExploded;
 
             binder.ResultTournamentPage = MainResultPage<ResultTournamentPage>("ResultTournamentPage", binder);

@@ -150,6 +150,8 @@ namespace Player
             MenuEntryPlusMinus plusMinus = MainMenuEntry<MenuEntryPlusMinus>(name, parent);
             plusMinus.Label = Make<TextMeshPro>("Label", plusMinus.gameObject);
             plusMinus.Value = Make<TextMeshPro>("Value", plusMinus.gameObject);
+            plusMinus.Label.gameObject.AddComponent<I2.Loc.Localize>();
+            plusMinus.Value.gameObject.AddComponent<I2.Loc.Localize>();
             plusMinus.MinusEntry = MainMenuEntry<MenuEntry>("Minus", plusMinus.gameObject);
             plusMinus.PlusEntry = MainMenuEntry<MenuEntry>("Plus", plusMinus.gameObject);
             return plusMinus;
