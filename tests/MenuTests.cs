@@ -1,6 +1,6 @@
 // The setup room's menus (M6 the in-game manual, M7 the dossier hotkey, L13 the dossier title menu, L17 the controls poster,
 // L14 the version label, G1/G2/G6/G7 dossier pages, L11 leaderboards in the binder, L6/L8 localization, M9 the screen stack,
-// L12 the freeplay briefcase's limits).
+// L12 the freeplay briefcase's limits; rules of G3/G4 sound and graphics pages, L9 languages, M8 result pages, M10 the cover, M12 the tutorial page).
 using System.IO;
 using Assets.Scripts;
 using Assets.Scripts.AutomatedTesting;
