@@ -55,6 +55,14 @@ namespace Tests
             Engine.RunUntil(() => submitted, 300);
         }
 
+        /// <summary>The bot picks up the setup room's dossier and opens the options page's entry; whether each move was made.</summary>
+        public static bool OpenOptionsEntry(DefuseBot bot, MainMenu dossier, string entry)
+        {
+            return RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable))
+                && RunMainBot(bot, bot.ChangeToAndSelect(Entry(dossier.SetupMenuPage, "Options")))
+                && RunMainBot(bot, bot.ChangeToAndSelect(Entry(dossier.OptionsMenuPage, entry)));
+        }
+
         /// <summary>
         /// A returning player's setup room with the in-game manual, which the PC platform leaves out unless its cheat is
         /// on (as the marketing screenshot fixture turns it on before the room is reached).

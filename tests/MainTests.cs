@@ -255,9 +255,7 @@ namespace Tests
                 ComponentTypeEnum[] veto = PlayerSettingsManager.Instance.PlayerSettings.AccessibilitySettings.AccessibilityVeto;
                 DefuseBot bot = GameHarness.MainBot();
 
-                Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
-                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "Options"))));
-                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "Accessibility"))));
+                Assert.True(GameHarness.OpenOptionsEntry(bot, dossier, "Accessibility"));
                 Assert.True(page.gameObject.activeSelf);
                 Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(page.Vetos[0].PlusEntry)));
                 Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(page.Vetos[1].PlusEntry)));
@@ -383,9 +381,7 @@ namespace Tests
                 int before = PlayerSettingsManager.Instance.PlayerSettings.AntiAliasing;
                 DefuseBot bot = GameHarness.MainBot();
 
-                Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
-                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "Options"))));
-                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "Graphics"))));
+                Assert.True(GameHarness.OpenOptionsEntry(bot, dossier, "Graphics"));
                 Assert.True(page.gameObject.activeSelf);
                 MenuEntryPlusMinus antiAliasing = GameHarness.Entry(page, "Anti-Aliasing").GetComponent<MenuEntryPlusMinus>();
                 Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(before >= 8 ? antiAliasing.MinusEntry : antiAliasing.PlusEntry)));

@@ -305,9 +305,7 @@ namespace Tests
                 MainMenu dossier = Room.MainMenu;
                 CreditsMenuPage credits = dossier.CreditsMenuPage;
                 DefuseBot bot = GameHarness.MainBot();
-                Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
-                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "Options"))));
-                Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "Credits"))));
+                Assert.True(GameHarness.OpenOptionsEntry(bot, dossier, "Credits"));
 
                 Assert.True(credits.gameObject.activeSelf);
                 string text = credits.CreditsText.text;
@@ -491,9 +489,7 @@ namespace Tests
             PlayerSettingsManager.Instance.PlayerSettings.MusicVolume = 95;
             PlayerSettingsManager.Instance.PlayerSettings.SFXVolume = 5;
             DefuseBot bot = GameHarness.MainBot();
-            Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
-            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "Options"))));
-            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "Sound"))));
+            Assert.True(GameHarness.OpenOptionsEntry(bot, dossier, "Sound"));
 
             Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(dossier.SoundMenuPage.MusicEntryRight)));
             Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(dossier.SoundMenuPage.SfxEntryLeft)));
@@ -511,9 +507,7 @@ namespace Tests
             MainMenu dossier = Room.MainMenu;
             GraphicsMenuPage page = dossier.GraphicsMenuPage;
             DefuseBot bot = GameHarness.MainBot();
-            Assert.True(GameHarness.RunMainBot(bot, bot.PickupHoldable(dossier.FloatingHoldable)));
-            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.SetupMenuPage, "Options"))));
-            Assert.True(GameHarness.RunMainBot(bot, bot.ChangeToAndSelect(GameHarness.Entry(dossier.OptionsMenuPage, "Graphics"))));
+            Assert.True(GameHarness.OpenOptionsEntry(bot, dossier, "Graphics"));
             MenuEntryPlusMinus mode = GameHarness.Entry(page, "GraphicsMode").GetComponent<MenuEntryPlusMinus>();
             MenuEntryPlusMinus resolution = GameHarness.Entry(page, "Resolution").GetComponent<MenuEntryPlusMinus>();
             I2.Loc.LocalizationParamsManager size = resolution.Value.GetComponent<I2.Loc.LocalizationParamsManager>();
