@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
-using Assets.Scripts.Input;
 using Assets.Scripts.Records;
 using Assets.Scripts.Utility;
-using DarkTonic.MasterAudio;
 using UnityEngine;
 
 /// <summary>
@@ -21,12 +19,7 @@ public class ResultDefusedPage : ResultMissionPage, IAdditionalPageSelectable
 		GameRecord record = RecordManager.Instance.GetCurrentRecord();
 		this.RemainingTime.FullText = Util.GetResultsFormattedTimeRemaining(TimeSpan.FromSeconds(record.TimeRemaining));
 
-		yield return new WaitForSeconds(this.InitialDelay);
-		this.Stamp.SetActive(true);
-		MasterAudio.PlaySound3DAtTransformAndForget("Stamp", this.Stamp.transform);
-		KTInputManager.Instance.AddInteractionPunch(this.Stamp.transform.position, AbstractHapticUtil.HapticType.Stamp, 1f, 0.75f, 0.3f);
-
-		yield return new WaitForSeconds(this.AfterStampPause);
+		yield return StampPage();
 
 		float delay = this.RemainingTimeTitle.TypeText();
 		yield return new WaitForSeconds(delay + this.AfterRemainingTimeTitlePause);
@@ -40,7 +33,7 @@ public class ResultDefusedPage : ResultMissionPage, IAdditionalPageSelectable
 
 	protected override void ImmediatelyShow()
 	{
-		this.Stamp.SetActive(true);
+		base.ImmediatelyShow();
 		this.RemainingTimeTitle.ImmediatelyShowText();
 		this.RemainingTime.ImmediatelyShowText();
 	}

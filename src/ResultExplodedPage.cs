@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
-using Assets.Scripts.Input;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Records;
 using Assets.Scripts.Utility;
-using DarkTonic.MasterAudio;
 using UnityEngine;
 
 /// <summary>
@@ -32,12 +30,7 @@ public class ResultExplodedPage : ResultMissionPage, IAdditionalPageSelectable
 		this.RemainingTime.FullText = Util.GetResultsFormattedTimeRemaining(TimeSpan.FromSeconds(record.TimeRemaining));
 		Localization.SetTerm(GetCauseTerm(record), this.CauseOfExplosion.gameObject);
 
-		yield return new WaitForSeconds(this.InitialDelay);
-		this.Stamp.SetActive(true);
-		MasterAudio.PlaySound3DAtTransformAndForget("Stamp", this.Stamp.transform);
-		KTInputManager.Instance.AddInteractionPunch(this.Stamp.transform.position, AbstractHapticUtil.HapticType.Stamp, 1f, 0.75f, 0.3f);
-
-		yield return new WaitForSeconds(this.AfterStampPause);
+		yield return StampPage();
 
 		float delay = this.RemainingTimeTitle.TypeText();
 		yield return new WaitForSeconds(delay + this.AfterRemainingTimeTitlePause);
@@ -84,7 +77,7 @@ public class ResultExplodedPage : ResultMissionPage, IAdditionalPageSelectable
 
 	protected override void ImmediatelyShow()
 	{
-		this.Stamp.SetActive(true);
+		base.ImmediatelyShow();
 		this.RemainingTimeTitle.ImmediatelyShowText();
 		this.RemainingTime.ImmediatelyShowText();
 		this.CauseOfExplosionTitle.ImmediatelyShowText();

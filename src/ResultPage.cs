@@ -133,15 +133,23 @@ public abstract class ResultPage : MonoBehaviour
 	/// </summary>
 	protected virtual IEnumerator DisplayCoroutine()
 	{
+		yield return StampPage();
+
+		this.displayRoutine = null;
+		this.OnDisplayRoutineComplete();
+	}
+
+	/// <summary>
+	/// Waits InitialDelay, stamps the page with its sound and a haptic punch, then waits AfterStampPause.
+	/// </summary>
+	protected IEnumerator StampPage()
+	{
 		yield return new WaitForSeconds(this.InitialDelay);
 		this.Stamp.SetActive(true);
 		MasterAudio.PlaySound3DAtTransformAndForget("Stamp", this.Stamp.transform);
 		KTInputManager.Instance.AddInteractionPunch(this.Stamp.transform.position, AbstractHapticUtil.HapticType.Stamp, 1f, 0.75f, 0.3f);
 
 		yield return new WaitForSeconds(this.AfterStampPause);
-
-		this.displayRoutine = null;
-		this.OnDisplayRoutineComplete();
 	}
 
 	/// <summary>
