@@ -1,14 +1,11 @@
 // Stand-in for InControl.InputControl (one button or axis of a device, with this tick's and last tick's value).
 namespace InControl
 {
-    public class InputControl
+    public class InputControl : OneAxisInputControl
     {
         public static readonly InputControl Null = new InputControl("None", InputControlType.None);
 
-        private float thisValue;
-        private float lastValue;
         private float nextValue;
-        private bool clearPending;
 
         internal InputControl(string handle, InputControlType target)
         {
@@ -19,26 +16,6 @@ namespace InControl
         internal string Handle { get; private set; }
 
         internal InputControlType Target { get; private set; }
-
-        public float Value
-        {
-            get { return thisValue; }
-        }
-
-        public bool IsPressed
-        {
-            get { return thisValue != 0f; }
-        }
-
-        public bool WasPressed
-        {
-            get { return thisValue != 0f && lastValue == 0f; }
-        }
-
-        public bool WasReleased
-        {
-            get { return thisValue == 0f && lastValue != 0f; }
-        }
 
         public static implicit operator float(InputControl control)
         {
@@ -96,22 +73,7 @@ namespace InControl
         // Makes the reported value current; true when it differs from the last tick's.
         internal bool Commit()
         {
-            lastValue = thisValue;
-            thisValue = nextValue;
-            if (clearPending)
-            {
-                lastValue = thisValue;
-                clearPending = false;
-            }
-            return thisValue != lastValue;
-        }
-
-        // Forgets the current state; a button still held on the next tick does not count as a new press.
-        internal void ClearInputState()
-        {
-            thisValue = 0f;
-            lastValue = 0f;
-            clearPending = true;
+            return SetValue(nextValue);
         }
     }
 }

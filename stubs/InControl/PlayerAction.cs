@@ -4,13 +4,10 @@ using System.Collections.ObjectModel;
 
 namespace InControl
 {
-    public class PlayerAction
+    public class PlayerAction : OneAxisInputControl
     {
         private readonly List<BindingSource> bindings = new List<BindingSource>();
         private readonly ReadOnlyCollection<BindingSource> readOnlyBindings;
-        private float thisValue;
-        private float lastValue;
-        private bool clearPending;
 
         internal PlayerAction(string name)
         {
@@ -23,26 +20,6 @@ namespace InControl
         public ReadOnlyCollection<BindingSource> Bindings
         {
             get { return readOnlyBindings; }
-        }
-
-        public float Value
-        {
-            get { return thisValue; }
-        }
-
-        public bool IsPressed
-        {
-            get { return thisValue != 0f; }
-        }
-
-        public bool WasPressed
-        {
-            get { return thisValue != 0f && lastValue == 0f; }
-        }
-
-        public bool WasReleased
-        {
-            get { return thisValue == 0f && lastValue != 0f; }
         }
 
         public void AddDefaultBinding(InputControlType control)
@@ -66,21 +43,7 @@ namespace InControl
                     value = bindingValue;
                 }
             }
-            lastValue = thisValue;
-            thisValue = value;
-            if (clearPending)
-            {
-                lastValue = thisValue;
-                clearPending = false;
-            }
-        }
-
-        // Forgets the current state; a binding still held on the next update does not count as a new press.
-        internal void ClearInputState()
-        {
-            thisValue = 0f;
-            lastValue = 0f;
-            clearPending = true;
+            SetValue(value);
         }
 
         private void AddBinding(BindingSource binding)
