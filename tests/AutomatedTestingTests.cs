@@ -24,13 +24,11 @@ namespace Tests
             return dir;
         }
 
-        /// <summary>Runs the player with the switches in the data folder until the game quits; the report's testsuite.</summary>
-        private static XElement RunPlayer(string dir, out string log, params string[] switches)
+        /// <summary>Runs the player in the data folder (also its working folder) with the switches to its end; its output.</summary>
+        internal static string PlayerLog(string dir, params string[] switches)
         {
             ProcessStartInfo start = new ProcessStartInfo("dotnet") { WorkingDirectory = dir, RedirectStandardOutput = true };
             start.ArgumentList.Add(typeof(Player.Program).Assembly.Location);
-            start.ArgumentList.Add("--frames");
-            start.ArgumentList.Add("400000");
             foreach (string s in switches)
             {
                 start.ArgumentList.Add(s);
@@ -38,10 +36,17 @@ namespace Tests
             start.Environment["PERSISTENT_DATA_PATH"] = dir;
             using (Process player = Process.Start(start))
             {
-                log = player.StandardOutput.ReadToEnd();
+                string log = player.StandardOutput.ReadToEnd();
                 Assert.True(player.WaitForExit(300000));
                 Assert.Equal(0, player.ExitCode);
+                return log;
             }
+        }
+
+        /// <summary>Runs the player with the switches in the data folder until the game quits; the report's testsuite.</summary>
+        private static XElement RunPlayer(string dir, out string log, params string[] switches)
+        {
+            log = PlayerLog(dir, new[] { "--frames", "400000" }.Concat(switches).ToArray());
             Assert.Contains("Player: the game quit.", log);
             return XDocument.Load(Path.Combine(dir, "test_report.xml")).Root.Element("testsuite");
         }

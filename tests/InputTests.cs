@@ -1,7 +1,8 @@
-// Input (issue 8): the input hub H1, rumble H2, the bot's virtual gamepad A12, the selection tree M51, holdables L25,
+// Input (issues 8, 15): the player's input file, the input hub H1, rumble H2, the bot's virtual gamepad A12, the selection tree M51, holdables L25,
 // gamepad L26, mouse L30, camera rigs L29/M55, overrides M56, device profiles L31/M67, SimpleJSON M68, the input
 // buffer scene J1, the motion tutorial M57/M59, and the VR, gaze, 3-DOF and touch paths on a machine without them.
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Assets.Scripts.Input;
 using Assets.Scripts.Missions;
@@ -25,6 +26,25 @@ namespace Tests
         private static bool BootToSetupRoom()
         {
             return GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true));
+        }
+
+        [Fact]
+        public void ThePlayersInputFileTakesAPadPastTheTitleIntoTheBinderAndStartsTheFirstMission()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "progression.xml"), "<ProgressionData><HasWatchedGameOverview>true</HasWatchedGameOverview>"
+                + "<HasCompletedControlsTutorial>true</HasCompletedControlsTutorial><LastUnlockedBombClass>241</LastUnlockedBombClass></ProgressionData>");
+            // Claim the pad, leave the title, open the binder, two entries down past the tutorials, the mission, Start.
+            File.WriteAllLines(Path.Combine(dir, "input.txt"), new[] { "0 joystick Pad", "300 joystickbutton 1 0 down", "305 joystickbutton 1 0 up",
+                "330 joystickbutton 1 0 down", "335 joystickbutton 1 0 up", "400 joystickbutton 1 0 down", "405 joystickbutton 1 0 up",
+                "430 joystickaxis 1 2 -1", "435 joystickaxis 1 2 0", "445 joystickaxis 1 2 -1", "450 joystickaxis 1 2 0",
+                "460 joystickbutton 1 0 down", "465 joystickbutton 1 0 up", "510 joystickbutton 1 0 down", "515 joystickbutton 1 0 up" });
+
+            string log = AutomatedTestingTests.PlayerLog(dir, "--input", "input.txt", "--frames", "700");
+
+            Assert.Contains("Enter SetupState", log);
+            Assert.Contains("Starting mission firsttime", log);
         }
 
         [Fact]

@@ -22,7 +22,10 @@ namespace InControl
             }
         }
 
-        /// <summary>A joystick that no profile knows: its first four buttons read as the four action buttons.</summary>
+        /// <summary>
+        /// A joystick that no profile knows: its first four buttons read as the four action buttons, its axes 1 and 2
+        /// as the left stick (right and up positive), 4 and 5 as the right stick.
+        /// </summary>
         public UnityInputDevice(string joystickName, int joystick)
             : base(joystickName)
         {
@@ -34,6 +37,8 @@ namespace InControl
                 mappings.Add(new InputControlMapping { Handle = "Button " + i, Target = actions[i], Source = new JoystickButtonSource(joystick, i) });
                 AddControl(actions[i], "Button " + i);
             }
+            AddStick(1, InputControlType.LeftStickLeft, InputControlType.LeftStickRight, InputControlType.LeftStickDown, InputControlType.LeftStickUp);
+            AddStick(4, InputControlType.RightStickLeft, InputControlType.RightStickRight, InputControlType.RightStickDown, InputControlType.RightStickUp);
         }
 
         /// <summary>The engine's joystick number (from 1), or 0 for a profile that is not a joystick.</summary>
@@ -46,6 +51,40 @@ namespace InControl
             foreach (InputControlMapping mapping in mappings)
             {
                 UpdateWithValue(mapping.Target, mapping.Source.GetValue(this));
+            }
+        }
+
+        private void AddStick(int firstAxis, params InputControlType[] directions)
+        {
+            for (int i = 0; i < directions.Length; i++)
+            {
+                mappings.Add(new InputControlMapping { Handle = "Axis " + (firstAxis + i / 2), Target = directions[i], Source = new JoystickAxisSource(Joystick, firstAxis + i / 2, i % 2 == 0 ? -1f : 1f) });
+                AddControl(directions[i], "Axis " + (firstAxis + i / 2));
+            }
+        }
+
+        // One direction of the engine's joystick axis: the axis's value on that side of zero.
+        private class JoystickAxisSource : InputControlSource
+        {
+            private readonly int joystick;
+            private readonly int axis;
+            private readonly float sign;
+
+            public JoystickAxisSource(int joystick, int axis, float sign)
+            {
+                this.joystick = joystick;
+                this.axis = axis;
+                this.sign = sign;
+            }
+
+            public float GetValue(InputDevice inputDevice)
+            {
+                return System.Math.Max(0f, sign * InputState.JoystickAxis(joystick, axis));
+            }
+
+            public bool GetState(InputDevice inputDevice)
+            {
+                return GetValue(inputDevice) > 0.5f;
             }
         }
 

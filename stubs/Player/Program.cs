@@ -24,7 +24,17 @@ namespace Player
             }
             int scene = Array.IndexOf(args, "--scene");
             Engine.Boot(scene >= 0 && scene + 1 < args.Length ? args[scene + 1] : Scenes.FirstScene, Scenes.GameAssembly, typeof(Engine).Assembly);
-            bool quit = Engine.Run(maxFrames);
+            int input = Array.IndexOf(args, "--input");
+            InputScript script = input >= 0 && input + 1 < args.Length ? new InputScript(args[input + 1]) : null;
+            for (int frame = 0; frame < maxFrames && !Engine.QuitRequested; frame++)
+            {
+                if (script != null)
+                {
+                    script.Apply(frame);
+                }
+                Engine.Step();
+            }
+            bool quit = Engine.QuitRequested;
             Console.WriteLine(quit ? "Player: the game quit." : "Player: stopped after " + maxFrames + " frames.");
             return 0;
         }

@@ -270,11 +270,11 @@ namespace Player
 
         #region Parts
 
-        /// <summary>A screen whose root is the selectable that its buttons belong to.</summary>
+        /// <summary>A screen whose root is the selectable that its buttons belong to, one under another unless the screen lays them out.</summary>
         private static T ModScreen<T>(string name) where T : MenuScreen
         {
             T screen = Make<T>(name);
-            screen.gameObject.AddComponent<Selectable>();
+            screen.gameObject.AddComponent<Selectable>().ChildRowLength = 1;
             return ModParents(screen);
         }
 

@@ -9,6 +9,7 @@ namespace EngineStandIn
         private static readonly HashSet<string> held = new HashSet<string>();
         private static HashSet<string> thisFrame = new HashSet<string>();
         private static HashSet<string> lastFrame = new HashSet<string>();
+        private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         static InputState()
         {
@@ -43,10 +44,23 @@ namespace EngineStandIn
             Set("button" + buttonName, down);
         }
 
+        /// <summary>A joystick's axis (numbered from 1, as the engine's), from -1 to 1; it stays where it is set.</summary>
+        public static void SetJoystickAxis(int joystick, int axis, float value)
+        {
+            axes["joystick " + joystick + " axis " + axis] = value;
+        }
+
+        internal static float JoystickAxis(int joystick, int axis)
+        {
+            float value;
+            return axes.TryGetValue("joystick " + joystick + " axis " + axis, out value) ? value : 0f;
+        }
+
         /// <summary>Nothing held, the pointer at the corner, as after a fresh start.</summary>
         public static void Clear()
         {
             held.Clear();
+            axes.Clear();
             JoystickNames.Clear();
             thisFrame.Clear();
             lastFrame.Clear();
