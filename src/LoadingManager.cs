@@ -706,6 +706,7 @@ public class LoadingManager : MonoBehaviour
 			&& !string.IsNullOrEmpty(PlayerSettingsManager.Instance.PlayerSettings.LanguageCode))
 		{
 			logger.InfoFormat("LanguageCode player setting is: \"{0}\"", PlayerSettingsManager.Instance.PlayerSettings.LanguageCode);
+			Localization.ChangeLanguageByLanguageCode(PlayerSettingsManager.Instance.PlayerSettings.LanguageCode);
 		}
 		else
 		{

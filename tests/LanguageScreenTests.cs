@@ -1,4 +1,5 @@
-// The language screens (L9): the list of languages, the confirmation, back out.
+// The language screens (L9): the list of languages, the confirmation, back out; the saved language at the next start (L2).
+using System.IO;
 using System.Linq;
 using EngineStandIn;
 using Xunit;
@@ -9,6 +10,7 @@ namespace Tests
     {
         public void Dispose()
         {
+            GameHarness.ResetLanguages();
         }
 
         private static DefuseBot ReachTheLanguageScreen()
@@ -38,6 +40,15 @@ namespace Tests
 
             Assert.NotNull(GameHarness.WaitForScreen<LanguageConfirmScreen>());
             Assert.Equal("fr", LanguageConfirmScreen.NextLanguageCode);
+        }
+
+        [Fact]
+        public void TheSavedLanguageIsTheLanguageOfTheNextStart()
+        {
+            string dir = GameHarness.NewWorld();
+            File.WriteAllText(Path.Combine(dir, "playerSettings.xml"), "<PlayerSettings><LanguageCode>fr</LanguageCode></PlayerSettings>");
+            Assert.True(GameHarness.BootToTitle());
+            Assert.Equal("French", Localization.GetLocalizedString("General/languageDisplayName"));
         }
 
         [Fact]
