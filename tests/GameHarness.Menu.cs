@@ -118,10 +118,11 @@ namespace Tests
         }
 
         /// <summary>
-        /// A new world booted with the working folder holding a language pack (its Localization.csv and blank PNG
-        /// textures), as the title's localization manager reads the `language` folder beside the game.
+        /// A new world booted by the given start (true once it is done) with the working folder holding a language pack
+        /// (its Localization.csv and blank PNG textures), as the title's localization manager reads the `language` folder
+        /// beside the game.
         /// </summary>
-        public static void BootWithLanguagePack(string code, string csv, params string[] textures)
+        public static bool BootWithLanguagePack(Func<bool> boot, string code, string csv, params string[] textures)
         {
             string dir = NewWorld();
             string folder = Path.Combine(dir, "language", code);
@@ -135,7 +136,7 @@ namespace Tests
             Directory.SetCurrentDirectory(dir);
             try
             {
-                BootToTitle();
+                return boot();
             }
             finally
             {
@@ -143,19 +144,12 @@ namespace Tests
             }
         }
 
-        /// <summary>From the title on into the main scene, then the stand-alone manual scene over the game's managers.</summary>
-        public static InteractiveManual LoadManualTestSceneFromTitle()
+        /// <summary>The stand-alone manual scene started on its own in the current world, as the player's --scene starts it.</summary>
+        public static InteractiveManual BootManualTestScene()
         {
-            PressSelectOnTitle();
-            if (!Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.CurrentState != SceneManager.State.Transitioning, 900))
-            {
-                return null;
-            }
-            UnityEngine.SceneManagement.SceneManager.LoadScene(Player.Scenes.ManualTestScene);
-            InteractiveManual manual = null;
-            Engine.RunUntil(() => (manual = Object.FindObjectOfType<InteractiveManual>()) != null, 60);
+            Engine.Boot(Player.Scenes.ManualTestScene, Player.Scenes.GameAssembly, typeof(Engine).Assembly);
             Engine.Run(5);
-            return manual;
+            return Object.FindObjectOfType<InteractiveManual>();
         }
 
         /// <summary>The plug-in keeps its sources and language for the process: back to the base source in English.</summary>

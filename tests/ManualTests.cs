@@ -107,8 +107,7 @@ namespace Tests
         public void TheStandAloneManualTakesThePadThatPressesAButton()
         {
             GameHarness.NewWorld();
-            Assert.True(GameHarness.BootToTitle());
-            InteractiveManual manual = GameHarness.LoadManualTestSceneFromTitle();
+            InteractiveManual manual = GameHarness.BootManualTestScene();
             KTVirtualGamepadDevice pad = GameHarness.PlugInSecondPad();
 
             // The first button press hands the pad to the manual (and opens nothing); then it moves through it.
@@ -125,8 +124,7 @@ namespace Tests
         public void PagesAndZoomStayInRangeTheSpreadPastTheLastPageIsBlankAndANarrowScreenHasNoSpreads()
         {
             GameHarness.NewWorld();
-            Assert.True(GameHarness.BootToTitle());
-            InteractiveManual manual = GameHarness.LoadManualTestSceneFromTitle();
+            InteractiveManual manual = GameHarness.BootManualTestScene();
             InteractiveManualLargePageView large = manual.LargePageView;
             GameHarness.MenuPad pad = new GameHarness.MenuPad();
             InputManager.AttachDevice(pad);

@@ -465,8 +465,8 @@ namespace Tests
         [Fact]
         public void ALanguagePackSwapsAManualPagesTextureAndTextsShowTheManualVersion()
         {
-            GameHarness.BootWithLanguagePack("de", "Key,Type,Desc,German [de]\nManualPage01,Texture,,ManualPage01\n", "ManualPage01");
-            InteractiveManual manual = GameHarness.LoadManualTestSceneFromTitle();
+            Assert.True(GameHarness.BootWithLanguagePack(GameHarness.BootToSetupRoomWithManual, "de", "Key,Type,Desc,German [de]\nManualPage01,Texture,,ManualPage01\n", "ManualPage01"));
+            InteractiveManual manual = GameHarness.OpenInGameManual(GameHarness.NewMenuBot()).InteractiveManual;
             Assert.Equal("ManualPage01", manual.ManualPageMaterials[0].mainTexture.name);
 
             Localization.AddModTermData("MenuTests/manualVersion", "Manual {[MANUAL_VERSION]}");
@@ -555,7 +555,7 @@ namespace Tests
             {
                 header += ",Language " + i + " [l" + (char)('a' + i) + "]";
             }
-            GameHarness.BootWithLanguagePack("many", header + "\n");
+            GameHarness.BootWithLanguagePack(GameHarness.BootToTitle, "many", header + "\n");
             GameHarness.MarkMainSceneWithLanguageScreens();
             using (GameHarness.MainErrorLog log = new GameHarness.MainErrorLog())
             {

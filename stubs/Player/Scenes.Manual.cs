@@ -153,11 +153,15 @@ namespace Player
         #region Stand-alone manual scene
 
         /// <summary>
-        /// The stand-alone manual (loaded over the running game's managers): the bootstrap wiring a selectable manager
-        /// and manual controls to a manual.
+        /// The stand-alone manual, run on its own: the game's test-scene bootstrap (settings, platform, input manager), the
+        /// mod manager and loading overlay that the manual reads, and the bootstrap wiring a selectable manager and manual
+        /// controls to a manual.
         /// </summary>
         private static void BuildManualTestScene()
         {
+            Make<TestSceneBootstrap>("TestSceneBootstrap");
+            Make<ModManager>("ModManager");
+            Object.Instantiate(Resources.Load<GameObject>("All/Prefabs/LoadingOverlay"));
             // The controls read a press before the bootstrap's hand-over clears the input state in the same frame.
             InteractiveManualControls controls = Make<InteractiveManualControls>("InteractiveManualControls");
             InteractiveManualTestBootstrap bootstrap = Make<InteractiveManualTestBootstrap>("InteractiveManualTestBootstrap");
