@@ -72,7 +72,6 @@ namespace Tests
                 Assets.Scripts.Missions.MissionManager.Instance.Initialize();
                 project.Mission = Assets.Scripts.Missions.MissionManager.Instance.GetMission(missionId);
             }
-            Engine.RegisterPrefab("All/Prefabs/DemoCamera", () => Scenes.Make<Camera>("DemoCamera").gameObject);
             DemoRecorderManager manager = null;
             LoadToolScene(() =>
             {

@@ -351,12 +351,15 @@ namespace Tests
                 posterMockup.ChangeControlsMockType(ControlsMockEnum.PS4Gamepad);
                 dossierMockup.ChangeControlsMockType(ControlsMockEnum.PS4Gamepad);
                 Assert.Contains("Switch to material: PS4/Materials/ControlsPosterGamepad", log.Lines);
+                Assert.True(posterMockup.ControlsPosterPrefabs[ControlsMockEnum.PS4Gamepad].activeSelf);
+                Assert.False(posterMockup.ControlsPosterPrefabs[ControlsMockEnum.PCMouse].activeSelf);
                 Assert.False(poster.ManualText.gameObject.activeSelf);
                 Assert.False(poster.ManualTextNoURL.gameObject.activeSelf);
                 Assert.False(dossier.Find("UseNonVRMode").gameObject.activeSelf);
                 Assert.True(dossier.Find("UseVRMode").gameObject.activeSelf);
                 Assert.True(dossierMockup.DossierControlsPrefabs[ControlsMockEnum.PS4Gamepad].activeSelf);
                 Assert.False(dossierMockup.DossierControlsPrefabs[ControlsMockEnum.PCMouse].activeSelf);
+                Assert.Empty(log.Errors);
             }
         }
 

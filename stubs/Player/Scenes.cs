@@ -22,6 +22,7 @@ namespace Player
             Engine.RegisterPrefab("All/Prefabs/KTInputManager", BuildInputManager);
             Engine.RegisterPrefab("All/Prefabs/KTPlayerController", BuildPlayerController);
             Engine.RegisterPrefab("All/Prefabs/FixedCameraRig", BuildFixedCameraRig);
+            Engine.RegisterPrefab("All/Prefabs/DemoCamera", () => Make<Camera>("DemoCamera").gameObject);
             RegisterTitle();
             RegisterMain();
             RegisterGameplay();

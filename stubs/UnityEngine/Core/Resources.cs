@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources (engine core): prefabs the player registered, and files under Resources/ (text, JSON-filled ScriptableObjects, images as blank textures).
+// Stand-in for UnityEngine.Resources (engine core): prefabs the player registered, files under Resources/ (text, JSON-filled ScriptableObjects, images as blank textures), and materials (blank, as all art here).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,6 +29,12 @@ namespace UnityEngine
                     return prefab;
                 }
                 return typeof(Component).IsAssignableFrom(systemTypeInstance) ? prefab.GetComponent(systemTypeInstance) : null;
+            }
+            if (systemTypeInstance == typeof(Material))
+            {
+                Material material = new Material(Shader.Find("Standard"));
+                material.name = Path.GetFileName(path);
+                return material;
             }
             string file = FindFile(path);
             if (file == null)
