@@ -295,7 +295,12 @@ namespace Tests
             Bomb bomb = GameHarness.StartRound("firsttime", 2468).Bomb;
             Widget[] widgets = bomb.GetComponentsInChildren<Widget>();
 
-            Assert.Equal(5, widgets.Length);
+            // The serial number that every bomb has, then five optional widgets.
+            Assert.Equal(6, widgets.Length);
+            SerialNumberWidget serial = widgets.OfType<SerialNumberWidget>().Single();
+            Assert.Matches("^[A-Z0-9]{5}[0-9]$", serial.SerialNumber);
+            Assert.Equal(serial.SerialNumber, WidgetHelpers.GetSerialNumber(bomb.WidgetManager));
+            Assert.Equal(serial.SerialNumber, serial.SerialText.text);
             int batteries = widgets.OfType<BatteryWidget>().Sum(w => w.GetNumberOfBatteries());
             Assert.Equal(batteries, WidgetHelpers.GetTotalBatteries(bomb.WidgetManager));
             foreach (IndicatorWidget indicator in widgets.OfType<IndicatorWidget>())

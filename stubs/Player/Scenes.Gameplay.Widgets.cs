@@ -1,4 +1,4 @@
-// The player's edgework widget prefabs (batteries, indicators, port plates) and the widget generator.
+// The player's edgework widget prefabs (the serial number, batteries, indicators, port plates) and the widget generator.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,14 +8,23 @@ namespace Player
     {
         #region Widgets
 
-        /// <summary>The widget generator, a child of the bomb generator, with the base widgets.</summary>
+        /// <summary>The widget generator, a child of the bomb generator, with the serial number that every bomb has and the base widgets.</summary>
         private static WidgetGenerator BuildWidgetGenerator(GameObject parent)
         {
             WidgetGenerator generator = Make<WidgetGenerator>("WidgetGenerator", parent);
-            generator.RequiredWidgets = new List<Widget>();
+            generator.RequiredWidgets = new List<Widget> { BuildSerialNumberWidget() };
             generator.Widgets = new List<Widget> { BuildBatteryWidget(), BuildIndicatorWidget(), BuildPortWidget() };
             generator.Areas = new List<GameObject>();
             return generator;
+        }
+
+        private static Widget BuildSerialNumberWidget()
+        {
+            SerialNumberWidget widget = Make<SerialNumberWidget>("SerialNumberWidget");
+            widget.SizeX = 2;
+            widget.SizeZ = 1;
+            widget.SerialText = MakePartText("Serial", widget.gameObject);
+            return widget;
         }
 
         private static Widget BuildBatteryWidget()
