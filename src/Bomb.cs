@@ -68,7 +68,9 @@ public class Bomb : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Adds the components found under the bomb and points each one's pass and strike at the bomb.
+	/// Adds the components found under the bomb and points each one's pass and strike at the bomb,
+	/// through the component's HandlePass and HandleStrike, so that a module counts the same
+	/// whichever of the two it calls.
 	/// </summary>
 	protected void HookComponents()
 	{
@@ -87,8 +89,8 @@ public class Bomb : MonoBehaviour
 				component.IsSolvable = false;
 			}
 			component.Bomb = this;
-			component.OnPass = OnPass;
-			component.OnStrike = OnStrike;
+			component.OnPass = source => source.HandlePass();
+			component.OnStrike = source => source.HandleStrike(InteractionTypeEnum.Other);
 		}
 		UpdateStrikeIndicator();
 	}

@@ -22,13 +22,13 @@ public class BombComponent : MonoBehaviour
 	public bool IsSolvable = true;
 
 	/// <summary>
-	/// Set by the bomb; called with this component on a pass.
+	/// Set by the bomb; a call with this component is a pass, counted as HandlePass counts it.
 	/// </summary>
 	[NonSerialized]
 	public ComponentPassEvent OnPass;
 
 	/// <summary>
-	/// Set by the bomb; called with this component on a strike.
+	/// Set by the bomb; a call with this component is a strike, counted as HandleStrike counts it.
 	/// </summary>
 	[NonSerialized]
 	public ComponentStrikeEvent OnStrike;
@@ -120,15 +120,16 @@ public class BombComponent : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A solvable component passes only once. A needy one may pass every cycle.
+	/// A solvable component passes only once. A needy one may pass every cycle. True when the
+	/// bomb took the pass.
 	/// </summary>
-	public void HandlePass()
+	public bool HandlePass()
 	{
 		if (IsSolvable)
 		{
 			if (IsSolved)
 			{
-				return;
+				return false;
 			}
 			IsSolved = true;
 			StatusLight statusLight = GetStatusLight();
@@ -138,16 +139,14 @@ public class BombComponent : MonoBehaviour
 			}
 		}
 		logger.InfoFormat("{0} passed", name);
-		if (OnPass != null)
-		{
-			OnPass(this);
-		}
+		return Bomb != null && Bomb.OnPass(this);
 	}
 
 	/// <summary>
 	/// Records the strike for the round, if a round is being recorded, then gives it to the bomb.
+	/// True when the bomb took the strike.
 	/// </summary>
-	public void HandleStrike(InteractionTypeEnum interactionType)
+	public bool HandleStrike(InteractionTypeEnum interactionType)
 	{
 		logger.InfoFormat("{0} strike ({1})", name, interactionType);
 		StatusLight light = GetStatusLight();
@@ -165,10 +164,7 @@ public class BombComponent : MonoBehaviour
 				ComponentName = GetModuleDisplayName()
 			});
 		}
-		if (OnStrike != null)
-		{
-			OnStrike(this);
-		}
+		return Bomb != null && Bomb.OnStrike(this);
 	}
 
 	/// <summary>

@@ -2,6 +2,8 @@
 using System.Linq;
 using System.Reflection;
 using Assets.Prototype.GasVent;
+using Assets.Scripts.Missions;
+using Assets.Scripts.Records;
 using EngineStandIn;
 using Player;
 using Xunit;
@@ -151,30 +153,26 @@ namespace Tests
         }
 
         [Fact]
-        public void TheOscilloscopeReportsAPassAtOrAboveTheTargetPhaseAndAStrikeBelowIt()
+        public void TheOscilloscopeStrikesBelowTheTargetPhaseAndIsSolvedAtOrAboveIt()
         {
             OscilloscopeComponent scope = GameHarness.StartPrototypeRound<OscilloscopeComponent>(37, Scenes.BuildOscilloscopePrototype);
             Selectable display = scope.Display.GetComponent<Selectable>();
-            int passes = 0;
-            Events.BombComponentEvents.ComponentPassEvent onPass = (source, final) => passes += source == scope ? 1 : 0;
-            Events.BombComponentEvents.OnComponentPass += onPass;
             Engine.Step();
             Assert.NotNull(scope.Display.GetComponent<UnityEngine.Renderer>().material.mainTexture);
+
+            display.HandleAnalog(-4f, 0f);
+            display.HandleInteract();
+            display.OnInteractEnded();
+            // Reported through the bomb's delegate, the strike is counted once, as HandleStrike counts it.
+            Assert.Equal(1, scope.Bomb.NumStrikes);
+            Assert.Equal(ComponentTypeEnum.Mod, RecordManager.Instance.GetCurrentRecord().Strikes.Single(s => s != null).ComponentType);
 
             // A phase far above the target still passes: the check is one-sided.
             display.HandleAnalog(20f, 0f);
             display.HandleInteract();
             display.OnInteractEnded();
-            Assert.Equal(1, passes);
-            Assert.Equal(0, scope.Bomb.NumStrikes);
-
-            display.HandleAnalog(-24f, 0f);
-            display.HandleInteract();
-            display.OnInteractEnded();
-            Events.BombComponentEvents.OnComponentPass -= onPass;
-            Assert.Equal(1, passes);
-            Assert.Equal(1, scope.Bomb.NumStrikes);
-            Assert.False(scope.IsSolved);
+            Assert.True(scope.IsSolved);
+            Assert.True(scope.Bomb.IsSolved());
             Assert.Empty(GameHarness.PrototypeErrors);
         }
 
