@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using Assets.Scripts.Missions;
+using Assets.Scripts.Progression;
 using Assets.Scripts.Records;
+using Assets.Scripts.Stats;
 using log4net;
 using UnityEngine;
 
@@ -185,6 +187,13 @@ public class Bomb : MonoBehaviour
 		}
 		bool finalPass = !isSolved && source.IsSolvable && GetSolvedComponentCount() >= GetSolvableComponentCount();
 		logger.InfoFormat("Pass from {0}: {1} of {2} solved", source.name, GetSolvedComponentCount(), GetSolvableComponentCount());
+		if (source.IsSolvable && IsInGameplay())
+		{
+			// A module disarmed: its type joins the progression's, whose count is the module-type progress.
+			StatsManager.Instance.RecordStatChange(StatsIDs.STAT_MODULES_DISARMED, 1);
+			ProgressionManager.Instance.RecordDisarmedComponent(source.ComponentType);
+			StatsManager.Instance.ReplaceStatValue(StatsIDs.STAT_MODULE_TYPE_PROGRESS, ProgressionManager.Instance.GetDisarmedComponentTypes().Length);
+		}
 		if (Events.BombComponentEvents.OnComponentPass != null)
 		{
 			Events.BombComponentEvents.OnComponentPass(source, finalPass);
@@ -203,6 +212,8 @@ public class Bomb : MonoBehaviour
 			}
 			if (IsInGameplay())
 			{
+				StatsManager.Instance.RecordStatChange(StatsIDs.STAT_BOMBS_DEFUSED, 1);
+				StatsManager.Instance.RecordAchievementUnlock(StatsIDs.ACHIEVEMENT_ID_FIRST_BOMB);
 				SceneManager.Instance.GameplayState.OnBombSolved();
 			}
 		}
@@ -219,6 +230,10 @@ public class Bomb : MonoBehaviour
 			return false;
 		}
 		NumStrikes++;
+		if (IsInGameplay())
+		{
+			StatsManager.Instance.RecordStatChange(StatsIDs.STAT_STRIKES, 1);
+		}
 		bool finalStrike = NumStrikes >= NumStrikesToLose;
 		logger.InfoFormat("Strike from {0}: {1} of {2}", source != null ? source.name : "(none)", NumStrikes, NumStrikesToLose);
 		UpdateStrikeIndicator();
@@ -259,6 +274,7 @@ public class Bomb : MonoBehaviour
 		logger.InfoFormat("Bomb exploded: {0}", result);
 		if (IsInGameplay())
 		{
+			StatsManager.Instance.RecordStatChange(StatsIDs.STAT_BOMBS_EXPLODED, 1);
 			RecordManager.Instance.SetResult(result, bombTimer != null ? bombTimer.TimeElapsed : 0f, SceneManager.Instance.GameplayState.GetElapsedRealTime());
 		}
 		if (Events.BombEvents.OnBombDetonated != null)

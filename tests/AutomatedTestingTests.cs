@@ -79,12 +79,17 @@ namespace Tests
         [Fact]
         public void TheFirstBombFixtureDefusesTheFirstMissionAndTheGameQuits()
         {
-            XElement suite = RunPlayer("-runTests", "FirstBombTestFixture");
+            string dir = NewDataFolder();
+            string log;
+            XElement suite = RunPlayer(dir, out log, "-runTests", "FirstBombTestFixture");
 
             Assert.Equal("1", suite.Attribute("tests").Value);
             Assert.Equal("0", suite.Attribute("failures").Value);
             Assert.Equal("0", suite.Attribute("errors").Value);
             Assert.Contains("Round result: Defused", suite.Element("testcase").Element("system-out").Value);
+            // The progression keeps the module types disarmed; the stats stay as they were, as the runner disables their changes.
+            Assert.Equal(new[] { "Password", "WhosOnFirst", "Wires" }, XDocument.Load(Path.Combine(dir, "progression.xml")).Root.Element("DisarmedComponentTypes").Elements().Select(e => e.Value).OrderBy(v => v));
+            Assert.False(File.Exists(Path.Combine(dir, "stats.xml")));
         }
 
         [Theory]

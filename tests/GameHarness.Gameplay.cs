@@ -143,6 +143,10 @@ namespace Tests
             {
                 Assets.Scripts.DemoManager.Instance.Initialize();
             }
+            if (!Assets.Scripts.Stats.StatsManager.Instance.Initialized)
+            {
+                Assets.Scripts.Stats.StatsManager.Instance.Initialize();
+            }
             KTInputManager.Instance.SetControlType(Assets.Scripts.Input.ControlType.Gamepad, false);
             if (ModManager.Instance == null)
             {

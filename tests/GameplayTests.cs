@@ -4,6 +4,7 @@ using System.Linq;
 using Assets.Scripts.AutomatedTesting.Solvers;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Records;
+using Assets.Scripts.Stats;
 using EngineStandIn;
 using Xunit;
 
@@ -185,6 +186,8 @@ namespace Tests
             GameRecord record = RecordManager.Instance.GetCurrentRecord();
             Assert.Equal(GameResultEnum.ExplodedDueToStrikes, record.Result);
             Assert.Equal(type, record.Strikes.Single(s => s != null).ComponentType);
+            Assert.Equal(1, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_STRIKES));
+            Assert.Equal(1, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_BOMBS_EXPLODED));
         }
 
         [Fact]

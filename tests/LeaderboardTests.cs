@@ -66,6 +66,7 @@ namespace Tests
             {
                 string dir = GameHarness.NewWorld();
                 GameHarness.Boot();
+                MissionManager.Instance.Initialize();
                 RecordManager.Instance.Initialize();
                 Engine.RunUntil(() => RecordManager.Instance.Initialized, 60);
                 Mission mission = ScriptableObject.CreateInstance<Mission>();

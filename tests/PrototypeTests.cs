@@ -4,6 +4,7 @@ using System.Reflection;
 using Assets.Prototype.GasVent;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Records;
+using Assets.Scripts.Stats;
 using EngineStandIn;
 using Player;
 using Xunit;
@@ -166,6 +167,7 @@ namespace Tests
             // Reported through the bomb's delegate, the strike is counted once, as HandleStrike counts it.
             Assert.Equal(1, scope.Bomb.NumStrikes);
             Assert.Equal(ComponentTypeEnum.Mod, RecordManager.Instance.GetCurrentRecord().Strikes.Single(s => s != null).ComponentType);
+            Assert.Equal(1, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_STRIKES));
 
             // A phase far above the target still passes: the check is one-sided.
             display.HandleAnalog(20f, 0f);

@@ -1,5 +1,6 @@
 // Save data kept in the persistent data folder and read back on the next start (L2, A-B5, A-C1 to A-C5, records).
 using System.IO;
+using System.Linq;
 using Assets.Scripts;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Progression;
@@ -84,6 +85,8 @@ namespace Tests
             Engine.RunUntil(() => StatsManager.Instance.Initialized, 60);
             StatsManager.Instance.RecordStatChange(StatsIDs.STAT_STRIKES, 2);
             StatsManager.Instance.RecordStatChange(StatsIDs.STAT_THE_BASICS, -5);
+            StatsManager.Instance.ReplaceStatValue(StatsIDs.STAT_MODULE_TYPE_PROGRESS, 11);
+            StatsManager.Instance.RecordStatChange(StatsIDs.STAT_MODULE_TYPE_PROGRESS, 1);
             StatsManager.Instance.WriteStatsSaveData();
 
             GameHarness.NewWorld(dir);
@@ -94,6 +97,34 @@ namespace Tests
 
             Assert.Equal(2, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_STRIKES));
             Assert.Equal(0, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_THE_BASICS));
+            Assert.Equal(11, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_MODULE_TYPE_PROGRESS));
+        }
+
+        [Fact]
+        public void ADefusedMissionsStatsAndDisarmedModuleTypesAreSavedAndReadBack()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            string dir = Application.persistentDataPath;
+            SceneManager.Instance.StartMission("onestepup", 12);
+            Assert.True(Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 3000));
+            int types = SceneManager.Instance.GameplayState.Bomb.BombComponents.Where(c => c.IsSolvable).Select(c => c.ComponentType).Distinct().Count();
+            Assert.True(GameHarness.RunBotRoutine(GameHarness.AddDefuseBot().SolveBomb(), 20000));
+            Assert.True(Engine.RunUntil(() => SceneManager.Instance.CurrentState == SceneManager.State.PostGame, 1200));
+            SceneManager.Instance.SaveData();
+
+            GameHarness.NewWorld(dir);
+            GameHarness.Boot();
+            StatsIDs.Initialize();
+            StatsManager.Instance.Initialize();
+            Engine.RunUntil(() => StatsManager.Instance.Initialized, 60);
+
+            Assert.Equal(4, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_MODULES_DISARMED));
+            Assert.Equal(1, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_BOMBS_DEFUSED));
+            Assert.True(StatsManager.Instance.GetAchievementUnlocked(StatsIDs.ACHIEVEMENT_ID_FIRST_BOMB));
+            // The mission's section (the second) counts its one mission beaten.
+            Assert.Equal(1, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_THE_BASICS));
+            Assert.Equal(types, ProgressionManager.Instance.GetDisarmedComponentTypes().Length);
+            Assert.Equal(types, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_MODULE_TYPE_PROGRESS));
         }
 
         [Fact]
@@ -101,6 +132,7 @@ namespace Tests
         {
             string dir = GameHarness.NewWorld();
             GameHarness.Boot();
+            MissionManager.Instance.Initialize();
             RecordManager.Instance.Initialize();
             Engine.RunUntil(() => RecordManager.Instance.Initialized, 60);
             Mission mission = ScriptableObject.CreateInstance<Mission>();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Platform;
 using Assets.Scripts.Settings;
+using Assets.Scripts.Stats;
 using Assets.Scripts.Tournaments;
 using log4net;
 using UnityEngine;
@@ -22,6 +23,12 @@ namespace Assets.Scripts.Records
 
 		/// <summary>The filename of the records file.</summary>
 		public readonly string RECORDS_FILENAME = "records.xml";
+
+		/// <summary>
+		/// The progress stat of each section of the missions' table of contents, by index: the count of
+		/// the section's missions beaten. The first section (the tutorials and the first mission) has none.
+		/// </summary>
+		protected static readonly string[] SectionProgressStats = { null, StatsIDs.STAT_THE_BASICS, StatsIDs.STAT_MODERATE, StatsIDs.STAT_NEEDY, StatsIDs.STAT_CHALLENGING, StatsIDs.STAT_EXTREME, StatsIDs.STAT_EXOTIC };
 
 		/// <summary>
 		/// When set, finished rounds no longer replace best records (automated tests set it, so
@@ -178,8 +185,9 @@ namespace Assets.Scripts.Records
 
 		/// <summary>
 		/// Ends the current round: a defused mission round that beats the mission's best record
-		/// becomes the new best, and a tournament turn gets the round's result. The record stays
-		/// the current record for the result pages. Saving happens on WriteRecordsSaveData.
+		/// becomes the new best, the progress stat of the mission's section counts the section's
+		/// missions beaten, and a tournament turn gets the round's result. The record stays the
+		/// current record for the result pages. Saving happens on WriteRecordsSaveData.
 		/// </summary>
 		public void FinalizeRound()
 		{
@@ -209,6 +217,14 @@ namespace Assets.Scripts.Records
 					bestRecords[currentRecord.MissionID] = currentRecord;
 					saveRequired = true;
 				}
+			}
+
+			int section = MissionManager.Instance.GetSectionIndexForMission(currentRecord.MissionID);
+			if (currentRecord.Result == GameResultEnum.Defused && section > 0 && section < SectionProgressStats.Length)
+			{
+				int numComplete, totalNum;
+				MissionManager.Instance.GetSectionCompleteness(section, out numComplete, out totalNum);
+				StatsManager.Instance.ReplaceStatValue(SectionProgressStats[section], numComplete);
 			}
 
 			if (TournamentManager.Instance.IsRunningTournament())
