@@ -4,6 +4,7 @@ using System.Linq;
 using Assets.Scripts.AutomatedTesting.Solvers;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Records;
+using Assets.Scripts.Stats;
 using EngineStandIn;
 using Xunit;
 
@@ -185,6 +186,8 @@ namespace Tests
             GameRecord record = RecordManager.Instance.GetCurrentRecord();
             Assert.Equal(GameResultEnum.ExplodedDueToStrikes, record.Result);
             Assert.Equal(type, record.Strikes.Single(s => s != null).ComponentType);
+            Assert.Equal(1, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_STRIKES));
+            Assert.Equal(1, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_BOMBS_EXPLODED));
         }
 
         [Fact]
@@ -295,7 +298,12 @@ namespace Tests
             Bomb bomb = GameHarness.StartRound("firsttime", 2468).Bomb;
             Widget[] widgets = bomb.GetComponentsInChildren<Widget>();
 
-            Assert.Equal(5, widgets.Length);
+            // The serial number that every bomb has, then five optional widgets.
+            Assert.Equal(6, widgets.Length);
+            SerialNumberWidget serial = widgets.OfType<SerialNumberWidget>().Single();
+            Assert.Matches("^[A-Z0-9]{5}[0-9]$", serial.SerialNumber);
+            Assert.Equal(serial.SerialNumber, WidgetHelpers.GetSerialNumber(bomb.WidgetManager));
+            Assert.Equal(serial.SerialNumber, serial.SerialText.text);
             int batteries = widgets.OfType<BatteryWidget>().Sum(w => w.GetNumberOfBatteries());
             Assert.Equal(batteries, WidgetHelpers.GetTotalBatteries(bomb.WidgetManager));
             foreach (IndicatorWidget indicator in widgets.OfType<IndicatorWidget>())
