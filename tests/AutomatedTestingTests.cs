@@ -17,7 +17,7 @@ namespace Tests
     public class AutomatedTestingTests
     {
         /// <summary>A fresh persistent data folder for one run of the player.</summary>
-        private static string NewDataFolder()
+        internal static string NewDataFolder()
         {
             string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);

@@ -31,8 +31,7 @@ namespace Tests
         [Fact]
         public void ThePlayersInputFileTakesAPadPastTheTitleIntoTheBinderAndStartsTheFirstMission()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
+            string dir = AutomatedTestingTests.NewDataFolder();
             File.WriteAllText(Path.Combine(dir, "progression.xml"), "<ProgressionData><HasWatchedGameOverview>true</HasWatchedGameOverview>"
                 + "<HasCompletedControlsTutorial>true</HasCompletedControlsTutorial><LastUnlockedBombClass>241</LastUnlockedBombClass></ProgressionData>");
             // Claim the pad, leave the title, open the binder, two entries down past the tutorials, the mission, Start.
