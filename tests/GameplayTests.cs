@@ -141,6 +141,21 @@ namespace Tests
             return types.Select(t => new object[] { t });
         }
 
+        [Fact]
+        public void WhosOnFirstAndTheButtonShowTheirWords()
+        {
+            Bomb bomb = GameHarness.StartRound(77, 300f, 3, ComponentTypeEnum.WhosOnFirst, ComponentTypeEnum.BigButton).Bomb;
+            WhosOnFirstComponent whosOnFirst = bomb.GetComponentInChildren<WhosOnFirstComponent>();
+            ButtonComponent button = bomb.GetComponentInChildren<ButtonComponent>();
+
+            string displayTerm = Assets.Scripts.Rules.WhosOnFirstRuleSet.DisplayTerms[whosOnFirst.CurrentDisplayTermIndex];
+            Assert.NotEmpty(whosOnFirst.DisplayText.text);
+            Assert.Equal(Localization.GetLocalizedString(displayTerm), whosOnFirst.DisplayText.text);
+            Assert.All(whosOnFirst.Buttons, b => Assert.Equal(Localization.GetLocalizedString(b.GetTerm()), b.Text.text));
+            Assert.All(whosOnFirst.Buttons, b => Assert.NotEmpty(b.Text.text));
+            Assert.Equal(button.ButtonInstruction.ToString().ToUpperInvariant(), button.Button.text.text);
+        }
+
         [Theory]
         [MemberData(nameof(SolvableTypes))]
         public void TheBotSolvesAModuleAndTheBombIsDefused(ComponentTypeEnum type)

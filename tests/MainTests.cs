@@ -134,6 +134,24 @@ namespace Tests
         }
 
         [Fact]
+        public void TheBindersMissionEntryAndDetailPageReadTheMission()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            BombBinder binder = Object.FindObjectOfType<BombBinder>();
+            DefuseBot bot = GameHarness.MainBot();
+
+            Assert.True(GameHarness.RunMainBot(bot, bot.GoToMissionDetailPage(new TestMissionData { MissionID = "firsttime" }, false)));
+
+            MissionTableOfContentsMissionEntry entry = binder.MissionTableOfContentsPageManager.GetMissionEntry("firsttime");
+            Assert.Equal("The First Bomb", entry.EntryText.GetComponent<TMPro.TMP_Text>().text);
+            Assert.Equal("1.3", entry.SubsectionText.text);
+            Assert.Equal("The First Bomb", binder.MissionDetailPage.TextTitle.GetComponent<TMPro.TMP_Text>().text);
+            Assert.Equal("A gentle first bomb with three modules.", binder.MissionDetailPage.TextDescription.text);
+            Assert.Equal("3 Modules", binder.MissionDetailPage.TextModuleCount.text);
+            Assert.Equal("3 Strikes", binder.MissionDetailPage.TextStrikes.text);
+        }
+
+        [Fact]
         public void ALockedMissionCannotBeOpenedFromTheBinder()
         {
             Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(false)));

@@ -110,8 +110,9 @@ namespace Player
             for (int i = 0; i < 6; i++)
             {
                 module.Buttons[i] = MakePartKeypadButton("Button" + i, module.ButtonParent.gameObject, i);
+                Localized(module.Buttons[i].Text);
             }
-            module.DisplayText = MakePartText("Display", module.gameObject);
+            module.DisplayText = Localized(MakePartText("Display", module.gameObject));
             module.StageIndicator = Make<StageIndicatorBar>("StageIndicator", module.gameObject);
             module.StageIndicator.NumStages = 3;
             SetModuleSelectableGrid(module, 2, module.Buttons);
@@ -174,7 +175,7 @@ namespace Player
         {
             ButtonComponent module = MakeModule<ButtonComponent>("ButtonComponent", ComponentTypeEnum.BigButton);
             PressableButton button = Make<PressableButton>("Button", module.gameObject);
-            button.text = MakePartText("Label", button.gameObject);
+            button.text = Localized(MakePartText("Label", button.gameObject));
             button.text.gameObject.AddComponent<HideOnLightsChange>();
             button.Button_Top_Red = Child("TopRed", button.gameObject);
             button.Button_Top_Green = Child("TopGreen", button.gameObject);

@@ -204,7 +204,7 @@ namespace Player
                 TutorialButtonComponent module = Make<TutorialButtonComponent>("TutorialButtonComponent");
                 Selectable moduleSelectable = AddPartSelectable(module.gameObject);
                 PressableButton button = Make<PressableButton>("Button", module.gameObject);
-                button.text = MakePartText("Label", button.gameObject);
+                button.text = Localized(MakePartText("Label", button.gameObject));
                 button.text.gameObject.AddComponent<HideOnLightsChange>();
                 button.Button_Top_Red = Child("TopRed", button.gameObject);
                 button.Button_Top_Green = Child("TopGreen", button.gameObject);

@@ -45,7 +45,7 @@ namespace Player
             widget.SizeX = 2;
             widget.SizeZ = 1;
             widget.LightGlow = Make<MeshRenderer>("Glow", widget.gameObject);
-            widget.LabelText = MakePartText("Label", widget.gameObject);
+            widget.LabelText = Localized(MakePartText("Label", widget.gameObject));
             widget.LEDOff = Child("LEDOff", widget.gameObject);
             widget.LEDOn = Child("LEDOn", widget.gameObject);
             return widget;

@@ -140,7 +140,7 @@ namespace Player
             menu.gameObject.AddComponent<Rigidbody>();
             menu.gameObject.AddComponent<FloatingHoldable>();
             menu.Cover = Child("Cover", menu.gameObject);
-            menu.TitleText = Make<TypewrittenText>("Title", menu.gameObject);
+            menu.TitleText = Localized(Make<TypewrittenText>("Title", menu.gameObject));
             menu.FrontPageOccluder = Make<CrosshairOccluder>("FrontPageOccluder", menu.gameObject);
             menu.EntryAnchor = Child("EntryAnchor", menu.gameObject).transform;
             menu.MenuEntryPrefab = BuildDossierEntry("MenuEntry").gameObject;
@@ -187,7 +187,7 @@ namespace Player
         {
             MenuEntry entry = Make<MenuEntry>(name, parent);
             entry.gameObject.AddComponent<AudioSource>();
-            entry.EntryText = MakePartText("Text", entry.gameObject);
+            entry.EntryText = Localized(MakePartText("Text", entry.gameObject));
             return entry;
         }
 
@@ -196,8 +196,8 @@ namespace Player
             MenuEntryPlusMinus entry = Make<MenuEntryPlusMinus>(name, parent);
             entry.gameObject.AddComponent<AudioSource>();
             entry.EntryText = MakePartText("Text", entry.gameObject);
-            entry.Label = MakePartText("Label", entry.gameObject);
-            entry.Value = MakePartText("Value", entry.gameObject);
+            entry.Label = Localized(MakePartText("Label", entry.gameObject));
+            entry.Value = Localized(MakePartText("Value", entry.gameObject));
             entry.MinusEntry = BuildDossierEntry("Minus", entry.gameObject);
             entry.PlusEntry = BuildDossierEntry("Plus", entry.gameObject);
             return entry;

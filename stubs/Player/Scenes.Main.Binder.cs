@@ -29,8 +29,8 @@ namespace Player
 
             binder.MissionDetailPage = MainDetailPage<MissionDetailPage>("MissionDetailPage", binder);
             binder.MissionDetailPage.TextTime = Make<TextMeshPro>("Time", binder.MissionDetailPage.gameObject);
-            binder.MissionDetailPage.TextModuleCount = Make<TextMeshPro>("ModuleCount", binder.MissionDetailPage.gameObject);
-            binder.MissionDetailPage.TextStrikes = Make<TextMeshPro>("Strikes", binder.MissionDetailPage.gameObject);
+            binder.MissionDetailPage.TextModuleCount = Localized(Make<TextMeshPro>("ModuleCount", binder.MissionDetailPage.gameObject), "BombBinder/txtModuleCount");
+            binder.MissionDetailPage.TextStrikes = Localized(Make<TextMeshPro>("Strikes", binder.MissionDetailPage.gameObject), "BombBinder/txtStrikeCount");
             Make<TextMeshPro>("txtBestTimeRemaining", binder.MissionDetailPage.gameObject);
             binder.TutorialDetailPage = MainDetailPage<TutorialDetailPage>("TutorialDetailPage", binder);
             binder.TutorialDetailPage.Photo = Make<MeshRenderer>("Photo", binder.TutorialDetailPage.gameObject).gameObject;
@@ -78,23 +78,23 @@ namespace Player
         {
             MissionTableOfContentsPage page = Make<MissionTableOfContentsPage>("TableOfContentsPage");
             page.gameObject.AddComponent<Selectable>();
-            page.SectionTitle = Make<TextMeshPro>("SectionTitle", page.gameObject);
+            page.SectionTitle = Localized(Make<TextMeshPro>("SectionTitle", page.gameObject));
             page.EntryAnchor = Child("EntryAnchor", page.gameObject).transform;
             page.PreviousButton = MainSelectable(Child("Previous", page.gameObject)).gameObject;
             page.NextButton = MainSelectable(Child("Next", page.gameObject)).gameObject;
 
             MissionTableOfContentsMissionEntry mission = Make<MissionTableOfContentsMissionEntry>("MissionEntry");
             MainSelectable(mission.gameObject);
-            mission.SubsectionText = Make<TextMeshPro>("Number", mission.gameObject);
-            mission.EntryText = MainText<MissionIdentifierText>("Name", mission.gameObject);
+            mission.SubsectionText = Localized(Make<TextMeshPro>("Number", mission.gameObject));
+            mission.EntryText = Localized(MainText<MissionIdentifierText>("Name", mission.gameObject));
             mission.CompletedCheck = Child("CompletedCheck", mission.gameObject);
             mission.LockedIcon = Child("LockedIcon", mission.gameObject);
             page.MissionEntryPrefab = mission;
 
             MissionTableOfContentsToCEntry toc = Make<MissionTableOfContentsToCEntry>("ToCEntry");
             MainSelectable(toc.gameObject);
-            toc.SubsectionText = Make<TextMeshPro>("Number", toc.gameObject);
-            toc.EntryText = Make<TextMeshPro>("Name", toc.gameObject);
+            toc.SubsectionText = Localized(Make<TextMeshPro>("Number", toc.gameObject));
+            toc.EntryText = Localized(Make<TextMeshPro>("Name", toc.gameObject));
             toc.BaseHeight = 0.013f;
             toc.HighlightScale = Child("HighlightScale", toc.gameObject).transform;
             toc.HighlightYScales = new float[] { 1f, 1.8f, 2.6f };
@@ -108,8 +108,8 @@ namespace Player
             T page = Make<T>(name, binder.gameObject);
             page.BombBinder = binder;
             Selectable selectable = page.gameObject.AddComponent<Selectable>();
-            page.TextTitle = MainText<MissionIdentifierText>("Title", page.gameObject);
-            page.TextDescription = Make<TextMeshPro>("Description", page.gameObject);
+            page.TextTitle = Localized(MainText<MissionIdentifierText>("Title", page.gameObject));
+            page.TextDescription = Localized(Make<TextMeshPro>("Description", page.gameObject));
             page.StartButton = MainSelectable(Child("Start", page.gameObject));
             page.BackButton = MainSelectable(Child("Back", page.gameObject));
             MainGrid(selectable, 1, page.StartButton, page.BackButton);
@@ -122,7 +122,7 @@ namespace Player
             T page = Make<T>(name, binder.gameObject);
             page.BombBinder = binder;
             page.gameObject.AddComponent<Selectable>();
-            page.MissionName = MainText<MissionIdentifierText>("MissionName", page.gameObject);
+            page.MissionName = Localized(MainText<MissionIdentifierText>("MissionName", page.gameObject));
             page.Stamp = Child("Stamp", page.gameObject);
             page.ContinueButton = MainSelectable(Child("Continue", page.gameObject));
             page.RetryButton = MainSelectable(Child("Retry", page.gameObject));
@@ -132,16 +132,16 @@ namespace Player
         private static void MainMissionResult(ResultMissionPage page)
         {
             page.InitialTime = Make<TextMeshPro>("InitialTime", page.gameObject);
-            page.NumModules = Make<TextMeshPro>("NumModules", page.gameObject);
-            page.NumStrikes = Make<TextMeshPro>("NumStrikes", page.gameObject);
+            page.NumModules = Localized(Make<TextMeshPro>("NumModules", page.gameObject));
+            page.NumStrikes = Localized(Make<TextMeshPro>("NumStrikes", page.gameObject));
         }
 
         private static void MainFreeplayResult(ResultFreeplayPage page)
         {
             page.FreeplayTime = Make<TextMeshPro>("Time", page.gameObject);
-            page.FreeplayModules = Make<TextMeshPro>("Modules", page.gameObject);
-            page.FreeplayNeedy = Make<TextMeshPro>("Needy", page.gameObject);
-            page.FreeplayHardcore = Make<TextMeshPro>("Hardcore", page.gameObject);
+            page.FreeplayModules = Localized(Make<TextMeshPro>("Modules", page.gameObject));
+            page.FreeplayNeedy = Localized(Make<TextMeshPro>("Needy", page.gameObject));
+            page.FreeplayHardcore = Localized(Make<TextMeshPro>("Hardcore", page.gameObject));
         }
 
         /// <summary>The leaderboard on the binder's back page: a list of rows, an error view and the friends/all button.</summary>
@@ -153,7 +153,7 @@ namespace Player
             page.Subtitle.gameObject.AddComponent<I2.Loc.Localize>();
             page.ListObjects = Child("List", page.AnimationRoot);
             page.ErrorObjects = Child("Error", page.AnimationRoot);
-            page.ErrorText = Make<TextMeshPro>("ErrorText", page.ErrorObjects);
+            page.ErrorText = Localized(Make<TextMeshPro>("ErrorText", page.ErrorObjects));
             page.Button = MainSelectable(Child("Button", page.AnimationRoot));
             page.ButtonLabel = Make<TextMeshPro>("ButtonLabel", page.Button.gameObject);
             page.ButtonLabel.gameObject.AddComponent<I2.Loc.Localize>();

@@ -37,7 +37,7 @@ namespace Player
             TutorialButtonComponent button = Make<TutorialButtonComponent>("ButtonModule", screen.Bomb2.gameObject);
             MainSelectable(button.gameObject);
             button.button = Make<PressableButton>("Button", button.gameObject);
-            button.button.text = Make<TextMeshPro>("Label", button.button.gameObject);
+            button.button.text = Localized(Make<TextMeshPro>("Label", button.button.gameObject));
             button.button.text.gameObject.AddComponent<HideOnLightsChange>();
             button.button.Button_Top_Red = Child("TopRed", button.button.gameObject);
             button.button.Button_Top_Green = Child("TopGreen", button.button.gameObject);
@@ -163,7 +163,7 @@ namespace Player
         {
             ControlsTutorialComplete screen = Make<ControlsTutorialComplete>("ControlsTutorialComplete");
             Selectable selectable = screen.gameObject.AddComponent<Selectable>();
-            screen.NonVRText = Make<TextMeshPro>("NonVRText", screen.gameObject).gameObject;
+            screen.NonVRText = Localized(Make<TextMeshPro>("NonVRText", screen.gameObject)).gameObject;
             Selectable done = MainSelectable(Child("Continue", screen.gameObject));
             MainGrid(selectable, 1, done);
             return screen;

@@ -26,9 +26,9 @@ namespace Player
             device.ModuleCountIncrement = MainControl<KeypadButton>("ModuleCountIncrement", go);
             device.ModuleCountText = Make<TextMeshPro>("ModuleCountText", go);
             device.NeedyToggle = MainControl<ToggleSwitch>("NeedyToggle", go);
-            device.NeedyText = Make<TextMeshPro>("NeedyText", go);
+            device.NeedyText = Localized(Make<TextMeshPro>("NeedyText", go));
             device.HardcoreToggle = MainControl<ToggleSwitch>("HardcoreToggle", go);
-            device.HardcoreText = Make<TextMeshPro>("HardcoreText", go);
+            device.HardcoreText = Localized(Make<TextMeshPro>("HardcoreText", go));
             device.StartButton = MainControl<KeypadButton>("StartButton", go);
             device.ModsOnly = MainControl<ToggleSwitch>("ModsOnly", go);
             device.ModsOnlyLabel = Make<MeshRenderer>("ModsOnlyLabel", go).gameObject;
@@ -41,7 +41,7 @@ namespace Player
             device.DifficultyIndicator.RedLED.LightGlow = Child("Glow", device.DifficultyIndicator.RedLED.gameObject);
 
             device.Screen = Make<FreeplayScreen>("Screen", go);
-            device.Screen.ScreenText = Make<TextMeshPro>("ScreenText", device.Screen.gameObject);
+            device.Screen.ScreenText = Localized(Make<TextMeshPro>("ScreenText", device.Screen.gameObject));
             device.Screen.TimeLED = MainLED("TimeLED", device.Screen.gameObject);
             device.Screen.ModuleCountLED = MainLED("ModuleCountLED", device.Screen.gameObject);
             device.Screen.NeedyLED = MainLED("NeedyLED", device.Screen.gameObject);
@@ -82,7 +82,7 @@ namespace Player
         {
             MainMenu menu = MainHoldable<MainMenu>("Dossier");
             menu.Cover = Child("Cover", menu.gameObject);
-            menu.TitleText = MainText<TypewrittenText>("Title", menu.gameObject);
+            menu.TitleText = Localized(MainText<TypewrittenText>("Title", menu.gameObject));
             menu.FrontPageOccluder = Make<CrosshairOccluder>("FrontPageOccluder", menu.gameObject);
             menu.EntryAnchor = Child("EntryAnchor", menu.gameObject).transform;
             menu.MenuEntryPrefab = MainMenuEntry<MenuEntry>("MenuEntry", null).gameObject;

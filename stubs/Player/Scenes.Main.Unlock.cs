@@ -60,7 +60,7 @@ namespace Player
             Selectable previous = MainSelectable(screen.PreviousButton.gameObject);
             screen.PreviousButtonText = Make<TextMeshPro>("Text", previous.gameObject);
             Selectable next = MainSelectable(Child("Next", screen.gameObject));
-            screen.NextButtonText = Make<TextMeshPro>("Text", next.gameObject);
+            screen.NextButtonText = Localized(Make<TextMeshPro>("Text", next.gameObject));
             MainGrid(selectable, 2, previous, next);
             selectable.DefaultSelectableIndex = 1;
             screen.PanelsCleverHiding = new AnimatedPanel[3];

@@ -35,11 +35,11 @@ namespace Player
         {
             TournamentWhiteboard board = Make<TournamentWhiteboard>("TournamentWhiteboard");
             TournamentDetailPage page = Make<TournamentDetailPage>("TournamentDetailPage", board.gameObject);
-            page.TextTitle = MainText<MissionIdentifierText>("Title", page.gameObject);
-            page.TextDescription = Make<TextMeshPro>("Description", page.gameObject);
+            page.TextTitle = Localized(MainText<MissionIdentifierText>("Title", page.gameObject));
+            page.TextDescription = Localized(Make<TextMeshPro>("Description", page.gameObject));
             page.TextTime = Make<TextMeshPro>("Time", page.gameObject);
-            page.TextModuleCount = Make<TextMeshPro>("ModuleCount", page.gameObject);
-            page.TextStrikes = Make<TextMeshPro>("Strikes", page.gameObject);
+            page.TextModuleCount = Localized(Make<TextMeshPro>("ModuleCount", page.gameObject), "BombBinder/txtModuleCount");
+            page.TextStrikes = Localized(Make<TextMeshPro>("Strikes", page.gameObject), "BombBinder/txtStrikeCount");
             page.StartButton = MainSelectable(Child("Start", page.gameObject));
             board.TournamentDetailPage = page;
             board.CurrentTeamText = Make<TextMeshPro>("CurrentTeam", board.gameObject);

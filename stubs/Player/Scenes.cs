@@ -44,6 +44,16 @@ namespace Player
             return go.AddComponent<T>();
         }
 
+        /// <summary>
+        /// The text with the Localize component through which the game sets its term, as the engine's prefabs carry it;
+        /// a term given is the one the prefab holds.
+        /// </summary>
+        public static T Localized<T>(T text, string term = null) where T : Component
+        {
+            text.gameObject.AddComponent<I2.Loc.Localize>().mTerm = term ?? string.Empty;
+            return text;
+        }
+
         public static GameObject Child(string name, GameObject parent)
         {
             return Make<Transform>(name, parent).gameObject;
