@@ -441,13 +441,11 @@ namespace EngineStandIn
 
         private static void FlushDestroys()
         {
-            foreach (KeyValuePair<Object, float> entry in destroyQueue.ToArray())
+            List<KeyValuePair<Object, float>> due = destroyQueue.FindAll(entry => entry.Value <= Time.time);
+            destroyQueue.RemoveAll(entry => entry.Value <= Time.time);
+            foreach (KeyValuePair<Object, float> entry in due)
             {
-                if (entry.Value <= Time.time)
-                {
-                    destroyQueue.Remove(entry);
-                    DestroyNow(entry.Key);
-                }
+                DestroyNow(entry.Key);
             }
         }
 
@@ -501,9 +499,8 @@ namespace EngineStandIn
             {
                 DestroyComponent(c);
             }
+            (go.isAsset ? assets : gameObjects).Remove(go);
             go.destroyed = true;
-            gameObjects.Remove(go);
-            assets.Remove(go);
         }
 
         private static void DestroyComponent(Component c)
