@@ -98,7 +98,7 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("SolveMissionsTestFixture", false, 14, null)]
+        [InlineData("SolveMissionsTestFixture", false, 33, null)]
         // The profiled round is a freeplay round, unlocked once the first mission is beaten.
         [InlineData("ProfilerTestFixture -captureProfilerData", true, 1, "ProfilerData/TestPassFreeplay.csv")]
         [InlineData("UnlockStateTestFixture", false, 2, null)]

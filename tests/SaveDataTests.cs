@@ -128,6 +128,26 @@ namespace Tests
         }
 
         [Fact]
+        public void ASectionsLastMissionDefusedUnlocksTheSectionsAchievement()
+        {
+            Assert.True(GameHarness.BootToMainScene(() => GameHarness.RecordUnlockStepsDone(true)));
+            foreach (string id in MissionManager.Instance.MissionDB.TableOfContents.Sections[2].MissionIDs.Where(id => id != "ahiddenmessage"))
+            {
+                ProgressionManager.Instance.RecordBeatMission(id);
+            }
+            System.Collections.Generic.List<string> unlocked = new System.Collections.Generic.List<string>();
+            StatsManager.Instance.OnAchievementUnlocked += (id, first) => unlocked.Add(id);
+
+            SceneManager.Instance.StartMission("ahiddenmessage", 12);
+            Assert.True(Engine.RunUntil(() => SceneManager.Instance != null && SceneManager.Instance.GameplayState != null && SceneManager.Instance.GameplayState.RoundStarted, 3000));
+            Assert.True(GameHarness.RunBotRoutine(GameHarness.AddDefuseBot().SolveBomb(), 20000));
+            Assert.True(Engine.RunUntil(() => SceneManager.Instance.CurrentState == SceneManager.State.PostGame, 1200));
+
+            Assert.Equal(7, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_MODERATE));
+            Assert.Contains(StatsIDs.ACHIEVEMENT_ID_ALL_MODERATE, unlocked);
+        }
+
+        [Fact]
         public void TheBestDefusedRoundIsKeptPerMission()
         {
             string dir = GameHarness.NewWorld();
