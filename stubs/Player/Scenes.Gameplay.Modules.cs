@@ -174,14 +174,7 @@ namespace Player
         private static BombComponent BuildBigButton()
         {
             ButtonComponent module = MakeModule<ButtonComponent>("ButtonComponent", ComponentTypeEnum.BigButton);
-            PressableButton button = Make<PressableButton>("Button", module.gameObject);
-            button.text = Localized(MakePartText("Label", button.gameObject));
-            button.text.gameObject.AddComponent<HideOnLightsChange>();
-            button.Button_Top_Red = Child("TopRed", button.gameObject);
-            button.Button_Top_Green = Child("TopGreen", button.gameObject);
-            button.Button_Top_White = Child("TopWhite", button.gameObject);
-            button.Button_Top_Blue = Child("TopBlue", button.gameObject);
-            button.Button_Top_Yellow = Child("TopYellow", button.gameObject);
+            PressableButton button = MakePartPressableButton(module.gameObject);
             module.Button = button;
             module.LED_Off = Child("LEDOff", module.gameObject);
             module.StripLights = new GameObject[4];

@@ -203,14 +203,7 @@ namespace Player
             {
                 TutorialButtonComponent module = Make<TutorialButtonComponent>("TutorialButtonComponent");
                 Selectable moduleSelectable = AddPartSelectable(module.gameObject);
-                PressableButton button = Make<PressableButton>("Button", module.gameObject);
-                button.text = Localized(MakePartText("Label", button.gameObject));
-                button.text.gameObject.AddComponent<HideOnLightsChange>();
-                button.Button_Top_Red = Child("TopRed", button.gameObject);
-                button.Button_Top_Green = Child("TopGreen", button.gameObject);
-                button.Button_Top_White = Child("TopWhite", button.gameObject);
-                button.Button_Top_Blue = Child("TopBlue", button.gameObject);
-                button.Button_Top_Yellow = Child("TopYellow", button.gameObject);
+                PressableButton button = MakePartPressableButton(module.gameObject);
                 Selectable buttonSelectable = AddPartSelectable(button.gameObject);
                 buttonSelectable.Parent = moduleSelectable;
                 moduleSelectable.ChildRowLength = 1;

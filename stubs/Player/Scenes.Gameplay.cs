@@ -392,6 +392,20 @@ namespace Player
             return button;
         }
 
+        /// <summary>The big button: its localized label (hidden when the lights change) and its five coloured tops.</summary>
+        private static PressableButton MakePartPressableButton(GameObject parent)
+        {
+            PressableButton button = Make<PressableButton>("Button", parent);
+            button.text = Localized(MakePartText("Label", button.gameObject));
+            button.text.gameObject.AddComponent<HideOnLightsChange>();
+            button.Button_Top_Red = Child("TopRed", button.gameObject);
+            button.Button_Top_Green = Child("TopGreen", button.gameObject);
+            button.Button_Top_White = Child("TopWhite", button.gameObject);
+            button.Button_Top_Blue = Child("TopBlue", button.gameObject);
+            button.Button_Top_Yellow = Child("TopYellow", button.gameObject);
+            return button;
+        }
+
         #endregion
     }
 }

@@ -36,14 +36,7 @@ namespace Player
             screen.Bomb2 = MainTutorialDevice("Bomb2", screen.gameObject);
             TutorialButtonComponent button = Make<TutorialButtonComponent>("ButtonModule", screen.Bomb2.gameObject);
             MainSelectable(button.gameObject);
-            button.button = Make<PressableButton>("Button", button.gameObject);
-            button.button.text = Localized(Make<TextMeshPro>("Label", button.button.gameObject));
-            button.button.text.gameObject.AddComponent<HideOnLightsChange>();
-            button.button.Button_Top_Red = Child("TopRed", button.button.gameObject);
-            button.button.Button_Top_Green = Child("TopGreen", button.button.gameObject);
-            button.button.Button_Top_White = Child("TopWhite", button.button.gameObject);
-            button.button.Button_Top_Blue = Child("TopBlue", button.button.gameObject);
-            button.button.Button_Top_Yellow = Child("TopYellow", button.button.gameObject);
+            button.button = MakePartPressableButton(button.gameObject);
             MainGrid(button.GetComponent<Selectable>(), 1, MainSelectable(button.button.gameObject));
             button.LED_Off = Child("LEDOff", button.gameObject);
             button.LidAnimator = Make<Animator>("Lid", button.gameObject);
