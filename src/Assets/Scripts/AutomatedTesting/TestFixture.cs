@@ -172,6 +172,11 @@ namespace Assets.Scripts.AutomatedTesting
         /// </summary>
         public void Fail(string logMessage, string stackTrace, LogType logType)
         {
+            if (TestManager.Instance.CaptureProfilerData)
+            {
+                LogManager.GetRepository().Threshold = LogManager.GetRepository().LevelMap["ALL"];
+            }
+
             //Set the reports error values since this test failed
             logger.DebugFormat("Test {0} failed. Destroying TestFixture.", report.Name);
             report.Result = TestReport.ResultEnum.Failure;
