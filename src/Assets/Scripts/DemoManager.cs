@@ -96,6 +96,14 @@ namespace Assets.Scripts
 						// Settings from the executable path or from defaults go to the user path
 						// when ShouldSaveDemoSettings is set. This save runs before
 						// ConfigureDemoSettings, so mode presets are never written back.
+						if (!Settings.ShouldSaveDemoSettings)
+						{
+							if (onComplete != null)
+							{
+								onComplete();
+							}
+							return;
+						}
 						SaveDemoSettings(delegate
 						{
 							if (onComplete != null)
