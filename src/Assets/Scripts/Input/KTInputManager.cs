@@ -474,7 +474,7 @@ using Events;
 
             // Held objects are also released by the motion controls, but only while they are the
             // active scheme.
-            if ( IsActiveController( MotionControls ) ) {
+            if ( MotionControls != null && IsActiveController( MotionControls ) ) {
                 MotionControls.ReleaseObjects();
             }
         }
