@@ -47,8 +47,8 @@ namespace Assets.Scripts.Input
             // one for left, and one for right
             int leftInput = this.GetNextInput(InputControlType.RightStickLeft)  ? 1 : 0;
             int rightInput = this.GetNextInput(InputControlType.RightStickRight) ? 1 : 0;
-            // Both directions pressed in the same tick cancel to 0; left alone gives +1 on x.
-            int rightStickInputAmt = leftInput - rightInput;
+            // Both directions pressed in the same tick cancel to 0; left alone gives -1 on x.
+            int rightStickInputAmt = rightInput - leftInput;
             Vector2 rightStickInput = new Vector2(rightStickInputAmt, 0);
             this.UpdateRightStickWithValue(rightStickInput, updateTick, deltaTime);
             
