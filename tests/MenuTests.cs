@@ -1,10 +1,12 @@
 // The setup room's menus (M6 the in-game manual, M7 the dossier hotkey, L13 the dossier title menu, L17 the controls poster,
 // L14 the version label, G1/G2/G6/G7 dossier pages, L11 leaderboards in the binder, L6/L8 localization, M9 the screen stack,
 // L12 the freeplay briefcase's limits; rules of G3/G4 sound and graphics pages, L9 languages, M8 result pages, M10 the cover, M12 the tutorial page).
+using System.Collections.Generic;
 using System.IO;
 using Assets.Scripts;
 using Assets.Scripts.AutomatedTesting;
 using Assets.Scripts.DossierMenu;
+using Assets.Scripts.Leaderboards;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Progression;
 using Assets.Scripts.Records;
@@ -294,6 +296,18 @@ namespace Tests
                 Assert.False(Room.BombBinder.LeaderboardPage.gameObject.activeSelf);
                 Assert.Equal(2, Room.BombBinder.MissionDetailPage.GetComponent<Selectable>().Children.Length);
             });
+        }
+
+        [Fact]
+        public void ALeaderboardWithThePlayerNearTheBottomKeepsItsLastNineRows()
+        {
+            List<LeaderboardEntry> entries = new List<LeaderboardEntry>();
+            for (int rank = 20; rank > 0; rank--)
+            {
+                entries.Add(new LeaderboardEntry { Rank = rank, IsMe = rank == 19 });
+            }
+            LeaderboardCommon.SortAndTrimEntries(entries);
+            Assert.Equal(new[] { 12, 13, 14, 15, 16, 17, 18, 19, 20 }, entries.ConvertAll(e => e.Rank));
         }
 
         [Fact]

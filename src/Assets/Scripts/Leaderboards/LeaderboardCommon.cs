@@ -53,7 +53,7 @@ namespace Assets.Scripts.Leaderboards
 
 				// Example: 20 entries with the player at index 10 removes 6 leading entries,
 				// leaving the player at index 4 of the kept 9.
-				int extraIndex = indexOfMe - MAX_LEADERBOARD_ENTRIES_TO_SHOW / 2;
+				int extraIndex = System.Math.Min(indexOfMe - MAX_LEADERBOARD_ENTRIES_TO_SHOW / 2, entries.Count - MAX_LEADERBOARD_ENTRIES_TO_SHOW);
 				if (extraIndex > 0)
 				{
 					entries.RemoveRange(0, extraIndex);
