@@ -46,6 +46,7 @@ public class CaptureScreenshot : MonoBehaviour {
             RenderTexture.active = null;
             Destroy(renderTexture);
             byte[] bytes = texture2D.EncodeToPNG();
+            Destroy(texture2D);
             // The name holds the time to the second, so two captures in the same second at the
             // same size write to the same path.
             string path = ScreenshotPath(resWidth, resHeight);
