@@ -21,11 +21,11 @@ public class ControlsPoster : MonoBehaviour
 	public void Setup(bool showWallPosterURL, bool isVRMode, bool requiresURLInVR)
 	{
 		// The URL text shows only when the platform requires it and, in VR, only if VR requires it
-		// too. ManualTextNoURL is hidden in both branches.
+		// too. ManualTextNoURL shows only when the URL text is hidden.
 		if (!showWallPosterURL || (isVRMode && !requiresURLInVR))
 		{
 			ManualText.gameObject.SetActive(false);
-			ManualTextNoURL.gameObject.SetActive(false);
+			ManualTextNoURL.gameObject.SetActive(true);
 		}
 		else
 		{

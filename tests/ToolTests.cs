@@ -354,7 +354,7 @@ namespace Tests
                 Assert.True(posterMockup.ControlsPosterPrefabs[ControlsMockEnum.PS4Gamepad].activeSelf);
                 Assert.False(posterMockup.ControlsPosterPrefabs[ControlsMockEnum.PCMouse].activeSelf);
                 Assert.False(poster.ManualText.gameObject.activeSelf);
-                Assert.False(poster.ManualTextNoURL.gameObject.activeSelf);
+                Assert.True(poster.ManualTextNoURL.gameObject.activeSelf);
                 Assert.False(dossier.Find("UseNonVRMode").gameObject.activeSelf);
                 Assert.True(dossier.Find("UseVRMode").gameObject.activeSelf);
                 Assert.True(dossierMockup.DossierControlsPrefabs[ControlsMockEnum.PS4Gamepad].activeSelf);
