@@ -45,6 +45,10 @@ public class DemoPlaybackController : MonoBehaviour
 			break;
 		}
 
+		// Until the first recorded tick is reached, smoothing holds the current pose.
+		targetPosition = transform.position;
+		targetRotation = transform.rotation;
+
 		ChangeState(PlaybackStateEnum.Playing);
 	}
 
@@ -128,7 +132,7 @@ public class DemoPlaybackController : MonoBehaviour
 	{
 		// With smoothing on, FixedUpdate only sets targets and the transform eases toward them
 		// every rendered frame, hiding the gap between physics and frame rates.
-		if (SmoothingSettings.SmoothingEnabled)
+		if (SmoothingSettings.SmoothingEnabled && State == PlaybackStateEnum.Playing)
 		{
 			// Max speed is capped at 10 units per second, so a large jump in the recording is
 			// followed gradually instead of snapping.
