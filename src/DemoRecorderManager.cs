@@ -97,7 +97,7 @@ public class DemoRecorderManager : MonoBehaviour
 		DemoRecorder[] recorders = FindObjectsOfType<DemoRecorder>();
 		foreach (DemoRecorder r in recorders)
 		{
-			GameObject.Destroy (r);
+			GameObject.DestroyImmediate (r);
 		}
 	}
 
@@ -121,7 +121,7 @@ public class DemoRecorderManager : MonoBehaviour
 
 		// Clamps at the last tick, so playback holds the final pose rather than reading past the
 		// data.
-		if(CurrentTick < numTicks - 1)
+		if(InitialState == DemoStateEnum.Recording || CurrentTick < numTicks - 1)
 			CurrentTick++;
 
 		// Make sure the SecondScreenManager is still mirroring the HMD.
