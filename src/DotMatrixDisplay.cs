@@ -71,6 +71,10 @@ public class DotMatrixDisplay : MonoBehaviour
 			DisplayTextMesh.text = value;
 			MeasureTextBounds();
 			ResetTextOffset();
+			if(on && !scroll)
+			{
+				CenterText();
+			}
 		}
 	}
 
