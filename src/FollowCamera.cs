@@ -37,10 +37,10 @@ public class FollowCamera : MonoBehaviour
     {
       // Find the direction the transform is pointing to at its y = 0 XZ-plane
       Quaternion followBaseRotation = Quaternion.LookRotation(TransformToFollow.forward);
-      // Zeroing x and z without renormalising leaves a non-unit quaternion; the direction below is
-      // normalised after rotating to compensate.
+      // Zeroing x and z leaves a non-unit quaternion, so it is renormalised to a pure yaw rotation.
       followBaseRotation.x = 0.0f;
       followBaseRotation.z = 0.0f;
+      followBaseRotation = Quaternion.Normalize(followBaseRotation);
 
       // Compute the following orbit's origin as being at the same height as the follow transform, but constricted to the y = 0 XZ-plane
       Vector3 followOrbitOrigin = new Vector3(TransformToFollow.position.x, 0.0f, TransformToFollow.position.z);

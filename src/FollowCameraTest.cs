@@ -98,6 +98,7 @@ public class FollowCameraTest : MonoBehaviour
                 // Force forward axis
                 desiredRotation.x = 0;
                 desiredRotation.z = 0;
+                desiredRotation = Quaternion.Normalize(desiredRotation);
 
                 Vector3 target = (desiredRotation * new Vector3(0, 0, 1)).normalized * distanceToOrient;
                 // Uses Time.deltaTime even when DoUpdate runs in FixedUpdate, so the damping rate
