@@ -76,7 +76,8 @@ public class GazeControls : AbstractControls
 
 	public virtual void Disable()
 	{
-		gameObject.SetActive(false);
+		Crosshair.gameObject.SetActive(false);
+		Tracker.gameObject.SetActive(false);
 	}
 
 	protected void HandleRotation()
@@ -345,7 +346,10 @@ public class GazeControls : AbstractControls
 		}
 		// The invert is applied to the chosen target, so with inversion a stored -90 reads as 90
 		// on the next swipe.
-		targetTiltEulerAngles.x *= invertmultiplier;
+		if (direction == Direction.Up || direction == Direction.Down)
+		{
+			targetTiltEulerAngles.x *= invertmultiplier;
+		}
 	}
 
 	public override void ResetRotation()

@@ -40,7 +40,8 @@ public class ThreeDOFControls : GazeControls {
   }
 
   public override void Disable() {
-    base.gameObject.SetActive(false);
+    Crosshair.gameObject.SetActive(false);
+    Anchor.SetActive(false);
   }
 
   /// <summary>
