@@ -105,6 +105,10 @@ public class GazeTracker : MonoBehaviour
 				parent = parent.Parent;
 			}
 			while (parent != null && parent != parent.Parent);
+			if (parent != null && parent == KTInputManager.Instance.RootSelectable)
+			{
+				newIsChildOfRoot = true;
+			}
 
 			if (newIsChildOfRoot)
 			{
