@@ -75,8 +75,16 @@ public class IndicatorWidget : Widget
 
         // The LED shows as off until Activate applies On.
         this.SetLED(false);
-        string term = Terms[Labels.IndexOf(this.Label)];
-        Localization.SetTerm(term, LabelText.gameObject);
+        int labelIndex = Labels.IndexOf(this.Label);
+        if (labelIndex >= 0)
+        {
+            string term = Terms[labelIndex];
+            Localization.SetTerm(term, LabelText.gameObject);
+        }
+        else
+        {
+            LabelText.text = this.Label;
+        }
         // Random.value lies in [0, 1], so an indicator is lit roughly 60% of the time.
         this.On = UnityEngine.Random.value > 0.4f ? true : false;
         logger.DebugFormat("Randomizing Indicator Widget: {0} {1}", (this.On ? "lit" : "unlit"), this.Label);
