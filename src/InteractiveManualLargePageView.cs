@@ -167,7 +167,7 @@ public class InteractiveManualLargePageView : MonoBehaviour
 							// Moves a fixed fraction of the remaining distance per second, so it
 							// eases toward MIN_ZOOM; with distance 0.13, scale 15 and 1/60 s the
 							// step is about 0.0325.
-							sideBySideZoom -= (distanceToSnapBack * ZoomSnapScale * Time.deltaTime);
+							sideBySideZoom = Mathf.Max(MIN_ZOOM, sideBySideZoom - (distanceToSnapBack * ZoomSnapScale * Time.deltaTime));
 						}
 						ApplyZoom();
 					}

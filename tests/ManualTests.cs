@@ -149,6 +149,12 @@ namespace Tests
             Assert.True(large.SideBySidePanning.activeSelf);
             Assert.Same(manual.ManualPageMaterials[Scenes.ManualPageCount - 1], large.PageLeft.sharedMaterial);
             Assert.False(large.PageRight.enabled);
+            // At the runner's six times speed, the zoom snaps back to the smallest and stops there.
+            Time.timeScale = 6f;
+            large.Zoom(0.13f);
+            Engine.Run(30);
+            Time.timeScale = 1f;
+            Assert.Equal(1f, large.SideBySidePivot.transform.localScale.x);
             GameHarness.Tap(pad, InputControlType.Action4);
             Engine.Run(5);
 
