@@ -79,6 +79,7 @@ public class KTSteamVRControllerList : MonoBehaviour
                     if (i != j)
                     {
                         GameObject otherControllerTop = this.trackedControllers[j].GetComponent<KTSteamVRController>().ControllerTop;
+                        if (otherControllerTop == null) continue;
                         float distance = Mathf.Abs((controllerTop.transform.Find("Center").position - otherControllerTop.transform.Find("Center").position).magnitude);
                         if (distance < minDistance)
                         {
