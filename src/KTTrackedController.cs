@@ -93,15 +93,15 @@ public class KTTrackedController : MonoBehaviour
             {
                 HandleSeparateTriggerUpdate();
             }
+        }
 
-            // The menu is grabbed once the button has been held longer than the configured time;
-            // clearing the flag afterwards stops a second grab on the next frame.
-            if(isHoldingMenuButtonForGrab && (Time.time - buttonOneHeldTimer) > Assets.Scripts.DemoManager.Instance.Settings.MotionControlMenuButtonHoldTime)
-            {
-                GrabMenu();
-                buttonOneHeldTimer = 0f;
-                isHoldingMenuButtonForGrab = false;
-            }
+        // The menu is grabbed once the button has been held longer than the configured time;
+        // clearing the flag afterwards stops a second grab on the next frame.
+        if(isHoldingMenuButtonForGrab && (Time.time - buttonOneHeldTimer) > Assets.Scripts.DemoManager.Instance.Settings.MotionControlMenuButtonHoldTime)
+        {
+            GrabMenu();
+            buttonOneHeldTimer = 0f;
+            isHoldingMenuButtonForGrab = false;
         }
     }
 
@@ -160,6 +160,7 @@ public class KTTrackedController : MonoBehaviour
         }
         else
         {
+            SetCurrentSelectable(null);
             GameObject holdable = TipZone.GetFloatingHoldableGO();
             if (holdable != null)
             {
