@@ -12,5 +12,6 @@ public class LED : MonoBehaviour
 		// Exactly one of the two objects is active at a time.
 		LEDOff.SetActive(!isEnabled);
 		LEDOn.SetActive(isEnabled);
+		State = isEnabled;
 	}
 }
