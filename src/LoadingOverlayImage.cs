@@ -36,7 +36,7 @@ public class LoadingOverlayImage : MonoBehaviour
 	public void FadeTo(float targetAlpha, float time)
 	{
 		// Images are turned on before fading, since a fade to zero turns them off at the end.
-		Image[] images = GetComponentsInChildren<Image>();
+		Image[] images = GetComponentsInChildren<Image>(true);
 		foreach( Image image in images ) {
 			image.gameObject.SetActive (true);
 		}
