@@ -8,6 +8,7 @@ using UnityEngine;
 public class MenuAnimateInLocalScaleDefaultEase : MenuAnimateInBase
 {
     protected LTDescr tween;
+    private Vector3 inTargetScale;
 
     public override void AnimateIn(Action onComplete)
     {
@@ -15,6 +16,7 @@ public class MenuAnimateInLocalScaleDefaultEase : MenuAnimateInBase
         // The target is read before the scale is shrunk, so calling this again mid-animation takes
         // the partial scale as the new target.
         Vector3 targetScale = transform.localScale;
+        inTargetScale = targetScale;
         // Kept inactive until the first tween update, so nothing shows during InDelay; the flag
         // makes the reactivation happen only once.
         gameObject.SetActive(false);
@@ -60,6 +62,12 @@ public class MenuAnimateInLocalScaleDefaultEase : MenuAnimateInBase
         if (tween != null && LeanTween.isTweening(tween.uniqueId))
         {
             tween.cancel();
+        }
+
+        if (tween != null)
+        {
+            transform.localScale = inTargetScale;
+            gameObject.SetActive(true);
         }
 
         tween = null;
