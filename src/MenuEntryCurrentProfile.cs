@@ -52,8 +52,8 @@ public class MenuEntryCurrentProfile : MenuEntry
 		{
 			gameObject.SetActive(true);
 			ProfileName.text = user.Name;
-			// The picture object is made active in both branches. With no picture, the previous
-			// texture stays on the material.
+			// The picture object is shown only when the user has a picture. With no picture, the
+			// texture is cleared and the picture object is hidden.
 			if (user.ProfilePic != null)
 			{
 				ProfilePic.gameObject.SetActive(true);
@@ -61,7 +61,8 @@ public class MenuEntryCurrentProfile : MenuEntry
 			}
 			else
 			{
-				ProfilePic.gameObject.SetActive(true);
+				ProfilePic.material.mainTexture = null;
+				ProfilePic.gameObject.SetActive(false);
 			}
 		}
 	}
