@@ -19,6 +19,7 @@ public class MissionTableOfContentsToCEntry : MissionTableOfContentsEntry
 
 	protected int section;
 	protected int subSection;
+	protected string term;
 
 	public virtual void Awake()
 	{
@@ -28,8 +29,8 @@ public class MissionTableOfContentsToCEntry : MissionTableOfContentsEntry
 
 	public void UpdateState()
 	{
-		// Reapplies the stored numbers but passes the current displayed text as the term.
-		this.Setup(section, subSection, EntryText.text, ToCID);
+		// Reapplies the stored numbers and the stored term.
+		this.Setup(section, subSection, this.term, ToCID);
 	}
 
 	public void Setup(int section, int subSection, string term, string tocID)
@@ -44,6 +45,7 @@ public class MissionTableOfContentsToCEntry : MissionTableOfContentsEntry
 
 		this.section = section;
 		this.subSection = subSection;
+		this.term = term;
 
 		// Without this, lineCount would still hold the value from the text before the new term.
 		EntryText.ForceMeshUpdate(); // Need to update the mesh so we can get the updated line count.
