@@ -25,7 +25,10 @@ public class ModAudio : MonoBehaviour
 			DarkTonic.MasterAudio.PlaySoundResult result = DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(empty, transform, 1f, null, 0f, null, false, false);
 			kmaudioRef.StopSound += delegate()
 			{
-				result.ActingVariation.Stop(false, false);
+				if (result != null && result.ActingVariation != null)
+				{
+					result.ActingVariation.Stop(false, false);
+				}
 			};
 		}
 		return kmaudioRef;
@@ -38,12 +41,18 @@ public class ModAudio : MonoBehaviour
 		// groups.
 		name = this.ModName + "_" + name;
 		DarkTonic.MasterAudio.PlaySoundResult result = DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(name, transform, 1f, null, 0f, null, false, false);
-		// Assumes playback started; the loop flag is set on the variation that was actually
+		// Only if playback started; the loop flag is set on the variation that was actually
 		// chosen.
-		result.ActingVariation.VarAudio.loop = loop;
+		if (result != null && result.ActingVariation != null)
+		{
+			result.ActingVariation.VarAudio.loop = loop;
+		}
 		kmaudioRef.StopSound += delegate()
 		{
-			result.ActingVariation.Stop(false, false);
+			if (result != null && result.ActingVariation != null)
+			{
+				result.ActingVariation.Stop(false, false);
+			}
 		};
 		return kmaudioRef;
 	}

@@ -461,6 +461,8 @@ namespace Tests
 
                 Assert.Contains(group.GetComponentsInChildren<AudioSource>(), s => s.loop);
                 Assert.DoesNotContain(log.Messages, m => m.Contains("Could not locate Sound Group"));
+                // A sound the mod did not ship plays nothing, and stopping it does nothing.
+                audio.PlaySoundAtTransformWithRef("nosuch", audio.transform, true).StopSound();
             }
         }
 
