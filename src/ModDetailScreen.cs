@@ -326,7 +326,7 @@ public class ModDetailScreen : MenuScreen
 
 		// Decides from the state cached by the last refresh, not from the fresh query above it.
 		bool subscribed = (currentItemState & EItemState.k_EItemStateSubscribed) == EItemState.k_EItemStateSubscribed;
-		if (subscribed)
+		if (subscribed && !modInfo.SteamInfo.IsCollection)
 		{
 			Unsubscribe();
 		}

@@ -515,6 +515,11 @@ namespace Tests
                 Assert.Equal(new[] { "First", "Second" }, details.CollectionPanel.GetComponentsInChildren<ChildItemEntry>().Select(c => c.Title.text).ToArray());
                 details.SubscribeButton.HandleInteract();
                 Assert.True(Engine.RunUntil(() => new ulong[] { 1200, 1201, 1202 }.All(id => IsSubscribed(new PublishedFileId_t(id))), 120));
+                // Subscribe All pressed again on the subscribed collection keeps it and its items.
+                Engine.Run(60);
+                details.SubscribeButton.HandleInteract();
+                Engine.Run(120);
+                Assert.True(new ulong[] { 1200, 1201, 1202 }.All(id => IsSubscribed(new PublishedFileId_t(id))));
 
                 details.UnsubscribeButton.HandleInteract();
                 Assert.True(Engine.RunUntil(() => new ulong[] { 1200, 1201, 1202 }.All(id => !IsSubscribed(new PublishedFileId_t(id))), 120));
