@@ -21,6 +21,8 @@ public class Oscilloscope : InteractiveObject
 
     private RenderTexture rTexture;
 
+    private Texture2D waveTexture;
+
     private float[] basePattern;
 
     // Use this for initialization
@@ -60,6 +62,11 @@ public class Oscilloscope : InteractiveObject
         wavetex.Apply();
 
         GetComponent<Renderer>().material.mainTexture = wavetex;
+        if (waveTexture != null)
+        {
+            Destroy(waveTexture);
+        }
+        waveTexture = wavetex;
     }
 
     private Mesh GetMeshForPattern(float[] pattern)
@@ -152,9 +159,8 @@ public class Oscilloscope : InteractiveObject
 
     public override void InteractEnded()
     {
-        // The check is one-sided: any offset at or above correctOffset passes, because the
-        // difference is then no greater than zero.
-        if (correctOffset - offset < ErrorMargin)
+        // The check passes when offset is within ErrorMargin of correctOffset on either side.
+        if (Mathf.Abs(correctOffset - offset) < ErrorMargin)
         {
             //Done interacting
             ParentComponent.OnPass(ParentComponent);

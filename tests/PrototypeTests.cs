@@ -154,7 +154,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheOscilloscopeStrikesBelowTheTargetPhaseAndIsSolvedAtOrAboveIt()
+        public void TheOscilloscopeStrikesOffTheTargetPhaseOnEitherSideAndIsSolvedAtIt()
         {
             OscilloscopeComponent scope = GameHarness.StartPrototypeRound<OscilloscopeComponent>(37, Scenes.BuildOscilloscopePrototype);
             Selectable display = scope.Display.GetComponent<Selectable>();
@@ -169,8 +169,12 @@ namespace Tests
             Assert.Equal(ComponentTypeEnum.Mod, RecordManager.Instance.GetCurrentRecord().Strikes.Single(s => s != null).ComponentType);
             Assert.Equal(1, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_STRIKES));
 
-            // A phase far above the target still passes: the check is one-sided.
+            // A phase far above the target strikes too; back at the target it passes.
             display.HandleAnalog(20f, 0f);
+            display.HandleInteract();
+            display.OnInteractEnded();
+            Assert.Equal(2, scope.Bomb.NumStrikes);
+            display.HandleAnalog(-16f, 0f);
             display.HandleInteract();
             display.OnInteractEnded();
             Assert.True(scope.IsSolved);
