@@ -49,7 +49,7 @@ public class Rotater : MonoBehaviour
 		}
 		float num = this.targetEuler - this.startEuler;
 		// Duration is degrees over speed: a 10 degree turn at 10 takes one second.
-		this.endSeconds = num / this.RotationSpeed + this.startSeconds;
+		this.endSeconds = Mathf.Abs(num) / this.RotationSpeed + this.startSeconds;
 	}
 
 	private void Update()
