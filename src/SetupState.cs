@@ -113,12 +113,12 @@ public class SetupState : MonoBehaviour
         // The bomb binder is selected by default when the room is entered.
         selectable.DefaultSelectableIndex = index2;
         bool shouldActivateModManager = ProgressionManager.Instance.CanPlayFreeplay() && ModManager.Instance.ShouldShowModBrochure();
-        if (shouldActivateModManager)
+        if (shouldActivateModManager && this.setupRoom.ModManagerHoldable != null)
         {
             int index3 = selectable.ChildRowLength * setupSpawnPoints.Mods.SelectableIndexY + setupSpawnPoints.Mods.SelectableIndexX;
             selectable.Children[index3] = this.setupRoom.ModManagerHoldable.GetComponent<Selectable>();
         }
-        else
+        else if (this.setupRoom.ModManagerHoldable != null)
         {
             this.setupRoom.ModManagerHoldable.gameObject.SetActive(false);
         }
@@ -179,7 +179,10 @@ public class SetupState : MonoBehaviour
             this.setupRoom.ElevatorSwitch.gameObject.SetActive(false);
         }
         this.setupRoom.BombBinder.gameObject.SetActive(false);
-        this.setupRoom.ModManagerHoldable.gameObject.SetActive(false);
+        if (this.setupRoom.ModManagerHoldable != null)
+        {
+            this.setupRoom.ModManagerHoldable.gameObject.SetActive(false);
+        }
         int child1Index = selectable.GetNextEmptyChildIndex();
         selectable.Children[child1Index] = this.setupRoom.TournamentWhiteboard.TournamentDetailPage.StartButton;
         int child2Index = selectable.GetNextEmptyChildIndex();
