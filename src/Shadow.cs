@@ -11,7 +11,7 @@ public class Shadow : MonoBehaviour
 		bool isVisible = false;
 		// ShadowSource must be set before the first LateUpdate. ShadowSource.Start does this right
 		// after creating the shadow.
-		if (this.ShadowSource.gameObject.activeInHierarchy == true)
+		if (this.ShadowSource != null && this.ShadowSource.gameObject.activeInHierarchy == true)
 		{
 			ShadowInfo shadowInfo = SceneManager.Instance.ShadowInfo;
 			if (shadowInfo != null && shadowInfo.ShadowLight.gameObject.activeInHierarchy == true && shadowInfo.ShadowLight.enabled == true)
