@@ -101,8 +101,9 @@ public class SteamWorkshopItemDetailsWorker : MonoBehaviour
         // Check the modInfoCache first
         if (SteamWorkshopRequestManager.Instance.ModInfoCache.ContainsKey(fileID))
         {
-	        // On a cache hit, Result keeps whatever value it already had, and Complete calls
+	        // On a cache hit, Result is set to k_EResultOK, and Complete calls
 	        // UpdateModInfoCache only when it is k_EResultOK.
+	        this.Result = EResult.k_EResultOK;
 	        modInfo = SteamWorkshopRequestManager.Instance.ModInfoCache[fileID];
 	        Complete();
         	yield break;
