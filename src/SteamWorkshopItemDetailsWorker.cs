@@ -349,6 +349,7 @@ public class SteamWorkshopItemDetailsWorker : MonoBehaviour
             logger.WarnFormat("Error retrieving UGC child details! Handle: {0} parent: {1}", this.ugcQueryChildDetailsHandle, fileID);
         }
 
+		SteamUGC.ReleaseQueryUGCRequest(this.ugcQueryChildDetailsHandle);
 		// Runs on success and on failure alike, so the wait in GetItemDetails is always released.
 		ChangeState(State.GotChildDetails);
     }

@@ -145,6 +145,7 @@ public class SteamWorkshopQueryAllFavoritesRequest : UnityEngine.MonoBehaviour
 				}
 			}
 		}
+		Steamworks.SteamUGC.ReleaseQueryUGCRequest(queryUserUGCResult.m_handle);
 		// Finishing depends only on the count reaching the reported total. A total of 0 finishes
 		// after the first response.
 		if (this.numResultsReceived >= queryUserUGCResult.m_unTotalMatchingResults)

@@ -142,6 +142,11 @@ public class SteamWorkshopQueryAllUGCRequest : UnityEngine.MonoBehaviour
 			}
 			this.OnRequestComplete(this.queryResults, this.queryAllResult.m_unTotalMatchingResults, list);
 		}
+		if (this.ugcQueryAllHandle != Steamworks.UGCQueryHandle_t.Invalid)
+		{
+			Steamworks.SteamUGC.ReleaseQueryUGCRequest(this.ugcQueryAllHandle);
+			this.ugcQueryAllHandle = Steamworks.UGCQueryHandle_t.Invalid;
+		}
 		UnityEngine.Object.Destroy(base.gameObject);
 	}
 

@@ -93,6 +93,7 @@ public class SteamWorkshopQueryUGCDetailsRequest : UnityEngine.MonoBehaviour
 		{
 			this.OnRequestComplete(result, modInfo);
 		}
+		Steamworks.SteamUGC.ReleaseQueryUGCRequest(this.ugcQueryDetailsHandle);
 		UnityEngine.Object.Destroy(base.gameObject);
 	}
 

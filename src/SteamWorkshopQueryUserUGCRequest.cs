@@ -155,6 +155,7 @@ public class SteamWorkshopQueryUserUGCRequest : MonoBehaviour
             List<ModInfo> modInfoList = modInfoResults.OrderBy( kvp => kvp.Key ).Select( kvp => kvp.Value ).ToList();
             OnRequestComplete( queryResults, queryResult.m_unTotalMatchingResults, modInfoList );
         }
+        SteamUGC.ReleaseQueryUGCRequest( ugcQueryUserUGCHandle );
 
         // The request owns its GameObject, and destroying it also removes the worker children
         // parented under it.

@@ -138,6 +138,12 @@ namespace Steamworks
             });
         }
 
+        public static bool ReleaseQueryUGCRequest(UGCQueryHandle_t handle)
+        {
+            SteamAPI.TestIfAvailableClient();
+            return queries.Remove(handle.m_UGCQueryHandle);
+        }
+
         public static bool GetQueryUGCResult(UGCQueryHandle_t handle, uint index, out SteamUGCDetails_t pDetails)
         {
             Query query = GetSentQuery(handle, index);
