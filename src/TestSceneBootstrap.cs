@@ -14,6 +14,9 @@ public class TestSceneBootstrap : MonoBehaviour
 {
     public GlobalPrefabs GlobalPrefabsPrefab;
 
+    private bool initialized;
+    private bool startPending;
+
     /// <summary>
     /// Fixed step for 90 Hz.
     /// </summary>
@@ -58,12 +61,22 @@ public class TestSceneBootstrap : MonoBehaviour
         KTInputManager.Instance.SetPlayerController(AbstractPlatformUtil.Instance.PlayerController);
         AbstractPlatformUtil.Instance.PlayerController.FloatingHoldableTargetTransform.Initialize();
 
-        // Mouse here, then Motion in Start; Start can run before this coroutine has finished.
+        // Mouse here, then Motion in Start; Start waits until this coroutine has finished.
         KTInputManager.Instance.SetControlType(ControlType.Mouse, true);
+        initialized = true;
+        if (startPending)
+        {
+            Start();
+        }
     }
 
     private void Start()
     {
+        if (!initialized)
+        {
+            startPending = true;
+            return;
+        }
         // Missions are shown on the scene with the bomb binder, so we need that defined.
         var bombBinder = FindObjectOfType<BombBinder>();
         if ( bombBinder != null)
