@@ -195,6 +195,7 @@ public class TouchControls : AbstractControls
 
 					// Check to make sure it's a child, since they can now be nested
 					Selectable temp = area;
+					Selectable previous;
 					bool successful = false;
 					// Walks up the parent chain until it runs out or reaches a selectable that is
 					// its own parent. This stops a self-parented root from looping forever. Only
@@ -205,8 +206,9 @@ public class TouchControls : AbstractControls
 						{
 							successful = true;
 						}
+						previous = temp;
 						temp = temp.Parent;
-					} while (temp != null && temp != temp.Parent);
+					} while (temp != null && temp != previous);
 					
 					// If we were successfully a child, then we can be selected
 					if (successful)
