@@ -148,6 +148,7 @@ public class SteamWorkshopQueryAllUGCRequest : MonoBehaviour
             List<ModInfo> modInfoList = modInfoResults.OrderBy( kvp => kvp.Key ).Select( kvp => kvp.Value ).ToList();
             OnRequestComplete( queryResults, queryResult.m_unTotalMatchingResults, modInfoList );
         }
+        SteamUGC.ReleaseQueryUGCRequest( ugcQueryAllUGCHandle );
 
         // Tears down this request and its worker children after the callback runs.
         Destroy( gameObject );
