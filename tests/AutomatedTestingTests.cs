@@ -1,4 +1,4 @@
-// The game's own test runner (-runTests), started from the player's command line as a person would (A1-A10), and the automated player's rules (A11, L33).
+// The game's own test runner (-runTests), started from the player's command line as a person would, and the automated player's rules.
 using System;
 using System.Collections;
 using System.Collections.Generic;

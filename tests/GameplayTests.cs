@@ -1,4 +1,4 @@
-// The gameplay round (L18, M3, L3), the bomb generator (L22, M49/M50) and the modules with their solvers (M36-M45, A11).
+// The gameplay round, the bomb generator and the modules with their solvers.
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.AutomatedTesting.Solvers;

@@ -1,6 +1,6 @@
-// Input (issues 8, 15): the player's input file, the input hub H1, rumble H2, the bot's virtual gamepad A12, the selection tree M51, holdables L25,
-// gamepad L26, mouse L30, camera rigs L29/M55, overrides M56, device profiles L31/M67, SimpleJSON M68, the input
-// buffer scene J1, the motion tutorial M57/M59, and the VR, gaze, 3-DOF and touch paths on a machine without them.
+// Input: the player's input file, the input hub, rumble, the bot's virtual gamepad, the selection tree, holdables,
+// gamepad, mouse, camera rigs, overrides, device profiles, SimpleJSON, the input
+// buffer scene, the motion tutorial, and the VR, gaze, 3-DOF and touch paths on a machine without them.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

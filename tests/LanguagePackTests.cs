@@ -1,4 +1,4 @@
-// Extra language packs from the `language` folder beside the game (L7), loaded by the title scene's localization manager.
+// Extra language packs from the `language` folder beside the game, loaded by the title scene's localization manager.
 using System;
 using System.IO;
 using Xunit;

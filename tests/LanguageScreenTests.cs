@@ -1,4 +1,4 @@
-// The language screens (L9): the list of languages, the confirmation, back out; the saved language at the next start (L2).
+// The language screens: the list of languages, the confirmation, back out; the saved language at the next start.
 using System.IO;
 using System.Linq;
 using EngineStandIn;

@@ -1,5 +1,5 @@
-// Leaderboard requests through the services and the Steam stand-in's leaderboards (A-E1), and the start's
-// submission of unreported best scores (A-E2).
+// Leaderboard requests through the services and the Steam stand-in's leaderboards, and the start's
+// submission of unreported best scores.
 using System;
 using System.Collections.Generic;
 using System.IO;

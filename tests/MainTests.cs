@@ -1,4 +1,4 @@
-// The main scene (M2 stage changes, M5 setup room, L10/M11 binder, L12 freeplay briefcase, M10/G dossier, M8 result pages).
+// The main scene (stage changes, setup room, binder, freeplay briefcase, dossier, result pages).
 using System.IO;
 using Assets.Scripts.AutomatedTesting;
 using Assets.Scripts.DossierMenu;

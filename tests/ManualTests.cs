@@ -1,4 +1,4 @@
-// The bomb manual on screen: the in-game interactive manual (L32), the second-screen manual (M60) and the stand-alone manual scene (L43).
+// The bomb manual on screen: the in-game interactive manual, the second-screen manual and the stand-alone manual scene.
 using System.Collections.Generic;
 using Assets.Scripts.AutomatedTesting;
 using Assets.Scripts.Input;

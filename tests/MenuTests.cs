@@ -1,6 +1,6 @@
-// The setup room's menus (M6 the in-game manual, M7 the dossier hotkey, L13 the dossier title menu, L17 the controls poster,
-// L14 the version label, G1/G2/G6/G7 dossier pages, L11 leaderboards in the binder, L6/L8 localization, M9 the screen stack,
-// L12 the freeplay briefcase's limits; rules of G3/G4 sound and graphics pages, L9 languages, M8 result pages, M10 the cover, M12 the tutorial page).
+// The setup room's menus (the in-game manual, the dossier hotkey, the dossier title menu, the controls poster,
+// the version label, dossier pages, leaderboards in the binder, localization, the screen stack,
+// the freeplay briefcase's limits; rules of sound and graphics pages, languages, result pages, the cover, the tutorial page).
 using System.Collections.Generic;
 using System.IO;
 using Assets.Scripts;

@@ -1,4 +1,4 @@
-// Tests of mods' content: mod folders with a bundle file, loaded through the mod manager into the setup room and a round (M15-M17, M27-M35, A-D3).
+// Tests of mods' content: mod folders with a bundle file, loaded through the mod manager into the setup room and a round.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,7 +14,7 @@ namespace Tests
 {
     public class ModContentTests
     {
-        #region Loading mods (M16, M17)
+        #region Loading mods
 
         [Fact]
         public void AModsModuleIsOnAModsOnlyFreeplayBombAndItsPassAndStrikeReachTheBomb()
@@ -244,7 +244,7 @@ namespace Tests
 
         #endregion
 
-        #region The mod kit (M27-M31)
+        #region The mod kit
 
         [Fact]
         public void KMBombInfoAnswersAboutTheBombInPlay()
@@ -468,7 +468,7 @@ namespace Tests
 
         #endregion
 
-        #region Bombs, rooms, holdables and missions (M32-M35, A-D3)
+        #region Bombs, rooms, holdables and missions
 
         [Fact]
         public void AModsMissionIsInItsBindersContentsAndStartsWithItsModule()
@@ -636,7 +636,7 @@ namespace Tests
 
         #endregion
 
-        #region The Workshop's installed items (M15)
+        #region The Workshop's installed items
 
         [Fact]
         public void AnInstalledWorkshopItemWithoutItsIdInItsInfoTakesItFromItsFolder()

@@ -14,7 +14,7 @@ namespace Tests
 {
     public class ModManagerTests
     {
-        #region The warning and the hub (M14, M20)
+        #region The warning and the hub
 
         [Fact]
         public void EnablingModsAtTheWarningOpensTheHub()
@@ -76,7 +76,7 @@ namespace Tests
 
         #endregion
 
-        #region Installed mods (M15, M18, M19)
+        #region Installed mods
 
         [Fact]
         public void ManageModsListsInstalledModsByTitle()
@@ -196,7 +196,7 @@ namespace Tests
 
         #endregion
 
-        #region Loading mods and the manual (M16, M17)
+        #region Loading mods and the manual
 
         [Fact]
         public void ReturningToTheGameLoadsTheModsBuildsTheManualAndGoesBackToSetup()
@@ -269,7 +269,7 @@ namespace Tests
 
         #endregion
 
-        #region The Workshop (M20-M26)
+        #region The Workshop
 
         [Fact]
         public void WithSteamTheHubShowsTheWorkshopAndPendingDownloads()

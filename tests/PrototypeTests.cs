@@ -1,4 +1,4 @@
-// The prototype modules on a bomb: music (M46), oscilloscope (M47), the rhythm parts machine (M48, A-I5), IC path (L23), gas vent (A-I6), test keypad, tic-tac-toe; the tutorial big button (M58).
+// The prototype modules on a bomb: music, oscilloscope, the rhythm parts machine, IC path, gas vent, test keypad, tic-tac-toe; the tutorial big button.
 using System.Linq;
 using System.Reflection;
 using Assets.Prototype.GasVent;

@@ -1,4 +1,4 @@
-// A round's extras: a tournament round (M13), the spectator overlay (M61), the music (L20, M62, M63), a mission id that does not exist.
+// A round's extras: a tournament round, the spectator overlay, the music, a mission id that does not exist.
 using System.IO;
 using System.Linq;
 using Assets.Scripts.AutomatedTesting;

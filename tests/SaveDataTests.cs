@@ -1,4 +1,4 @@
-// Save data kept in the persistent data folder and read back on the next start (L2, A-B5, A-C1 to A-C5, records).
+// Save data kept in the persistent data folder and read back on the next start, and the records.
 using System.IO;
 using System.Linq;
 using Assets.Scripts;

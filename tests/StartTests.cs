@@ -1,4 +1,4 @@
-// The start (M1) and the platform layer it sets up (A-B1 to A-B4).
+// The start and the platform layer it sets up.
 using System.IO;
 using System.Linq;
 using Assets.Scripts.Platform;

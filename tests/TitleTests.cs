@@ -1,4 +1,4 @@
-// The title scene (L1 title screen, L2 the language of an old save, L4 background scene loading, L5 loading overlay, M62 title music, M64 fades).
+// The title scene (the title screen, the language of an old save, background scene loading, the loading overlay, the title music, fades).
 using System.IO;
 using System.Linq;
 using Assets.Scripts.Settings;

@@ -1,4 +1,4 @@
-// The developer tools run in their own scenes or from their context menus: demo recording (L34), screenshots (L35, L37), controls mock-ups (L36), lightmap preview (L38), leak detector (L39), ambient-light tuner (L40), FPS counter (L41), follow-camera test (L42), test boot (L44), bake scale (L45); the tournament tester, the test scene bootstrap and the test components.
+// The developer tools run in their own scenes or from their context menus: demo recording, screenshots, controls mock-ups, lightmap preview, leak detector, ambient-light tuner, FPS counter, follow-camera test, test boot, bake scale; the tournament tester, the test scene bootstrap and the test components.
 using System.IO;
 using System.Linq;
 using EngineStandIn;
