@@ -29,7 +29,7 @@ namespace Assets.Scripts.Platform.Common.IO
         public static void LoadFile<T>(string path, bool usePersistentDataPath = true, LoadComplete<T> onComplete = null)
         {
             T loadedObject;
-            bool hasErrors = false;
+            bool success = false;
 
             string updatedPath = path;
             if (usePersistentDataPath)
@@ -50,7 +50,7 @@ namespace Assets.Scripts.Platform.Common.IO
 
                 // This flag is set only when deserialization succeeds and is passed to onComplete
                 // as is.
-                hasErrors = true;
+                success = true;
 
                 logger.InfoFormat("Successfully loaded \"{0}\".",
                     updatedPath);
@@ -64,7 +64,7 @@ namespace Assets.Scripts.Platform.Common.IO
 
             if (onComplete != null)
             {
-                onComplete(loadedObject, hasErrors);
+                onComplete(loadedObject, success);
             }
         }
 
