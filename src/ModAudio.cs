@@ -15,14 +15,14 @@ public class ModAudio : MonoBehaviour
 
 	private KMAudio.KMAudioRef PlayGameSoundAtTransformWithRef(KMSoundOverride.SoundEffect sound, Transform transform)
 	{
-		string empty = string.Empty;
+		string groupName = string.Empty;
 		// A game sound with no mapping plays nothing; a reference is still returned, but stopping
 		// it does nothing.
-		bool flag = ModSoundMap.GroupNameMap.TryGetValue(sound, out empty);
+		bool hasGroupName = ModSoundMap.GroupNameMap.TryGetValue(sound, out groupName);
 		KMAudio.KMAudioRef kmaudioRef = new KMAudio.KMAudioRef();
-		if (flag)
+		if (hasGroupName)
 		{
-			DarkTonic.MasterAudio.PlaySoundResult result = DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(empty, transform, 1f, null, 0f, null, false, false);
+			DarkTonic.MasterAudio.PlaySoundResult result = DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(groupName, transform, 1f, null, 0f, null, false, false);
 			kmaudioRef.StopSound += delegate()
 			{
 				if (result != null && result.ActingVariation != null)
@@ -65,11 +65,10 @@ public class ModAudio : MonoBehaviour
 
 	protected void PlayGameSoundAtTransform(KMSoundOverride.SoundEffect sound, Transform transform)
 	{
-		string empty = string.Empty;
-		bool flag = ModSoundMap.GroupNameMap.TryGetValue(sound, out empty);
-		if (flag)
+		string groupName = string.Empty;
+		if (ModSoundMap.GroupNameMap.TryGetValue(sound, out groupName))
 		{
-			DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransformAndForget(empty, transform, 1f, null, 0f, null);
+			DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransformAndForget(groupName, transform, 1f, null, 0f, null);
 		}
 	}
 

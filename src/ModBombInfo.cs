@@ -82,7 +82,7 @@ public class ModBombInfo : MonoBehaviour
 	/// </summary>
 	public List<string> GetModuleNames()
 	{
-		List<string> list = new List<string>();
+		List<string> moduleNames = new List<string>();
 		using (List<BombComponent>.Enumerator enumerator = this.GetBombComponents().GetEnumerator())
 		{
 			while (enumerator.MoveNext())
@@ -90,16 +90,16 @@ public class ModBombInfo : MonoBehaviour
 				BombComponent bombComponent = enumerator.Current;
 				if (bombComponent.ComponentType != ComponentTypeEnum.Empty && bombComponent.ComponentType != ComponentTypeEnum.Timer)
 				{
-					list.Add(this.GetBombComponentName(bombComponent));
+					moduleNames.Add(this.GetBombComponentName(bombComponent));
 				}
 			}
 		}
-		return list;
+		return moduleNames;
 	}
 
 	public List<string> GetSolvableModuleNames()
 	{
-		List<string> list = new List<string>();
+		List<string> solvableModuleNames = new List<string>();
 		using (List<BombComponent>.Enumerator enumerator = this.GetBombComponents().GetEnumerator())
 		{
 			while (enumerator.MoveNext())
@@ -107,11 +107,11 @@ public class ModBombInfo : MonoBehaviour
 				BombComponent bombComponent = enumerator.Current;
 				if (bombComponent.IsSolvable)
 				{
-					list.Add(this.GetBombComponentName(bombComponent));
+					solvableModuleNames.Add(this.GetBombComponentName(bombComponent));
 				}
 			}
 		}
-		return list;
+		return solvableModuleNames;
 	}
 
 	/// <summary>
@@ -120,7 +120,7 @@ public class ModBombInfo : MonoBehaviour
 	/// </summary>
 	public List<string> GetSolvedModuleNames()
 	{
-		List<string> list = new List<string>();
+		List<string> solvedModuleNames = new List<string>();
 		using (List<BombComponent>.Enumerator enumerator = this.GetBombComponents().GetEnumerator())
 		{
 			while (enumerator.MoveNext())
@@ -128,11 +128,11 @@ public class ModBombInfo : MonoBehaviour
 				BombComponent bombComponent = enumerator.Current;
 				if (bombComponent.IsSolvable && bombComponent.IsSolved)
 				{
-					list.Add(this.GetBombComponentName(bombComponent));
+					solvedModuleNames.Add(this.GetBombComponentName(bombComponent));
 				}
 			}
 		}
-		return list;
+		return solvedModuleNames;
 	}
 
 	public List<string> GetWidgetQueryResponses(string queryKey, string queryInfo)
@@ -175,16 +175,15 @@ public class ModBombInfo : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		KMBombInfo component = base.GetComponent<KMBombInfo>();
-		component.TimeHandler += this.GetTime;
-		component.FormattedTimeHandler += this.GetFormattedTime;
-		component.StrikesHandler += this.GetStrikes;
-		component.ModuleNamesHandler += this.GetModuleNames;
-		component.SolvableModuleNamesHandler += this.GetSolvableModuleNames;
-		component.SolvedModuleNamesHandler += this.GetSolvedModuleNames;
-		component.WidgetQueryResponsesHandler += this.GetWidgetQueryResponses;
-		KMBombInfo kmbombInfo = component;
-		kmbombInfo.IsBombPresentHandler = (KMBombInfo.KMIsBombPresent)Delegate.Combine(kmbombInfo.IsBombPresentHandler, new KMBombInfo.KMIsBombPresent(this.IsBombPresent));
+		KMBombInfo bombInfo = base.GetComponent<KMBombInfo>();
+		bombInfo.TimeHandler += this.GetTime;
+		bombInfo.FormattedTimeHandler += this.GetFormattedTime;
+		bombInfo.StrikesHandler += this.GetStrikes;
+		bombInfo.ModuleNamesHandler += this.GetModuleNames;
+		bombInfo.SolvableModuleNamesHandler += this.GetSolvableModuleNames;
+		bombInfo.SolvedModuleNamesHandler += this.GetSolvedModuleNames;
+		bombInfo.WidgetQueryResponsesHandler += this.GetWidgetQueryResponses;
+		bombInfo.IsBombPresentHandler += this.IsBombPresent;
 		Events.BombEvents.OnBombDetonated += this.OnBombDetonated;
 		Events.BombEvents.OnBombSolved += this.OnBombSolved;
 	}

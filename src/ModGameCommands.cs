@@ -12,10 +12,9 @@ public class ModGameCommands : MonoBehaviour
 	private void Awake()
 	{
 		KMGameCommands component = base.GetComponent<KMGameCommands>();
-		component.OnStartMission = (KMGameCommands.KMStartMissionCommand)Delegate.Combine(component.OnStartMission, new KMGameCommands.KMStartMissionCommand(this.StartMission));
+		component.OnStartMission += this.StartMission;
 		component.OnCauseStrike += this.CauseStrike;
-		KMGameCommands kmgameCommands = component;
-		kmgameCommands.OnStartCustomMission = (KMGameCommands.KMStartCustomMissionCommand)Delegate.Combine(kmgameCommands.OnStartCustomMission, new KMGameCommands.KMStartCustomMissionCommand(this.StartCustomMission));
+		component.OnStartCustomMission += this.StartCustomMission;
 		component.OnGetBombs += this.GetBombs;
 		component.OnCreateBomb += this.CreateBomb;
 		component.OnRemoveSolvedBomb += this.RemoveSolvedBomb;

@@ -16,11 +16,9 @@ public class ModGameInfo : MonoBehaviour
 		Events.EnvironmentEvents.OnLightsOff += this.OnLightsOff;
 		Events.EnvironmentEvents.OnAlarmClockChange += this.OnAlarmClockChange;
 		KMGameInfo component = base.GetComponent<KMGameInfo>();
-		component.OnGetAvailableModuleInfo = (KMGameInfo.KMGetAvailableModuleInfoDelgate)Delegate.Combine(component.OnGetAvailableModuleInfo, new KMGameInfo.KMGetAvailableModuleInfoDelgate(this.GetAvailableModuleInfo));
-		KMGameInfo component2 = base.GetComponent<KMGameInfo>();
-		component2.OnGetMaximumBombModules = (KMGameInfo.KMGetMaximumBombModulesDelgate)Delegate.Combine(component2.OnGetMaximumBombModules, new KMGameInfo.KMGetMaximumBombModulesDelgate(this.GetMaximumBombModules));
-		KMGameInfo component3 = base.GetComponent<KMGameInfo>();
-		component3.OnGetMaximumModulesFrontFace = (KMGameInfo.KMGetMaximumModulesFrontFaceDelgate)Delegate.Combine(component3.OnGetMaximumModulesFrontFace, new KMGameInfo.KMGetMaximumModulesFrontFaceDelgate(this.GetMaximumModulesFrontFace));
+		component.OnGetAvailableModuleInfo += this.GetAvailableModuleInfo;
+		component.OnGetMaximumBombModules += this.GetMaximumBombModules;
+		component.OnGetMaximumModulesFrontFace += this.GetMaximumModulesFrontFace;
 	}
 
 	/// <summary>
@@ -54,9 +52,9 @@ public class ModGameInfo : MonoBehaviour
 		{
 			list.Add(this.CreateModuleInfo(modBombComponent.GetModComponentType(), modBombComponent.GetModuleDisplayName(), false, true, ComponentTypeEnum.Empty));
 		}
-		foreach (ComponentTypeEnum componentTypeEnum2 in MissionUtil.GetBaseGameSpecialComponentList(SpecialComponentTypeEnum.ALL_NEEDY))
+		foreach (ComponentTypeEnum componentTypeEnum in MissionUtil.GetBaseGameSpecialComponentList(SpecialComponentTypeEnum.ALL_NEEDY))
 		{
-			list.Add(this.CreateModuleInfo(componentTypeEnum2.ToString(), MissionUtil.GetLocalizedModuleName(componentTypeEnum2), true, false, componentTypeEnum2));
+			list.Add(this.CreateModuleInfo(componentTypeEnum.ToString(), MissionUtil.GetLocalizedModuleName(componentTypeEnum), true, false, componentTypeEnum));
 		}
 		foreach (ModNeedyComponent modNeedyComponent in ModManager.Instance.GetNeedyModules())
 		{

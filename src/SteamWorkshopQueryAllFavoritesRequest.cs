@@ -100,10 +100,9 @@ public class SteamWorkshopQueryAllFavoritesRequest : UnityEngine.MonoBehaviour
 	public void SendNextQueryUserUGCRequest()
 	{
 		Steamworks.AppId_t nAppId = Steamworks.SteamUtils.GetAppID();
-		uint num = this.numResultsReceived;
 		// Pages hold 50 items and are numbered from 1. For example, 0 received gives page 1, 50
 		// gives page 2, and 120 gives page 3.
-		uint unPage = num / 50u + 1u;
+		uint unPage = this.numResultsReceived / 50u + 1u;
 		// The query uses the current user's account ID, with this app as the consumer.
 		this.ugcQueryUserUGCHandle = Steamworks.SteamUGC.CreateQueryUserUGCRequest(Steamworks.SteamUser.GetSteamID().GetAccountID(), this.listType, this.matchingType, this.sortOrder, Steamworks.AppId_t.Invalid, nAppId, unPage);
 		Steamworks.SteamUGC.SetMatchAnyTag(this.ugcQueryUserUGCHandle, true);
@@ -134,14 +133,14 @@ public class SteamWorkshopQueryAllFavoritesRequest : UnityEngine.MonoBehaviour
 		this.numResultsReceived += queryUserUGCResult.m_unNumResultsReturned;
 		if (this.Result == Steamworks.EResult.k_EResultOK)
 		{
-			Steamworks.SteamUGCDetails_t steamUGCDetails_t = default(Steamworks.SteamUGCDetails_t);
-			for (uint num = 0u; num < queryUserUGCResult.m_unNumResultsReturned; num += 1u)
+			Steamworks.SteamUGCDetails_t itemDetails = default(Steamworks.SteamUGCDetails_t);
+			for (uint index = 0u; index < queryUserUGCResult.m_unNumResultsReturned; index += 1u)
 			{
-				Steamworks.SteamUGC.GetQueryUGCResult(queryUserUGCResult.m_handle, num, out steamUGCDetails_t);
+				Steamworks.SteamUGC.GetQueryUGCResult(queryUserUGCResult.m_handle, index, out itemDetails);
 				// Only these two file types are kept; other items are counted but skipped.
-				if (steamUGCDetails_t.m_eFileType == Steamworks.EWorkshopFileType.k_EWorkshopFileTypeCollection || steamUGCDetails_t.m_eFileType == Steamworks.EWorkshopFileType.k_EWorkshopFileTypeCommunity)
+				if (itemDetails.m_eFileType == Steamworks.EWorkshopFileType.k_EWorkshopFileTypeCollection || itemDetails.m_eFileType == Steamworks.EWorkshopFileType.k_EWorkshopFileTypeCommunity)
 				{
-					this.favorites.Add(steamUGCDetails_t.m_nPublishedFileId);
+					this.favorites.Add(itemDetails.m_nPublishedFileId);
 				}
 			}
 		}

@@ -121,7 +121,7 @@ public class SteamWorkshopQueryAllUGCRequest : UnityEngine.MonoBehaviour
 		}
 		// Every response counts, even one without ModInfo, so the count always reaches the number
 		// returned.
-		if (this.numResponsesReceived == (long)((ulong)this.queryAllResult.m_unNumResultsReturned))
+		if (this.numResponsesReceived == this.queryAllResult.m_unNumResultsReturned)
 		{
 			this.Complete();
 		}
@@ -134,13 +134,13 @@ public class SteamWorkshopQueryAllUGCRequest : UnityEngine.MonoBehaviour
 		{
 			// Results are ordered by result index, which is the item's position in the page and
 			// not the order the workers finished in.
-			System.Collections.Generic.List<Assets.Scripts.Mods.ModInfo> list = System.Linq.Enumerable.ToList<Assets.Scripts.Mods.ModInfo>(System.Linq.Enumerable.Select<System.Collections.Generic.KeyValuePair<uint, Assets.Scripts.Mods.ModInfo>, Assets.Scripts.Mods.ModInfo>(System.Linq.Enumerable.OrderBy<System.Collections.Generic.KeyValuePair<uint, Assets.Scripts.Mods.ModInfo>, uint>(this.modInfoResults, (System.Collections.Generic.KeyValuePair<uint, Assets.Scripts.Mods.ModInfo> kvp) => kvp.Key), (System.Collections.Generic.KeyValuePair<uint, Assets.Scripts.Mods.ModInfo> kvp) => kvp.Value));
+			System.Collections.Generic.List<Assets.Scripts.Mods.ModInfo> orderedResults = System.Linq.Enumerable.ToList<Assets.Scripts.Mods.ModInfo>(System.Linq.Enumerable.Select<System.Collections.Generic.KeyValuePair<uint, Assets.Scripts.Mods.ModInfo>, Assets.Scripts.Mods.ModInfo>(System.Linq.Enumerable.OrderBy<System.Collections.Generic.KeyValuePair<uint, Assets.Scripts.Mods.ModInfo>, uint>(this.modInfoResults, (System.Collections.Generic.KeyValuePair<uint, Assets.Scripts.Mods.ModInfo> kvp) => kvp.Key), (System.Collections.Generic.KeyValuePair<uint, Assets.Scripts.Mods.ModInfo> kvp) => kvp.Value));
 			// Vote ranking is redone locally, and only within this one page.
 			if (this.QueryType == Steamworks.EUGCQuery.k_EUGCQuery_RankedByVote)
 			{
-				SteamWorkshopQueryAllUGCRequest.SortResultByVote(list);
+				SteamWorkshopQueryAllUGCRequest.SortResultByVote(orderedResults);
 			}
-			this.OnRequestComplete(this.queryResults, this.queryAllResult.m_unTotalMatchingResults, list);
+			this.OnRequestComplete(this.queryResults, this.queryAllResult.m_unTotalMatchingResults, orderedResults);
 		}
 		if (this.ugcQueryAllHandle != Steamworks.UGCQueryHandle_t.Invalid)
 		{
@@ -164,8 +164,8 @@ public class SteamWorkshopQueryAllUGCRequest : UnityEngine.MonoBehaviour
 		Steamworks.AppId_t nAppId = Steamworks.SteamUtils.GetAppID();
 		// Pages hold 50 items and are numbered from 1. For example, startingIndex 0 to 49 gives
 		// page 1 and 75 gives page 2; an index in mid-page still fetches the whole page.
-		uint num = startingIndex / 50u + 1u;
-		this.ugcQueryAllHandle = Steamworks.SteamUGC.CreateQueryAllUGCRequest(queryType, matchingType, Steamworks.AppId_t.Invalid, nAppId, num);
+		uint workshopPage = startingIndex / 50u + 1u;
+		this.ugcQueryAllHandle = Steamworks.SteamUGC.CreateQueryAllUGCRequest(queryType, matchingType, Steamworks.AppId_t.Invalid, nAppId, workshopPage);
 		Steamworks.SteamUGC.SetReturnChildren(this.ugcQueryAllHandle, true);
 		// With match-any, an item needs only one of the required tags.
 		Steamworks.SteamUGC.SetMatchAnyTag(this.ugcQueryAllHandle, true);
@@ -185,7 +185,7 @@ public class SteamWorkshopQueryAllUGCRequest : UnityEngine.MonoBehaviour
 		{
 			queryType,
 			matchingType,
-			num,
+			workshopPage,
 			(requiredTags == null) ? string.Empty : string.Join(",", requiredTags.ToArray())
 		});
 		Steamworks.SteamAPICall_t hAPICall = Steamworks.SteamUGC.SendQueryUGCRequest(this.ugcQueryAllHandle);
@@ -219,35 +219,35 @@ public class SteamWorkshopQueryAllUGCRequest : UnityEngine.MonoBehaviour
 	protected static void SortResultByVote(System.Collections.Generic.List<Assets.Scripts.Mods.ModInfo> results)
 	{
 		results.Sort((Assets.Scripts.Mods.ModInfo a, Assets.Scripts.Mods.ModInfo b) => {
-			int num = a.SteamInfo.NumVotesUp + a.SteamInfo.NumVotesDown;
-			int num2 = b.SteamInfo.NumVotesUp + b.SteamInfo.NumVotesDown;
-			int num3 = a.SteamInfo.NumVotesUp - a.SteamInfo.NumVotesDown;
-			int num4 = b.SteamInfo.NumVotesUp - b.SteamInfo.NumVotesDown;
+			int totalVotesA = a.SteamInfo.NumVotesUp + a.SteamInfo.NumVotesDown;
+			int totalVotesB = b.SteamInfo.NumVotesUp + b.SteamInfo.NumVotesDown;
+			int netScoreA = a.SteamInfo.NumVotesUp - a.SteamInfo.NumVotesDown;
+			int netScoreB = b.SteamInfo.NumVotesUp - b.SteamInfo.NumVotesDown;
 			// Net score is compared first, and items with no votes go last. For example, 10 up and
 			// 2 down (net 8) sorts before 5 up and 0 down (net 5).
-			if (num3 != num4)
+			if (netScoreA != netScoreB)
 			{
-				if (num == 0)
+				if (totalVotesA == 0)
 				{
 					return 1;
 				}
-				if (num2 == 0)
+				if (totalVotesB == 0)
 				{
 					return -1;
 				}
-				return num4.CompareTo(num3);
+				return netScoreB.CompareTo(netScoreA);
 			}
 			else
 			{
 				// Items with equal net score and different vote totals are not ranked further here
 				// unless one of them has no votes.
-				if (num != num2)
+				if (totalVotesA != totalVotesB)
 				{
-					if (num == 0)
+					if (totalVotesA == 0)
 					{
 						return 1;
 					}
-					if (num2 == 0)
+					if (totalVotesB == 0)
 					{
 						return -1;
 					}
@@ -258,10 +258,10 @@ public class SteamWorkshopQueryAllUGCRequest : UnityEngine.MonoBehaviour
 				{
 					return a.SteamInfo.NumVotesDown.CompareTo(b.SteamInfo.NumVotesDown);
 				}
-				int num5 = b.SteamInfo.LastUpdated.CompareTo(a.SteamInfo.LastUpdated);
-				if (num5 != 0)
+				int lastUpdatedComparison = b.SteamInfo.LastUpdated.CompareTo(a.SteamInfo.LastUpdated);
+				if (lastUpdatedComparison != 0)
 				{
-					return num5;
+					return lastUpdatedComparison;
 				}
 				return a.Title.CompareTo(b.Title);
 			}

@@ -66,34 +66,34 @@ namespace Assets.Scripts.Leaderboards
 				// otherwise scores go one request at a time.
 				if (AbstractServices.Instance.SupportsSingleBulkLeaderboardSubmissionRequest() && AbstractServices.Instance.MaxSingleBulkLeaderboardSubmissionCount() > 0)
 				{
-					Dictionary<string, int> dictionary = new Dictionary<string, int>(RemainingMissionIDs.Count);
-					List<string> list = new List<string>(RemainingMissionIDs.Count);
-					foreach (string text in RemainingMissionIDs)
+					Dictionary<string, int> scoresToSubmit = new Dictionary<string, int>(RemainingMissionIDs.Count);
+					List<string> scannedMissionIDs = new List<string>(RemainingMissionIDs.Count);
+					foreach (string missionID in RemainingMissionIDs)
 					{
 						// The cap counts only missions with unsent scores, so already-submitted
 						// missions in the scan do not use up batch slots.
-						if (dictionary.Count >= AbstractServices.Instance.MaxSingleBulkLeaderboardSubmissionCount())
+						if (scoresToSubmit.Count >= AbstractServices.Instance.MaxSingleBulkLeaderboardSubmissionCount())
 						{
 							break;
 						}
 						// Every scanned ID is removed afterwards, whether or not it had a score to
 						// send, so it is never revisited.
-						list.Add(text);
-						GameRecord bestRecordForMission = RecordManager.Instance.GetBestRecordForMission(text);
+						scannedMissionIDs.Add(missionID);
+						GameRecord bestRecordForMission = RecordManager.Instance.GetBestRecordForMission(missionID);
 						if (bestRecordForMission != null && !bestRecordForMission.SubmittedToLeaderboard)
 						{
-							dictionary.Add(text, bestRecordForMission.LeaderboardScore);
+							scoresToSubmit.Add(missionID, bestRecordForMission.LeaderboardScore);
 						}
 					}
-					foreach (string item in list)
+					foreach (string scannedMissionID in scannedMissionIDs)
 					{
-						RemainingMissionIDs.Remove(item);
+						RemainingMissionIDs.Remove(scannedMissionID);
 					}
 					// A batch with nothing to send ends the chain here, even if IDs remain; no
 					// further request is made for them.
-					if (dictionary.Count > 0)
+					if (scoresToSubmit.Count > 0)
 					{
-						lastBulkRequest = new LeaderboardBulkSubmitRequest(this, dictionary, userInteraction: false);
+						lastBulkRequest = new LeaderboardBulkSubmitRequest(this, scoresToSubmit, userInteraction: false);
 						lastBulkRequest.OnSubmitComplete += BulkRequest_OnSubmitComplete;
 						AbstractServices.Instance.LeaderboardMediator.MakeRequest(lastBulkRequest);
 					}
@@ -106,12 +106,12 @@ namespace Assets.Scripts.Leaderboards
 				{
 					// Takes from the end of the list so removal does not shift the remaining
 					// entries.
-					string text2 = RemainingMissionIDs[RemainingMissionIDs.Count - 1];
-					RemainingMissionIDs.Remove(text2);
-					GameRecord bestRecordForMission2 = RecordManager.Instance.GetBestRecordForMission(text2);
-					if (bestRecordForMission2 != null && !bestRecordForMission2.SubmittedToLeaderboard)
+					string missionID = RemainingMissionIDs[RemainingMissionIDs.Count - 1];
+					RemainingMissionIDs.Remove(missionID);
+					GameRecord bestRecordForMission = RecordManager.Instance.GetBestRecordForMission(missionID);
+					if (bestRecordForMission != null && !bestRecordForMission.SubmittedToLeaderboard)
 					{
-						lastRequest = new LeaderboardSubmitRequest(this, text2, bestRecordForMission2.LeaderboardScore, userInteraction: false);
+						lastRequest = new LeaderboardSubmitRequest(this, missionID, bestRecordForMission.LeaderboardScore, userInteraction: false);
 						lastRequest.OnLeaderboardError += Request_OnLeaderboardError;
 						lastRequest.OnSubmitComplete += Request_OnSubmitComplete;
 						AbstractServices.Instance.LeaderboardMediator.MakeRequest(lastRequest);

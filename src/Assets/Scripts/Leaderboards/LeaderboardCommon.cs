@@ -20,23 +20,23 @@ namespace Assets.Scripts.Leaderboards
 			{
 				// Orders by ascending rank, then higher score first, then the current player
 				// before others with the same rank and score.
-				int num = a.Rank.CompareTo(b.Rank);
-				if (num == 0)
+				int comparison = a.Rank.CompareTo(b.Rank);
+				if (comparison == 0)
 				{
-					num = b.Score.CompareTo(a.Score);
-					if (num == 0)
+					comparison = b.Score.CompareTo(a.Score);
+					if (comparison == 0)
 					{
 						if (a.IsMe)
 						{
-							num = -1;
+							comparison = -1;
 						}
 						else if (b.IsMe)
 						{
-							num = 1;
+							comparison = 1;
 						}
 					}
 				}
-				return num;
+				return comparison;
 			});
 
 			if (entries.Count > MAX_LEADERBOARD_ENTRIES_TO_SHOW)

@@ -39,13 +39,13 @@ namespace Assets.Scripts.Progression
 		{
 			// These types are never recorded as disarmed and are stripped from saves on load. The
 			// list is built here, so it exists before any instance method runs.
-			var list = new List<ComponentTypeEnum>();
-			list.Add(ComponentTypeEnum.NeedyKnob);
-			list.Add(ComponentTypeEnum.Mod);
-			list.Add(ComponentTypeEnum.NeedyMod);
-			list.Add(ComponentTypeEnum.NeedyCapacitor);
-			list.Add(ComponentTypeEnum.NeedyVentGas);
-			excludedComponentTypes = list;
+			var excludedTypes = new List<ComponentTypeEnum>();
+			excludedTypes.Add(ComponentTypeEnum.NeedyKnob);
+			excludedTypes.Add(ComponentTypeEnum.Mod);
+			excludedTypes.Add(ComponentTypeEnum.NeedyMod);
+			excludedTypes.Add(ComponentTypeEnum.NeedyCapacitor);
+			excludedTypes.Add(ComponentTypeEnum.NeedyVentGas);
+			excludedComponentTypes = excludedTypes;
 		}
 
 		/// <summary>
@@ -405,21 +405,21 @@ namespace Assets.Scripts.Progression
 			if (found)
 			{
 				// We want to recreate the array
-				var list = new List<ComponentTypeEnum>(data.DisarmedComponentTypes.Length);
-				list.AddRange(data.DisarmedComponentTypes);
+				var keptTypes = new List<ComponentTypeEnum>(data.DisarmedComponentTypes.Length);
+				keptTypes.AddRange(data.DisarmedComponentTypes);
 
 				// Remove all excluded types
 				foreach (var type in excludedComponentTypes)
 				{
-					if (list.Contains(type))
+					if (keptTypes.Contains(type))
 					{
-						list.Remove(type);
+						keptTypes.Remove(type);
 					}
 				}
 
 				// Recreate the array
-				data.DisarmedComponentTypes = new ComponentTypeEnum[list.Count];
-				list.CopyTo(data.DisarmedComponentTypes);
+				data.DisarmedComponentTypes = new ComponentTypeEnum[keptTypes.Count];
+				keptTypes.CopyTo(data.DisarmedComponentTypes);
 			}
 		}
 

@@ -16,8 +16,8 @@ namespace Assets.Scripts.Mods.Screens
 		/// </summary>
 		public static string CalculateRating(int numUp, int numDown, float rating)
 		{
-			int num = numUp + numDown;
-			if (num >= 25)
+			int totalVotes = numUp + numDown;
+			if (totalVotes >= 25)
 			{
 				return string.Format("{0} stars", Mathf.CeilToInt(rating * 5f));
 			}
