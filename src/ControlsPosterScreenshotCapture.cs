@@ -20,12 +20,12 @@ public class ControlsPosterScreenshotCapture : MonoBehaviour
 		LogMan.SetupInitialLogging();
 		DefuseBotScreenshotCapture defuseBotScreenshotCapture = new DefuseBotScreenshotCapture();
 		defuseBotScreenshotCapture.Initialize();
-		Camera component = base.GetComponent<Camera>();
+		Camera captureCamera = base.GetComponent<Camera>();
 		ControlsPosterMockup controlsPosterMockup = UnityEngine.Object.FindObjectOfType<ControlsPosterMockup>();
-		ControlsMockEnum[] array = (ControlsMockEnum[])Enum.GetValues(typeof(ControlsMockEnum));
-		for (int i = 0; i < array.Length; i++)
+		ControlsMockEnum[] mockTypes = (ControlsMockEnum[])Enum.GetValues(typeof(ControlsMockEnum));
+		for (int i = 0; i < mockTypes.Length; i++)
 		{
-			ControlsMockEnum controlsMockEnum = array[i];
+			ControlsMockEnum controlsMockEnum = mockTypes[i];
 			// The mockup is switched before the camera is resized so the render shows the matching
 			// controls.
 			controlsPosterMockup.ChangeControlsMockType(controlsMockEnum);
@@ -46,46 +46,46 @@ public class ControlsPosterScreenshotCapture : MonoBehaviour
 			Rect cropRect = new Rect(0f, 0f, 1f, 1f);
 			// LANG is left in the path, and the enum name gives, for example,
 			// "Controls-PS4Gamepad.png".
-			string arg = string.Format("Screenshots/bombmanualdotcom/img/lang/LANG/Controls-{0}.png", controlsMockEnum);
-			defuseBotScreenshotCapture.TakeCroppedScreenshotAllLanguages(cropRect, arg, false, component.targetTexture.width, component.targetTexture.height);
+			string screenshotPath = string.Format("Screenshots/bombmanualdotcom/img/lang/LANG/Controls-{0}.png", controlsMockEnum);
+			defuseBotScreenshotCapture.TakeCroppedScreenshotAllLanguages(cropRect, screenshotPath, false, captureCamera.targetTexture.width, captureCamera.targetTexture.height);
 		}
 	}
 
     private void SetSize(int width, int height)
 	{
-		Camera component = base.GetComponent<Camera>();
+		Camera captureCamera = base.GetComponent<Camera>();
 		// Each call makes a new RenderTexture and replaces the old target without releasing it.
-		component.targetTexture = new RenderTexture(width, height, 0);
+		captureCamera.targetTexture = new RenderTexture(width, height, 0);
 		// The preview quad is scaled at 300 pixels per unit, so 500x500 gives a 1.67 by 1.67 quad.
 		this.Preview.transform.localScale = new Vector3((float)width / 300f, (float)height / 300f);
 		this.Preview.name = string.Format("Preview-{0}x{1}", width, height);
-		this.Preview.GetComponent<MeshRenderer>().sharedMaterial.mainTexture = component.targetTexture;
+		this.Preview.GetComponent<MeshRenderer>().sharedMaterial.mainTexture = captureCamera.targetTexture;
 	}
 
     [ContextMenu("Preview Normal")]
 	private void SetNormal()
 	{
-		Camera component = base.GetComponent<Camera>();
-		component.transform.position = new Vector3(component.transform.position.x, 0.096f, component.transform.position.z);
-		component.orthographicSize = 0.33f;
+		Camera captureCamera = base.GetComponent<Camera>();
+		captureCamera.transform.position = new Vector3(captureCamera.transform.position.x, 0.096f, captureCamera.transform.position.z);
+		captureCamera.orthographicSize = 0.33f;
 		this.SetSize(500, 500);
 	}
 
     [ContextMenu("Preview Tall")]
 	private void SetTall()
 	{
-		Camera component = base.GetComponent<Camera>();
-		component.transform.position = new Vector3(component.transform.position.x, 0.096f, component.transform.position.z);
-		component.orthographicSize = 0.33f;
+		Camera captureCamera = base.GetComponent<Camera>();
+		captureCamera.transform.position = new Vector3(captureCamera.transform.position.x, 0.096f, captureCamera.transform.position.z);
+		captureCamera.orthographicSize = 0.33f;
 		this.SetSize(550, 700);
 	}
 
     [ContextMenu("Preview PS4")]
 	private void SetPS4()
 	{
-		Camera component = base.GetComponent<Camera>();
-		component.orthographicSize = 0.48f;
+		Camera captureCamera = base.GetComponent<Camera>();
+		captureCamera.orthographicSize = 0.48f;
 		this.SetSize(480, 700);
-		component.transform.position = new Vector3(component.transform.position.x, -0.022f, component.transform.position.z);
+		captureCamera.transform.position = new Vector3(captureCamera.transform.position.x, -0.022f, captureCamera.transform.position.z);
 	}
 }

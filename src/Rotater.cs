@@ -47,9 +47,9 @@ public class Rotater : MonoBehaviour
 		{
 			this.targetEuler += 360f;
 		}
-		float num = this.targetEuler - this.startEuler;
+		float angleDelta = this.targetEuler - this.startEuler;
 		// Duration is degrees over speed: a 10 degree turn at 10 takes one second.
-		this.endSeconds = Mathf.Abs(num) / this.RotationSpeed + this.startSeconds;
+		this.endSeconds = Mathf.Abs(angleDelta) / this.RotationSpeed + this.startSeconds;
 	}
 
 	private void Update()
@@ -58,9 +58,9 @@ public class Rotater : MonoBehaviour
 		{
 			// Mathf.Lerp clamps this fraction to 0..1, so once endSeconds passes, y lands exactly
 			// on targetEuler.
-			float num = (Time.timeSinceLevelLoad - this.startSeconds) / (this.endSeconds - this.startSeconds);
+			float progress = (Time.timeSinceLevelLoad - this.startSeconds) / (this.endSeconds - this.startSeconds);
 			Vector3 localEulerAngles = base.transform.localEulerAngles;
-			localEulerAngles.y = Mathf.Lerp(this.startEuler, this.targetEuler, num);
+			localEulerAngles.y = Mathf.Lerp(this.startEuler, this.targetEuler, progress);
 			base.transform.localEulerAngles = localEulerAngles;
 			if (localEulerAngles.y == this.targetEuler)
 			{

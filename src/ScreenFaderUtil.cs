@@ -85,9 +85,9 @@ public class ScreenFaderUtil : MonoBehaviour
 		GL.PushMatrix();
 		GL.Color(ScreenFaderUtil.fadeMaterial.color);
 		GL.Begin(7);
-		foreach (Vector3 vector in frustumCorners)
+		foreach (Vector3 corner in frustumCorners)
 		{
-			GL.Vertex3(vector.x, vector.y, vector.z);
+			GL.Vertex3(corner.x, corner.y, corner.z);
 		}
 		GL.End();
 		GL.PopMatrix();

@@ -55,14 +55,14 @@ public class SimonComponent : BombComponent, IButtonParent
     {
         base.Start();
         this.InitSequence();
-        int num = 0;
+        int buttonIndex = 0;
         // Array order defines each button's index. ButtonDown receives that index and uses it for
         // tones.
         foreach (SimonButton simonButton in this.buttons)
         {
             simonButton.ParentComponent = this;
-            simonButton.ButtonIndex = num;
-            num++;
+            simonButton.ButtonIndex = buttonIndex;
+            buttonIndex++;
         }
         this.solveProgress = 0;
         this.lastIndex = 0;
@@ -82,11 +82,11 @@ public class SimonComponent : BombComponent, IButtonParent
     {
         // The integer Random.Range excludes its maximum, so the length is 3 to 5 and each step is
         // 0 to 3.
-        int num = UnityEngine.Random.Range(3, 6);
-        this.currentSequence = new int[num];
+        int sequenceLength = UnityEngine.Random.Range(3, 6);
+        this.currentSequence = new int[sequenceLength];
         for (int i = 0; i < this.currentSequence.Length; i++)
         {
-            this.currentSequence[i] = UnityEngine.Random.Range(0, 4);
+            this.currentSequence[i] = UnityEngine.Random.Range(0, SimonRuleSetGenerator.NUM_BUTTONS);
         }
     }
 

@@ -8,8 +8,8 @@ public class SymbolPool
 	{
 		// IndexOf gives -1 for an unknown symbol, which produces suffix 0. The first symbol maps
 		// to 1.
-		int num = Symbols.IndexOf(symbol) + 1;
-		return "KeypadComponent/texture_SYMBOL" + num;
+		int termNumber = Symbols.IndexOf(symbol) + 1;
+		return "KeypadComponent/texture_SYMBOL" + termNumber;
 	}
 
 	static SymbolPool()

@@ -124,7 +124,7 @@ public class WireSequenceComponent : BombComponent
 
 	private void PopulateWireSequence()
 	{
-		List<WireConfiguration> list = new List<WireConfiguration>(Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NumWiresPerColour * Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NUM_COLOURS);
+		List<WireConfiguration> wirePool = new List<WireConfiguration>(Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NumWiresPerColour * Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NUM_COLOURS);
 		for (int i = 0; i < Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NUM_COLOURS; i++)
 		{
 			BombGame.WireColor color;
@@ -142,7 +142,7 @@ public class WireSequenceComponent : BombComponent
 			}
 			for (int j = 0; j < Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NumWiresPerColour; j++)
 			{
-				list.Add(new WireConfiguration
+				wirePool.Add(new WireConfiguration
 				{
 					NoWire = false,
 					Color = color,
@@ -151,13 +151,13 @@ public class WireSequenceComponent : BombComponent
 				});
 			}
 		}
-		list.Shuffle();
+		wirePool.Shuffle();
 		wireSequence = new List<WireConfiguration>(Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NUM_PAGES * Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NUM_PER_PAGE);
 		// Keeps the first NumWiresPerColour entries and the last one, so NumWiresPerColour + 1
 		// wires of mixed colours remain. For example, 3 colours of 4 gives 12 entries; removing 7
 		// from index 4 leaves 5.
-		list.RemoveRange(Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NumWiresPerColour, list.Count - Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NumWiresPerColour - 1);
-		wireSequence.AddRange(list);
+		wirePool.RemoveRange(Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NumWiresPerColour, wirePool.Count - Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NumWiresPerColour - 1);
+		wireSequence.AddRange(wirePool);
 		// Pages read NUM_PAGES * NUM_PER_PAGE slots, so these blanks plus the kept wires must add
 		// up to at least that many.
 		for (int k = 0; k < Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NUM_PER_PAGE * Assets.Scripts.Rules.WireSequenceRuleSetGenerator.BLANK_PAGE_COUNT; k++)
@@ -169,15 +169,15 @@ public class WireSequenceComponent : BombComponent
 		}
 		wireSequence.Shuffle();
 		// Guarantees that page 0 holds a wire, so the module never opens on an empty page.
-		bool flag = false;
+		bool pageZeroHasWire = false;
 		for (int l = 0; l < Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NUM_PER_PAGE; l++)
 		{
 			if (!wireSequence[l].NoWire)
 			{
-				flag = true;
+				pageZeroHasWire = true;
 			}
 		}
-		if (!flag)
+		if (!pageZeroHasWire)
 		{
 			// The scan starts on the last slot of page 0, which is blank here, and moves the first
 			// wire it finds into a random page 0 slot. That slot is also blank, so nothing is
@@ -196,41 +196,41 @@ public class WireSequenceComponent : BombComponent
 				}
 			}
 		}
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
-		int num4 = 0;
-		int num5 = 0;
+		int slotInPage = 0;
+		int pageIndex = 0;
+		int redCount = 0;
+		int blueCount = 0;
+		int blackCount = 0;
 		// Numbers each colour in sequence order. Colours other than blue and black are counted as
 		// red.
 		for (int n = 0; n < wireSequence.Count; n++)
 		{
-			WireConfiguration value = wireSequence[n];
-			if (!value.NoWire)
+			WireConfiguration wireConfiguration = wireSequence[n];
+			if (!wireConfiguration.NoWire)
 			{
-				switch (value.Color)
+				switch (wireConfiguration.Color)
 				{
 				case BombGame.WireColor.red:
 				default:
-					value.Number = num3;
-					num3++;
+					wireConfiguration.Number = redCount;
+					redCount++;
 					break;
 				case BombGame.WireColor.blue:
-					value.Number = num4;
-					num4++;
+					wireConfiguration.Number = blueCount;
+					blueCount++;
 					break;
 				case BombGame.WireColor.black:
-					value.Number = num5;
-					num5++;
+					wireConfiguration.Number = blackCount;
+					blackCount++;
 					break;
 				}
-				wireSequence[n] = value;
+				wireSequence[n] = wireConfiguration;
 			}
-			num++;
-			if (num >= Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NUM_PER_PAGE)
+			slotInPage++;
+			if (slotInPage >= Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NUM_PER_PAGE)
 			{
-				num = 0;
-				num2++;
+				slotInPage = 0;
+				pageIndex++;
 			}
 		}
 	}
@@ -255,14 +255,14 @@ public class WireSequenceComponent : BombComponent
 			wireSequencePage.ParentComponent = this;
 			wireSequencePage.gameObject.SetActive(value: false);
 		}
-		WireSequencePage wireSequencePage2 = UnityEngine.Object.Instantiate(PagePrefab);
-		wireSequencePage2.transform.parent = PageAnchor.transform;
-		wireSequencePage2.transform.localRotation = Quaternion.identity;
-		wireSequencePage2.transform.localPosition = Vector3.zero;
-		wireSequencePage2.InitFinishedPage();
-		wireSequencePage2.ParentComponent = this;
-		wireSequencePage2.gameObject.SetActive(value: false);
-		pages.Add(wireSequencePage2);
+		WireSequencePage finishedPage = UnityEngine.Object.Instantiate(PagePrefab);
+		finishedPage.transform.parent = PageAnchor.transform;
+		finishedPage.transform.localRotation = Quaternion.identity;
+		finishedPage.transform.localPosition = Vector3.zero;
+		finishedPage.InitFinishedPage();
+		finishedPage.ParentComponent = this;
+		finishedPage.gameObject.SetActive(value: false);
+		pages.Add(finishedPage);
 	}
 
 	protected IEnumerator ActivateTimer(float delay)
@@ -271,7 +271,7 @@ public class WireSequenceComponent : BombComponent
 		timerActive = true;
 	}
 
-	private void DownButtonPressed(InteractiveObject obj)
+	private void DownButtonPressed(InteractiveObject interactiveObject)
 	{
 		if (IsActive)
 		{
@@ -305,7 +305,7 @@ public class WireSequenceComponent : BombComponent
 		}
 	}
 
-	private void UpButtonPressed(InteractiveObject obj)
+	private void UpButtonPressed(InteractiveObject interactiveObject)
 	{
 		if (currentPage > 0 && !IsChangingPage)
 		{
@@ -327,48 +327,48 @@ public class WireSequenceComponent : BombComponent
 
 	protected void UpdateSelectables(WireSequencePage page)
 	{
-		Selectable component = GetComponent<Selectable>();
-		if (component != null)
+		Selectable moduleSelectable = GetComponent<Selectable>();
+		if (moduleSelectable != null)
 		{
 			// Layout is up button at 0, wires at 1..Count, and down button last. Destroyed wires
 			// compare equal to null in Unity and leave an empty slot.
-			component.Children = new Selectable[page.Wires.Count + 2];
-			component.Children[0] = UpButton;
-			component.Children[component.Children.Length - 1] = DownButton;
+			moduleSelectable.Children = new Selectable[page.Wires.Count + 2];
+			moduleSelectable.Children[0] = UpButton;
+			moduleSelectable.Children[moduleSelectable.Children.Length - 1] = DownButton;
 			for (int i = 0; i < page.Wires.Count; i++)
 			{
 				if (page.Wires[i] != null)
 				{
-					component.Children[i + 1] = page.Wires[i].GetComponent<Selectable>();
-					component.Children[i + 1].Parent = component;
-					component.Children[i + 1].x = 0;
-					component.Children[i + 1].y = i + 1;
+					moduleSelectable.Children[i + 1] = page.Wires[i].GetComponent<Selectable>();
+					moduleSelectable.Children[i + 1].Parent = moduleSelectable;
+					moduleSelectable.Children[i + 1].x = 0;
+					moduleSelectable.Children[i + 1].y = i + 1;
 					// Wire hit areas are switched on only when this module is already focused or
 					// the game is in motion-control mode.
-					if ((KTInputManager.Instance.SelectableManager.GetCurrentParent() == component || KTInputManager.Instance.IsMotionControlMode()) && page.Wires[i].GetComponentInChildren<SelectableArea>() != null)
+					if ((KTInputManager.Instance.SelectableManager.GetCurrentParent() == moduleSelectable || KTInputManager.Instance.IsMotionControlMode()) && page.Wires[i].GetComponentInChildren<SelectableArea>() != null)
 					{
 						page.Wires[i].GetComponentInChildren<SelectableArea>().ActivateSelectableArea();
 					}
 				}
 			}
-			component.Init();
+			moduleSelectable.Init();
 			Selectable currentSelectable = KTInputManager.Instance.GetCurrentSelectable();
-			if ((currentSelectable != null && currentSelectable.Parent == component) || KTInputManager.Instance.IsMotionControlMode())
+			if ((currentSelectable != null && currentSelectable.Parent == moduleSelectable) || KTInputManager.Instance.IsMotionControlMode())
 			{
-				component.OnDrillTo();
+				moduleSelectable.OnDrillTo();
 			}
 		}
 	}
 
 	protected void ClearSelectables(WireSequencePage page)
 	{
-		Selectable component = GetComponent<Selectable>();
+		Selectable moduleSelectable = GetComponent<Selectable>();
 		// During a page change only the two buttons stay selectable, and the old page's wires are
 		// unhighlighted.
-		component.Children = new Selectable[2];
-		component.Children[0] = UpButton;
+		moduleSelectable.Children = new Selectable[2];
+		moduleSelectable.Children[0] = UpButton;
 		UpButton.y = 0;
-		component.Children[1] = DownButton;
+		moduleSelectable.Children[1] = DownButton;
 		DownButton.y = 1;
 		for (int i = 0; i < page.Wires.Count; i++)
 		{
@@ -403,25 +403,25 @@ public class WireSequenceComponent : BombComponent
 	{
 		StringBuilder stringBuilder = new StringBuilder();
 		stringBuilder.Append("WireSequenceComponent configuration:\n");
-		// num is the slot within the page, printed as "from". num2 is the page index.
-		int num = 0;
-		int num2 = 0;
+		// slotInPage is the slot within the page, printed as "from". pageIndex is the page index.
+		int slotInPage = 0;
+		int pageIndex = 0;
 		for (int i = 0; i < wireSequence.Count; i++)
 		{
 			WireConfiguration wireConfiguration = wireSequence[i];
 			if (wireConfiguration.NoWire)
 			{
-				stringBuilder.AppendFormat("{0}) [Blank]\n", num2);
+				stringBuilder.AppendFormat("{0}) [Blank]\n", pageIndex);
 			}
 			else
 			{
-				stringBuilder.AppendFormat("{0}) {1} from {2} to {3}{4}\n", num2, wireConfiguration.Color.ToString(), num, wireConfiguration.To, wireConfiguration.IsSnipped ? " [snipped]" : string.Empty);
+				stringBuilder.AppendFormat("{0}) {1} from {2} to {3}{4}\n", pageIndex, wireConfiguration.Color.ToString(), slotInPage, wireConfiguration.To, wireConfiguration.IsSnipped ? " [snipped]" : string.Empty);
 			}
-			num++;
-			if (num >= Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NUM_PER_PAGE)
+			slotInPage++;
+			if (slotInPage >= Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NUM_PER_PAGE)
 			{
-				num = 0;
-				num2++;
+				slotInPage = 0;
+				pageIndex++;
 			}
 		}
 		return stringBuilder.ToString();

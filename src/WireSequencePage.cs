@@ -36,39 +36,39 @@ public class WireSequencePage : MonoBehaviour
 		ThreeText.text = string.Empty + (startIndex + 3);
 		for (int i = startIndex; i < startIndex + numPerPage; i++)
 		{
-			WireSequenceComponent.WireConfiguration value = WireSequence[i];
+			WireSequenceComponent.WireConfiguration wireConfiguration = WireSequence[i];
 			// Wires is a grid of numPerPage rows by numPerPage targets. With 3 per page, slot 1
 			// going to target 2 uses Wires[5].
-			WireSequenceWire wireSequenceWire = Wires[(i - startIndex) * numPerPage + value.To];
-			if (!value.NoWire)
+			WireSequenceWire wireSequenceWire = Wires[(i - startIndex) * numPerPage + wireConfiguration.To];
+			if (!wireConfiguration.NoWire)
 			{
 				wireSequenceWire.OnSnippedEvent += OnWireSnipped;
 				// The struct is a copy, so it must be written back for the component's shared list
 				// to see the wire.
-				value.Wire = wireSequenceWire;
-				WireSequence[i] = value;
+				wireConfiguration.Wire = wireSequenceWire;
+				WireSequence[i] = wireConfiguration;
 				wireSequenceWire.gameObject.SetActive(value: true);
-				wireSequenceWire.SetColor(value.Color);
+				wireSequenceWire.SetColor(wireConfiguration.Color);
 			}
 		}
 		// Any wire not switched on above is destroyed. The list keeps the destroyed entries, which
 		// then compare equal to null.
-		for (int num = Wires.Count - 1; num >= 0; num--)
+		for (int i = Wires.Count - 1; i >= 0; i--)
 		{
-			if (!Wires[num].gameObject.activeSelf)
+			if (!Wires[i].gameObject.activeSelf)
 			{
-				Object.Destroy(Wires[num].gameObject);
+				Object.Destroy(Wires[i].gameObject);
 			}
 		}
 	}
 
 	public void InitFinishedPage()
 	{
-		for (int num = Wires.Count - 1; num >= 0; num--)
+		for (int i = Wires.Count - 1; i >= 0; i--)
 		{
-			if (!Wires[num].gameObject.activeSelf)
+			if (!Wires[i].gameObject.activeSelf)
 			{
-				Object.Destroy(Wires[num].gameObject);
+				Object.Destroy(Wires[i].gameObject);
 			}
 		}
 	}
@@ -80,7 +80,7 @@ public class WireSequencePage : MonoBehaviour
 	protected void OnWireSnipped(WireSequenceWire wire)
 	{
 		WireSequenceComponent.WireConfiguration wireConfiguration;
-		WireSequenceComponent.WireConfiguration wireConfiguration2 = (wireConfiguration = new WireSequenceComponent.WireConfiguration
+		WireSequenceComponent.WireConfiguration snippedConfiguration = (wireConfiguration = new WireSequenceComponent.WireConfiguration
 		{
 			NoWire = true
 		});
@@ -89,22 +89,22 @@ public class WireSequencePage : MonoBehaviour
 			wireConfiguration = WireSequence[i];
 			if (wireConfiguration.Wire == wire)
 			{
-				wireConfiguration2 = WireSequence[i];
-				wireConfiguration2.IsSnipped = true;
-				WireSequence[i] = wireConfiguration2;
+				snippedConfiguration = WireSequence[i];
+				snippedConfiguration.IsSnipped = true;
+				WireSequence[i] = snippedConfiguration;
 				break;
 			}
 		}
 		// If the value is still the NoWire placeholder, no slot matched, and no strike is given.
-		if (wireConfiguration2.NoWire)
+		if (snippedConfiguration.NoWire)
 		{
 			Logger.Error("A wire was snipped that is not a part of this page of the sequence. This is bad, 'cause I don't know what to do!");
 			return;
 		}
 		ParentComponent.PlayerStarted();
-		Logger.Info($"Snipped wire of color {wireConfiguration2.Color} of number {wireConfiguration2.Number} to index {wireConfiguration2.To}");
+		Logger.Info($"Snipped wire of color {snippedConfiguration.Color} of number {snippedConfiguration.Number} to index {snippedConfiguration.To}");
 		// A correct cut does nothing here. Progress is checked when the down button is pressed.
-		if (!Assets.Scripts.Rules.RuleManager.Instance.WireSequenceRuleSet.ShouldBeSnipped(wireConfiguration2.Color, wireConfiguration2.Number, wireConfiguration2.To))
+		if (!Assets.Scripts.Rules.RuleManager.Instance.WireSequenceRuleSet.ShouldBeSnipped(snippedConfiguration.Color, snippedConfiguration.Number, snippedConfiguration.To))
 		{
 			ParentComponent.HandleWrongWireCut();
 		}
@@ -117,9 +117,9 @@ public class WireSequencePage : MonoBehaviour
 	public bool IsValid()
 	{
 		bool result = true;
-		for (int num = startIndex; num < startIndex + Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NUM_PER_PAGE; num++)
+		for (int i = startIndex; i < startIndex + Assets.Scripts.Rules.WireSequenceRuleSetGenerator.NUM_PER_PAGE; i++)
 		{
-			if (!WireSequence[num].NoWire && Assets.Scripts.Rules.RuleManager.Instance.WireSequenceRuleSet.ShouldBeSnipped(WireSequence[num].Color, WireSequence[num].Number, WireSequence[num].To) && !WireSequence[num].Wire.Snipped)
+			if (!WireSequence[i].NoWire && Assets.Scripts.Rules.RuleManager.Instance.WireSequenceRuleSet.ShouldBeSnipped(WireSequence[i].Color, WireSequence[i].Number, WireSequence[i].To) && !WireSequence[i].Wire.Snipped)
 			{
 				result = false;
 			}

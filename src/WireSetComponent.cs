@@ -27,35 +27,35 @@ public class WireSetComponent : BombComponent, IWireParent
 
 	protected override void Start()
 	{
-		Selectable component = GetComponent<Selectable>();
+		Selectable moduleSelectable = GetComponent<Selectable>();
 		// Random.value runs from 0 to 1 inclusive, so this gives 3 to 9, with 9 only at exactly 1.
 		// The clamp turns 6 and above into 6, so six wires appear about half the time and 3, 4 or
 		// 5 about a sixth each.
-		int num = (int)(Random.value * (float)MAX_WIRES) + MIN_WIRES;
-		int num2 = Mathf.Clamp(num, MIN_WIRES, MAX_WIRES);
+		int rolledCount = (int)(Random.value * (float)MAX_WIRES) + MIN_WIRES;
+		int targetWireCount = Mathf.Clamp(rolledCount, MIN_WIRES, MAX_WIRES);
 		// Negative when fewer wires exist than were chosen, in which case the loop removes none.
-		int num3 = wires.Count - num2;
-		logger.DebugFormat("Num wires: {0} Removing {1} wires...", num2, num3);
-		for (int i = 0; i < num3; i++)
+		int removeCount = wires.Count - targetWireCount;
+		logger.DebugFormat("Num wires: {0} Removing {1} wires...", targetWireCount, removeCount);
+		for (int i = 0; i < removeCount; i++)
 		{
 			RemoveRandomWire();
 		}
 		logger.DebugFormat("Wires.Count is now {0}", wires.Count);
 		// Survivors keep their order and are renumbered 0..Count-1, so rule indices are positions
 		// among the remaining wires. Extra selectable slots are cleared.
-		for (int j = 0; j < component.Children.Length; j++)
+		for (int j = 0; j < moduleSelectable.Children.Length; j++)
 		{
 			if (j < wires.Count)
 			{
 				wires[j].WireIndex = j;
 				wires[j].ParentComponent = this;
 				wires[j].SetRandomColor();
-				component.Children[j] = wires[j].GetComponent<Selectable>();
-				wires[j].GetComponent<Selectable>().Parent = component;
+				moduleSelectable.Children[j] = wires[j].GetComponent<Selectable>();
+				wires[j].GetComponent<Selectable>().Parent = moduleSelectable;
 			}
 			else
 			{
-				component.Children[j] = null;
+				moduleSelectable.Children[j] = null;
 			}
 		}
 	}
@@ -99,16 +99,16 @@ public class WireSetComponent : BombComponent, IWireParent
 
 	public int GetColorCount(BombGame.WireColor color)
 	{
-		int num = 0;
+		int count = 0;
 		foreach (SnippableWire wire in wires)
 		{
 			if (wire.GetColor() == color)
 			{
-				num++;
+				count++;
 			}
 		}
-		logger.DebugFormat("There are {0} {1} wires.", num, color);
-		return num;
+		logger.DebugFormat("There are {0} {1} wires.", count, color);
+		return count;
 	}
 
 	public int GetFirstIndexOfColor(BombGame.WireColor color)
