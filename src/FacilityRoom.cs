@@ -61,11 +61,11 @@ public class FacilityRoom : GameplayRoom
 		PacingActions.Clear();
 		// Each action is tied to a pace event. Emergency lights come at one minute left; the clock
 		// and the light cut come when the team is idle and doing well.
-		PacingAction item = new PacingAction("Turn on Emergency Lights", PaceEvent.OneMinuteLeft)
+		PacingAction emergencyLightsAction = new PacingAction("Turn on Emergency Lights", PaceEvent.OneMinuteLeft)
 		{
 			Action = TurnOnEmergencyLights
 		};
-		PacingAction item2 = new PacingAction("Turn on Alarm Clock", PaceEvent.Idle_DoingWell)
+		PacingAction alarmClockAction = new PacingAction("Turn on Alarm Clock", PaceEvent.Idle_DoingWell)
 		{
 			Action = TurnOnAlarmClock
 		};
@@ -73,14 +73,14 @@ public class FacilityRoom : GameplayRoom
 		// dereferences it.
 		if (CeilingLight != null)
 		{
-			PacingAction item3 = new PacingAction("Cut the lights", PaceEvent.Idle_DoingWell)
+			PacingAction cutTheLightsAction = new PacingAction("Cut the lights", PaceEvent.Idle_DoingWell)
 			{
 				Action = CutTheLights
 			};
-			PacingActions.Add(item3);
+			PacingActions.Add(cutTheLightsAction);
 		}
-		PacingActions.Add(item);
-		PacingActions.Add(item2);
+		PacingActions.Add(emergencyLightsAction);
+		PacingActions.Add(alarmClockAction);
 	}
 
 	public override void OnRoundEnd()

@@ -34,9 +34,9 @@ public class HelpHUD : MonoBehaviour
 		{
 			gameObject.SetActive(show);
 		}
-		foreach (GameObject gameObject2 in this.KeyboardSandalone)
+		foreach (GameObject gameObject in this.KeyboardSandalone)
 		{
-			gameObject2.SetActive(!show);
+			gameObject.SetActive(!show);
 		}
 	}
 

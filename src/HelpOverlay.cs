@@ -14,9 +14,9 @@ public class HelpOverlay : MonoBehaviour
 		{
 			gameObject.SetActive(show);
 		}
-		foreach (GameObject gameObject2 in this.NoTwoPageViewObjectsStandalone)
+		foreach (GameObject gameObject in this.NoTwoPageViewObjectsStandalone)
 		{
-			gameObject2.SetActive(!show);
+			gameObject.SetActive(!show);
 		}
 	}
 
@@ -26,9 +26,9 @@ public class HelpOverlay : MonoBehaviour
 		{
 			gameObject.SetActive(show);
 		}
-		foreach (GameObject gameObject2 in this.KeyboardStandalone)
+		foreach (GameObject gameObject in this.KeyboardStandalone)
 		{
-			gameObject2.SetActive(!show);
+			gameObject.SetActive(!show);
 		}
 	}
 

@@ -62,21 +62,21 @@ public class InteractiveManualGridView : MonoBehaviour
 		// the page index.
 		this.sections = this.CreateOneSection();
 		this.thumbnails = new List<ManualPageThumbnail>();
-		Selectable component = base.GetComponent<Selectable>();
+		Selectable gridSelectable = base.GetComponent<Selectable>();
 		foreach (InteractiveManualGridView.Section section in this.sections)
 		{
 			for (int i = 0; i < section.PageIndices.Count; i++)
 			{
-				int num = section.PageIndices[i];
+				int pageIndex = section.PageIndices[i];
 				// PageNameTerms, ManualPageMaterials and ManualPageTextureTerms must have at least
 				// as many entries as there are pages.
-				ManualPageThumbnail manualPageThumbnail = this.CreateThumbnail(this.PageNameTerms[num], num, this.parentManual.ManualPageMaterials[num], this.parentManual.ManualPageTextureTerms[num]);
+				ManualPageThumbnail manualPageThumbnail = this.CreateThumbnail(this.PageNameTerms[pageIndex], pageIndex, this.parentManual.ManualPageMaterials[pageIndex], this.parentManual.ManualPageTextureTerms[pageIndex]);
 				this.thumbnails.Add(manualPageThumbnail);
-				Selectable component2 = manualPageThumbnail.GetComponent<Selectable>();
-				component2.Parent = component;
-				component2.OnInteract += manualPageThumbnail.OnInteract;
-				component2.OnSelect += manualPageThumbnail.OnSelect;
-				component2.OnDeselect += manualPageThumbnail.OnDeselect;
+				Selectable thumbnailSelectable = manualPageThumbnail.GetComponent<Selectable>();
+				thumbnailSelectable.Parent = gridSelectable;
+				thumbnailSelectable.OnInteract += manualPageThumbnail.OnInteract;
+				thumbnailSelectable.OnSelect += manualPageThumbnail.OnSelect;
+				thumbnailSelectable.OnDeselect += manualPageThumbnail.OnDeselect;
 			}
 		}
 		GameEvents.OnModsEnabled += this.ModsEnabled;
@@ -128,59 +128,58 @@ public class InteractiveManualGridView : MonoBehaviour
 
 	protected void Layout(bool useWideLayout)
 	{
-		bool flag = ModManager.Instance.AreModsEnabled();
-		this.ModManualWarning.SetActive(flag);
-		int num = useWideLayout ? this.PAGES_PER_ROW_WIDE_ASPECT_RATIO : this.PAGES_PER_ROW_NARROW_ASPECT_RATIO;
-		int num2 = 0;
+		bool modsEnabled = ModManager.Instance.AreModsEnabled();
+		this.ModManualWarning.SetActive(modsEnabled);
+		int pagesPerRow = useWideLayout ? this.PAGES_PER_ROW_WIDE_ASPECT_RATIO : this.PAGES_PER_ROW_NARROW_ASPECT_RATIO;
+		int rowCount = 0;
 		foreach (InteractiveManualGridView.Section section in this.sections)
 		{
 			// Each section fills whole rows; 23 pages at 6 per row need 4 rows.
-			num2 += Mathf.CeilToInt((float)section.PageIndices.Count / (float)num);
+			rowCount += Mathf.CeilToInt((float)section.PageIndices.Count / (float)pagesPerRow);
 		}
-		Selectable component = base.GetComponent<Selectable>();
+		Selectable gridSelectable = base.GetComponent<Selectable>();
 		// When mods are on, one more row is added for the mod manual button.
-		component.Children = new Selectable[num2 * num + (flag ? num : 0)];
-		component.ChildRowLength = num;
+		gridSelectable.Children = new Selectable[rowCount * pagesPerRow + (modsEnabled ? pagesPerRow : 0)];
+		gridSelectable.ChildRowLength = pagesPerRow;
 		// Centres the row: with 6 per row the first x is -2.5 x 0.225 = -0.5625.
-		float num3 = ((float)(-(float)num) / 2f + 0.5f) * this.HORZ_SPACING;
-		Vector3 vector = new Vector3(num3, 0.225f, 0f);
-		int num4 = 0;
-		int num5 = 0;
-		int num6 = 0;
-		foreach (InteractiveManualGridView.Section section2 in this.sections)
+		float rowStartX = (-(float)pagesPerRow / 2f + 0.5f) * this.HORZ_SPACING;
+		Vector3 thumbnailPosition = new Vector3(rowStartX, 0.225f, 0f);
+		int column = 0;
+		int row = 0;
+		int thumbnailIndex = 0;
+		foreach (InteractiveManualGridView.Section section in this.sections)
 		{
-			for (int i = 0; i < section2.PageIndices.Count; i++)
+			for (int i = 0; i < section.PageIndices.Count; i++)
 			{
-				ManualPageThumbnail manualPageThumbnail = this.thumbnails[num6];
-				manualPageThumbnail.SetLocalPosition(vector);
-				manualPageThumbnail.RowIndex = num5;
-				Selectable component2 = manualPageThumbnail.GetComponent<Selectable>();
+				ManualPageThumbnail manualPageThumbnail = this.thumbnails[thumbnailIndex];
+				manualPageThumbnail.SetLocalPosition(thumbnailPosition);
+				manualPageThumbnail.RowIndex = row;
+				Selectable thumbnailSelectable = manualPageThumbnail.GetComponent<Selectable>();
 				// Slots are indexed row times row length plus column, so navigation moves by grid
 				// position; empty slots stay null.
-				component.Children[num5 * num + num4] = component2;
-				vector += new Vector3(this.HORZ_SPACING, 0f, 0f);
-				num4++;
-				bool flag2 = num4 % num == 0;
-				if (flag2)
+				gridSelectable.Children[row * pagesPerRow + column] = thumbnailSelectable;
+				thumbnailPosition += new Vector3(this.HORZ_SPACING, 0f, 0f);
+				column++;
+				if (column % pagesPerRow == 0)
 				{
-					vector = new Vector3(num3, vector.y - this.VERT_SPACING, 0f);
-					num4 = 0;
-					num5++;
+					thumbnailPosition = new Vector3(rowStartX, thumbnailPosition.y - this.VERT_SPACING, 0f);
+					column = 0;
+					row++;
 				}
-				num6++;
+				thumbnailIndex++;
 			}
 			// After each section the layout starts a fresh row, leaving an empty row whenever a
 			// section ends on a full row.
-			vector = new Vector3(num3, vector.y - this.VERT_SPACING, 0f);
-			num4 = 0;
-			num5++;
+			thumbnailPosition = new Vector3(rowStartX, thumbnailPosition.y - this.VERT_SPACING, 0f);
+			column = 0;
+			row++;
 		}
-		if (flag)
+		if (modsEnabled)
 		{
 			// The button goes in the second-to-last slot of the extra row.
-			component.Children[component.Children.Length - 2] = this.ModManualButton;
+			gridSelectable.Children[gridSelectable.Children.Length - 2] = this.ModManualButton;
 		}
-		component.Init();
+		gridSelectable.Init();
 	}
 
 	protected List<InteractiveManualGridView.Section> CreateDividedSections()
@@ -307,25 +306,25 @@ public class InteractiveManualGridView : MonoBehaviour
 
 	public void SetCurrentRow(int desiredRow)
 	{
-		bool flag = false;
+		bool shouldScroll = false;
 		// Scrolls only when the row is off screen, and by the fewest rows that bring it into view:
 		// with 2 visible rows and top 0, row 3 moves the top to 2.
 		if (desiredRow < this.currentTopRow)
 		{
 			this.currentTopRow = desiredRow;
-			flag = true;
+			shouldScroll = true;
 		}
 		else if (this.currentTopRow + this.ROWS_VISIBLE_AT_ONE_TIME - 1 < desiredRow)
 		{
 			this.currentTopRow = desiredRow - (this.ROWS_VISIBLE_AT_ONE_TIME - 1);
-			flag = true;
+			shouldScroll = true;
 		}
-		if (flag)
+		if (shouldScroll)
 		{
-			float num = (float)this.currentTopRow * this.VERT_SPACING;
+			float containerY = (float)this.currentTopRow * this.VERT_SPACING;
 			// Cancels a running tween so fast moves go straight to the newest row offset.
 			LeanTween.cancel(this.thumbnailsContainer);
-			LeanTween.moveLocalY(this.thumbnailsContainer, num, 0.12f);
+			LeanTween.moveLocalY(this.thumbnailsContainer, containerY, 0.12f);
 		}
 	}
 

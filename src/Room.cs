@@ -66,9 +66,9 @@ public class Room : MonoBehaviour
 		{
 			// The tree is placed at the world origin with identity rotation, and parenting keeps
 			// that world pose. Its colliders are therefore laid out in world space.
-			GameObject gameObject = UnityEngine.Object.Instantiate(MotionControlStaticCollidersPrefab, Vector3.zero, Quaternion.identity);
-			gameObject.transform.parent = base.transform;
-			gameObject.name = "MotionControlColliders";
+			GameObject collidersObject = UnityEngine.Object.Instantiate(MotionControlStaticCollidersPrefab, Vector3.zero, Quaternion.identity);
+			collidersObject.transform.parent = base.transform;
+			collidersObject.name = "MotionControlColliders";
 		}
 	}
 
@@ -104,8 +104,8 @@ public class Room : MonoBehaviour
 	{
 		// This resets every FloatingHoldable in the scene, not only this room's, before
 		// OnRoomReset listeners run.
-		FloatingHoldable[] array = UnityEngine.Object.FindObjectsOfType<FloatingHoldable>();
-		foreach (FloatingHoldable floatingHoldable in array)
+		FloatingHoldable[] floatingHoldables = UnityEngine.Object.FindObjectsOfType<FloatingHoldable>();
+		foreach (FloatingHoldable floatingHoldable in floatingHoldables)
 		{
 			floatingHoldable.Reset();
 		}

@@ -183,31 +183,31 @@ public class SceneManager : MonoBehaviour
             logger.Info("Creating game states...");
             if (this.UnlockStatePrefab)
             {
-                this.UnlockState = ((GameObject)Instantiate(this.UnlockStatePrefab, Vector3.zero, Quaternion.identity)).GetComponent<UnlockState>();
+                this.UnlockState = Instantiate(this.UnlockStatePrefab, Vector3.zero, Quaternion.identity).GetComponent<UnlockState>();
                 this.UnlockState.transform.parent = base.transform;
                 this.UnlockState.transform.localScale = Vector3.one;
             }
             if (this.SetupStatePrefab)
             {
-                this.SetupState = ((GameObject)Instantiate(this.SetupStatePrefab, Vector3.zero, Quaternion.identity)).GetComponent<SetupState>();
+                this.SetupState = Instantiate(this.SetupStatePrefab, Vector3.zero, Quaternion.identity).GetComponent<SetupState>();
                 this.SetupState.transform.parent = base.transform;
                 this.SetupState.transform.localScale = Vector3.one;
             }
             if (this.GameplayStatePrefab)
             {
-                this.GameplayState = ((GameObject)Instantiate(this.GameplayStatePrefab, Vector3.zero, Quaternion.identity)).GetComponent<GameplayState>();
+                this.GameplayState = Instantiate(this.GameplayStatePrefab, Vector3.zero, Quaternion.identity).GetComponent<GameplayState>();
                 this.GameplayState.transform.parent = base.transform;
                 this.GameplayState.transform.localScale = Vector3.one;
             }
             if (this.PostGameStatePrefab)
             {
-                this.PostGameState = ((GameObject)Instantiate(this.PostGameStatePrefab, Vector3.zero, Quaternion.identity)).GetComponent<PostGameState>();
+                this.PostGameState = Instantiate(this.PostGameStatePrefab, Vector3.zero, Quaternion.identity).GetComponent<PostGameState>();
                 this.PostGameState.transform.parent = base.transform;
                 this.PostGameState.transform.localScale = Vector3.one;
             }
             if (this.ModManagerStatePrefab)
             {
-                this.ModManagerState = ((GameObject)Instantiate(this.ModManagerStatePrefab, Vector3.zero, Quaternion.identity)).GetComponent<ModManagerState>();
+                this.ModManagerState = Instantiate(this.ModManagerStatePrefab, Vector3.zero, Quaternion.identity).GetComponent<ModManagerState>();
                 this.ModManagerState.transform.parent = base.transform;
                 this.ModManagerState.transform.localScale = Vector3.one;
             }
@@ -220,7 +220,7 @@ public class SceneManager : MonoBehaviour
         /// </summary>
         private void StartScene()
         {
-            bool flag = true;
+            bool useSetupHardwareLevels = true;
             if (this.UnlockState && ((!ProgressionManager.Instance.HasUnlockedCurrentBombClass() && AbstractPlatformUtil.Instance.RequiresVerificationScreen()) || !ProgressionManager.Instance.HasWatchedGameOverview() || (!ProgressionManager.Instance.HasCompletedControlsTutorial() && AbstractPlatformUtil.Instance.IsControlsTutorialAvailable())))
             {
                 this.EnterUnlockState(global::UnlockState.DisplayType.AllApplicableScreens);
@@ -240,12 +240,12 @@ public class SceneManager : MonoBehaviour
             else
             {
                 // This branch assumes GameplayState exists, because no other stage was found.
-                flag = false;
+                useSetupHardwareLevels = false;
                 this.FadeIn(this.GameplayState.FadeInTime, null);
                 this.CurrentState = SceneManager.State.Gameplay;
                 this.GameplayState.EnterState();
             }
-            if (flag)
+            if (useSetupHardwareLevels)
             {
                 AbstractPlatformUtil.Instance.SetHardwareLevelsSetup();
             }
@@ -274,8 +274,8 @@ public class SceneManager : MonoBehaviour
         public void EnterUnlockStateFromSetup(UnlockState.DisplayType type)
         {
             this.SetupState.PrepareForExitState();
-            float num = (type == global::UnlockState.DisplayType.LanguageSelect) ? this.SetupState.FadeQuickTime : this.SetupState.FadeOutTime;
-            this.FadeOut(num, delegate
+            float fadeOutTime = (type == global::UnlockState.DisplayType.LanguageSelect) ? this.SetupState.FadeQuickTime : this.SetupState.FadeOutTime;
+            this.FadeOut(fadeOutTime, delegate
             {
                 this.CurrentState = SceneManager.State.Unlock;
                 this.SetupState.ExitState();
@@ -614,13 +614,13 @@ public class SceneManager : MonoBehaviour
 
         /// <summary>
         /// A custom mission runs as freeplay. Hardcore means exactly one strike is allowed. The
-        /// generator's time limit is converted to float seconds.
+        /// generator's time limit is copied as float seconds.
         /// </summary>
         public void StartCustomMission(Mission mission, int seed)
         {
             GameplayState.MissionToLoad = ModMission.CUSTOM_MISSION_ID;
             GameplayState.FreeplaySettings = new FreeplaySettings();
-            GameplayState.FreeplaySettings.Time = (float)mission.GeneratorSetting.TimeLimit;
+            GameplayState.FreeplaySettings.Time = mission.GeneratorSetting.TimeLimit;
             GameplayState.FreeplaySettings.ModuleCount = mission.GeneratorSetting.GetComponentCount();
             // Hardcore is true only when NumStrikes is exactly 1.
             GameplayState.FreeplaySettings.IsHardCore = (mission.GeneratorSetting.NumStrikes == 1);

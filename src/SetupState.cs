@@ -52,7 +52,7 @@ public class SetupState : MonoBehaviour
     private void Awake()
     {
         // The room is picked at random from the pool and placed under this object at unit scale.
-        this.roomGO = (UnityEngine.Object.Instantiate<GameObject>(this.RoomPrefabPool.GetRandomObject(), Vector3.zero, Quaternion.identity) as GameObject);
+        this.roomGO = UnityEngine.Object.Instantiate<GameObject>(this.RoomPrefabPool.GetRandomObject(), Vector3.zero, Quaternion.identity);
         this.roomGO.transform.parent = base.transform;
         this.roomGO.transform.localScale = Vector3.one;
         this.setupRoom = this.roomGO.GetComponent<SetupRoom>();
@@ -90,8 +90,8 @@ public class SetupState : MonoBehaviour
         if (ShouldAllowFreeplayDevice)
         {
             this.setupRoom.FreeplayDevice.gameObject.SetActive(true);
-            int index = selectable.ChildRowLength * setupSpawnPoints.FreePlay.SelectableIndexY + setupSpawnPoints.FreePlay.SelectableIndexX;
-            selectable.Children[index] = setupRoom.FreeplayDevice.GetComponent<Selectable>();
+            int freeplayDeviceSlot = selectable.ChildRowLength * setupSpawnPoints.FreePlay.SelectableIndexY + setupSpawnPoints.FreePlay.SelectableIndexX;
+            selectable.Children[freeplayDeviceSlot] = setupRoom.FreeplayDevice.GetComponent<Selectable>();
             // The elevator switch appears only in motion-control mode, and only when the freeplay
             // device is shown.
             bool willActivateElevatorSwitch = KTInputManager.Instance.IsMotionControlMode();
@@ -108,39 +108,39 @@ public class SetupState : MonoBehaviour
                 this.setupRoom.ElevatorSwitch.gameObject.SetActive(false);
             }
         }
-        int index2 = selectable.ChildRowLength * setupSpawnPoints.Bombs.SelectableIndexY + setupSpawnPoints.Bombs.SelectableIndexX;
-        selectable.Children[index2] = this.setupRoom.BombBinder.Selectable;
+        int bombBinderSlot = selectable.ChildRowLength * setupSpawnPoints.Bombs.SelectableIndexY + setupSpawnPoints.Bombs.SelectableIndexX;
+        selectable.Children[bombBinderSlot] = this.setupRoom.BombBinder.Selectable;
         // The bomb binder is selected by default when the room is entered.
-        selectable.DefaultSelectableIndex = index2;
+        selectable.DefaultSelectableIndex = bombBinderSlot;
         bool shouldActivateModManager = ProgressionManager.Instance.CanPlayFreeplay() && ModManager.Instance.ShouldShowModBrochure();
         if (shouldActivateModManager && this.setupRoom.ModManagerHoldable != null)
         {
-            int index3 = selectable.ChildRowLength * setupSpawnPoints.Mods.SelectableIndexY + setupSpawnPoints.Mods.SelectableIndexX;
-            selectable.Children[index3] = this.setupRoom.ModManagerHoldable.GetComponent<Selectable>();
+            int modManagerSlot = selectable.ChildRowLength * setupSpawnPoints.Mods.SelectableIndexY + setupSpawnPoints.Mods.SelectableIndexX;
+            selectable.Children[modManagerSlot] = this.setupRoom.ModManagerHoldable.GetComponent<Selectable>();
         }
         else if (this.setupRoom.ModManagerHoldable != null)
         {
             this.setupRoom.ModManagerHoldable.gameObject.SetActive(false);
         }
-        int index4 = selectable.ChildRowLength * setupSpawnPoints.Menu.SelectableIndexY + setupSpawnPoints.Menu.SelectableIndexX;
-        selectable.Children[index4] = this.setupRoom.MainMenu.Selectable;
+        int mainMenuSlot = selectable.ChildRowLength * setupSpawnPoints.Menu.SelectableIndexY + setupSpawnPoints.Menu.SelectableIndexX;
+        selectable.Children[mainMenuSlot] = this.setupRoom.MainMenu.Selectable;
         if (this.setupRoom.ManualHoldable != null)
         {
-            int index5 = selectable.ChildRowLength * setupSpawnPoints.Manual.SelectableIndexY + setupSpawnPoints.Manual.SelectableIndexX;
-            selectable.Children[index5] = this.setupRoom.ManualHoldable.GetComponent<Selectable>();
+            int manualSlot = selectable.ChildRowLength * setupSpawnPoints.Manual.SelectableIndexY + setupSpawnPoints.Manual.SelectableIndexX;
+            selectable.Children[manualSlot] = this.setupRoom.ManualHoldable.GetComponent<Selectable>();
         }
         // Mod holdables fill the extra spawn points in order. Any beyond the number of spawn
         // points are not spawned.
         if (ModManager.Instance.AreModsEnabled())
         {
-            int num = 0;
+            int spawnPointIndex = 0;
             foreach (ModHoldable holdablePrefab in ModManager.Instance.GetSetupRoomHoldables())
             {
-                if (num >= setupSpawnPoints.AdditionalSpawnPoints.Count)
+                if (spawnPointIndex >= setupSpawnPoints.AdditionalSpawnPoints.Count)
                 {
                     break;
                 }
-                HoldableSpawnPoint holdableSpawnPoint = setupSpawnPoints.AdditionalSpawnPoints[num];
+                HoldableSpawnPoint holdableSpawnPoint = setupSpawnPoints.AdditionalSpawnPoints[spawnPointIndex];
                 ModHoldable modHoldable = UnityEngine.Object.Instantiate<ModHoldable>(holdablePrefab, holdableSpawnPoint.transform.position, holdableSpawnPoint.transform.rotation);
                 modHoldable.GetComponent<Selectable>().Parent = this.setupRoom.GetComponent<Selectable>();
                 modHoldable.transform.parent = this.setupRoom.transform;
@@ -149,9 +149,9 @@ public class SetupState : MonoBehaviour
                 modHoldable.HoldableTarget = holdableTarget;
                 // A mod spawn point whose slot matches a built-in object's slot replaces that
                 // object in the grid.
-                int index6 = selectable.ChildRowLength * holdableSpawnPoint.SelectableIndexY + holdableSpawnPoint.SelectableIndexX;
-                selectable.Children[index6] = modHoldable.GetComponent<Selectable>();
-                num++;
+                int modHoldableSlot = selectable.ChildRowLength * holdableSpawnPoint.SelectableIndexY + holdableSpawnPoint.SelectableIndexX;
+                selectable.Children[modHoldableSlot] = modHoldable.GetComponent<Selectable>();
+                spawnPointIndex++;
             }
         }
         // Created only once, and kept hidden until EnterState shows it.
@@ -262,7 +262,7 @@ public class SetupState : MonoBehaviour
     {
         if (!(this.inGameManual != null))
         {
-            this.inGameManual = (UnityEngine.Object.Instantiate<InGameManual>(this.InGameManualPrefab) as InGameManual);
+            this.inGameManual = UnityEngine.Object.Instantiate<InGameManual>(this.InGameManualPrefab);
             this.inGameManual.transform.parent = base.transform;
             this.inGameManual.InteractiveManual.SelectableManager = KTInputManager.Instance.ManualSelectableManager;
             this.inGameManual.gameObject.SetActive(false);

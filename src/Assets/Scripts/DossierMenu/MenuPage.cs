@@ -56,17 +56,17 @@ namespace Assets.Scripts.DossierMenu
 			GameObject original = Parent.MenuEntryPrefab;
 			Vector3 position = Vector3.zero;
 			Quaternion rotation = Parent.EntryAnchor.rotation;
-			GameObject gameObject = Object.Instantiate(original, position, rotation);
-			gameObject.name = entryName;
+			GameObject entryObject = Object.Instantiate(original, position, rotation);
+			entryObject.name = entryName;
 			// Entries are parented to the page so they move and hide with it. Scale is reset to
 			// one after parenting.
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.localScale = Vector3.one;
-			MenuEntry component = gameObject.GetComponent<MenuEntry>();
-			component.SetTerm(entryTerm, localizedText);
-			component.OnInteract += onInteract;
-			entryList.Add(component);
-			return component;
+			entryObject.transform.parent = base.transform;
+			entryObject.transform.localScale = Vector3.one;
+			MenuEntry entry = entryObject.GetComponent<MenuEntry>();
+			entry.SetTerm(entryTerm, localizedText);
+			entry.OnInteract += onInteract;
+			entryList.Add(entry);
+			return entry;
 		}
 
 		protected MenuEntryPlusMinus AddPlusMinusEntry(string entryName, string labelTerm, string valueTerm, Selectable.OnInteractHandler onMinus, Selectable.OnInteractHandler onPlus)
@@ -74,30 +74,30 @@ namespace Assets.Scripts.DossierMenu
 			GameObject original = Parent.MenuEntryPlusMinusPrefab;
 			Vector3 position = Vector3.zero;
 			Quaternion rotation = Parent.EntryAnchor.rotation;
-			GameObject gameObject = Object.Instantiate(original, position, rotation);
-			gameObject.name = entryName;
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.localScale = Vector3.one;
-			MenuEntryPlusMinus component = gameObject.GetComponent<MenuEntryPlusMinus>();
+			GameObject entryObject = Object.Instantiate(original, position, rotation);
+			entryObject.name = entryName;
+			entryObject.transform.parent = base.transform;
+			entryObject.transform.localScale = Vector3.one;
+			MenuEntryPlusMinus entry = entryObject.GetComponent<MenuEntryPlusMinus>();
 			if (!string.IsNullOrEmpty(valueTerm))
 			{
-				Localization.SetTerm(valueTerm, component.Value.gameObject);
+				Localization.SetTerm(valueTerm, entry.Value.gameObject);
 			}
 			// Label is hidden only when the term is empty and a label exists. An empty term on a
 			// prefab with no Label falls into the else branch and reaches SetTerm with a null
 			// Label.
-			if (string.IsNullOrEmpty(labelTerm) && component.Label != null)
+			if (string.IsNullOrEmpty(labelTerm) && entry.Label != null)
 			{
-				component.Label.gameObject.SetActive(value: false);
+				entry.Label.gameObject.SetActive(value: false);
 			}
 			else
 			{
-				Localization.SetTerm(labelTerm, component.Label.gameObject);
+				Localization.SetTerm(labelTerm, entry.Label.gameObject);
 			}
-			component.MinusEntry.OnInteract += onMinus;
-			component.PlusEntry.OnInteract += onPlus;
-			entryList.Add(component);
-			return component;
+			entry.MinusEntry.OnInteract += onMinus;
+			entry.PlusEntry.OnInteract += onPlus;
+			entryList.Add(entry);
+			return entry;
 		}
 		
 		protected MenuEntryCurrentProfile AddCurrentProfileEntry(string entryName, Selectable.OnInteractHandler onChangeProfile)
@@ -105,14 +105,14 @@ namespace Assets.Scripts.DossierMenu
 			GameObject original = Parent.MenuEntryCurrentProfilePrefab;
 			Vector3 position = Vector3.zero;
 			Quaternion rotation = Parent.EntryAnchor.rotation;
-			GameObject gameObject = Object.Instantiate(original, position, rotation);
-			gameObject.name = entryName;
-			gameObject.transform.parent = base.transform;
-			gameObject.transform.localScale = Vector3.one;
-			MenuEntryCurrentProfile component = gameObject.GetComponent<MenuEntryCurrentProfile>();
-			component.ChangeProfileEntry.OnInteract += onChangeProfile;
-			entryList.Add(component);
-			return component;
+			GameObject entryObject = Object.Instantiate(original, position, rotation);
+			entryObject.name = entryName;
+			entryObject.transform.parent = base.transform;
+			entryObject.transform.localScale = Vector3.one;
+			MenuEntryCurrentProfile entry = entryObject.GetComponent<MenuEntryCurrentProfile>();
+			entry.ChangeProfileEntry.OnInteract += onChangeProfile;
+			entryList.Add(entry);
+			return entry;
 		}
 
 		protected void RefreshLayout()
@@ -128,34 +128,34 @@ namespace Assets.Scripts.DossierMenu
 		protected virtual void PositionEntries()
 		{
 			Vector3 position = Parent.EntryAnchor.position;
-			float num = 0f;
+			float totalHeight = 0f;
 			foreach (MenuEntry entry in entryList)
 			{
 				if (!entry.IsHidden)
 				{
-					num += entry.GetHeight();
+					totalHeight += entry.GetHeight();
 				}
 			}
 			// Top gap = clamp(0.2 - total height, 0, 0.03). Short pages are pushed down by up to
 			// 0.03. For example, a total of 0.18 gives a gap of 0.02, and a total of 0.2 or more
 			// gives no gap.
-			float num2 = 0.2f;
-			float num3 = 0.03f;
-			float num4 = Mathf.Clamp(num2 - num, 0f, num3);
-			position -= Parent.EntryAnchor.rotation * new Vector3(0f, num4, 0f);
-			foreach (MenuEntry entry2 in entryList)
+			float gapFreeHeight = 0.2f;
+			float maxTopGap = 0.03f;
+			float topGap = Mathf.Clamp(gapFreeHeight - totalHeight, 0f, maxTopGap);
+			position -= Parent.EntryAnchor.rotation * new Vector3(0f, topGap, 0f);
+			foreach (MenuEntry entry in entryList)
 			{
-				if (!entry2.IsHidden)
+				if (!entry.IsHidden)
 				{
-					float height = entry2.GetHeight();
-					entry2.gameObject.SetActive(value: true);
+					float height = entry.GetHeight();
+					entry.gameObject.SetActive(value: true);
 					position -= Parent.EntryAnchor.rotation * new Vector3(0f, height / 2f, 0f);
-					entry2.transform.position = position;
+					entry.transform.position = position;
 					position -= Parent.EntryAnchor.rotation * new Vector3(0f, height / 2f, 0f);
 				}
 				else
 				{
-					entry2.gameObject.SetActive(value: false);
+					entry.gameObject.SetActive(value: false);
 				}
 			}
 		}
@@ -166,49 +166,49 @@ namespace Assets.Scripts.DossierMenu
 		/// </summary>
 		protected virtual void SetupSelectionHierarchy()
 		{
-			int num = 0;
-			int num2 = 1;
+			int visibleEntryCount = 0;
+			int rowLength = 1;
 			foreach (MenuEntry entry in entryList)
 			{
 				if (!entry.IsHidden)
 				{
-					num++;
+					visibleEntryCount++;
 					int selectableCount = entry.GetSelectableCount();
-					if (selectableCount > num2)
+					if (selectableCount > rowLength)
 					{
-						num2 = selectableCount;
+						rowLength = selectableCount;
 					}
 				}
 			}
-			selectable.ChildRowLength = num2;
+			selectable.ChildRowLength = rowLength;
 			// For example, with three visible entries where one is a plus/minus entry (2
 			// selectables), the grid is 3 × 2 = 6 cells, holding 2 nulls.
-			selectable.Children = new Selectable[num * num2];
-			int num3 = 0;
-			foreach (MenuEntry entry2 in entryList)
+			selectable.Children = new Selectable[visibleEntryCount * rowLength];
+			int childIndex = 0;
+			foreach (MenuEntry entry in entryList)
 			{
-				if (entry2.IsHidden)
+				if (entry.IsHidden)
 				{
 					continue;
 				}
-				int num4 = 0;
-				foreach (Selectable selectable in entry2.GetSelectables())
+				int entrySelectableCount = 0;
+				foreach (Selectable entrySelectable in entry.GetSelectables())
 				{
-					this.selectable.Children[num3++] = selectable;
-					num4++;
+					this.selectable.Children[childIndex++] = entrySelectable;
+					entrySelectableCount++;
 				}
-				for (int j = 0; j < num2 - num4; j++)
+				for (int j = 0; j < rowLength - entrySelectableCount; j++)
 				{
-					this.selectable.Children[num3++] = null;
+					this.selectable.Children[childIndex++] = null;
 				}
 			}
 			Selectable[] children = this.selectable.Children;
-			foreach (Selectable selectable2 in children)
+			foreach (Selectable child in children)
 			{
 				// Null padding cells have no parent to set.
-				if (selectable2 != null)
+				if (child != null)
 				{
-					selectable2.Parent = this.selectable;
+					child.Parent = this.selectable;
 				}
 			}
 			this.selectable.Init();

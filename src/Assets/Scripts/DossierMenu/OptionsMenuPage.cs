@@ -121,8 +121,8 @@ namespace Assets.Scripts.DossierMenu
 
 		public bool StreamMirror()
 		{
-			bool num = PlayerSettingsManager.Instance.PlayerSettings.SecondScreenMode == SecondScreenManager.SecondScreenModeEnum.MirroredVR;
-			if (num)
+			bool isMirroredVR = PlayerSettingsManager.Instance.PlayerSettings.SecondScreenMode == SecondScreenManager.SecondScreenModeEnum.MirroredVR;
+			if (isMirroredVR)
 			{
 				PlayerSettingsManager.Instance.PlayerSettings.SecondScreenMode = SecondScreenManager.SecondScreenModeEnum.InteractiveManual;
 			}
@@ -144,8 +144,8 @@ namespace Assets.Scripts.DossierMenu
 
 		public string GetStreamMirrorTerm()
 		{
-			bool num = PlayerSettingsManager.Instance.PlayerSettings.SecondScreenMode == SecondScreenManager.SecondScreenModeEnum.MirroredVR;
-			return (!num) ? "Dossier/button_streamMirrorManual" : "Dossier/button_streamMirrorVR";
+			bool isMirroredVR = PlayerSettingsManager.Instance.PlayerSettings.SecondScreenMode == SecondScreenManager.SecondScreenModeEnum.MirroredVR;
+			return (!isMirroredVR) ? "Dossier/button_streamMirrorManual" : "Dossier/button_streamMirrorVR";
 		}
 
 		public bool ShowLeaderboards()

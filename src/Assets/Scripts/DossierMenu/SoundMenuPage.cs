@@ -78,24 +78,24 @@ namespace Assets.Scripts.DossierMenu
 		/// </summary>
 		protected override void SetupSelectionHierarchy()
 		{
-			int num = entryList.Where((MenuEntry x) => !x.IsHidden).Count();
+			int visibleEntryCount = entryList.Where((MenuEntry x) => !x.IsHidden).Count();
 			// The extra cell holds Back. Every cell must be filled, because the parent loop below
 			// does not skip nulls.
-			selectable.Children = new Selectable[num + 1];
+			selectable.Children = new Selectable[visibleEntryCount + 1];
 			selectable.ChildRowLength = 2;
-			int num2 = 0;
-			foreach (MenuEntry item in entryList)
+			int childIndex = 0;
+			foreach (MenuEntry entry in entryList)
 			{
-				if (!item.IsHidden)
+				if (!entry.IsHidden)
 				{
-					selectable.Children[num2++] = item.GetComponent<Selectable>();
+					selectable.Children[childIndex++] = entry.GetComponent<Selectable>();
 				}
 			}
 			selectable.Children[selectable.Children.Length - 1] = BackEntry.GetComponent<Selectable>();
 			Selectable[] children = selectable.Children;
-			foreach (Selectable selectable in children)
+			foreach (Selectable child in children)
 			{
-				selectable.Parent = this.selectable;
+				child.Parent = this.selectable;
 			}
 			this.selectable.Init();
 			if (KTInputManager.Instance.IsMotionControlMode())
