@@ -78,22 +78,14 @@ namespace Tests
         [Fact]
         public void StatsAreClampedAndReadBack()
         {
-            string dir = GameHarness.NewWorld();
-            GameHarness.Boot();
-            StatsIDs.Initialize();
-            StatsManager.Instance.Initialize();
-            Engine.RunUntil(() => StatsManager.Instance.Initialized, 60);
+            string dir = BootStats(null);
             StatsManager.Instance.RecordStatChange(StatsIDs.STAT_STRIKES, 2);
             StatsManager.Instance.RecordStatChange(StatsIDs.STAT_THE_BASICS, -5);
             StatsManager.Instance.ReplaceStatValue(StatsIDs.STAT_MODULE_TYPE_PROGRESS, 11);
             StatsManager.Instance.RecordStatChange(StatsIDs.STAT_MODULE_TYPE_PROGRESS, 1);
             StatsManager.Instance.WriteStatsSaveData();
 
-            GameHarness.NewWorld(dir);
-            GameHarness.Boot();
-            StatsIDs.Initialize();
-            StatsManager.Instance.Initialize();
-            Engine.RunUntil(() => StatsManager.Instance.Initialized, 60);
+            BootStats(dir);
 
             Assert.Equal(2, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_STRIKES));
             Assert.Equal(0, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_THE_BASICS));
@@ -112,11 +104,7 @@ namespace Tests
             Assert.True(Engine.RunUntil(() => SceneManager.Instance.CurrentState == SceneManager.State.PostGame, 1200));
             SceneManager.Instance.SaveData();
 
-            GameHarness.NewWorld(dir);
-            GameHarness.Boot();
-            StatsIDs.Initialize();
-            StatsManager.Instance.Initialize();
-            Engine.RunUntil(() => StatsManager.Instance.Initialized, 60);
+            BootStats(dir);
 
             Assert.Equal(4, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_MODULES_DISARMED));
             Assert.Equal(1, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_BOMBS_DEFUSED));
@@ -169,6 +157,17 @@ namespace Tests
             Engine.RunUntil(() => RecordManager.Instance.Initialized, 60);
 
             Assert.Equal(200f, RecordManager.Instance.GetBestRecordForMission("testmission").TimeRemaining);
+        }
+
+        /// <summary>A new world over the data folder (a new folder when null), booted, with its stats loaded; the folder.</summary>
+        private static string BootStats(string dir)
+        {
+            dir = GameHarness.NewWorld(dir);
+            GameHarness.Boot();
+            StatsIDs.Initialize();
+            StatsManager.Instance.Initialize();
+            Engine.RunUntil(() => StatsManager.Instance.Initialized, 60);
+            return dir;
         }
 
         private static void PlayRound(Mission mission, GameResultEnum result, float elapsed)
