@@ -161,8 +161,8 @@ public class TouchControls : AbstractControls
 		nonVRHUD.LeftArrowValue = 0.0f;
 		nonVRHUD.RightArrowValue = 0.0f;
 
-		// Only the active controller drives selection and rotation. Otherwise a mouse release
-		// switches the control type to Mouse.
+		// Only the active controller drives selection and rotation. Otherwise a tap release
+		// switches the control type to Touch.
 		if (KTInputManager.Instance.IsActiveController(this)) {
 			// fire the raycast
 			float mouseDeltaX = Input.mousePosition.x - lastMousePosition.x;
@@ -286,7 +286,7 @@ public class TouchControls : AbstractControls
 				currentRightClickHeldDelta = Vector2.zero;
 			}
 		} else if (Input.GetMouseButtonUp(0) || Input.GetMouseButtonUp(1)) {
-			KTInputManager.Instance.SetControlType(ControlType.Mouse);
+			KTInputManager.Instance.SetControlType(ControlType.Touch);
 		}
 	}
 
